@@ -1,0 +1,9 @@
+namespace DataChecks
+{
+    /// <summary>
+    /// Adds nothing to ReaderAdapter; it exists as its own type.
+    /// </summary>
+    internal class PrimaryReader : global::Adapters.ReaderAdapter
+    {
+    }
+}

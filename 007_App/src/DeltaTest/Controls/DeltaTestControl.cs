@@ -1,0 +1,797 @@
+namespace DeltaTest.Controls
+{
+    using System;
+    using System.ComponentModel;
+    using System.Windows.Forms;
+    using System.Drawing;
+
+    /// <summary>
+    /// Settings panel for the delta test. Each public int property reads or writes one input box,
+    /// and MinMaxTextChanged marks a Min/Max pair whose values are out of order.
+    /// </summary>
+    public class DeltaTestControl : System.Windows.Forms.UserControl
+    {
+        private System.ComponentModel.IContainer components = null; //required by designer
+        private System.Windows.Forms.TableLayoutPanel noiseTestLayout = null;
+        private System.Windows.Forms.Label framesLabel = null;
+        private global::Firmware.Indicator framesBox = null;
+        private System.Windows.Forms.Label th1Label = null;
+        private global::Firmware.Indicator th1LeftEdgeBox = null;
+        private global::Firmware.Indicator th1InnerBox = null;
+        private global::Firmware.Indicator th1RightEdgeBox = null;
+        private System.Windows.Forms.Label th2Label = null;
+        private global::Firmware.Indicator th2LeftEdgeBox = null;
+        private global::Firmware.Indicator th2InnerBox = null;
+        private global::Firmware.Indicator th2RightEdgeBox = null;
+        private System.Windows.Forms.Label minCountLabel = null;
+        private global::Firmware.Indicator leftEdgeMinCountBox = null;
+        private global::Firmware.Indicator innerMinCountBox = null;
+        private global::Firmware.Indicator rightEdgeMinCountBox = null;
+        private System.Windows.Forms.Label deltaLfLabel = null;
+        private global::Firmware.Indicator deltaLfMinBox = null;
+        private global::Firmware.Indicator deltaLfMaxBox = null;
+        private System.Windows.Forms.Label deltaInLabel = null;
+        private global::Firmware.Indicator deltaInMinBox = null;
+        private global::Firmware.Indicator deltaInMaxBox = null;
+        private System.Windows.Forms.Label deltaRtLabel = null;
+        private global::Firmware.Indicator deltaRtMinBox = null;
+        private global::Firmware.Indicator deltaRtMaxBox = null;
+        private System.Windows.Forms.ErrorProvider errorProvider = null;
+        private System.Windows.Forms.TableLayoutPanel mainLayout = null;
+        private global::Configuration.CaptionedTextBox deltaTestCheck = null;
+
+        public DeltaTestControl()//class constructor
+        {
+            this.InitializeComponent(); // required by designer
+        }
+
+        public int Frames
+        {
+            get { return (int)this.framesBox.B(); }
+            set { this.framesBox.B((long)value); }
+        }
+
+        public int DeltaLfMax
+        {
+            get { return (int)this.deltaLfMaxBox.B(); }
+            set { this.deltaLfMaxBox.B((long)value); }
+        }
+
+        public int DeltaLfMin
+        {
+            get { return (int)this.deltaLfMinBox.B(); }
+            set { this.deltaLfMinBox.B((long)value); }
+        }
+
+        public int DeltaInMax
+        {
+            get { return (int)this.deltaInMaxBox.B(); }
+            set { this.deltaInMaxBox.B((long)value); }
+        }
+
+        public int DeltaInMin
+        {
+            get { return (int)this.deltaInMinBox.B(); }
+            set { this.deltaInMinBox.B((long)value); }
+        }
+
+        public int DeltaRtMax
+        {
+            get { return (int)this.deltaRtMaxBox.B(); }
+            set { this.deltaRtMaxBox.B((long)value); }
+        }
+
+        public int DeltaRtMin
+        {
+            get { return (int)this.deltaRtMinBox.B(); }
+            set { this.deltaRtMinBox.B((long)value); }
+        }
+
+        public int Th1LeftEdge
+        {
+            get { return (int)this.th1LeftEdgeBox.B(); }
+            set { this.th1LeftEdgeBox.B((long)value); }
+        }
+
+        public int Th1Inner
+        {
+            get { return (int)this.th1InnerBox.B(); }
+            set { this.th1InnerBox.B((long)value); }
+        }
+
+        public int Th1RightEdge
+        {
+            get { return (int)this.th1RightEdgeBox.B(); }
+            set { this.th1RightEdgeBox.B((long)value); }
+        }
+
+        public int Th2LeftEdge
+        {
+            get { return (int)this.th2LeftEdgeBox.B(); }
+            set { this.th2LeftEdgeBox.B((long)value); }
+        }
+
+        public int Th2Inner
+        {
+            get { return (int)this.th2InnerBox.B(); }
+            set { this.th2InnerBox.B((long)value); }
+        }
+
+        public int Th2RightEdge
+        {
+            get { return (int)this.th2RightEdgeBox.B(); }
+            set { this.th2RightEdgeBox.B((long)value); }
+        }
+
+        public int LeftEdgeMinCount
+        {
+            get { return (int)this.leftEdgeMinCountBox.B(); }
+            set { this.leftEdgeMinCountBox.B((long)value); }
+        }
+
+        public int InnerMinCount
+        {
+            get { return (int)this.innerMinCountBox.B(); }
+            set { this.innerMinCountBox.B((long)value); }
+        }
+
+        public int RightEdgeMinCount
+        {
+            get { return (int)this.rightEdgeMinCountBox.B(); }
+            set { this.rightEdgeMinCountBox.B((long)value); }
+        }
+
+        /// <summary>
+        /// Text-changed handler for a Min or Max box. The sender must be a TextBox, or the cast
+        /// throws.
+        /// </summary>
+        private void MinMaxTextChanged(object sender, System.EventArgs e)
+        {
+            string prefix = ((TextBox)sender).Name;
+
+            // Derives the pair prefix by removing "Max" or "Min". For example, "ntbNseDeltaLfMax"
+            // becomes "ntbNseDeltaLf", which both boxes of that pair start with. Replace removes
+            // every occurrence, not only the ending.
+            if (prefix.EndsWith("Max"))
+            {
+                prefix = prefix.Replace("Max", "");
+            }
+            else
+            {
+                prefix = prefix.Replace("Min", "");
+            }
+
+            // The start values fail the check, since 1 is not below -1. A pair where neither box
+            // could be read is therefore marked.
+            long minValue = 1, maxValue = -1;
+            // Text that does not parse as a whole number stops the scan. Values read before it are
+            // kept, and the rest keep their start values.
+            try
+            {
+                // Only direct children of noiseTestLayout are searched, so both boxes of a pair
+                // must sit in that panel.
+                foreach (Control control in this.noiseTestLayout.Controls)
+                {
+                    if (control.Name.StartsWith(prefix))
+                    {
+                        if (control.Name.EndsWith("Min"))
+                        {
+                            minValue = Convert.ToInt64(control.Text);
+                        }
+                        if (control.Name.EndsWith("Max"))
+                        {
+                            maxValue = Convert.ToInt64(control.Text);
+                        }
+                    }
+                }
+            }
+            catch { }
+
+            foreach (Control control in this.noiseTestLayout.Controls)
+            {
+                // The comparison is strict, so equal Min and Max values (for example 50 and 50)
+                // are marked as an error too.
+                if (minValue < maxValue)
+                {
+                    if (control.Name.StartsWith(prefix))
+                    {
+                        // An empty message clears the error icon for that box.
+                        this.errorProvider.SetError(control, "");
+                        control.ResetBackColor();
+                    }
+                }
+                else
+                {
+                    if (control.Name.StartsWith(prefix))
+                    {
+                        this.errorProvider.SetError(control, "Please check Min and Max value !");
+                        control.BackColor = System.Drawing.Color.Pink;
+                    }
+                }
+            }
+        }
+
+        public bool DeltaTestChecked
+        {
+            get { return this.deltaTestCheck.b(); }
+            set { this.deltaTestCheck.a(value); }
+        }
+
+        public global::Configuration.CaptionedTextBox DeltaTestItem
+        {
+            get { return this.deltaTestCheck; }
+            private set { }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // components owns the ErrorProvider, so disposing it here also releases that provider.
+            if (disposing && this.components != null) this.components.Dispose(); base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.noiseTestLayout = new System.Windows.Forms.TableLayoutPanel();
+            this.framesLabel = new System.Windows.Forms.Label();
+            this.framesBox = new global::Firmware.Indicator();
+            this.th1Label = new System.Windows.Forms.Label();
+            this.th1LeftEdgeBox = new global::Firmware.Indicator();
+            this.th1InnerBox = new global::Firmware.Indicator();
+            this.th1RightEdgeBox = new global::Firmware.Indicator();
+            this.th2Label = new System.Windows.Forms.Label();
+            this.th2LeftEdgeBox = new global::Firmware.Indicator();
+            this.th2InnerBox = new global::Firmware.Indicator();
+            this.th2RightEdgeBox = new global::Firmware.Indicator();
+            this.minCountLabel = new System.Windows.Forms.Label();
+            this.leftEdgeMinCountBox = new global::Firmware.Indicator();
+            this.innerMinCountBox = new global::Firmware.Indicator();
+            this.rightEdgeMinCountBox = new global::Firmware.Indicator();
+            this.deltaLfLabel = new System.Windows.Forms.Label();
+            this.deltaLfMinBox = new global::Firmware.Indicator();
+            this.deltaLfMaxBox = new global::Firmware.Indicator();
+            this.deltaInLabel = new System.Windows.Forms.Label();
+            this.deltaInMinBox = new global::Firmware.Indicator();
+            this.deltaInMaxBox = new global::Firmware.Indicator();
+            this.deltaRtLabel = new System.Windows.Forms.Label();
+            this.deltaRtMinBox = new global::Firmware.Indicator();
+            this.deltaRtMaxBox = new global::Firmware.Indicator();
+            this.errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
+            this.mainLayout = new System.Windows.Forms.TableLayoutPanel();
+            this.deltaTestCheck = new global::Configuration.CaptionedTextBox();
+            this.noiseTestLayout.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();
+            this.mainLayout.SuspendLayout();
+            this.SuspendLayout();
+
+            this.noiseTestLayout.AutoSize = true;
+            this.noiseTestLayout.ColumnCount = 13;
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.noiseTestLayout.Controls.Add(this.framesLabel, 0, 0);
+            this.noiseTestLayout.Controls.Add(this.framesBox, 1, 0);
+            this.noiseTestLayout.Controls.Add(this.th1Label, 0, 1);
+            this.noiseTestLayout.Controls.Add(this.th1LeftEdgeBox, 1, 1);
+            this.noiseTestLayout.Controls.Add(this.th1InnerBox, 2, 1);
+            this.noiseTestLayout.Controls.Add(this.th1RightEdgeBox, 3, 1);
+            this.noiseTestLayout.Controls.Add(this.th2Label, 4, 1);
+            this.noiseTestLayout.Controls.Add(this.th2LeftEdgeBox, 5, 1);
+            this.noiseTestLayout.Controls.Add(this.th2InnerBox, 6, 1);
+            this.noiseTestLayout.Controls.Add(this.th2RightEdgeBox, 7, 1);
+            this.noiseTestLayout.Controls.Add(this.minCountLabel, 8, 1);
+            this.noiseTestLayout.Controls.Add(this.leftEdgeMinCountBox, 9, 1);
+            this.noiseTestLayout.Controls.Add(this.innerMinCountBox, 10, 1);
+            this.noiseTestLayout.Controls.Add(this.rightEdgeMinCountBox, 11, 1);
+            this.noiseTestLayout.Controls.Add(this.deltaLfLabel, 2, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaLfMinBox, 3, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaLfMaxBox, 4, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaInLabel, 5, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaInMinBox, 6, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaInMaxBox, 7, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaRtLabel, 8, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaRtMinBox, 9, 0);
+            this.noiseTestLayout.Controls.Add(this.deltaRtMaxBox, 10, 0);
+            this.noiseTestLayout.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.noiseTestLayout.Location = new System.Drawing.Point(120, 0);
+            this.noiseTestLayout.Margin = new System.Windows.Forms.Padding(0);
+            this.noiseTestLayout.Name = "tlpNoiseTst";
+            this.noiseTestLayout.RowCount = 2;
+            this.noiseTestLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.noiseTestLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.noiseTestLayout.Size = new System.Drawing.Size(568, 81);
+            this.noiseTestLayout.TabIndex = 51;
+            // 
+            // lbNseFrames
+            // 
+            this.framesLabel.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.framesLabel.AutoSize = true;
+            this.framesLabel.Location = new System.Drawing.Point(2, 14);
+            this.framesLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.framesLabel.Name = "lbNseFrames";
+            this.framesLabel.Size = new System.Drawing.Size(38, 12);
+            this.framesLabel.TabIndex = 10;
+            this.framesLabel.Text = "Frames";
+            // 
+            // ntbNseFrames
+            // 
+            this.framesBox.k_ = ((long)(4096));
+            this.framesBox.l_ = ((long)(1));
+            this.framesBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.framesBox.a(global::Firmware.Indicator.cv.a);
+            this.framesBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.framesBox.A("X4");
+            this.framesBox.a(true);
+            this.framesBox.A(global::Firmware.Indicator.cv.b);
+            this.framesBox.A(true);
+            this.framesBox.Location = new System.Drawing.Point(71, 9);
+            this.framesBox.Margin = new System.Windows.Forms.Padding(2);
+            this.framesBox.Name = "ntbNseFrames";
+            this.framesBox.Size = new System.Drawing.Size(33, 21);
+            this.framesBox.TabIndex = 12;
+            this.framesBox.TabStop = false;
+            this.framesBox.Tag = "XC";
+            this.framesBox.Text = "128";
+            this.framesBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.framesBox.B(128);
+            // 
+            // lbNseTH1
+            // 
+            this.th1Label.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th1Label.AutoSize = true;
+            this.th1Label.Location = new System.Drawing.Point(2, 54);
+            this.th1Label.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.th1Label.Name = "lbNseTH1";
+            this.th1Label.Size = new System.Drawing.Size(65, 12);
+            this.th1Label.TabIndex = 10;
+            this.th1Label.Text = "TH1(L/In/R)";
+            // 
+            // ntbNseLEdgeTh1
+            // 
+            this.th1LeftEdgeBox.k_ = ((long)(4095));
+            this.th1LeftEdgeBox.l_ = ((long)(1));
+            this.th1LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th1LeftEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th1LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.th1LeftEdgeBox.A("X4");
+            this.th1LeftEdgeBox.a(true);
+            this.th1LeftEdgeBox.A(global::Firmware.Indicator.cv.b);
+            this.th1LeftEdgeBox.A(true);
+            this.th1LeftEdgeBox.Location = new System.Drawing.Point(71, 50);
+            this.th1LeftEdgeBox.Margin = new System.Windows.Forms.Padding(2);
+            this.th1LeftEdgeBox.Name = "ntbNseLEdgeTh1";
+            this.th1LeftEdgeBox.Size = new System.Drawing.Size(33, 21);
+            this.th1LeftEdgeBox.TabIndex = 12;
+            this.th1LeftEdgeBox.TabStop = false;
+            this.th1LeftEdgeBox.Tag = "XC";
+            this.th1LeftEdgeBox.Text = "40";
+            this.th1LeftEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.th1LeftEdgeBox.B(40);
+            // 
+            // ntbNseInnerTh1
+            // 
+            this.th1InnerBox.k_ = ((long)(4095));
+            this.th1InnerBox.l_ = ((long)(1));
+            this.th1InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th1InnerBox.a(global::Firmware.Indicator.cv.a);
+            this.th1InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.th1InnerBox.A("X4");
+            this.th1InnerBox.a(true);
+            this.th1InnerBox.A(global::Firmware.Indicator.cv.b);
+            this.th1InnerBox.A(true);
+            this.th1InnerBox.Location = new System.Drawing.Point(108, 50);
+            this.th1InnerBox.Margin = new System.Windows.Forms.Padding(2);
+            this.th1InnerBox.Name = "ntbNseInnerTh1";
+            this.th1InnerBox.Size = new System.Drawing.Size(33, 21);
+            this.th1InnerBox.TabIndex = 12;
+            this.th1InnerBox.TabStop = false;
+            this.th1InnerBox.Tag = "XC";
+            this.th1InnerBox.Text = "40";
+            this.th1InnerBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.th1InnerBox.B(40);
+            // 
+            // ntbNseREdgeTh1
+            // 
+            this.th1RightEdgeBox.k_ = ((long)(4095));
+            this.th1RightEdgeBox.l_ = ((long)(1));
+            this.th1RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th1RightEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th1RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.th1RightEdgeBox.A("X4");
+            this.th1RightEdgeBox.a(true);
+            this.th1RightEdgeBox.A(global::Firmware.Indicator.cv.b);
+            this.th1RightEdgeBox.A(true);
+            this.th1RightEdgeBox.Location = new System.Drawing.Point(152, 50);
+            this.th1RightEdgeBox.Margin = new System.Windows.Forms.Padding(2);
+            this.th1RightEdgeBox.Name = "ntbNseREdgeTh1";
+            this.th1RightEdgeBox.Size = new System.Drawing.Size(33, 21);
+            this.th1RightEdgeBox.TabIndex = 12;
+            this.th1RightEdgeBox.TabStop = false;
+            this.th1RightEdgeBox.Tag = "XC";
+            this.th1RightEdgeBox.Text = "40";
+            this.th1RightEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.th1RightEdgeBox.B(40);
+            // 
+            // lbNseTH2
+            // 
+            this.th2Label.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th2Label.AutoSize = true;
+            this.th2Label.Location = new System.Drawing.Point(189, 54);
+            this.th2Label.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.th2Label.Name = "lbNseTH2";
+            this.th2Label.Size = new System.Drawing.Size(65, 12);
+            this.th2Label.TabIndex = 10;
+            this.th2Label.Text = "TH2(L/In/R)";
+            // 
+            // ntbNseLEdgeTh2
+            // 
+            this.th2LeftEdgeBox.k_ = ((long)(4095));
+            this.th2LeftEdgeBox.l_ = ((long)(1));
+            this.th2LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th2LeftEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th2LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.th2LeftEdgeBox.A("X4");
+            this.th2LeftEdgeBox.a(true);
+            this.th2LeftEdgeBox.A(global::Firmware.Indicator.cv.b);
+            this.th2LeftEdgeBox.A(true);
+            this.th2LeftEdgeBox.Location = new System.Drawing.Point(258, 50);
+            this.th2LeftEdgeBox.Margin = new System.Windows.Forms.Padding(2);
+            this.th2LeftEdgeBox.Name = "ntbNseLEdgeTh2";
+            this.th2LeftEdgeBox.Size = new System.Drawing.Size(33, 21);
+            this.th2LeftEdgeBox.TabIndex = 12;
+            this.th2LeftEdgeBox.TabStop = false;
+            this.th2LeftEdgeBox.Tag = "XC";
+            this.th2LeftEdgeBox.Text = "40";
+            this.th2LeftEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.th2LeftEdgeBox.B(40);
+            // 
+            // ntbNseInnerTh2
+            // 
+            this.th2InnerBox.k_ = ((long)(4095));
+            this.th2InnerBox.l_ = ((long)(1));
+            this.th2InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th2InnerBox.a(global::Firmware.Indicator.cv.a);
+            this.th2InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.th2InnerBox.A("X4");
+            this.th2InnerBox.a(true);
+            this.th2InnerBox.A(global::Firmware.Indicator.cv.b);
+            this.th2InnerBox.A(true);
+            this.th2InnerBox.Location = new System.Drawing.Point(301, 50);
+            this.th2InnerBox.Margin = new System.Windows.Forms.Padding(2);
+            this.th2InnerBox.Name = "ntbNseInnerTh2";
+            this.th2InnerBox.Size = new System.Drawing.Size(33, 21);
+            this.th2InnerBox.TabIndex = 12;
+            this.th2InnerBox.TabStop = false;
+            this.th2InnerBox.Tag = "XC";
+            this.th2InnerBox.Text = "40";
+            this.th2InnerBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.th2InnerBox.B(40);
+            // 
+            // ntbNseREdgeTh2
+            // 
+            this.th2RightEdgeBox.k_ = ((long)(4095));
+            this.th2RightEdgeBox.l_ = ((long)(1));
+            this.th2RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.th2RightEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th2RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.th2RightEdgeBox.A("X4");
+            this.th2RightEdgeBox.a(true);
+            this.th2RightEdgeBox.A(global::Firmware.Indicator.cv.b);
+            this.th2RightEdgeBox.A(true);
+            this.th2RightEdgeBox.Location = new System.Drawing.Point(338, 50);
+            this.th2RightEdgeBox.Margin = new System.Windows.Forms.Padding(2);
+            this.th2RightEdgeBox.Name = "ntbNseREdgeTh2";
+            this.th2RightEdgeBox.Size = new System.Drawing.Size(33, 21);
+            this.th2RightEdgeBox.TabIndex = 12;
+            this.th2RightEdgeBox.TabStop = false;
+            this.th2RightEdgeBox.Tag = "XC";
+            this.th2RightEdgeBox.Text = "40";
+            this.th2RightEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.th2RightEdgeBox.B(40);
+            // 
+            // lbNseMinCnt
+            // 
+            this.minCountLabel.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.minCountLabel.AutoSize = true;
+            this.minCountLabel.Location = new System.Drawing.Point(375, 54);
+            this.minCountLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.minCountLabel.Name = "lbNseMinCnt";
+            this.minCountLabel.Size = new System.Drawing.Size(80, 12);
+            this.minCountLabel.TabIndex = 10;
+            this.minCountLabel.Text = "MinCnt(L/In/R)";
+            // 
+            // ntbNseLEdgeMinCount
+            // 
+            this.leftEdgeMinCountBox.k_ = ((long)(4095));
+            this.leftEdgeMinCountBox.l_ = ((long)(1));
+            this.leftEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.leftEdgeMinCountBox.a(global::Firmware.Indicator.cv.a);
+            this.leftEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.leftEdgeMinCountBox.A("X4");
+            this.leftEdgeMinCountBox.a(true);
+            this.leftEdgeMinCountBox.A(global::Firmware.Indicator.cv.b);
+            this.leftEdgeMinCountBox.A(true);
+            this.leftEdgeMinCountBox.Location = new System.Drawing.Point(459, 50);
+            this.leftEdgeMinCountBox.Margin = new System.Windows.Forms.Padding(2);
+            this.leftEdgeMinCountBox.Name = "ntbNseLEdgeMinCount";
+            this.leftEdgeMinCountBox.Size = new System.Drawing.Size(33, 21);
+            this.leftEdgeMinCountBox.TabIndex = 12;
+            this.leftEdgeMinCountBox.TabStop = false;
+            this.leftEdgeMinCountBox.Tag = "XC";
+            this.leftEdgeMinCountBox.Text = "40";
+            this.leftEdgeMinCountBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.leftEdgeMinCountBox.B(40);
+            // 
+            // ntbNseInnerMinCount
+            // 
+            this.innerMinCountBox.k_ = ((long)(4095));
+            this.innerMinCountBox.l_ = ((long)(1));
+            this.innerMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.innerMinCountBox.a(global::Firmware.Indicator.cv.a);
+            this.innerMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.innerMinCountBox.A("X4");
+            this.innerMinCountBox.a(true);
+            this.innerMinCountBox.A(global::Firmware.Indicator.cv.b);
+            this.innerMinCountBox.A(true);
+            this.innerMinCountBox.Location = new System.Drawing.Point(496, 50);
+            this.innerMinCountBox.Margin = new System.Windows.Forms.Padding(2);
+            this.innerMinCountBox.Name = "ntbNseInnerMinCount";
+            this.innerMinCountBox.Size = new System.Drawing.Size(33, 21);
+            this.innerMinCountBox.TabIndex = 12;
+            this.innerMinCountBox.TabStop = false;
+            this.innerMinCountBox.Tag = "XC";
+            this.innerMinCountBox.Text = "40";
+            this.innerMinCountBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.innerMinCountBox.B(40);
+            // 
+            // ntbNseREdgeMinCount
+            // 
+            this.rightEdgeMinCountBox.k_ = ((long)(4095));
+            this.rightEdgeMinCountBox.l_ = ((long)(1));
+            this.rightEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.rightEdgeMinCountBox.a(global::Firmware.Indicator.cv.a);
+            this.rightEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.rightEdgeMinCountBox.A("X4");
+            this.rightEdgeMinCountBox.a(true);
+            this.rightEdgeMinCountBox.A(global::Firmware.Indicator.cv.b);
+            this.rightEdgeMinCountBox.A(true);
+            this.rightEdgeMinCountBox.Location = new System.Drawing.Point(533, 50);
+            this.rightEdgeMinCountBox.Margin = new System.Windows.Forms.Padding(2);
+            this.rightEdgeMinCountBox.Name = "ntbNseREdgeMinCount";
+            this.rightEdgeMinCountBox.Size = new System.Drawing.Size(33, 21);
+            this.rightEdgeMinCountBox.TabIndex = 12;
+            this.rightEdgeMinCountBox.TabStop = false;
+            this.rightEdgeMinCountBox.Tag = "XC";
+            this.rightEdgeMinCountBox.Text = "40";
+            this.rightEdgeMinCountBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.rightEdgeMinCountBox.B(40);
+            // 
+            // lbNseDeltaLf
+            // 
+            this.deltaLfLabel.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaLfLabel.AutoSize = true;
+            this.deltaLfLabel.Location = new System.Drawing.Point(108, 14);
+            this.deltaLfLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.deltaLfLabel.Name = "lbNseDeltaLf";
+            this.deltaLfLabel.Size = new System.Drawing.Size(40, 12);
+            this.deltaLfLabel.TabIndex = 10;
+            this.deltaLfLabel.Text = "DeltaLf";
+            // 
+            // ntbNseDeltaLfMin
+            // 
+            this.deltaLfMinBox.k_ = ((long)(2047));
+            this.deltaLfMinBox.l_ = ((long)(-2047));
+            this.deltaLfMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaLfMinBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaLfMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.deltaLfMinBox.A("X4");
+            this.deltaLfMinBox.a(true);
+            this.deltaLfMinBox.A(global::Firmware.Indicator.cv.b);
+            this.deltaLfMinBox.A(true);
+            this.deltaLfMinBox.Location = new System.Drawing.Point(152, 9);
+            this.deltaLfMinBox.Margin = new System.Windows.Forms.Padding(2);
+            this.deltaLfMinBox.Name = "ntbNseDeltaLfMin";
+            this.deltaLfMinBox.Size = new System.Drawing.Size(33, 21);
+            this.deltaLfMinBox.TabIndex = 12;
+            this.deltaLfMinBox.TabStop = false;
+            this.deltaLfMinBox.Tag = "XC";
+            this.deltaLfMinBox.Text = "-60";
+            this.deltaLfMinBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.deltaLfMinBox.B(-60);
+            // 
+            // ntbNseDeltaLfMax
+            // 
+            this.deltaLfMaxBox.k_ = ((long)(4095));
+            this.deltaLfMaxBox.l_ = ((long)(1));
+            this.deltaLfMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaLfMaxBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaLfMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.deltaLfMaxBox.A("X4");
+            this.deltaLfMaxBox.a(true);
+            this.deltaLfMaxBox.A(global::Firmware.Indicator.cv.b);
+            this.deltaLfMaxBox.A(true);
+            this.deltaLfMaxBox.Location = new System.Drawing.Point(189, 9);
+            this.deltaLfMaxBox.Margin = new System.Windows.Forms.Padding(2);
+            this.deltaLfMaxBox.Name = "ntbNseDeltaLfMax";
+            this.deltaLfMaxBox.Size = new System.Drawing.Size(33, 21);
+            this.deltaLfMaxBox.TabIndex = 12;
+            this.deltaLfMaxBox.TabStop = false;
+            this.deltaLfMaxBox.Tag = "XC";
+            this.deltaLfMaxBox.Text = "60";
+            this.deltaLfMaxBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.deltaLfMaxBox.B(60);
+            // 
+            // lbNseDeltaIn
+            // 
+            this.deltaInLabel.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaInLabel.AutoSize = true;
+            this.deltaInLabel.Location = new System.Drawing.Point(258, 14);
+            this.deltaInLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.deltaInLabel.Name = "lbNseDeltaIn";
+            this.deltaInLabel.Size = new System.Drawing.Size(39, 12);
+            this.deltaInLabel.TabIndex = 10;
+            this.deltaInLabel.Text = "DeltaIn";
+            // 
+            // ntbNseDeltaInMin
+            // 
+            this.deltaInMinBox.k_ = ((long)(2047));
+            this.deltaInMinBox.l_ = ((long)(-2047));
+            this.deltaInMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaInMinBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaInMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.deltaInMinBox.A("X4");
+            this.deltaInMinBox.a(true);
+            this.deltaInMinBox.A(global::Firmware.Indicator.cv.b);
+            this.deltaInMinBox.A(true);
+            this.deltaInMinBox.Location = new System.Drawing.Point(301, 9);
+            this.deltaInMinBox.Margin = new System.Windows.Forms.Padding(2);
+            this.deltaInMinBox.Name = "ntbNseDeltaInMin";
+            this.deltaInMinBox.Size = new System.Drawing.Size(33, 21);
+            this.deltaInMinBox.TabIndex = 12;
+            this.deltaInMinBox.TabStop = false;
+            this.deltaInMinBox.Tag = "XC";
+            this.deltaInMinBox.Text = "-50";
+            this.deltaInMinBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.deltaInMinBox.B(-50);
+            // 
+            // ntbNseDeltaInMax
+            // 
+            this.deltaInMaxBox.k_ = ((long)(4095));
+            this.deltaInMaxBox.l_ = ((long)(1));
+            this.deltaInMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaInMaxBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaInMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.deltaInMaxBox.A("X4");
+            this.deltaInMaxBox.a(true);
+            this.deltaInMaxBox.A(global::Firmware.Indicator.cv.b);
+            this.deltaInMaxBox.A(true);
+            this.deltaInMaxBox.Location = new System.Drawing.Point(338, 9);
+            this.deltaInMaxBox.Margin = new System.Windows.Forms.Padding(2);
+            this.deltaInMaxBox.Name = "ntbNseDeltaInMax";
+            this.deltaInMaxBox.Size = new System.Drawing.Size(33, 21);
+            this.deltaInMaxBox.TabIndex = 12;
+            this.deltaInMaxBox.TabStop = false;
+            this.deltaInMaxBox.Tag = "XC";
+            this.deltaInMaxBox.Text = "50";
+            this.deltaInMaxBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.deltaInMaxBox.B(50);
+            // 
+            // lbNseDeltaRt
+            // 
+            this.deltaRtLabel.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaRtLabel.AutoSize = true;
+            this.deltaRtLabel.Location = new System.Drawing.Point(375, 14);
+            this.deltaRtLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.deltaRtLabel.Name = "lbNseDeltaRt";
+            this.deltaRtLabel.Size = new System.Drawing.Size(40, 12);
+            this.deltaRtLabel.TabIndex = 10;
+            this.deltaRtLabel.Text = "DeltaRt";
+            // 
+            // ntbNseDeltaRtMin
+            // 
+            this.deltaRtMinBox.k_ = ((long)(2047));
+            this.deltaRtMinBox.l_ = ((long)(-2047));
+            this.deltaRtMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaRtMinBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaRtMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.deltaRtMinBox.A("X4");
+            this.deltaRtMinBox.a(true);
+            this.deltaRtMinBox.A(global::Firmware.Indicator.cv.b);
+            this.deltaRtMinBox.A(true);
+            this.deltaRtMinBox.Location = new System.Drawing.Point(459, 9);
+            this.deltaRtMinBox.Margin = new System.Windows.Forms.Padding(2);
+            this.deltaRtMinBox.Name = "ntbNseDeltaRtMin";
+            this.deltaRtMinBox.Size = new System.Drawing.Size(33, 21);
+            this.deltaRtMinBox.TabIndex = 12;
+            this.deltaRtMinBox.TabStop = false;
+            this.deltaRtMinBox.Tag = "XC";
+            this.deltaRtMinBox.Text = "-60";
+            this.deltaRtMinBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.deltaRtMinBox.B(-60);
+            // 
+            // ntbNseDeltaRtMax
+            // 
+            this.deltaRtMaxBox.k_ = ((long)(4095));
+            this.deltaRtMaxBox.l_ = ((long)(1));
+            this.deltaRtMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.deltaRtMaxBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaRtMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.deltaRtMaxBox.A("X4");
+            this.deltaRtMaxBox.a(true);
+            this.deltaRtMaxBox.A(global::Firmware.Indicator.cv.b);
+            this.deltaRtMaxBox.A(true);
+            this.deltaRtMaxBox.Location = new System.Drawing.Point(496, 9);
+            this.deltaRtMaxBox.Margin = new System.Windows.Forms.Padding(2);
+            this.deltaRtMaxBox.Name = "ntbNseDeltaRtMax";
+            this.deltaRtMaxBox.Size = new System.Drawing.Size(33, 21);
+            this.deltaRtMaxBox.TabIndex = 12;
+            this.deltaRtMaxBox.TabStop = false;
+            this.deltaRtMaxBox.Tag = "XC";
+            this.deltaRtMaxBox.Text = "60";
+            this.deltaRtMaxBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.deltaRtMaxBox.B(60);
+            // 
+            // errorProvider
+            // 
+            this.errorProvider.ContainerControl = this;
+            // 
+            // tableLayoutPanel1
+            // 
+            this.mainLayout.AutoSize = true;
+            this.mainLayout.ColumnCount = 2;
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.mainLayout.Controls.Add(this.deltaTestCheck, 0, 0);
+            this.mainLayout.Controls.Add(this.noiseTestLayout, 1, 0);
+            this.mainLayout.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.mainLayout.Location = new System.Drawing.Point(0, 0);
+            this.mainLayout.Margin = new System.Windows.Forms.Padding(0);
+            this.mainLayout.Name = "tableLayoutPanel1";
+            this.mainLayout.RowCount = 1;
+            this.mainLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.mainLayout.Size = new System.Drawing.Size(688, 81);
+            this.mainLayout.TabIndex = 52;
+            // 
+            // uctisImgNoiseChk
+            // 
+            this.deltaTestCheck.BackColor = System.Drawing.SystemColors.Control;
+            this.deltaTestCheck.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.deltaTestCheck.a(false);
+            this.deltaTestCheck.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.deltaTestCheck.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.deltaTestCheck.A("Delta Test");
+            this.deltaTestCheck.Location = new System.Drawing.Point(0, 0);
+            this.deltaTestCheck.Margin = new System.Windows.Forms.Padding(0);
+            this.deltaTestCheck.Name = "uctisImgNoiseChk";
+            this.deltaTestCheck.A(false);
+            this.deltaTestCheck.Size = new System.Drawing.Size(120, 81);
+            this.deltaTestCheck.A(global::Configuration.LogMode.A);
+            this.deltaTestCheck.TabIndex = 0;
+            // 
+            // UserControlDeltaTest
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.mainLayout);
+            this.Name = "UserControlDeltaTest";
+            this.Size = new System.Drawing.Size(688, 81);
+            this.noiseTestLayout.ResumeLayout(false);
+            this.noiseTestLayout.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).EndInit();
+            this.mainLayout.ResumeLayout(false);
+            this.mainLayout.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}

@@ -1,0 +1,77 @@
+/*
+ * Builds text reports for a device's frame and can write them to a file. SaveReport joins
+ * BuildImageReport's section with a raw-image section from FrameFormatter. It then either writes
+ * the text to filePath and returns an empty string, or returns the text when no path is given.
+ */
+using System.IO;
+
+using App.ParameterLinks;
+using C;
+using Firmware;
+using ConfigFiles;
+using App.Merging;
+
+namespace DeltaTest.Controls
+{
+    //==================================================================================================
+    class ReportWriter
+    {
+        /// <summary>
+        /// Its bounds set the expected frame size in BuildImageReport, and it is passed to every
+        /// FrameFormatter call.
+        /// </summary>
+        private Acquisition device;
+
+        //================================================================================
+        public ReportWriter(Acquisition l)
+        {
+            this.device = l;
+        }
+        //================================================================================
+        public string BuildImageReport(string arg1, FrameImage arg2, int arg3, int arg4 = 1, bool arg5 = false)
+        {
+            string text = "";
+            // With arg5 set, the frame must measure p() - P() + 1 by o() - O() + 1; for example,
+            // P() = 0 and p() = 15 require A() to be 16. On a mismatch, a warning replaces the
+            // formatted section.
+            if (arg5)
+            {
+                if (arg2.A() != this.device.p() - this.device.P() + 1 || arg2.a() != this.device.o() - this.device.O() + 1)
+                {
+                    text += "Setting of device's dimension isn't matched with input image !\r\n\r\n";
+                }
+                else
+                {
+                    text += FrameFormatter.A(this.device, arg1, arg3, arg4, true);
+                }
+            }
+            else
+            {
+                text += FrameFormatter.A(this.device, arg1, arg3, arg4, true);
+            }
+            return text;
+        }
+        //================================================================================
+        public string SaveReport(string arg1, string filePath, FrameImage arg2, int arg3, bool arg4 = false)
+        {
+            string text = "";
+
+            // The size check is off here, so saving goes ahead whatever the frame size.
+            text += this.BuildImageReport(arg1, arg2, arg3, 1, false);
+            text += FrameFormatter.A(this.device, arg2, "@@ Raw Image 1");
+
+            if (!string.IsNullOrEmpty(filePath))
+            {
+                // StreamWriter creates or overwrites the file. After a write, the caller gets an
+                // empty string instead of the text.
+                using (StreamWriter streamWriter = new StreamWriter(filePath))
+                {
+                    streamWriter.Write(text);
+                    streamWriter.Close();
+                }
+                return "";
+            }
+            return text;
+        }
+    }
+}

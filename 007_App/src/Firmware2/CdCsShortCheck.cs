@@ -1,0 +1,166 @@
+/*
+ * Runs one short command that covers both line sets. It sends the CD and CS thresholds, reads a
+ * single reply, splits it into CD values followed by CS values, and judges each tested channel
+ * against its own threshold, with a lower bound only. The read's flag is stored as the overall
+ * verdict, and the channel verdicts are kept for the report. A refused command makes Execute
+ * return null. CdCsShortResult prints the CD and CS status rows and the readings of both ranges.
+ */
+using System;
+using System.Text;
+using App.Merging;
+using ImageChecks.Short;
+using App.Sweep;
+using System.Windows.Forms;
+using App.ParameterLinks;
+using ConfigFiles;
+using Inspection.Tests;
+using C;
+
+namespace Firmware2
+{
+    class CdCsShortCheck : IMapView
+    {
+        /// <summary>
+        /// Supplies both thresholds, GetOptions() for CD and B() for CS; these are also the
+        /// arguments of the command.
+        /// </summary>
+        CdCsShortTestConfig nFreq_CD_CS;
+        RecordLayout _d;
+        public CdCsShortCheck(CdCsShortTestConfig nFreq_CD_CS)
+            : base("CD CS short test")
+        {
+            this.nFreq_CD_CS = nFreq_CD_CS;
+        }
+        public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
+        {
+            Acquisition _c = test as Acquisition;
+
+            _d = _c.A();
+
+            int startCS = _d.SecondIndex;
+            int endCS = _d.SecondCount;
+            int startCD = _d.Marker;
+            int endCD = _d.Offset;
+            int maxCD = _d.FirstIndex;
+            int maxCS = _d.FirstCount;
+            int maxALL = maxCD + maxCS;
+
+            ushort[] dataCD = new ushort[maxCD];
+            ushort[] dataCS = new ushort[maxCS];
+            ushort[] data2 = new ushort[maxALL];
+            Sensor[] bTestCD = new Sensor[maxCD];
+            Sensor[] bTestCS = new Sensor[maxCS];
+
+            // Everything starts as untested, so channels outside Marker to Offset and SecondIndex
+            // to SecondCount show as Not Test Channel.
+            for (int i = 0; i < maxCD; i++)
+                bTestCD[i].A = false;
+            for (int i = 0; i < maxCS; i++)
+                bTestCS[i].A = false;
+
+            if (_c.aN().A(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.B()))
+            {
+                bool pass;
+                // With maxCD = 4 and maxCS = 3, 4 + 14 = 18 bytes are read; the CD values come
+                // from bytes 4 to 11 and the CS values from bytes 12 to 17.
+                Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
+                Buffer.BlockCopy(data2, 0, dataCD, 0, dataCD.Length * sizeof(UInt16));
+                // The CS part starts right after the CD part, at byte offset maxCD * 2 in data2.
+                Buffer.BlockCopy(data2, dataCD.Length * sizeof(UInt16), dataCS, 0, dataCS.Length * sizeof(UInt16));
+
+                for (int i = startCD; i <= endCD; i++)
+                {
+                    bTestCD[i].A = true;
+                    // A CD channel passes when dataCD[i] >= GetOptions(); with a threshold of 300,
+                    // a reading of 300 passes and 299 fails.
+                    bTestCD[i].a = dataCD[i] >= nFreq_CD_CS.GetOptions();
+                }
+                for (int i = startCS; i <= endCS; i++)
+                {
+                    bTestCS[i].A = true;
+                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.B();
+                }
+
+                // pass is the read's flag, not a roll-up of the channel verdicts.
+                return new CdCsShortResult(_c, _d, this, pass, bTestCD, bTestCS, dataCD, dataCS);
+            }
+
+            return null;
+        }
+        public class CdCsShortResult : IMapView.TestOutcome
+        {
+            public CdCsShortTestConfig limits;
+            public RecordLayout range;
+            public ushort[] cdResistances;
+            public ushort[] csResistances;
+            public Sensor[] cdChannels;
+            public Sensor[] csChannels;
+
+            public CdCsShortResult(Acquisition _c, RecordLayout _p, CdCsShortCheck ff, bool _b, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS)
+                : base(ff.A(), _c, _b, TestKinds.A, false, "")
+            {
+                range = _p;
+                limits = ff.nFreq_CD_CS;
+                cdChannels = bTestCD;
+                csChannels = bTestCS;
+                cdResistances = dataCD;
+                this.csResistances = dataCS;
+            }
+
+            public override string ToReport(int _v)
+            {
+                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
+                _c.AppendLine(this.c() ? "Pass" : "Fail");
+                _c.AppendLine("## Status");
+                _c.AppendLine("## Cd Short");
+                // The CD status row follows Marker to Offset from the stored layout.
+                for (int i = range.Marker; i <= range.Offset; i++)
+                {
+                    if (cdChannels[i].A == true && cdChannels[i].a == true)
+                        _c.Append("Pass, ");
+                    else if (cdChannels[i].A == true && cdChannels[i].a == false)
+                        _c.Append("Fail, ");
+                    else
+                        _c.Append("Not Test Channel, ");
+                }
+                _c.AppendLine("");
+                _c.AppendLine("## Cs Short");
+                // The CS status row uses the range from D() rather than the stored layout.
+                for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
+                {
+                    if (csChannels[i].A == true && csChannels[i].a == true)
+                        _c.Append("Pass, ");
+                    else if (csChannels[i].A == true && csChannels[i].a == false)
+                        _c.Append("Fail, ");
+                    else
+                        _c.Append("Not Test Channel, ");
+                }
+                _c.AppendLine("");
+
+                _c.AppendLine("## Cd Resistance");
+                // Readings are copied out per range so that only the tested channels are printed,
+                // separated by commas.
+                ushort[] dataCD = new ushort[range.Offset + 1 - range.Marker];
+                Array.Copy(cdResistances, range.Marker, dataCD, 0, dataCD.Length);
+                _c.AppendLine(string.Join(",", dataCD));
+                _c.AppendLine("## Cs Resistance");
+                ushort[] dataCS = new ushort[range.SecondCount + 1 - range.SecondIndex];
+                Array.Copy(csResistances, range.SecondIndex, dataCS, 0, dataCS.Length);
+                _c.AppendLine(string.Join(",", dataCS));
+
+                _c.AppendLine("");
+
+
+                return _c.ToString();
+            }
+
+            public override string GetFailureDetails()
+            {
+                // The failure text is the full report.
+                return ToReport(2);
+            }
+        }
+    }
+}

@@ -1,0 +1,258 @@
+/*
+ * Runs the open-circuit check on the CD lines. It sends a command built from the CdOpenLimits
+ * values and reads back one 16-bit value per CD channel. Each channel from O() to o() passes when
+ * its value lies inside the band chosen by its position: the near-edge channels at each end have
+ * their own limit pairs, and _c.R() decides which end gets which pair. When the limits enable it,
+ * a frame image is also captured. CdOpenResult keeps the verdicts, readings, limits and image, and
+ * turns them back into report and failure text.
+ */
+using System;
+using System.Linq;
+using System.Text;
+using App.Merging;
+using ImageChecks.Short;
+using App.Sweep;
+using System.Windows.Forms;
+using App.ParameterLinks;
+using ConfigFiles;
+using Inspection.Tests;
+using C;
+
+namespace Firmware2
+{
+    /// <summary>
+    /// CD Open Test
+    /// </summary>
+    class CdOpenCheck : IMapView
+    {
+        /// <summary>
+        /// Source of the band limits, the edge width e() and the image flag fhh() used by Execute;
+        /// CdOpenResult also reads it when reporting.
+        /// </summary>
+        CdOpenLimits nCD_Open = null;
+        public CdOpenCheck(CdOpenLimits Frame2_CD_Open)
+            : base("CD open test")
+        {
+            nCD_Open = Frame2_CD_Open;
+        }
+        public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
+        {
+            Acquisition _c = test as Acquisition;
+
+            int nStartCD = _c.O();
+            int nEndCD = _c.o();
+            int nCDMax = _c.g();
+
+            // Sized to the full channel count so array indices equal channel numbers; only
+            // channels from start to end are marked as tested.
+            Sensor[] bTest = new Sensor[nCDMax];
+            for (int i = nStartCD; i <= nEndCD; i++)
+                bTest[i].A = true;
+
+            ushort[] nData = new ushort[nCDMax];
+            // Holds end - start + 1 values for the result; for example, start 2 and end 9 give 8
+            // entries.
+            ushort[] data = new ushort[nEndCD - nStartCD + 1];
+            // If the command is refused or no data comes back, control falls through to the final
+            // return, which reports a fail with no image.
+            if (_c.aN().a(nCD_Open.a(), nCD_Open.B(), nCD_Open.b()))
+            {
+                bool pass;
+                // The reply is a 4-byte header followed by one UInt16 per channel, so 4 + 2 *
+                // nCDMax bytes are requested.
+                byte[] bData = _c.aN().A(out pass, 4 + nCDMax * sizeof(UInt16));
+                if (bData != null)
+                {
+                    // The flag filled in by the read is overwritten here, so from now on pass
+                    // reflects only the per-channel limit checks.
+                    pass = true;
+                    for (int i = 0; i < nCDMax; i++)
+                    {
+                        // Little-endian decode: channel i takes its low byte at 4 + 2i and its
+                        // high byte at 5 + 2i, so the bytes 0x34, 0x12 give 0x1234.
+                        nData[i] = System.Convert.ToUInt16((bData[4 + (i * sizeof(UInt16))]) | (bData[4 + ((i * sizeof(UInt16)) + 1)] << 8));
+                    }
+
+                    // Copies the first (end - start + 1) decoded values, counted from index 0 of
+                    // nData.
+                    Array.Copy(nData, data, (nEndCD - nStartCD + 1));
+
+                    // Chooses which edge band applies at which end. With e() = 2, start 0 and end
+                    // 9, channels 0 and 1 use the D/d pair, channels 8 and 9 (i > 7) use C/c, and
+                    // channels 2 to 7 use the middle B/b pair. A channel passes when lower <=
+                    // value <= upper.
+                    if (_c.R())
+                    {
+                        for (int i = nStartCD; i <= nEndCD; i++)
+                        {
+                            if (i < (nStartCD + nCD_Open.e()))
+                            {
+                                bTest[i].a = (nData[i] >= nCD_Open.D()) && !(nData[i] > nCD_Open.d());
+                            }
+                            else if (i > nEndCD - nCD_Open.e())
+                            {
+                                bTest[i].a = (nData[i] >= nCD_Open.C()) && !(nData[i] > nCD_Open.c());
+                            }
+                            else
+                            {
+                                bTest[i].a = (nData[i] >= nCD_Open.B()) && !(nData[i] > nCD_Open.b());
+                            }
+
+                            // One out-of-band channel fails the whole check, but the loop keeps
+                            // going so that every channel gets a verdict.
+                            if (bTest[i].a == false)
+                                pass = false;
+                        }
+                    }
+                    else
+                    {
+                        // Same bands with the ends swapped: the low-index edge uses C/c and the
+                        // high-index edge uses D/d.
+                        for (int i = nStartCD; i <= nEndCD; i++)
+                        {
+                            if (i < (nStartCD + nCD_Open.e()))
+                            {
+                                bTest[i].a = (nData[i] >= nCD_Open.C()) && !(nData[i] > nCD_Open.c());
+                            }
+                            else if (i > nEndCD - nCD_Open.e())
+                            {
+                                bTest[i].a = (nData[i] >= nCD_Open.D()) && !(nData[i] > nCD_Open.d());
+                            }
+                            else
+                            {
+                                bTest[i].a = (nData[i] >= nCD_Open.B()) && !(nData[i] > nCD_Open.b());
+                            }
+
+                            if (bTest[i].a == false)
+                                pass = false;
+                        }
+                    }
+
+                    FrameImage image = null;
+                    // The image is taken only when the limits enable it, and it is passed on even
+                    // if null; a missing capture object leaves the image null without failing the
+                    // check.
+                    if (nCD_Open.fhh())
+                    {
+                        FrameCapture b = _c.BA();
+                        if (b != null)
+                            image = b.A(_c.P(), _c.p(), _c.O(), _c.o());
+
+                        if (image != null)
+                            image.A(_c.Q(), _c.q(), _c.R());
+                    }
+
+                    return new CdOpenResult(_c, this, pass, bTest, data, image);
+                }
+
+            }
+            return new CdOpenResult(_c, this, false, bTest, data, null);
+
+        }
+
+        /// <summary>
+        /// Holds the channel verdicts, readings, limits and optional image; through IImageResult it
+        /// exposes the image and the channel returned by limits.a().
+        /// </summary>
+        public class CdOpenResult : IMapView.TestOutcome, IImageResult
+        {
+            public CdOpenLimits limits;
+            public Sensor[] channels;
+            public ushort[] resistances;
+            private FrameImage image;
+
+            public bool IsImageEnabled()
+            {
+                return limits.fhh();
+            }
+            public int Channel()
+            {
+                return limits.a();
+            }
+            public FrameImage Image()
+            {
+                return image;
+            }
+            protected void SetImage(FrameImage lf)
+            {
+                image=lf;
+            }
+
+
+            public CdOpenResult(Acquisition _c, CdOpenCheck ff, bool _b, Sensor[] _p, ushort[] data, FrameImage image)
+                : base(ff.A(), _c, _b, TestKinds.a, false, "")
+            {
+                // Built from the check's limits so the report can show the thresholds that were
+                // used.
+                limits = new CdOpenLimits(ff.nCD_Open);
+                channels = _p;
+                resistances = data;
+                SetImage(image);
+            }
+            /// <summary>
+            /// _v sets the detail level: 0 gives the title and verdict, 1 adds the readings across
+            /// the device's CD range, and 2 also adds the image text when an image exists.
+            /// </summary>
+            public override string ToReport(int _v)
+            {
+                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
+                _c.AppendLine(base.c() ? "Pass" : "Fail");
+
+
+                if (_v >= 1)
+                {
+                    _c.AppendLine("## average");
+
+                    // Indexes resistances by channel number across the CD range returned by D().
+                    for (int i = ((ReportEntry.TestResult)this).D().O(); i <= ((ReportEntry.TestResult)this).D().o(); i++)
+                    {
+                        _c.Append(resistances[i].ToString() + ", ");
+                    }
+                    _c.AppendLine("");
+
+                }
+
+                if (_v >= 2 && Image() != null)
+                {
+                    _c.AppendLine("## image");
+                    _c.Append(Image().i());
+                }
+
+                _c.AppendLine("");
+
+                return _c.ToString();
+            }
+            public override string GetFailureDetails()
+            {
+                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+
+                // Lists only the failed channels and compares them with the middle-band limits B
+                // and b; a failed channel adds one line for each bound it breaks.
+                int g = ((ReportEntry.TestResult)this).D().O();
+                int o = ((ReportEntry.TestResult)this).D().o();
+                for (int i = g; i <= o; i++)
+                {
+                    if (channels[i].a == false)
+                    {
+                        if (resistances[i] > limits.b())
+                        {
+                            // With b() = 500 and a reading of 620 on channel 3, this writes CD[3]
+                            // = 620 (>500).
+                            _c.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i], limits.b());
+                            _c.AppendLine();
+                        }
+                        if (resistances[i] < limits.B())
+                        {
+                            _c.AppendFormat("CD[{0}] = {1} (<{2})", i, resistances[i], limits.B());
+                            _c.AppendLine();
+                        }
+                    }
+
+                }
+                
+                return _c.ToString();
+            }
+        }
+    }
+}

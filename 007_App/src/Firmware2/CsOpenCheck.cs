@@ -1,0 +1,250 @@
+/*
+ * Runs the open-circuit check on the CS lines. It sends the command with the CsOpenLimits values,
+ * reads one 16-bit value per CS channel, and judges every channel from P() to p() against a lower
+ * and an upper bound picked by the channel's position. The orientation of the two edge bands
+ * follows _c.q(). An optional frame image is captured when the limits enable it. CsOpenResult
+ * stores the verdicts, readings, limits and image for the report and the failure text.
+ */
+using System;
+using System.Linq;
+using System.Text;
+using App.Merging;
+using ImageChecks.Short;
+using App.Sweep;
+using System.Windows.Forms;
+using App.ParameterLinks;
+using ConfigFiles;
+using Inspection.Tests;
+using C;
+
+namespace Firmware2
+{
+    /// <summary>
+    /// CS Open test
+    /// </summary>
+    class CsOpenCheck : IMapView
+    {
+        /// <summary>
+        /// Read by Execute for the command arguments, bands and image flag, and kept by
+        /// CsOpenResult for reporting.
+        /// </summary>
+        CsOpenLimits nCS_Open = null;
+        public CsOpenCheck(CsOpenLimits Frame2_CS_Open)
+            : base("CS open test")
+        {
+            nCS_Open = Frame2_CS_Open;
+        }
+        public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
+        {
+            Acquisition _c = test as Acquisition;
+            int nStartCS = _c.P();
+            int nEndCS = _c.p();
+            int nCSMax = _c.H();
+
+            // Indexed by absolute channel number, so it spans all H() channels even though only
+            // P() to p() are tested.
+            Sensor[] bTest = new Sensor[nCSMax];
+            for (int i = nStartCS; i <= nEndCS; i++)
+                bTest[i].A = true;
+
+            UInt16[] nData = new UInt16[nCSMax];
+            // Sized for the tested range only; P() = 0 and p() = 15 give 16 entries.
+            UInt16[] data = new UInt16[nEndCS - nStartCS + 1];
+
+            // A false reply skips the read and goes to the failing return at the end, with no
+            // image.
+            if (_c.aN().A(nCS_Open.a(), nCS_Open.B(), nCS_Open.b()))
+            {
+                bool pass;
+                // Requests 4 header bytes plus two bytes per CS channel; for 20 channels that is
+                // 44 bytes.
+                byte[] bData = _c.aN().A(out pass, 4 + nCSMax * sizeof(UInt16));
+                if (bData != null)
+                {
+                    // Resets the flag set by the read, so only the limit checks below can fail the
+                    // result.
+                    pass = true;
+                    for (int i = 0; i < nCSMax; i++)
+                    {
+                        // After the 4-byte header each value is stored low byte first; channel 1
+                        // is read from bytes 6 and 7.
+                        nData[i] = System.Convert.ToUInt16((bData[4 + (i * sizeof(UInt16))]) | (bData[4 + ((i * sizeof(UInt16))+1)] << 8));
+                    }
+
+                    Array.Copy(nData, data, (nEndCS - nStartCS + 1));
+
+
+
+                    // The edge width is e() at each side. With P() = 0, p() = 15 and e() = 3,
+                    // channels 0 to 2 fall in the first band, channels 13 to 15 in the second (i >
+                    // 12), and channels 3 to 12 in the middle band B/b. When q() is true the first
+                    // band is D/d and the second is C/c.
+                    if (_c.q())
+                    {
+                        for (int i = nStartCS; i <= nEndCS; i++)
+                        {
+                            if (i < (nStartCS + nCS_Open.e()))
+                            {
+                                bTest[i].a = (nData[i] >= nCS_Open.D()) && !(nData[i] > nCS_Open.d());
+                            }
+                            else if (i > nEndCS - nCS_Open.e())
+                            {
+                                bTest[i].a = (nData[i] >= nCS_Open.C()) && !(nData[i] > nCS_Open.c());
+                            }
+                            else
+                            {
+                                bTest[i].a = (nData[i] >= nCS_Open.B()) && !(nData[i] > nCS_Open.b());
+                            }
+
+                            if (bTest[i].a == false)
+                                pass = false;
+                        }
+                    }
+                    else
+                    {
+                        // With q() false the ends swap: the low edge uses C/c and the high edge
+                        // uses D/d, while the middle stays on B/b.
+                        for (int i = nStartCS; i <= nEndCS; i++)
+                        {
+                            if (i < (nStartCS + nCS_Open.e()))
+                            {
+                                bTest[i].a = (nData[i] >= nCS_Open.C()) && !(nData[i] > nCS_Open.c());
+                            }
+                            else if (i > nEndCS - nCS_Open.e())
+                            {
+                                bTest[i].a = (nData[i] >= nCS_Open.D()) && !(nData[i] > nCS_Open.d());
+                            }
+                            else
+                            {
+                                bTest[i].a = (nData[i] >= nCS_Open.B()) && !(nData[i] > nCS_Open.b());
+                            }
+
+                            // Any failing channel clears pass, but every channel is still judged.
+                            if (bTest[i].a == false)
+                                pass = false;
+                        }
+                    }
+
+                    FrameImage image = null;
+                    // Image capture is optional, and a missing image never changes pass.
+                    if (nCS_Open.fhh())
+                    {
+                        FrameCapture b = _c.BA();
+                        if (b != null)
+                            image = b.A(_c.P(), _c.p(), _c.O(), _c.o());
+
+                        if (image != null)
+                            image.A(_c.Q(), _c.q(), _c.R());
+                    }
+
+                    return new CsOpenResult(_c, this, pass, bTest, data, image);
+                }
+
+            }
+            return new CsOpenResult(_c, this, false, bTest, data, null);
+
+        }
+
+        public class CsOpenResult : IMapView.TestOutcome, IImageResult
+        {
+            public CsOpenLimits limits;
+            public Sensor[] channels;
+            public ushort[] resistances;
+            private FrameImage image;
+
+            public bool IsImageEnabled()
+            {
+                return limits.fhh();
+            }
+            public int Channel()
+            {
+                return limits.a();
+            }
+            public FrameImage Image()
+            {
+                return image;
+            }
+            protected void SetImage(FrameImage lf)
+            {
+                image=lf;
+            }
+
+
+            public CsOpenResult(Acquisition _c, CsOpenCheck ff, bool _b, Sensor[] _p, ushort[] data, FrameImage image)
+                : base(ff.A(), _c, _b, TestKinds.a, false, "")
+            {
+                // Keeps the limits from the check so the report and the failure text can show the
+                // thresholds.
+                limits = ff.nCS_Open;
+                channels = _p;
+                resistances = data;
+                SetImage(image);
+            }
+            /// <summary>
+            /// Detail level 1 adds one reading per channel across the device's CS range; level 2
+            /// also adds the image text when an image is present.
+            /// </summary>
+            public override string ToReport(int _v)
+            {
+                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
+                _c.AppendLine(base.c() ? "Pass" : "Fail");
+
+
+                if (_v >= 1)
+                {
+                    _c.AppendLine("## average");
+
+                    for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
+                    {
+                        _c.Append(resistances[i].ToString() + ", ");
+                    }
+                    _c.AppendLine("");
+
+                }
+
+                if (_v >= 2 && Image() != null)
+                {
+                    _c.AppendLine("## image");
+                    _c.Append(Image().i());
+                }
+
+                _c.AppendLine("");
+
+                return _c.ToString();
+            }
+            public override string GetFailureDetails()
+            {
+                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                
+                // Only channels marked as failed are listed, and only against the middle bounds
+                // B() and b(), with one line for each bound exceeded.
+                int g = ((ReportEntry.TestResult)this).D().P();
+                int o = ((ReportEntry.TestResult)this).D().p();
+                for (int i = g; i <= o; i++)
+                {
+                    if (channels[i].a == false)
+                    {
+                        if (resistances[i] > limits.b())
+                        {
+                            _c.AppendFormat("CS[{0}] = {1} (>{2})", i, resistances[i], limits.b());
+                            _c.AppendLine();
+                        }
+
+                        if (resistances[i] < limits.B())
+                        {
+                            // For example, B() = 100 and a reading of 40 on channel 5 give CS[5] =
+                            // 40 (<100).
+                            _c.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i], limits.B());
+                            _c.AppendLine();
+                        }
+                    }
+
+                }
+
+               
+                return _c.ToString();
+            }
+        }
+    }
+}

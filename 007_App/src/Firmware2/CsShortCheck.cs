@@ -1,0 +1,124 @@
+/*
+ * Runs the CS short-circuit check. Once the command is accepted it reads the combined reply, takes
+ * the CS values that follow the CD values, and marks each CS channel from SecondIndex to
+ * SecondCount as pass when its reading reaches the threshold from B(). The read's flag becomes the
+ * overall verdict, and a refused command returns null. CsShortResult prints the per-channel status
+ * and the readings.
+ */
+using System;
+using System.Text;
+using App.Merging;
+using ImageChecks.Short;
+using System.Windows.Forms;
+using App.ParameterLinks;
+using ConfigFiles;
+using C;
+
+namespace Firmware2
+{
+    class CsShortCheck : IMapView
+    {
+        CsShortSettings nCD_Freq_CS;
+        RecordLayout _d;
+        public CsShortCheck(CsShortSettings nFreq_CD_CS)
+            : base("CS short test")
+        {
+            nCD_Freq_CS = nFreq_CD_CS;
+        }
+        public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
+        {
+            Acquisition _c = test as Acquisition;
+
+            _d = _c.A();
+
+            int startCS = _d.SecondIndex;
+            // SecondCount is used as the inclusive last CS channel.
+            int endCS = _d.SecondCount;
+            int maxCD = _d.FirstIndex;
+            int maxCS = _d.FirstCount;
+            int maxALL = maxCD + maxCS;
+
+            ushort[] dataCS = new ushort[maxCS];
+            ushort[] data2 = new ushort[maxALL];
+            Sensor[] bTest = new Sensor[maxCS];
+
+            for (int i = 0; i < maxCS; i++)
+                bTest[i].A = false;
+
+            // Passes 0 as the first argument and the CS threshold as the second.
+            if (_c.aN().A(0, nCD_Freq_CS.B()))
+            {
+                bool pass;
+                Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
+                // The CS values start after the maxCD CD values; with maxCD = 3 they begin at byte
+                // 6 of data2.
+                Buffer.BlockCopy(data2, maxCD * sizeof(UInt16), dataCS, 0, dataCS.Length * sizeof(UInt16));
+
+                for (int i = startCS; i <= endCS; i++)
+                {
+                    bTest[i].A = true;
+                    // The test is >=, so a reading equal to the threshold passes; there is no
+                    // upper limit.
+                    bTest[i].a = dataCS[i] >= nCD_Freq_CS.B();
+                }
+
+                return new CsShortResult(_c, _d, this, pass, bTest, dataCS);
+            }
+
+            return null;
+        }
+        public class CsShortResult : IMapView.TestOutcome
+        {
+            public CsShortSettings settings;
+            public RecordLayout range;
+            public ushort[] resistances;
+            public Sensor[] channels;
+
+            public CsShortResult(Acquisition _c, RecordLayout _p, CsShortCheck ff, bool _b, Sensor[] bTest, ushort[] data)
+                : base(ff.A(), _c, _b, TestKinds.A, false, "")
+            {
+                range = _p;
+                settings = ff.nCD_Freq_CS;
+                channels = bTest;
+                resistances = data;
+            }
+
+            public override string ToReport(int _v)
+            {
+                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
+                _c.AppendLine(this.c() ? "Pass" : "Fail");
+                _c.AppendLine("## Status");
+                _c.AppendLine("## Cs Short");
+                // The status row covers D().P() to D().p(), while the readings below use
+                // SecondIndex to SecondCount from the stored layout.
+                for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
+                {
+                    if (channels[i].A == true && channels[i].a == true)
+                        _c.Append("Pass, ");
+                    else if (channels[i].A == true && channels[i].a == false)
+                        _c.Append("Fail, ");
+                    else
+                        _c.Append("Not Test Channel, ");
+                }
+                _c.AppendLine("");
+
+                _c.AppendLine("## Cs Resistance");
+                // SecondCount 7 and SecondIndex 4 give 4 readings.
+                ushort[] dataCS = new ushort[range.SecondCount + 1 - range.SecondIndex];
+                Array.Copy(resistances, range.SecondIndex, dataCS, 0, dataCS.Length);
+                _c.AppendLine(string.Join(",", dataCS));
+
+                _c.AppendLine("");
+
+                return _c.ToString();
+            }
+
+            public override string GetFailureDetails()
+            {
+                // Returns the whole report as the failure text.
+                return ToReport(2);
+            }
+        }
+    }
+}

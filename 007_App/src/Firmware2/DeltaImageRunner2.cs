@@ -1,0 +1,134 @@
+/*
+ * Runs the delta image check. It clamps the mode to 0–3, switches the device to a packet kind
+ * derived from the mode, and sends a PacketShort filled from the limits. It then reads back a
+ * DeltaData block and compares its fields with the same limits. The device is prepared with _c.a
+ * before the exchange, and _c.A(100, 5) is called after it. DeltaResult keeps the raw DeltaData
+ * for the report.
+ */
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using App.Merging;
+using ImageChecks.Short;
+using App.Sweep;
+using System.Windows.Forms;
+using App.ParameterLinks;
+using ConfigFiles;
+using DeviceAccess;
+using Inspection.Tests;
+using C;
+
+namespace Firmware2
+{
+    class DeltaImageRunner2 : IMapView
+    {
+        private int nMode = 0;
+        DeltaImageCheck2 nThreshold = null;
+
+        /// <summary>
+        /// Out-of-range modes are clamped: -2 becomes 0 and 7 becomes 3.
+        /// </summary>
+        public DeltaImageRunner2(int nMode, DeltaImageCheck2 nlimit)
+            : base("Delta image check")
+        {
+            if (nMode < 0)
+                nMode = 0;
+            else if (nMode > 3)
+                nMode = 3;
+
+            this.nMode = nMode;
+            this.nThreshold = nlimit;
+        }
+        public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
+        {
+            Acquisition _c = test as Acquisition;
+            Stopwatch t = new Stopwatch();
+			t.Restart();
+
+            _c.a(_c.aO().f(),100,5);
+
+            // The packet kind is 0x10 plus the mode, so mode 2 gives 0x12.
+            _c.A((PacketKind)((byte)0x10 + nMode));
+
+            PacketShort p = new PacketShort();
+            // The packet fields carry the same thresholds that Execute compares against below.
+            p.A = nThreshold.a();
+            p.a = 0x40;
+            p.eqe = nThreshold.B();
+			p.eqf = nThreshold.fdv();
+            p.C = nThreshold.C();
+            p.c = nThreshold.c();
+            p.B = nThreshold.D();
+            p.b = nThreshold.d();
+            p.D = nThreshold.f();
+            p.d = nThreshold.G();
+            _c.aN().A(p);
+            bool pass;
+            DeltaData result;
+            // Skips the 4-byte header and fills DeltaData from the bytes after it; the reply size
+            // is 4 plus the struct's marshalled size.
+            StructMarshaller.A<DeltaData>(_c.aN().A(out pass, 4 + Marshal.SizeOf(typeof(DeltaData))), 4, out result);
+            // The read flag is discarded, and only the comparisons below decide pass.
+            pass = true;
+			// Each pair fails when an upper bound is exceeded or a lower bound is undercut; for
+			// example, eqg above B() fails.
+			if (result.eqg > nThreshold.B() || result.b < nThreshold.fdv())
+                pass = false;
+            if (result.eqi > nThreshold.C() || result.c < nThreshold.c())
+                pass = false;
+            if (result.eqh > nThreshold.D() || result.C < nThreshold.d())
+                pass = false;
+            if (result.D > nThreshold.E() || result.d > nThreshold.F() || result.E  > nThreshold.e())
+                pass = false;
+			// A group fails only when its value and its count both exceed their limits at the same
+			// time.
+			if (((result.D > nThreshold.f()) && (result.eqo   > nThreshold.H())) ||
+				((result.d > nThreshold.g()) && (result.eqp > nThreshold.I())) ||
+				((result.E > nThreshold.G()) && (result.eqq > nThreshold.h())) )
+                pass = false;
+
+			t.Stop ();
+            DeltaResult _d = new DeltaResult (_c, this, pass, result);
+            ((DeviceLink)_c).A (100, 5);
+            return _d;
+
+        }
+
+        public class DeltaResult : IMapView.TestOutcome
+        {
+            private DeltaData nData;
+            public DeltaImageCheck2 limits;
+
+            public DeltaResult(Acquisition _c, DeltaImageRunner2 _f, bool b, DeltaData _d)
+                : base(_f.A(), _c, b, TestKinds.A, false, "")
+            {
+                nData = _d;
+                limits = _f.nThreshold;
+            }
+            public override string ToReport(int _v)
+            {
+                // Level 2 returns DeltaData's own text; any other level returns the one-line
+                // summary.
+                if (_v == 2)
+                    return nData.ToString();
+                else
+                {
+					return "" + string.Format(" Delta(L/In/R): ({0}, {1}), ({2}, {3}), ({4}, {5})",
+							nData.eqg, nData.b, nData.eqi, nData.c, nData.eqh, nData.C) +
+						   string.Format("; Proc Max(L/In/R): ({0}, {1}, {2})", nData.D, nData.E, nData.d) +
+						   string.Format("; MinCnt(L/In/R): ({0}, {1}, {2})", nData.eqo, nData.eqq, nData.eqp);
+                }
+
+            }
+
+            public override string GetFailureDetails()
+            {
+                return this.ToReport(2);
+            }
+
+            public DeltaData Data()
+            {
+                return nData;
+            }
+        }
+    }
+}

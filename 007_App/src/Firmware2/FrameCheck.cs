@@ -1,0 +1,170 @@
+/*
+ * Checks a captured frame image. It acquires the image for the configured channel with the
+ * device's layout, takes its statistics, and applies an optional value-range test and an optional
+ * uniformity test, building a message along the way. If no test is selected, or anything throws,
+ * the result is a fail. FrameResult keeps the image and the settings. Its report shows the message
+ * and optionally the image, and its failure text lists the pixels outside the range.
+ */
+using System;
+using System.Text;
+using App.Merging;
+using ImageChecks.Short;
+using App.Sweep;
+using System.Windows.Forms;
+using System.Linq;
+using App.ParameterLinks;
+using ConfigFiles;
+using Inspection.Core;
+using Inspection.Tests;
+using C;
+
+namespace Firmware2 {
+    class FrameCheck : IMapView {
+        FrameImageDataCheckConfig nFrame = null;
+
+        public FrameCheck(FrameImageDataCheckConfig nFrame)
+            : base("Frame image data check")
+        {
+            this.nFrame = nFrame;
+        }
+        public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
+        {
+
+            Acquisition _c = test as Acquisition;
+            try
+            {
+                RecordLayout _d = _c.A();
+                // fhm selects the channel; FrameResult.Channel() returns the same value.
+                FrameImage image = _c.A(nFrame.fhm, _d);
+                FrameImage.FrameStatistics dd = image.j();
+                bool bRetValue = true;
+                string sMsg = String.Empty;
+                // Range test: pass needs a() above fhn and A() below a, both strictly, so a value
+                // equal to a limit fails.
+                if (nFrame.fhp)
+                {
+                    // The separator is added only when the uniformity text will follow.
+                    sMsg = sMsg + string.Format("Value: {0} ~ {1}", dd.a(), dd.A()) + (nFrame.B ? ", " : "" );
+                    // This assignment sets the starting verdict, and the uniformity test below can
+                    // only lower it.
+                    bRetValue = dd.A() < nFrame.a && dd.a() > nFrame.fhn;
+                }
+                if (nFrame.B)
+                {
+                    // Guards the division below; a zero A() fails the check with its own message.
+                    if (dd.A() == 0)
+                    {
+                        sMsg += "Uniformity Max Value Error";
+                        bRetValue = false;
+                    }
+                    else
+                    {
+                        // Ratio of a() to A() in percent: 180 and 200 give 90.0%, which fails when
+                        // fhq is above 90.
+                        float fUniformity = (100.0f * dd.a() / dd.A());
+                        sMsg = sMsg + "Uniformity: " + fUniformity.ToString("F1") + "%";
+                        if (fUniformity < nFrame.fhq)
+                            bRetValue = false;
+                    }
+                    
+                }
+                // fho alone counts as a selection, so a setup that only shows the image passes
+                // with an empty message.
+                if (!nFrame.fhp && !nFrame.B && !nFrame.fho)
+                {
+                    sMsg = "Selection Error";
+                    bRetValue = false;
+                }
+
+
+                return new FrameResult(_c, this, bRetValue, image, sMsg);
+            }
+            catch
+            {
+                // Any exception during capture or analysis gives a fail with no image.
+                return new FrameResult(_c, this, false, null, "Image Acquired FAIL");
+            }
+        }
+
+        public class FrameResult : IMapView.TestOutcome, IImageResult
+        {
+            public FrameSettings settings;
+            private FrameImage image;
+
+            public bool ShowImage()
+            {
+                return settings.fho;
+            }
+            public int Channel()
+            {
+                return settings.fhm ;
+            }
+            public FrameImage Image()
+            {
+                return image;
+            }
+            protected void SetImage(FrameImage lf)
+            {
+                image=lf;
+            }
+
+            public FrameResult(Acquisition _c, FrameCheck _f, bool _b, FrameImage image, string sMsg)
+                : base(_f.A(), _c, _b, TestKinds.a, false, sMsg)
+            {
+                A((DeviceLink)_c);
+                settings = _f.nFrame;
+                SetImage(image);
+            }
+
+            public override string ToReport(int _v)
+            {
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                sb.AppendLine("# " + ((ReportEntry.TestResult)this).c());
+                // The check's message is printed after the verdict, for example Pass (Value: 10 ~
+                // 200).
+                sb.AppendLine((this.c() ? "Pass" : "Fail") + " (" + this.e() + ")");
+                // The image text is added whenever fho is set, whatever the detail level.
+                if (this.ShowImage())
+                {
+                    sb.AppendLine("## image");
+                    sb.Append(this.Image().i());
+                }
+                sb.AppendLine("");
+                return sb.ToString() ;
+            }
+
+            public override string GetFailureDetails()
+            {
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                int gX = ((ReportEntry.TestResult)this).D().O();
+                int gY = ((ReportEntry.TestResult)this).D().o();
+                int eX = ((ReportEntry.TestResult)this).D().P();
+                int eY = ((ReportEntry.TestResult)this).D().p();
+                // Scans every pixel row by row; a pixel above settings.a or below fhn adds a line
+                // written as Pixel[y, x] = value(limit).
+                for (int y = 0; y < Image().a(); ++y)
+                {
+                    for (int x = 0; x < Image().A(); ++x)
+                    {
+                        float gray = Image().A(x, y);
+                        if (gray > settings.a)
+                        {
+                            string sTemp = null;
+                            sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.a.ToString() + ")" ;
+                            sb.AppendLine(sTemp);
+                        }
+                        if (gray < settings.fhn)
+                        {
+                            string sTemp = null;
+                            sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.fhn.ToString() + ")" ;
+                            sb.AppendLine(sTemp);
+                        }
+                    }
+                }
+
+
+                return sb.ToString() ;
+            }
+        }
+    }
+}

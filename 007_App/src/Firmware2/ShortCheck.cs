@@ -1,0 +1,178 @@
+/*
+ * Runs the short test that takes both thresholds from ShortLimits. It reads a combined CD and CS
+ * reply, splits it, and judges each tested channel with a lower bound only. Unlike the other short
+ * checks it never returns null: when the command is refused it builds a failed result whose
+ * message is chosen by a second device query. ShortResult stores the message through A(retString)
+ * and prints the CD and CS status rows followed by the readings of both ranges.
+ */
+using System;
+using System.Text;
+using App.Merging;
+using ImageChecks.Short;
+using System.Windows.Forms;
+using App.ParameterLinks;
+using ConfigFiles;
+using Inspection.Tests;
+using C;
+
+
+namespace Firmware2 {
+    class ShortCheck : IMapView {
+        /// <summary>
+        /// GetOptions(), B() and b() are all sent with the command; B() is the CD threshold and b()
+        /// is the CS threshold.
+        /// </summary>
+        ShortLimits nFreq_CD_CS;
+        RecordLayout _d;
+        public ShortCheck(ShortLimits nFreq_CD_CS)
+            : base("Short test")
+        {
+            this.nFreq_CD_CS = nFreq_CD_CS;
+        }
+        public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
+        {
+            Acquisition _c = test as Acquisition;
+
+            _d = _c.A();
+
+            int startCS = _d.SecondIndex;
+            int endCS = _d.SecondCount;
+            int startCD = _d.Marker;
+            int endCD = _d.Offset;
+            int maxCD = _d.FirstIndex;
+            int maxCS = _d.FirstCount;
+            int maxALL = maxCD + maxCS;
+
+            ushort[] dataCD = new ushort[maxCD];
+            ushort[] dataCS = new ushort[maxCS];
+            ushort[] data2 = new ushort[maxALL];
+            Sensor[] bTestCD = new Sensor[maxCD];
+            Sensor[] bTestCS = new Sensor[maxCS];
+
+            // Channels are untested by default, so a refused command gives a result in which every
+            // channel reads Not Test Channel and every reading is zero.
+            for (int i = 0; i < maxCD; i++)
+                bTestCD[i].A = false;
+            for (int i = 0; i < maxCS; i++)
+                bTestCS[i].A = false;
+
+            // Uses the B form of the command, not the A form used by the other short checks.
+            if (_c.aN().B(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.B(), nFreq_CD_CS.b()))
+            {
+                bool pass;
+                // Skips the 4-byte header; data2 then holds maxCD CD values followed by maxCS CS
+                // values.
+                Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
+                Buffer.BlockCopy(data2, 0, dataCD, 0, dataCD.Length * sizeof(UInt16));
+                // The CS part begins at byte maxCD * 2; with maxCD = 10 that is byte 20.
+                Buffer.BlockCopy(data2, dataCD.Length * sizeof(UInt16), dataCS, 0, dataCS.Length * sizeof(UInt16));
+
+                for (int i = startCD; i <= endCD; i++)
+                {
+                    bTestCD[i].A = true;
+                    // A CD channel passes when its reading is at least B(); with B() = 250, a
+                    // reading of 250 passes and 249 fails.
+                    bTestCD[i].a = dataCD[i] >= nFreq_CD_CS.B();
+                }
+                for (int i = startCS; i <= endCS; i++)
+                {
+                    bTestCS[i].A = true;
+                    // CS channels use b() as their threshold.
+                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.b();
+                }
+
+                // The overall pass is the read's flag.
+                return new ShortResult(_c, _d, this, pass, bTestCD, bTestCS, dataCD, dataCS);
+            }
+            else
+            {
+                // A false answer from b(0xA5) selects the not-supported message, and a true answer
+                // selects the general failure message; both results carry pass = false.
+                if (!_c.aN().b(0xA5))
+                    return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Not Support Charge Time Short Test");
+                else
+                    return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Fail to do Short Test");
+            }
+        }
+
+        public class ShortResult : IMapView.TestOutcome
+        {
+            public ShortLimits limits;
+            public RecordLayout range;
+            public ushort[] cdResistances;
+            public ushort[] csResistances;
+            public Sensor[] cdChannels;
+            public Sensor[] csChannels;
+
+            /// <summary>
+            /// retString defaults to empty, so successful runs store an empty message.
+            /// </summary>
+            public ShortResult(Acquisition _c, RecordLayout _p, ShortCheck ff, bool _b, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS,string retString="")
+                : base(ff.A(), _c, _b, TestKinds.A, false, "")
+            {
+                range = _p;
+                limits = ff.nFreq_CD_CS;
+                cdChannels = bTestCD;
+                csChannels = bTestCS;
+                cdResistances = dataCD;
+                this.csResistances = dataCS;
+                // Hands the message to the base result.
+                A(retString);
+            }
+
+            public override string ToReport(int _v)
+            {
+                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
+                _c.AppendLine(this.c() ? "Pass" : "Fail");
+                _c.AppendLine("## Status");
+                _c.AppendLine("## Cd Short");
+                // The CD row covers Marker to Offset, and the CS row below covers D().P() to
+                // D().p().
+                for (int i = range.Marker; i <= range.Offset; i++)
+                {
+                    if (cdChannels[i].A == true && cdChannels[i].a == true)
+                        _c.Append("Pass, ");
+                    else if (cdChannels[i].A == true && cdChannels[i].a == false)
+                        _c.Append("Fail, ");
+                    else
+                        _c.Append("Not Test Channel, ");
+                }
+                _c.AppendLine("");
+                _c.AppendLine("## Cs Short");
+                for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
+                {
+                    if (csChannels[i].A == true && csChannels[i].a == true)
+                        _c.Append("Pass, ");
+                    else if (csChannels[i].A == true && csChannels[i].a == false)
+                        _c.Append("Fail, ");
+                    else
+                        _c.Append("Not Test Channel, ");
+                }
+                _c.AppendLine("");
+
+                _c.AppendLine("## Cd Resistance");
+                // Offset 9 and Marker 0 give 10 CD readings.
+                ushort[] dataCD = new ushort[range.Offset + 1 - range.Marker];
+                Array.Copy(cdResistances, range.Marker, dataCD, 0, dataCD.Length);
+                _c.AppendLine(string.Join(",", dataCD));
+                _c.AppendLine("## Cs Resistance");
+                ushort[] dataCS = new ushort[range.SecondCount + 1 - range.SecondIndex];
+                Array.Copy(csResistances, range.SecondIndex, dataCS, 0, dataCS.Length);
+                _c.AppendLine(string.Join(",", dataCS));
+
+                _c.AppendLine("");
+
+
+                return _c.ToString();
+            }
+
+            public override string GetFailureDetails()
+            {
+                // The failure text is the whole report.
+                return ToReport(2);
+            }
+        }
+    }
+}

@@ -1,0 +1,324 @@
+/*
+ * Runs a single-point check on one captured frame. Two maps are built from the frame with o.A and
+ * o.a, and each is tested against limit pairs from the specification. Evaluate creates the result
+ * first, because CheckEdges and CheckVerticalEdges read res.spec and write verdicts and log text
+ * straight into that shared field; they depend on Evaluate having set it. Each map is split into
+ * an interior, a top row, a bottom row and left and right columns, each with its own upper and
+ * lower limit. The IsInverted flag decides whether the side columns include the corners. The
+ * result carries the frame, both maps and the log, and prints the maps as comma-separated rows.
+ */
+using System;
+using System.Text;
+using System.Drawing;
+using C;
+using Firmware;
+using ConfigFiles;
+using App.Merging;
+using App.ParameterLinks;
+using Inspection.Tests;
+
+namespace Inspection.Core
+{
+    //==================================================================================================
+    class SinglePointRunner : IMapView
+    {
+        /// <summary>
+        /// Replaced on each Evaluate call; the edge checks always act on the result of the latest
+        /// call.
+        /// </summary>
+        private SinglePointResult res;
+        private SinglePointTest2 specVal;
+
+        //================================================================================
+        public SinglePointRunner(SinglePointTest2 spec)
+            : base("Single Point test")
+        {
+            this.specVal = spec;
+        }
+
+        public override IMapView.TestOutcome Evaluate(DeviceLink arg1, IControlHost arg2)
+        {
+            Acquisition targetItem = (arg1 as Acquisition);
+            FrameImage grabImage = null;
+            bool flag = true;
+
+            // Built before the device call so a result exists even when no frame is grabbed; it
+            // starts failed with a null image.
+            res = new SinglePointResult(targetItem, this, grabImage, false);
+
+            if (targetItem.aN().B((byte)specVal.Offset()))
+            {
+                grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
+
+                grabImage.A(targetItem.Q(), targetItem.q(), targetItem.R());
+
+                // Both checks always run, even if the first fails, so the log lists every failing
+                // region from both maps.
+                if (!this.CheckEdges(grabImage,specVal.IsInverted()))
+                {
+                    res.SetPassed(false);
+                    flag = false;
+                }
+
+                if (!this.CheckVerticalEdges(grabImage, specVal.IsInverted()))
+                {
+                    res.SetPassed(false);
+                    flag = false;
+                }
+
+                if (flag)
+                {
+                    res.SetPassed(true);
+                }
+                else
+                {
+                    res.SetPassed(false);
+                }
+            }
+
+            // The maps are rebuilt from the frame for the report rather than kept from the checks.
+            res.Image = grabImage;
+            res.HorizontalDiff = this.GetProjection("Hor", grabImage);
+            res.VerticalDiff = this.GetProjection("Ver", grabImage);
+
+            // flag is the single verdict: it overrides every SetPassed call made inside the
+            // checks.
+            res.SetPassed(flag);
+            return res;
+        }
+
+        //================================================================================
+        public bool CheckEdges(FrameImage img, bool flag)
+        {
+            bool flag2 = true;
+            string error = "";
+            // In the rectangles below, lHImg.A() serves as the width and lHImg.a() as the height.
+            FrameImage lHImg = o.A(img);
+
+            // The interior starts at (1,1) and is two smaller in each direction. On a 10x8 map it
+            // covers columns 1..8 and rows 1..6, leaving the outer ring to the tests below.
+            if (!o.A(lHImg, res.spec.UpperLimit1(), res.spec.LowerLimit1(), new Rectangle(1, 1, lHImg.A() - 2, lHImg.a() - 2), ref error))
+            {
+                res.SetPassed(false);
+                flag2 = false;
+                this.res.log = this.res.log + "HorIn " + error;
+            }
+
+            // The top row (y = 0) and bottom row (y = a() - 1) leave out the two corner columns,
+            // which only the side tests can reach.
+            if (!o.A(lHImg, res.spec.UpperLimit2(), res.spec.LowerLimit2(), new Rectangle(1, 0, lHImg.A() - 2, 1), ref error))
+            {
+                res.SetPassed(false);
+                flag2 = false;
+                this.res.log = this.res.log + "HorTop " + error;
+            }
+
+            if (!o.A(lHImg, res.spec.UpperLimit3(), res.spec.LowerLimit3(), new Rectangle(1, lHImg.a() - 1, lHImg.A() - 2, 1), ref error))
+            {
+                res.SetPassed(false);
+                flag2 = false;
+                this.res.log = this.res.log + "HorBtm " + error;
+            }
+
+            // flag is the IsInverted value. When true, the side columns start at y = 1 with height
+            // a() - 2, so no region tests the four corners. When false, they span the full height,
+            // so the corners fall under the left and right limits.
+            if (flag)
+            {
+                if (!o.A(lHImg, res.spec.UpperLimit4(), res.spec.LowerLimit4(), new Rectangle(0, 1, 1, lHImg.a() - 2), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "HorLf " + error;
+                }
+
+                if (!o.A(lHImg, res.spec.UpperLimit5(), res.spec.LowerLimit5(), new Rectangle(lHImg.A() - 1, 1, 1, lHImg.a() - 2), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "HorRt " + error;
+                }
+            }
+            else
+            {
+                if (!o.A(lHImg, res.spec.UpperLimit4(), res.spec.LowerLimit4(), new Rectangle(0, 0, 1, lHImg.a()), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "HorLf " + error;
+                }
+
+                if (!o.A(lHImg, res.spec.UpperLimit5(), res.spec.LowerLimit5(), new Rectangle(lHImg.A() - 1, 0, 1, lHImg.a()), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "HorRt " + error;
+                }
+            }
+            return flag2;
+        }
+        //================================================================================
+        public bool CheckVerticalEdges(FrameImage img, bool flag)
+        {
+            bool flag2 = true;
+            string error = "";
+            FrameImage lVImg = o.a(img);
+
+            if (!o.A(lVImg, res.spec.UpperLimit6(), res.spec.LowerLimit6(), new Rectangle(1, 1, lVImg.A() - 2, lVImg.a() - 2), ref error))
+            {
+                res.SetPassed(false);
+                flag2 = false;
+                this.res.log = this.res.log + "VerIn " + error;
+            }
+
+            if (!o.A(lVImg, res.spec.UpperLimit7(), res.spec.LowerLimit7(), new Rectangle(1, 0, lVImg.A() - 2, 1), ref error))
+            {
+                res.SetPassed(false);
+                flag2 = false;
+                this.res.log = this.res.log + "VerTop " + error;
+            }
+
+            if (!o.A(lVImg, res.spec.UpperLimit8(), res.spec.LowerLimit8(), new Rectangle(1, lVImg.a() - 1, lVImg.A() - 2, 1), ref error))
+            {
+                res.SetPassed(false);
+                flag2 = false;
+                this.res.log = this.res.log + "VerBtm " + error;
+            }
+
+            if (flag)
+            {
+                if (!o.A(lVImg, res.spec.UpperLimit9(), res.spec.LowerLimit9(), new Rectangle(0, 1, 1, lVImg.a() - 2), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "VerLf " + error;
+                }
+
+                if (!o.A(lVImg, res.spec.UpperLimit10(), res.spec.LowerLimit10(), new Rectangle(lVImg.A() - 1, 1, 1, lVImg.a() - 2), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "VerRt " + error;
+                }
+            }
+            else
+            {
+                if (!o.A(lVImg, res.spec.UpperLimit9(), res.spec.LowerLimit9(), new Rectangle(0, 0, 1, lVImg.a()), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "VerLf " + error;
+                }
+
+                if (!o.A(lVImg, res.spec.UpperLimit10(), res.spec.LowerLimit10(), new Rectangle(lVImg.A() - 1, 0, 1, lVImg.a()), ref error))
+                {
+                    res.SetPassed(false);
+                    flag2 = false;
+                    this.res.log = this.res.log + "VerRt " + error;
+                }
+            }
+            return flag2;
+        }
+        //================================================================================
+        public FrameImage GetProjection(string type, FrameImage img)
+        {
+            if (type == "Hor")
+            {
+                return o.A(img);
+            }
+            if (type == "Ver")
+            {
+                return o.a(img);
+            }
+            if (type == "HV")
+            {
+                return o.B(o.A(img));
+            }
+            return null;
+        }
+
+        //================================================================================
+        public class SinglePointResult : IMapView.TestOutcome
+        {
+            /// <summary>
+            /// Copied from the runner's specVal at construction; the edge checks read all their
+            /// limits through it.
+            /// </summary>
+            public SinglePointTest2 spec;
+            public FrameImage Image;
+
+            public FrameImage HorizontalDiff;
+            public FrameImage VerticalDiff;
+            
+            /// <summary>
+            /// Each call replaces the earlier verdict, so the last call decides.
+            /// </summary>
+            public void SetPassed(bool flag)
+            {
+                base.A(flag);
+            }
+            public string horizontalDetail = "";
+            public string log = "";
+            public SinglePointResult(Acquisition item, SinglePointRunner runner, FrameImage img, bool flag)
+                : base(runner.A(), item, flag, TestKinds.A, false, "")
+            {
+                this.A(item);
+                base.A(flag);
+                this.spec = runner.specVal;
+                this.Image = img;
+            }
+            /// <summary>
+            /// Level 0 gives only horizontalDetail. Level 1 and above print both maps row by row
+            /// under DiffH and DiffV headings, with a comma after each value, so HorizontalDiff and
+            /// VerticalDiff must be set first.
+            /// </summary>
+            public override string Format(int type)
+            {
+                var stringBuilder = new StringBuilder();
+                if (type == 0)
+                {
+                    stringBuilder.Append(horizontalDetail);
+                }
+
+                if (type >= 1)
+                {
+                    stringBuilder.AppendLine("\r\n# DiffH");
+                    for (int i = 0; i < this.HorizontalDiff.a(); i++)
+                    {
+                        for (int j = 0; j < this.HorizontalDiff.A(); j++)
+                        {
+                            // A(j, i) takes the column first: the inner loop runs over A() and the
+                            // outer loop over a().
+                            stringBuilder.Append(this.HorizontalDiff.A(j, i).ToString() + ",");
+                        }
+                        stringBuilder.AppendLine();
+                    }
+
+                    stringBuilder.AppendLine("\r\n# DiffV");
+                    for (int i = 0; i < this.VerticalDiff.a(); i++)
+                    {
+                        for (int j = 0; j < this.VerticalDiff.A(); j++)
+                        {
+                            stringBuilder.Append(this.VerticalDiff.A(j, i).ToString() + ",");
+                        }
+                        stringBuilder.AppendLine();
+                    }
+
+                    stringBuilder.AppendLine();
+                }
+                stringBuilder.AppendLine();
+                return stringBuilder.ToString();
+            }
+            /// <summary>
+            /// Each call appends horizontalDetail plus a line break to log, and the break stays in
+            /// horizontalDetail, so a second call repeats the detail with an extra break.
+            /// </summary>
+            public override string GetLog()
+            {
+                horizontalDetail += "\r\n";
+                log += horizontalDetail;
+                return log;
+            }
+        }
+    }
+}

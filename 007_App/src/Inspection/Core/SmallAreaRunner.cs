@@ -1,0 +1,231 @@
+/*
+ * Checks small-area uniformity on one captured frame. It builds the map o.B(o.A(frame)). Around
+ * every value above MinArea, it sums the above-MinArea values in a square window and fails when a
+ * sum exceeds MaxArea. Evaluate creates the result before acquisition, because CheckUniformity
+ * appends its failure text to that shared res field. The window's half-width comes from
+ * UniformTolerance, and at the borders the window is shifted to stay inside the map. The result
+ * keeps the frame and the same kind of map for reporting.
+ */
+using System.Text;
+using System.Drawing;
+using C;
+using Firmware;
+using ConfigFiles;
+using App.Merging;
+using App.ParameterLinks;
+using Inspection.Tests;
+
+namespace Inspection.Core
+{
+    //==================================================================================================
+    class SmallAreaRunner : IMapView
+    {
+        /// <summary>
+        /// Replaced on each Evaluate; CheckUniformity writes its failure text into this instance.
+        /// </summary>
+        private SmallAreaUniformityResult res;
+        private SmallAreaUniformChk specVal;
+
+        //================================================================================
+        public SmallAreaRunner(SmallAreaUniformChk spec)
+            : base("Small Area Uniformity Check")
+        {
+            this.specVal = spec;
+        }
+
+        public override IMapView.TestOutcome Evaluate(DeviceLink arg1, IControlHost arg2)
+        {
+            Acquisition targetItem = (arg1 as Acquisition);
+            FrameImage grabImage = null;
+            
+            bool flag = true;
+
+            res = new SmallAreaUniformityResult(targetItem, this, grabImage, false);
+
+            if (targetItem.aN().B((byte)specVal.Spacing()))
+            {
+                grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
+
+                if (!this.CheckUniformity(grabImage))
+                {
+                    res.SetPassed(false);
+                    flag = false;
+                }
+            }
+
+            // Guarded because grabImage stays null when the device call above returned false.
+            if (grabImage != null)
+            {
+                grabImage.A(targetItem.Q(), targetItem.q(), targetItem.R());
+            }
+
+            res.Image = grabImage;
+            // Rebuilt from the frame for the report in the same way as the map CheckUniformity
+            // tested.
+            res.Projection = GetProjection("HV",grabImage);
+
+            res.SetPassed(flag);
+            return res;
+        }
+
+        //================================================================================
+        public FrameImage GetProjection(string type, FrameImage img)
+        {
+            if (type == "Hor")
+            {
+                return o.A(img);
+            }
+            if (type == "Ver")
+            {
+                return o.a(img);
+            }
+            if (type == "HV")
+            {
+                return o.B(o.A(img));
+            }
+            return null;
+        }
+
+        //================================================================================
+        public bool CheckUniformity(FrameImage img)
+        {
+            bool flag = true;
+            FrameImage diff = null;
+            diff = o.B(o.A(img));
+           
+            string error = "";
+            // A tolerance t gives a square with 2t+1 values per side centred on the point; t = 2
+            // gives 5x5.
+            int rect_size = specVal.UniformTolerance() * 2 + 1;
+            int skipline = specVal.UniformTolerance();
+
+            for (int j = 0; j < diff.a(); j++)
+            {
+                for (int i = 0; i < diff.A(); i++)
+                {
+                    if (diff.A(i, j) > specVal.MinArea())
+                    {
+                        string log = "[" + i.ToString() + "," + j.ToString() + "]=" + diff.A(i, j).ToString() + ", ";
+                        float sum = 0;
+
+                        if(skipline<0){skipline=0;}
+                        int ys;
+                        // Near an edge the window is moved rather than cut. On a map 10 high with
+                        // t = 2, j = 1 gives ys = 0 and j = 9 gives ys = 10 - 5 = 5, so the window
+                        // spans 5 rows whenever the map has at least that many.
+                        if (j-skipline < 0)
+                        { ys = 0; }
+                        else if (j+skipline > diff.a()-1)
+                        { ys = diff.a()-rect_size; }
+                        else
+                        { ys = j - skipline; }
+
+                        int xs;
+                        if (i-skipline < 0)
+                        { xs = 0; }
+                        else if (i + skipline > diff.A() - 1)
+                        { xs = diff.A()-rect_size; }
+                        else
+                        { xs = i - skipline; }
+
+                        for(int y=ys;y<ys+rect_size;y++)
+                        {
+                            for (int x = xs; x < xs + rect_size; x++)
+                            {
+                                // Only values above MinArea count, the centre included. With
+                                // MinArea 3, a window holding 5, 4 and 2 sums to 9.
+                                if (diff.A(x, y) > specVal.MinArea())
+                                {
+                                    sum += diff.A(x,y);
+                                }
+                            }
+                        }
+
+                        // A sum equal to MaxArea passes. Every failing centre adds its position,
+                        // value and window sum to error, so overlapping windows can report the
+                        // same cluster several times.
+                        if (sum > specVal.MaxArea())
+                        {
+                            flag = false;
+                            error = error + log + string.Format("sum= {0}; ", sum);
+                        }
+                    }
+                }
+            }
+                    
+
+            // The collected text reaches res.detail only on failure; Format(0) and GetLog read it
+            // from there.
+            if (!flag && error.Length > 0)
+            {
+                res.detail = this.res.detail + " DIffHV: " + error;
+            }
+            return flag;
+        }
+
+        //================================================================================
+        public class SmallAreaUniformityResult : IMapView.TestOutcome
+        {
+            public SmallAreaUniformChk spec;
+            public FrameImage Image;
+
+            public FrameImage Projection;
+            /// <summary>
+            /// Each call replaces the verdict, so Evaluate's final call with flag decides it.
+            /// </summary>
+            public void SetPassed(bool flag)
+            {
+                base.A(flag);
+            }
+            public string detail = "";
+            public string log = "";
+            public SmallAreaUniformityResult(Acquisition item, SmallAreaRunner runner, FrameImage img, bool flag)
+                : base(runner.A(), item, flag, TestKinds.A, false, "")
+            {
+                this.A(item);
+                base.A(flag);
+                this.spec = runner.specVal;
+                this.Image = img;
+            }
+            /// <summary>
+            /// Level 0 returns detail only. Level 1 and above print Projection under a DiffHV
+            /// heading, with a comma after each value, so Projection must be set first.
+            /// </summary>
+            public override string Format(int type)
+            {
+                var stringBuilder = new StringBuilder();
+                if (type == 0)
+                {
+                    stringBuilder.Append(detail);
+                }
+
+                if (type >= 1)
+                {
+                    stringBuilder.AppendLine("\r\n# DiffHV");
+                    for (int i = 0; i < this.Projection.a(); i++)
+                    {
+                        for (int j = 0; j < this.Projection.A(); j++)
+                        {
+                            stringBuilder.Append(this.Projection.A(j, i).ToString() + ",");
+                        }
+                        stringBuilder.AppendLine();
+                    }
+                    stringBuilder.AppendLine();
+                }
+                stringBuilder.AppendLine();
+                return stringBuilder.ToString();
+            }
+            /// <summary>
+            /// Appends detail plus a line break to log and keeps the break in detail, so repeated
+            /// calls duplicate the text.
+            /// </summary>
+            public override string GetLog()
+            {
+                detail += "\r\n";
+                log += detail;
+                return log;
+            }
+
+        }
+    }
+}
