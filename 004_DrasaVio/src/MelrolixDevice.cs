@@ -2,6 +2,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Linq;
 using Microsoft.Win32.SafeHandles;
+using Drawing.InteropHelper;
 using WindowsHid;
 using System;
 

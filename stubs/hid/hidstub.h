@@ -1,0 +1,31 @@
+/* Stand-in for kernel32.dll CreateFile and hid.dll HidD_SetFeature / HidD_GetFeature on Linux
+ * (mapped with Mono's dllmap). A "device path" is a small text file of key=value lines that
+ * describes a simulated HID device; its "device=" line picks the model that answers the feature
+ * reports. Add a model: write its open/set_feature/get_feature and list it in hidstub.c. */
+#ifndef HIDSTUB_H
+#define HIDSTUB_H
+
+#include <stddef.h>
+
+#define HIDSTUB_MAX_KEYS 32
+
+struct hidstub_conf {
+    int n;
+    char key[HIDSTUB_MAX_KEYS][32];
+    char val[HIDSTUB_MAX_KEYS][256];
+};
+
+/* The value of key, or def when the file does not set it. */
+const char *hidstub_get(const struct hidstub_conf *conf, const char *key, const char *def);
+unsigned long hidstub_get_num(const struct hidstub_conf *conf, const char *key, unsigned long def);
+
+struct hidstub_model {
+    const char *name;
+    void *(*open)(const struct hidstub_conf *conf);   /* NULL: the device does not open */
+    int (*set_feature)(void *dev, const unsigned char *buf, int len);
+    int (*get_feature)(void *dev, unsigned char *buf, int len);
+};
+
+extern const struct hidstub_model melrolix_model;
+
+#endif
