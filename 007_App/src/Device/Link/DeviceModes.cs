@@ -1,0 +1,26 @@
+using Firmware;
+
+namespace App.Merging
+{
+	/// <summary>
+	/// The states a device link switches between around a measurement.
+	/// </summary>
+	public class DeviceModes
+	{
+		/// <summary>
+		/// Measurement: the controller stops reporting touches and runs test commands.
+		/// </summary>
+		public Q f()
+		{
+			return Q.Measurement;
+		}
+
+		/// <summary>
+		/// Sensing: normal touch reporting, the state after power-on.
+		/// </summary>
+		public Q a()
+		{
+			return Q.Sensing;
+		}
+	}
+}

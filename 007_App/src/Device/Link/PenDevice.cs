@@ -1,0 +1,339 @@
+using System;
+using System.Runtime.InteropServices;
+using App.Merging;
+using C;
+using Firmware;
+using K;
+
+namespace App.ParameterLinks
+{
+	/// <summary>
+	/// The pen / touch level of a device link: the panel's geometry from the information block,
+	/// the test commands and image capture.
+	/// </summary>
+	public class PenDevice : DeviceLink
+	{
+		private readonly TestCommands commands;
+
+		private readonly FrameCapture capture;
+
+		public PenDevice(DeviceHandle host, byte address)
+			: base(host, address)
+		{
+			this.commands = new TestCommands(this);
+			this.capture = new FrameCapture(this);
+		}
+
+		/// <summary>
+		/// CD channel count.
+		/// </summary>
+		public int g()
+		{
+			return this.info[6];
+		}
+
+		/// <summary>
+		/// CS channel count.
+		/// </summary>
+		public int H()
+		{
+			return this.info[7];
+		}
+
+		/// <summary>
+		/// First and last CD channel of the panel.
+		/// </summary>
+		public int O()
+		{
+			return this.info[8];
+		}
+
+		public int o()
+		{
+			return this.info[9];
+		}
+
+		/// <summary>
+		/// First and last CS channel of the panel.
+		/// </summary>
+		public int P()
+		{
+			return this.info[10];
+		}
+
+		public int p()
+		{
+			return this.info[11];
+		}
+
+		/// <summary>
+		/// Orientation: mirror X, mirror Y, swap X / Y.
+		/// </summary>
+		public bool Q()
+		{
+			return (this.info[12] & 0x01) != 0;
+		}
+
+		public bool q()
+		{
+			return (this.info[12] & 0x02) != 0;
+		}
+
+		public bool R()
+		{
+			return (this.info[12] & 0x04) != 0;
+		}
+
+		/// <summary>
+		/// Channel counts (FirstIndex CD, FirstCount CS) and the tested ranges (Marker..Offset CD,
+		/// SecondIndex..SecondCount CS).
+		/// </summary>
+		internal RecordLayout A()
+		{
+			RecordLayout layout = new RecordLayout();
+			layout.FirstIndex = (ushort)this.g();
+			layout.FirstCount = (ushort)this.H();
+			layout.Marker = (ushort)this.O();
+			layout.Offset = (ushort)this.o();
+			layout.SecondIndex = (ushort)this.P();
+			layout.SecondCount = (ushort)this.p();
+			layout.HasPrimary = this.Q();
+			layout.HasSecondary = this.q();
+			layout.HasTertiary = this.R();
+			return layout;
+		}
+
+		public TestCommands aN()
+		{
+			return this.commands;
+		}
+
+		public FrameCapture BA()
+		{
+			return this.capture;
+		}
+
+		public DeviceModes aO()
+		{
+			return this.at();
+		}
+
+		/// <summary>
+		/// Mode switch at the pen level: the same switch as the link's.
+		/// </summary>
+		public bool a(Q mode, int timeout, int interval)
+		{
+			return base.A(mode, timeout, interval);
+		}
+
+		/// <summary>
+		/// Selects which data the controller's reports carry.
+		/// </summary>
+		internal bool A(DeviceAccess.PacketKind kind)
+		{
+			return this.Send(Command.SetReportKind, (byte)kind);
+		}
+
+		/// <summary>
+		/// The raw image of the layout's ranges, averaged over frames frames; null when the
+		/// controller refuses the capture.
+		/// </summary>
+		internal FrameImage A(int frames, RecordLayout layout)
+		{
+			if (!this.commands.B((byte)frames))
+			{
+				return null;
+			}
+			return this.capture.A(layout.SecondIndex, layout.SecondCount, layout.Marker, layout.Offset);
+		}
+	}
+
+	/// <summary>
+	/// The device as the test items of the sequence take it.
+	/// </summary>
+	public class Acquisition : PenDevice
+	{
+		public Acquisition(DeviceHandle host, byte address)
+			: base(host, address)
+		{
+		}
+	}
+
+	/// <summary>
+	/// The controller's production tests (RUN_TEST and a test code). A test leaves its answer in
+	/// the buffered response: a result byte (0 pass), the test code, the data length, then the
+	/// data.
+	/// </summary>
+	public class TestCommands
+	{
+		public const byte ShortTest = 0xA1;
+
+		public const byte CdOpenTest = 0xA2;
+
+		public const byte CsOpenTest = 0xA3;
+
+		public const byte ImageTest = 0xA4;
+
+		public const byte ChargeTimeShortTest = 0xA5;
+
+		public const byte DeltaTest = 0xA6;
+
+		private readonly DeviceLink link;
+
+		public TestCommands(DeviceLink link)
+		{
+			this.link = link;
+		}
+
+		/// <summary>
+		/// Runs a test and waits for it; false when the controller refuses it (status bit 1).
+		/// </summary>
+		private bool Run(byte test, params byte[] arguments)
+		{
+			byte[] command = new byte[arguments.Length + 1];
+			command[0] = test;
+			arguments.CopyTo(command, 1);
+			if (!this.link.Send(DeviceLink.Command.RunTest, command) || !this.link.Host.WaitReady(5000))
+			{
+				return false;
+			}
+			byte[] status;
+			return this.link.Host.Write((byte)DeviceLink.Command.ReadDeviceStatus, new byte[] { 0x00, 0x01 })
+				&& (status = this.link.Host.Read(1)) != null && (status[0] & 0x02) == 0;
+		}
+
+		private static byte[] Words(params int[] values)
+		{
+			byte[] bytes = new byte[values.Length * 2];
+			for (int i = 0; i < values.Length; i++)
+			{
+				bytes[2 * i] = (byte)values[i];
+				bytes[2 * i + 1] = (byte)(values[i] >> 8);
+			}
+			return bytes;
+		}
+
+		/// <summary>
+		/// CD / CS short test: every channel's value must reach its threshold (0: that side is not
+		/// judged).
+		/// </summary>
+		public bool A(int cdThreshold, int csThreshold)
+		{
+			return this.Run(ShortTest, Words(cdThreshold, csThreshold));
+		}
+
+		/// <summary>
+		/// CD open test with the drive setting and the band [lower, upper].
+		/// </summary>
+		public bool a(int drive, int lower, int upper)
+		{
+			byte[] band = Words(lower, upper);
+			return this.Run(CdOpenTest, (byte)drive, band[0], band[1], band[2], band[3]);
+		}
+
+		/// <summary>
+		/// CS open test with the drive setting and the band [lower, upper].
+		/// </summary>
+		public bool A(int drive, int lower, int upper)
+		{
+			byte[] band = Words(lower, upper);
+			return this.Run(CsOpenTest, (byte)drive, band[0], band[1], band[2], band[3]);
+		}
+
+		/// <summary>
+		/// Charge-time short test of CD and CS.
+		/// </summary>
+		public bool B(int option, int cdThreshold, int csThreshold)
+		{
+			byte[] thresholds = Words(cdThreshold, csThreshold);
+			return this.Run(ChargeTimeShortTest, (byte)option, thresholds[0], thresholds[1], thresholds[2], thresholds[3]);
+		}
+
+		/// <summary>
+		/// Whether the firmware has the test (READ_DEVICE_STATUS 0x05).
+		/// </summary>
+		public bool b(int test)
+		{
+			byte[] answer;
+			return this.link.Host.Write((byte)DeviceLink.Command.ReadDeviceStatus, new byte[] { 0x05, (byte)test })
+				&& (answer = this.link.Host.Read(1)) != null && answer[0] == 1;
+		}
+
+		/// <summary>
+		/// Captures the raw image averaged over frames frames.
+		/// </summary>
+		public bool B(byte frames)
+		{
+			return this.Run(ImageTest, frames);
+		}
+
+		/// <summary>
+		/// Delta (noise) test with its thresholds as the packet lays them out.
+		/// </summary>
+		public bool A<T>(T packet) where T : struct
+		{
+			byte[] bytes = new byte[Marshal.SizeOf(typeof(T))];
+			GCHandle pin = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+			try
+			{
+				Marshal.StructureToPtr(packet, pin.AddrOfPinnedObject(), false);
+			}
+			finally
+			{
+				pin.Free();
+			}
+			return this.Run(DeltaTest, bytes);
+		}
+
+		/// <summary>
+		/// The first length bytes of the last test's answer (header included); pass is its result
+		/// byte. Null when the read fails.
+		/// </summary>
+		public byte[] A(out bool pass, int length)
+		{
+			byte[] answer = this.link.Host.ReadPacket(length);
+			pass = answer != null && answer.Length > 0 && answer[0] == 0;
+			return answer;
+		}
+	}
+
+	/// <summary>
+	/// Turns the answer of the image test into an image of the channel ranges asked for.
+	/// </summary>
+	public class FrameCapture
+	{
+		private readonly PenDevice device;
+
+		public FrameCapture(PenDevice device)
+		{
+			this.device = device;
+		}
+
+		/// <summary>
+		/// Image with one column per CS channel csStart..csEnd and one row per CD channel
+		/// cdStart..cdEnd, from the last image test (the answer holds every node, CD-major).
+		/// Null when the last test was not an image or the read fails.
+		/// </summary>
+		internal FrameImage A(int csStart, int csEnd, int cdStart, int cdEnd)
+		{
+			int cdCount = this.device.g();
+			int csCount = this.device.H();
+			bool pass;
+			byte[] answer = this.device.aN().A(out pass, 4 + cdCount * csCount * 2);
+			if (answer == null || answer[1] != TestCommands.ImageTest || csEnd >= csCount || cdEnd >= cdCount)
+			{
+				return null;
+			}
+			FrameImage image = new FrameImage(csEnd - csStart + 1, cdEnd - cdStart + 1);
+			for (int cd = cdStart; cd <= cdEnd; cd++)
+			{
+				for (int cs = csStart; cs <= csEnd; cs++)
+				{
+					int at = 4 + (cd * csCount + cs) * 2;
+					image.A(cs - csStart, cd - cdStart, (ushort)(answer[at] | answer[at + 1] << 8));
+				}
+			}
+			return image;
+		}
+	}
+}
