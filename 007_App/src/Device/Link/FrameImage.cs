@@ -1,0 +1,42 @@
+namespace C
+{
+	/// <summary>
+	/// The image grid: one value per node, width columns by height rows (the part the device
+	/// layer fills).
+	/// </summary>
+	internal partial class FrameImage
+	{
+		private readonly double[,] values;
+
+		public FrameImage(int width, int height)
+		{
+			this.values = new double[height, width];
+		}
+
+		/// <summary>
+		/// Width (columns).
+		/// </summary>
+		public int A()
+		{
+			return this.values.GetLength(1);
+		}
+
+		/// <summary>
+		/// Height (rows).
+		/// </summary>
+		public int a()
+		{
+			return this.values.GetLength(0);
+		}
+
+		public double A(int x, int y)
+		{
+			return this.values[y, x];
+		}
+
+		public void A(int x, int y, double value)
+		{
+			this.values[y, x] = value;
+		}
+	}
+}
