@@ -36,6 +36,10 @@ namespace Configuration
         Mode1 = 1,
         Mode2 = 2,
         Mode3 = 3,
+        None = Mode0,
+        Default = Mode1,
+        Normal = Mode2,
+        A = Mode3,
     }
 
     internal enum AlertLevel : int

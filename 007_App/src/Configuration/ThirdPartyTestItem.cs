@@ -17,10 +17,10 @@ namespace Configuration
         private System.ComponentModel.IContainer components = null;
         private TableLayoutPanel tlpItemMap;
         private System.Windows.Forms.Label lbTestFile;
-        private P exeFileTextBox;
+        private PathTextBox exeFileTextBox;
         private System.Windows.Forms.Button btnBrsExeFile;
         private System.Windows.Forms.ErrorProvider errorProvider;
-        private P argsTextBox;
+        private PathTextBox argsTextBox;
         private System.Windows.Forms.Label lbArgs;
         private CaptionedTextBox thirdPartyControl;
         private TableLayoutPanel tableLayoutPanel1;
@@ -47,7 +47,7 @@ namespace Configuration
 
         private void BrowseButtonClick(object sender, System.EventArgs e) { BrowseFile(exeFileTextBox, "exe"); }
 
-        private bool BrowseFile(P textBox, string extension)
+        private bool BrowseFile(PathTextBox textBox, string extension)
         {
             bool selected;
 
@@ -83,7 +83,7 @@ namespace Configuration
 
         private void ValidateFile(object sender, string extension)
         {
-            P textBox = sender as P;
+            PathTextBox textBox = sender as PathTextBox;
             if (textBox == null)
                 return;
 
@@ -183,9 +183,9 @@ namespace Configuration
             components = new System.ComponentModel.Container();
             tlpItemMap = new TableLayoutPanel();
             btnBrsExeFile = new System.Windows.Forms.Button();
-            exeFileTextBox = new P();
+            exeFileTextBox = new PathTextBox();
             lbTestFile = new System.Windows.Forms.Label();
-            argsTextBox = new P();
+            argsTextBox = new PathTextBox();
             lbArgs = new System.Windows.Forms.Label();
             thirdPartyControl = new CaptionedTextBox();
             errorProvider = new System.Windows.Forms.ErrorProvider(components);

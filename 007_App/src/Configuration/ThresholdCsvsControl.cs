@@ -49,7 +49,7 @@ namespace Configuration
         private System.ComponentModel.IContainer components = null;
         private TableLayoutPanel tableLayoutPanel1;
         private Label lbThreshold;
-        private P TextBoxCsvsFile;
+        private PathTextBox TextBoxCsvsFile;
         private Button btnBrsCsvsFile;
         private ErrorProvider ErrorProvider;
         private TableLayoutPanel tableLayoutPanel2;
@@ -98,7 +98,7 @@ namespace Configuration
 
         #region Method
 
-        private bool BrowseFile(P textBox, string extension) {
+        private bool BrowseFile(PathTextBox textBox, string extension) {
             bool flag;
             using (OpenFileDialog openFileDialog = new OpenFileDialog()) {
                 string str;
@@ -125,7 +125,7 @@ namespace Configuration
         }
 
         private void ValidateFile(object sender, string extension) {
-            P textBox = sender as P;
+            PathTextBox textBox = sender as PathTextBox;
             if (textBox == null) {
                 return;
             }
@@ -189,11 +189,11 @@ namespace Configuration
                 // unchecking clears it even with a bad path.
                 if (blnIsError && this.HasError()) {
                     // 设置错误
-                    mainForm.A("Setting Error", Color.Red, true);
-                    mainForm.ay();
+                    mainForm.SetStatus("Setting Error", Color.Red, true);
+                    mainForm.OnSettingError();
                     // 每次只算１个錯誤
                     if (this.isErrorCounted == false) {
-                        mainForm.A(mainForm.ah() + 1);
+                        mainForm.ErrorCount = mainForm.ErrorCount + 1;
                         this.isErrorCounted = true;
                     }
                 }
@@ -201,15 +201,15 @@ namespace Configuration
                     //エラー回復
                     if (this.isErrorCounted == true) {
                         // Clamped at zero so a stray decrement never leaves a negative count.
-                        mainForm.A(mainForm.ah() - 1);
-                        if (mainForm.ah() < 0)
-                            mainForm.A(0);
+                        mainForm.ErrorCount = mainForm.ErrorCount - 1;
+                        if (mainForm.ErrorCount < 0)
+                            mainForm.ErrorCount = 0;
                         this.isErrorCounted = false;
                     }
                 }
                 // 根据设定检查的结果，补充警告表示
-                if (mainForm.ah() == 0 && mainForm.aM().Contains("Test") == false) {
-                    mainForm.A("Ready", Color.Cyan, false);
+                if (mainForm.ErrorCount == 0 && mainForm.StatusText.Contains("Test") == false) {
+                    mainForm.SetStatus("Ready", Color.Cyan, false);
                 }
 
             }
@@ -234,7 +234,7 @@ namespace Configuration
             this.components = new System.ComponentModel.Container();
             this.tableLayoutPanel1 = new TableLayoutPanel();
             this.lbThreshold = new Label();
-            this.TextBoxCsvsFile = new P();
+            this.TextBoxCsvsFile = new PathTextBox();
             this.btnBrsCsvsFile = new Button();
             this.ErrorProvider = new ErrorProvider(this.components);
             this.tableLayoutPanel2 = new TableLayoutPanel();

@@ -503,7 +503,7 @@ namespace App.Monitor
 			this.RunButton.EnabledChanged += new EventHandler(this.OnRunEnabledChanged);
 			this.RunButton.Click += new EventHandler(this.OnRunClick);
 			this.ApplyButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
-			this.ApplyButton.BackgroundImage = Configuration.ResourceImages.B();
+			this.ApplyButton.BackgroundImage = global::Configuration.ResourceImages.B();
 			this.ApplyButton.BackgroundImageLayout = ImageLayout.Stretch;
 			this.ApplyButton.Location = new Point(0, 111);
 			this.ApplyButton.Margin = new Padding(0);
@@ -1276,8 +1276,8 @@ namespace App.Monitor
 			this.ColumnLookup.Text = "Load ini";
 			this.ColumnLookup.UseVisualStyleBackColor = false;
 			this.ColumnLookup.Click += new EventHandler(this.OnLoadIniClick);
-			this.JobScheduler.ConditionChecked(false);
-			this.JobScheduler.ConditionText("");
+			this.JobScheduler.ConditionChecked = false;
+			this.JobScheduler.ConditionText = "";
 			this.JobScheduler.Dock = DockStyle.Fill;
 			this.JobScheduler.Location = new Point(0, 81);
 			this.JobScheduler.Margin = new Padding(0);

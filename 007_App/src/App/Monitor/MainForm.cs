@@ -135,7 +135,7 @@ namespace App.Monitor
 
 		private bool IsRunning;
 
-		private string StatusText;
+		internal string StatusText;
 
 		private Stopwatch ElapsedTimer;
 
@@ -143,7 +143,7 @@ namespace App.Monitor
 
 		private int RetryCount;
 
-		private int ErrorCount;
+		internal int ErrorCount;
 
 		private string LastMessage;
 
