@@ -12,6 +12,7 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using General.CSharp;
 
 namespace SocketClient {
     public partial class FormSocketClient : Form {
@@ -84,6 +85,16 @@ namespace SocketClient {
             FormBorderStyle = FormBorderStyle.Sizable;
             cmbBoxReq.MouseWheel += new MouseEventHandler(Menu_MouseWheel);
             cmbTcpProtVer.MouseWheel += new MouseEventHandler(Menu_MouseWheel);
+            cbFtpInis.CheckedChanged += new EventHandler(cbFtpInis_CheckedChanged);
+            cbFtpLog.CheckedChanged += new EventHandler(cbFtpLog_CheckedChanged);
+            lbInisFtpOk.Click += new EventHandler(FtpQuery_Click);
+            lbLogFtpOk.Click += new EventHandler(FtpQuery_Click);
+            foreach (TextBox t in new[] { tbInisFtpAddr, tbInisFtpPort, tbInisFtpPath, tbInisFtpUsrName, tbInisFtpPassWd,
+                                          tbLogFtpAddr, tbLogFtpPort, tbLogFtpPath, tbLogFtpUsrName, tbLogFtpPassWd }) {
+                t.Enter += new EventHandler(TxtBox_Enter);
+                t.KeyDown += new KeyEventHandler(TxtBox_KeyDn);
+                t.Validated += new EventHandler(TxtBoxTrim_Validated);
+            }
 
             if (EngMode)
                 FormBorderStyle = FormBorderStyle.Sizable;
