@@ -8,7 +8,7 @@
 #include <unistd.h>
 #include "hidstub.h"
 
-static const struct hidstub_model *models[] = { &melrolix_model };
+static const struct hidstub_model *models[] = { &melrolix_model, &zalnoza_model };
 
 #define MAX_HANDLES 64
 
@@ -75,10 +75,17 @@ static void *open_device(const char *path)
         return (void *)(long)-1;
     }
     fclose(f);
+    snprintf(conf.path, sizeof conf.path, "%s", path);
     for (size_t m = 0; m < sizeof models / sizeof models[0]; m++) {
         void *dev;
         if (strcmp(hidstub_get(&conf, "device", ""), models[m]->name) != 0 || !(dev = models[m]->open(&conf)))
             continue;
+        /* A model that keeps one device for several opens gets its first handle back. */
+        for (int i = 0; i < MAX_HANDLES; i++)
+            if (handles[i].model == models[m] && handles[i].dev == dev) {
+                close(fd);
+                return (void *)(long)handles[i].fd;
+            }
         handles[slot].fd = fd;
         handles[slot].model = models[m];
         handles[slot].dev = dev;
@@ -94,6 +101,12 @@ static int find(void *handle)
         if (handles[i].model && handles[i].fd == (int)(long)handle)
             return i;
     return -1;
+}
+
+void *hidstub_find(void *handle, const struct hidstub_model *model)
+{
+    int i = find(handle);
+    return i >= 0 && handles[i].model == model ? handles[i].dev : NULL;
 }
 
 /* kernel32.dll: only the path matters; access, sharing and flags are those of a HID open. */

@@ -10,6 +10,7 @@
 #define HIDSTUB_MAX_KEYS 32
 
 struct hidstub_conf {
+    char path[512];                        /* the description file */
     int n;
     char key[HIDSTUB_MAX_KEYS][32];
     char val[HIDSTUB_MAX_KEYS][256];
@@ -27,5 +28,9 @@ struct hidstub_model {
 };
 
 extern const struct hidstub_model melrolix_model;
+extern const struct hidstub_model zalnoza_model;
+
+/* The device behind an open handle when it is one of model's, else NULL. */
+void *hidstub_find(void *handle, const struct hidstub_model *model);
 
 #endif
