@@ -451,20 +451,42 @@ namespace App.Monitor
 		{
 		}
 
+		/// <summary>
+		/// Picks a device (locked to the VID/PID when "Lock VID/PID" is on), opens its bridge and
+		/// the controller behind it, and shows what answered in the status bar.
+		/// </summary>
 		private void OnOpenDeviceClick(object sender, EventArgs e)
 		{
+			using (OpenDeviceForm form = new OpenDeviceForm(this.ValueFormat.LockDevice, this.ValueFormat.Vid, this.ValueFormat.Pid))
+			{
+				if (form.ShowDialog(this) != DialogResult.OK || !(form.SelectedDevice is f.UsbDeviceInfo info))
+					return;
+				if (this.Link != null)
+					this.Link.Close();
+				this.Wire = K.DeviceHandle.Open(info);
+				this.Link = this.Wire == null ? null : this.Wire.OpenLink(this.Wire.TargetAddress(), true);
+			}
+			this.StatusMessage.Text = this.Link != null ? this.Link.Identity() : "No device";
+			this.StatusTime.Enabled = this.Link != null;
 		}
 
 		private void OnDeviceSelectedIndexChanged(object sender, EventArgs e)
 		{
 		}
 
+		/// <summary>The "No device" label opens a device like the Open button.</summary>
 		private void OnStatusMessageClick(object sender, EventArgs e)
 		{
+			this.OnOpenDeviceClick(sender, e);
 		}
 
+		/// <summary>Resets the controller with the reset timeout and the GPIO power-on reset option.</summary>
 		private void OnResetDeviceClick(object sender, EventArgs e)
 		{
+			int timeout;
+			int.TryParse(this.HostBox.Text, out timeout);
+			bool ok = this.Link != null && this.Link.Reboot(timeout, this.ExportOption.Checked);
+			this.StatusMessage.Text = ok ? this.Link.Identity() : "Reset device fail";
 		}
 		#endregion
 	}
