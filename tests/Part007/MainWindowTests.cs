@@ -77,6 +77,9 @@ namespace Tests.Part007
                 Get<TextBox>(form, "HostBox").Text = "1500";
                 Get<TextBox>(form, "IndicatorBottom").Text = "0x3C";
                 Call(form, "OnSaveIniClick");
+                Get<CheckBox>(form, "VerboseOption").Checked = false;
+                Call(form, "OnLoadIniClick");
+                Assert.True(Get<CheckBox>(form, "VerboseOption").Checked);
 
                 string text = File.ReadAllText(ini);
                 Assert.Contains("PW=\"/CHANGE_ME/\"", text);
@@ -243,6 +246,42 @@ namespace Tests.Part007
                 Assert.True(Get<RichTextBox>(form, "DetailText").Visible);
                 Assert.False(Get<RichTextBox>(form, "RawText").Visible);
             }
+        }
+    }
+
+    public class SettingErrorTests
+    {
+        /// <summary>
+        /// A checked strip with a bad file shows "Setting Error" and stops Run until the file is
+        /// mended; the error is counted once.
+        /// </summary>
+        [Fact]
+        public void StripErrorBlocksRunUntilMended()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "p7e-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Type program = Assembly.Load("SelsaTiaGui").GetType("SelsaTiaGui.Program");
+            program.GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Path.Combine(dir, "s.ini"));
+            using (Form form = MainWindowTests.Open())
+            {
+                program.GetField("MainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, form);
+                Control strip = MainWindowTests.Get<Control>(form, "Device");
+                Button run = MainWindowTests.Get<Button>(form, "RunButton");
+                PropertyInfo check = strip.GetType().GetProperty("ThirdPartyChecked"), exe = strip.GetType().GetProperty("ExeFile");
+                check.SetValue(strip, true);
+                Assert.Equal("Setting Error", MainWindowTests.Get<string>(form, "StatusText"));
+                Assert.False(run.Enabled);
+                exe.SetValue(strip, "missing.exe");
+                Assert.Equal(1, MainWindowTests.Get<int>(form, "ErrorCount"));
+
+                string tool = Path.Combine(dir, "tool.exe");
+                File.WriteAllText(tool, "");
+                exe.SetValue(strip, tool);
+                Assert.Equal(0, MainWindowTests.Get<int>(form, "ErrorCount"));
+                Assert.Equal("Ready", MainWindowTests.Get<string>(form, "StatusText"));
+                Assert.True(run.Enabled);
+            }
+            Directory.Delete(dir, true);
         }
     }
 

@@ -6,7 +6,8 @@ namespace Configuration
     /// <summary>
     /// Test-item header of a setting strip: a check box carrying the item's caption. The strips
     /// call it under three sets of names (Checked/ItemText/ReadOnly/State, SetChecked/SetCaption,
-    /// setChecked/setLabelText, a/A/b). The strips mark an error by turning its BackColor pink.
+    /// setChecked/setLabelText, a/A/b). Checking it turns it green, which the strips hear as
+    /// BackColorChanged and re-check their settings.
     /// </summary>
     public class CaptionedTextBox : UserControl
     {
@@ -17,6 +18,7 @@ namespace Configuration
             checkBox.AutoSize = true;
             checkBox.Dock = DockStyle.Fill;
             checkBox.Font = new Font("Tahoma", 9f, FontStyle.Bold);
+            checkBox.CheckedChanged += (s, e) => BackColor = checkBox.Checked ? Color.PaleGreen : SystemColors.Control;
             Controls.Add(checkBox);
             AutoSize = true;
         }
