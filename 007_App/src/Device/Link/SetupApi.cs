@@ -15,8 +15,6 @@ namespace Device
 
 		public const int DigcfDeviceInterface = 0x10;
 
-		public const int SpdrpLocationInformation = 0x0D;
-
 		public const uint GenericRead = 0x80000000;
 
 		public const uint GenericWrite = 0x40000000;
@@ -24,6 +22,14 @@ namespace Device
 		public const uint FileShareReadWrite = 3;
 
 		public const uint OpenExisting = 3;
+
+		/// <summary>
+		/// Registry properties of a device (SPDRP_*).
+		/// </summary>
+		public enum DeviceProperty
+		{
+			LocationInformation = 0x0D
+		}
 
 		[StructLayout(LayoutKind.Sequential)]
 		public struct DeviceInterfaceData
@@ -66,7 +72,19 @@ namespace Device
 
 		[DllImport("setupapi.dll", EntryPoint = "SetupDiGetDeviceRegistryPropertyW", CharSet = CharSet.Unicode, SetLastError = true)]
 		[return: MarshalAs(UnmanagedType.Bool)]
-		internal static extern bool GetDeviceRegistryProperty(IntPtr deviceInfoSet, ref DeviceInfoData infoData, int property, out int dataType, byte[] buffer, int bufferSize, out int requiredSize);
+		internal static extern bool GetDeviceRegistryProperty(IntPtr deviceInfoSet, ref DeviceInfoData infoData, DeviceProperty property, out int dataType, byte[] buffer, int bufferSize, out int requiredSize);
+
+		/// <summary>
+		/// A text property of the device, null when it has none.
+		/// </summary>
+		internal static string GetDeviceProperty(IntPtr deviceInfoSet, ref DeviceInfoData infoData, DeviceProperty property)
+		{
+			byte[] buffer = new byte[512];
+			int type, needed;
+			return GetDeviceRegistryProperty(deviceInfoSet, ref infoData, property, out type, buffer, buffer.Length, out needed)
+				? Encoding.Unicode.GetString(buffer, 0, Math.Max(0, needed))
+				: null;
+		}
 
 		[DllImport("setupapi.dll", EntryPoint = "SetupDiDestroyDeviceInfoList", SetLastError = true)]
 		[return: MarshalAs(UnmanagedType.Bool)]
@@ -112,12 +130,8 @@ namespace Device
 							continue;
 						}
 						string path = Marshal.PtrToStringUni(detail + 4);
-						byte[] buffer = new byte[512];
-						int type, needed;
-						string location = GetDeviceRegistryProperty(set, ref info, SpdrpLocationInformation, out type, buffer, buffer.Length, out needed)
-							? Encoding.Unicode.GetString(buffer, 0, Math.Max(0, needed)).TrimEnd('\0')
-							: string.Empty;
-						list.Add(new[] { path, location });
+						string location = GetDeviceProperty(set, ref info, DeviceProperty.LocationInformation);
+						list.Add(new[] { path, location == null ? string.Empty : location.TrimEnd('\0') });
 					}
 					finally
 					{
