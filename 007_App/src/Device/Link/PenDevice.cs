@@ -223,30 +223,30 @@ namespace App.ParameterLinks
 		}
 
 		/// <summary>
-		/// CD open test with the drive setting and the band [lower, upper].
+		/// CD open test over frames frames, with the band [lower, upper].
 		/// </summary>
-		public bool a(int drive, int lower, int upper)
+		public bool a(int frames, int lower, int upper)
 		{
 			byte[] band = Words(lower, upper);
-			return this.Run(CdOpenTest, (byte)drive, band[0], band[1], band[2], band[3]);
+			return this.Run(CdOpenTest, (byte)frames, band[0], band[1], band[2], band[3]);
 		}
 
 		/// <summary>
-		/// CS open test with the drive setting and the band [lower, upper].
+		/// CS open test over frames frames, with the band [lower, upper].
 		/// </summary>
-		public bool A(int drive, int lower, int upper)
+		public bool A(int frames, int lower, int upper)
 		{
 			byte[] band = Words(lower, upper);
-			return this.Run(CsOpenTest, (byte)drive, band[0], band[1], band[2], band[3]);
+			return this.Run(CsOpenTest, (byte)frames, band[0], band[1], band[2], band[3]);
 		}
 
 		/// <summary>
-		/// Charge-time short test of CD and CS.
+		/// Charge-time short test of the selected channels (255: all) of CD and CS.
 		/// </summary>
-		public bool B(int option, int cdThreshold, int csThreshold)
+		public bool B(int channel, int cdThreshold, int csThreshold)
 		{
 			byte[] thresholds = Words(cdThreshold, csThreshold);
-			return this.Run(ChargeTimeShortTest, (byte)option, thresholds[0], thresholds[1], thresholds[2], thresholds[3]);
+			return this.Run(ChargeTimeShortTest, (byte)channel, thresholds[0], thresholds[1], thresholds[2], thresholds[3]);
 		}
 
 		/// <summary>
