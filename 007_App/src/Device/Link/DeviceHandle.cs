@@ -16,7 +16,7 @@ namespace K
 	/// reading the same report back gives the 9 or 63 bytes of the answer. Report 0xF2 gives the
 	/// bridge's own information.
 	/// </summary>
-	public class DeviceHandle : ConfigFiles.IControlHost, IDisposable
+	public class DeviceHandle : ConfigFiles.IControlHost
 	{
 		public enum ReportId : byte
 		{
@@ -69,14 +69,6 @@ namespace K
 				return null;
 			}
 			return new DeviceHandle(info, handle);
-		}
-
-		public UsbDeviceInfo Info
-		{
-			get
-			{
-				return this.info;
-			}
 		}
 
 		public bool IsOpen
@@ -434,16 +426,6 @@ namespace K
 			}
 			this.handle.Close();
 			return true;
-		}
-
-		public void Dispose()
-		{
-			this.Close();
-		}
-
-		public override string ToString()
-		{
-			return this.info.ToString();
 		}
 	}
 }

@@ -66,16 +66,6 @@ namespace App.Merging
 			}
 		}
 
-		public byte Address
-		{
-			get
-			{
-				return this.address;
-			}
-		}
-
-		public bool IsOpen { get; private set; }
-
 		/// <summary>
 		/// The controller runs its boot loader (no valid firmware): it only takes flash commands.
 		/// </summary>
@@ -86,13 +76,15 @@ namespace App.Merging
 		/// </summary>
 		public bool Open()
 		{
-			this.IsOpen = this.host.SelectTarget(this.address) && this.Refresh();
-			return this.IsOpen;
+			return this.host.SelectTarget(this.address) && this.Refresh();
 		}
 
+		/// <summary>
+		/// Lets the controller go with the bridge it was reached through.
+		/// </summary>
 		public void Close()
 		{
-			this.IsOpen = false;
+			this.host.Close();
 		}
 
 		/// <summary>
@@ -240,11 +232,6 @@ namespace App.Merging
 		public bool Send(Command command, params byte[] arguments)
 		{
 			return this.host.Write((byte)command, arguments);
-		}
-
-		public override string ToString()
-		{
-			return this.Identity();
 		}
 	}
 }

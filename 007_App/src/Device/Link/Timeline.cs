@@ -11,10 +11,6 @@ namespace Firmware
 	/// </summary>
 	public class Timeline
 	{
-		public const int DeviceArrival = 0x8000;
-
-		public const int DeviceRemoveComplete = 0x8004;
-
 		public const int DeviceInterfaceType = 0x0005;
 
 		[DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]

@@ -160,10 +160,5 @@ namespace f
 			uint value = port.Success ? uint.Parse(port.Groups[1].Value) : 0u;
 			return hub.Success ? (uint.Parse(hub.Groups[1].Value) << 16 | value) : value;
 		}
-
-		public override string ToString()
-		{
-			return string.Format("{0} (0x{1:X4}/0x{2:X4})", this.product, this.vid, this.pid);
-		}
 	}
 }
