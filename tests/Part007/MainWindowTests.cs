@@ -76,6 +76,10 @@ namespace Tests.Part007
                 Get<TextBox>(form, "ProfileSource").Text = "logs/run.txt";
                 Get<TextBox>(form, "HostBox").Text = "1500";
                 Get<TextBox>(form, "IndicatorBottom").Text = "0x3C";
+                object noise = Get<object>(form, "Uplink"), sync = Get<object>(form, "SensorA");
+                noise.GetType().GetProperty("Frames").SetValue(noise, 64);
+                noise.GetType().GetProperty("DeltaLfMin").SetValue(noise, -33);
+                sync.GetType().GetProperty("PathText").SetValue(sync, "sync.csvs");
                 Call(form, "OnSaveIniClick");
                 Get<CheckBox>(form, "VerboseOption").Checked = false;
                 Call(form, "OnLoadIniClick");
@@ -102,6 +106,10 @@ namespace Tests.Part007
                     Assert.Equal("logs/run.txt", Get<TextBox>(again, "ProfileSource").Text);
                     Assert.Equal("1500", Get<TextBox>(again, "HostBox").Text);
                     Assert.Equal("0x3C", Get<TextBox>(again, "IndicatorBottom").Text);
+                    object noise2 = Get<object>(again, "Uplink"), sync2 = Get<object>(again, "SensorA");
+                    Assert.Equal(64, noise2.GetType().GetProperty("Frames").GetValue(noise2));
+                    Assert.Equal(-33, noise2.GetType().GetProperty("DeltaLfMin").GetValue(noise2));
+                    Assert.Equal("sync.csvs", sync2.GetType().GetProperty("PathText").GetValue(sync2));
                 }
             }
         }
