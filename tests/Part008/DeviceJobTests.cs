@@ -30,13 +30,13 @@ namespace Tests.Part008
             Directory.Delete(dir, true);
         }
 
-        /// <summary>Lists the simulated devices from description files in a folder of the test's own.</summary>
+        /// <summary>Lists the simulated devices from description files in a folder of the test's own (a key given first wins).</summary>
         void Devices(params string[] descriptions)
         {
             string folder = Path.Combine(dir, "devices" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             for (int i = 0; i < descriptions.Length; i++)
-                File.WriteAllText(Path.Combine(folder, "d" + i + ".hid"), "device=zalnoza\nusage=1\nvid=0x2575\npid=0xC300\n" + descriptions[i].Replace(' ', '\n'));
+                File.WriteAllText(Path.Combine(folder, "d" + i + ".hid"), descriptions[i].Replace(' ', '\n') + "\ndevice=zalnoza\nusage=1\nvid=0x2575\npid=0xC300\n");
             Environment.SetEnvironmentVariable("HIDSTUB_DEVICES", folder);
         }
 
@@ -81,6 +81,19 @@ namespace Tests.Part008
                 List<string> rows = OpenThroughPicker(form);
                 Assert.Equal(new[] { "ZALNOZA Touch Controller|ZALNOZA|0x2575|0xC300|Port_#0001.Hub_#0002|target ZALNOZA device" }, rows);
                 Assert.Equal("ZALNOZA7236 FW 1.2.3.4 Param 0x0105 @ I2C 0x10", Status(form));
+            }
+        }
+
+        [Fact]
+        public void DeviceComboListsThePresentDevicesAndOpensTheChosenOne()
+        {
+            Devices("serial=P8-combo i2c_address=0x13 model=ZALNOZA7236 product=Panel location=Port_#0003.Hub_#0001", "serial=P8-bridge usage=2 product=Bridge");
+            using (Form form = MainWindowTests.Open())
+            {
+                ComboBox combo = MainWindowTests.Get<ComboBox>(form, "SearchBox");
+                Assert.Equal("Panel (Port_#0003.Hub_#0001)", Assert.Single(combo.Items.Cast<object>()).ToString());
+                combo.SelectedIndex = 0;
+                Assert.Equal("ZALNOZA7236 FW 0.0.0.0 Param 0x0000 @ I2C 0x13", Status(form));
             }
         }
 

@@ -121,10 +121,12 @@ namespace App.Monitor
 			this.LoadSettings(Program.gdh);
 			if (this.ErrorCount == 0)
 				this.SetStatus("Ready", Color.Cyan, false);
+			this.StartDeviceMonitor();
 		}
 
 		private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			this.StopDeviceMonitor();
 		}
 
 		private void MainForm_Paint(object sender, PaintEventArgs e)
@@ -459,19 +461,15 @@ namespace App.Monitor
 		{
 			using (OpenDeviceForm form = new OpenDeviceForm(this.ValueFormat.LockDevice, this.ValueFormat.Vid, this.ValueFormat.Pid))
 			{
-				if (form.ShowDialog(this) != DialogResult.OK || !(form.SelectedDevice is f.UsbDeviceInfo info))
-					return;
-				if (this.Link != null)
-					this.Link.Close();
-				this.Wire = K.DeviceHandle.Open(info);
-				this.Link = this.Wire == null ? null : this.Wire.OpenLink(this.Wire.TargetAddress(), true);
+				if (form.ShowDialog(this) == DialogResult.OK)
+					this.OpenDevice(form.SelectedDevice as f.UsbDeviceInfo);
 			}
-			this.StatusMessage.Text = this.Link != null ? this.Link.Identity() : "No device";
-			this.StatusTime.Enabled = this.Link != null;
 		}
 
+		/// <summary>A device chosen in the Device combo is opened as from the picker.</summary>
 		private void OnDeviceSelectedIndexChanged(object sender, EventArgs e)
 		{
+			this.OpenDevice(this.SearchBox.SelectedItem as f.UsbDeviceInfo);
 		}
 
 		/// <summary>The "No device" label opens a device like the Open button.</summary>

@@ -71,6 +71,14 @@ namespace K
 			return new DeviceHandle(info, handle);
 		}
 
+		public UsbDeviceInfo Info
+		{
+			get
+			{
+				return this.info;
+			}
+		}
+
 		public bool IsOpen
 		{
 			get

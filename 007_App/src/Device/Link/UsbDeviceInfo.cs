@@ -160,5 +160,13 @@ namespace f
 			uint value = port.Success ? uint.Parse(port.Groups[1].Value) : 0u;
 			return hub.Success ? (uint.Parse(hub.Groups[1].Value) << 16 | value) : value;
 		}
+
+		/// <summary>
+		/// As the Device combo shows it: the name and where it is plugged in.
+		/// </summary>
+		public override string ToString()
+		{
+			return this.product + " (" + this.location + ")";
+		}
 	}
 }

@@ -1,0 +1,97 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using f;
+using Firmware;
+using SelsaTiaGui;
+
+namespace App.Monitor
+{
+	/// <summary>
+	/// The device side of the window: the Device combo lists the ZALNOZA devices present and is
+	/// kept up to date from device-change notices; a device chosen there or in the picker is
+	/// opened and named in the status bar.
+	/// </summary>
+	partial class MainForm
+	{
+		private const int WmDeviceChange = 0x0219;
+
+		private const int DeviceArrival = 0x8000;
+
+		private const int DeviceRemoveComplete = 0x8004;
+
+		private void StartDeviceMonitor()
+		{
+			this.Machine = new StateMachine();
+			this.Machine.b();
+			this.Track = new Timeline();
+			this.Track.A(this.Handle);
+			this.FillDeviceList();
+		}
+
+		private void StopDeviceMonitor()
+		{
+			if (this.Track != null)
+				this.Track.A();
+			if (this.Link != null)
+				this.Link.Close();
+		}
+
+		/// <summary>
+		/// The combo lists the ZALNOZA devices (the picker's target rows); filling it selects none.
+		/// </summary>
+		private void FillDeviceList()
+		{
+			this.SearchBox.Items.Clear();
+			foreach (UsbDeviceInfo device in this.Machine.A())
+			{
+				if (device.i())
+					this.SearchBox.Items.Add(device);
+			}
+		}
+
+		/// <summary>
+		/// Opens the bridge of device and the controller behind it, after the connect delay, and
+		/// names what answered in the status bar ("No device" when nothing does).
+		/// </summary>
+		private void OpenDevice(UsbDeviceInfo device)
+		{
+			if (device == null)
+				return;
+			if (this.Link != null)
+				this.Link.Close();
+			this.Wire = K.DeviceHandle.Open(device);
+			if (this.Wire != null && Program.OpenDelay > 0)
+				Thread.Sleep(Program.OpenDelay);
+			this.Link = this.Wire == null ? null : this.Wire.OpenLink(this.Wire.TargetAddress(), true);
+			this.StatusMessage.Text = this.Link != null ? this.Link.Identity() : "No device";
+			this.StatusTime.Enabled = this.Link != null;
+		}
+
+		/// <summary>
+		/// WM_DEVICECHANGE: an arrival or removal of a HID interface refreshes the combo; the open
+		/// device going away leaves "No device".
+		/// </summary>
+		protected override void WndProc(ref Message m)
+		{
+			int eventType = m.Msg == WmDeviceChange ? m.WParam.ToInt32() : 0;
+			Timeline.DeviceEventData data = new Timeline.DeviceEventData();
+			if (this.Machine != null && (eventType == DeviceArrival || eventType == DeviceRemoveComplete) && Timeline.A(m.LParam, data))
+			{
+				if (eventType == DeviceArrival)
+				{
+					this.Machine.b(data.adg);
+				}
+				else if (this.Machine.C(data.adg) && this.Wire != null && string.Equals(this.Wire.Info.Path, data.adg, StringComparison.OrdinalIgnoreCase))
+				{
+					this.Link = null;
+					this.Wire = null;
+					this.StatusMessage.Text = "No device";
+					this.StatusTime.Enabled = false;
+				}
+				this.FillDeviceList();
+			}
+			base.WndProc(ref m);
+		}
+	}
+}
