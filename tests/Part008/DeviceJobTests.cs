@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using Tests.Part007;
 using Xunit;
@@ -85,7 +87,7 @@ namespace Tests.Part008
         }
 
         [Fact]
-        public void DeviceComboListsThePresentDevicesAndOpensTheChosenOne()
+        public void DeviceComboListsThePresentDevicesOpensTheChosenOneAndDropsItWhenUnplugged()
         {
             Devices("serial=P8-combo i2c_address=0x13 model=ZALNOZA7236 product=Panel location=Port_#0003.Hub_#0001", "serial=P8-bridge usage=2 product=Bridge");
             using (Form form = MainWindowTests.Open())
@@ -94,6 +96,19 @@ namespace Tests.Part008
                 Assert.Equal("Panel (Port_#0003.Hub_#0001)", Assert.Single(combo.Items.Cast<object>()).ToString());
                 combo.SelectedIndex = 0;
                 Assert.Equal("ZALNOZA7236 FW 0.0.0.0 Param 0x0000 @ I2C 0x13", Status(form));
+
+                // The device is unplugged: WM_DEVICECHANGE / DBT_DEVICEREMOVECOMPLETE with its interface path.
+                string path = combo.Items[0].GetType().GetProperty("Path").GetValue(combo.Items[0]).ToString();
+                byte[] name = Encoding.Unicode.GetBytes(path + "\0");
+                IntPtr broadcast = Marshal.AllocHGlobal(28 + name.Length);
+                Marshal.WriteInt32(broadcast, 0, 28 + name.Length);
+                Marshal.WriteInt32(broadcast, 4, 5);
+                Marshal.Copy(name, 0, broadcast + 28, name.Length);
+                Message removal = Message.Create(form.Handle, 0x0219, new IntPtr(0x8004), broadcast);
+                form.GetType().GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { removal });
+                Marshal.FreeHGlobal(broadcast);
+                Assert.Empty(combo.Items);
+                Assert.Equal("No device", Status(form));
             }
         }
 
