@@ -74,6 +74,8 @@ namespace App.Monitor
 		/// </summary>
 		protected override void WndProc(ref Message m)
 		{
+			if (m.Msg == General.CSharp.WmMsg.WM_COPYDATA)
+				this.OnCopyData(ref m);
 			int eventType = m.Msg == WmDeviceChange ? m.WParam.ToInt32() : 0;
 			Timeline.DeviceEventData data = new Timeline.DeviceEventData();
 			if (this.Machine != null && (eventType == DeviceArrival || eventType == DeviceRemoveComplete) && Timeline.A(m.LParam, data))

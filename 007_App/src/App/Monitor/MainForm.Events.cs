@@ -412,6 +412,7 @@ namespace App.Monitor
 
 		private void OnTcpCheckedChanged(object sender, EventArgs e)
 		{
+			this.SetTcpClient(this.DebugOption.Checked);
 		}
 		#endregion
 
