@@ -69,6 +69,13 @@ namespace DeviceAccess
         Code10 = 0x10,
         Code11 = 0x11,
         Code12 = 0x12,
-        CodeFF = 0xff
+        CodeFF = 0xff,
+        // The names the test settings give these codes.
+        DC = Code10,
+        Image = Code11,
+        XT = Code11,
+        bad = Code12,
+        jfz = Code12,
+        ParameterCheck = CodeFF
     }
 }

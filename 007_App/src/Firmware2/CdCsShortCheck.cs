@@ -21,7 +21,7 @@ namespace Firmware2
     class CdCsShortCheck : IMapView
     {
         /// <summary>
-        /// Supplies both thresholds, GetOptions() for CD and B() for CS; these are also the
+        /// Supplies both thresholds, GetOptions() for CD and GetCsThreshold() for CS; these are also the
         /// arguments of the command.
         /// </summary>
         CdCsShortTestConfig nFreq_CD_CS;
@@ -58,7 +58,7 @@ namespace Firmware2
             for (int i = 0; i < maxCS; i++)
                 bTestCS[i].A = false;
 
-            if (_c.aN().A(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.B()))
+            if (_c.aN().A(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCsThreshold()))
             {
                 bool pass;
                 // With maxCD = 4 and maxCS = 3, 4 + 14 = 18 bytes are read; the CD values come
@@ -78,7 +78,7 @@ namespace Firmware2
                 for (int i = startCS; i <= endCS; i++)
                 {
                     bTestCS[i].A = true;
-                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.B();
+                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
                 }
 
                 // pass is the read's flag, not a roll-up of the channel verdicts.

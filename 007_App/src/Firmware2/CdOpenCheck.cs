@@ -55,7 +55,7 @@ namespace Firmware2
             ushort[] data = new ushort[nEndCD - nStartCD + 1];
             // If the command is refused or no data comes back, control falls through to the final
             // return, which reports a fail with no image.
-            if (_c.aN().a(nCD_Open.a(), nCD_Open.B(), nCD_Open.b()))
+            if (_c.aN().a(nCD_Open.GetOptions(), nCD_Open.GetMin(), nCD_Open.GetMax()))
             {
                 bool pass;
                 // The reply is a 4-byte header followed by one UInt16 per channel, so 4 + 2 *
@@ -85,17 +85,17 @@ namespace Firmware2
                     {
                         for (int i = nStartCD; i <= nEndCD; i++)
                         {
-                            if (i < (nStartCD + nCD_Open.e()))
+                            if (i < (nStartCD + nCD_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.D()) && !(nData[i] > nCD_Open.d());
+                                bTest[i].a = (nData[i] >= nCD_Open.GetMin3()) && !(nData[i] > nCD_Open.GetMax3());
                             }
-                            else if (i > nEndCD - nCD_Open.e())
+                            else if (i > nEndCD - nCD_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.C()) && !(nData[i] > nCD_Open.c());
+                                bTest[i].a = (nData[i] >= nCD_Open.GetMin2()) && !(nData[i] > nCD_Open.GetMax2());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.B()) && !(nData[i] > nCD_Open.b());
+                                bTest[i].a = (nData[i] >= nCD_Open.GetMin()) && !(nData[i] > nCD_Open.GetMax());
                             }
 
                             // One out-of-band channel fails the whole check, but the loop keeps
@@ -110,17 +110,17 @@ namespace Firmware2
                         // high-index edge uses D/d.
                         for (int i = nStartCD; i <= nEndCD; i++)
                         {
-                            if (i < (nStartCD + nCD_Open.e()))
+                            if (i < (nStartCD + nCD_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.C()) && !(nData[i] > nCD_Open.c());
+                                bTest[i].a = (nData[i] >= nCD_Open.GetMin2()) && !(nData[i] > nCD_Open.GetMax2());
                             }
-                            else if (i > nEndCD - nCD_Open.e())
+                            else if (i > nEndCD - nCD_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.D()) && !(nData[i] > nCD_Open.d());
+                                bTest[i].a = (nData[i] >= nCD_Open.GetMin3()) && !(nData[i] > nCD_Open.GetMax3());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.B()) && !(nData[i] > nCD_Open.b());
+                                bTest[i].a = (nData[i] >= nCD_Open.GetMin()) && !(nData[i] > nCD_Open.GetMax());
                             }
 
                             if (bTest[i].a == false)
@@ -132,7 +132,7 @@ namespace Firmware2
                     // The image is taken only when the limits enable it, and it is passed on even
                     // if null; a missing capture object leaves the image null without failing the
                     // check.
-                    if (nCD_Open.fhh())
+                    if (nCD_Open.GetDumpImage())
                     {
                         FrameCapture b = _c.BA();
                         if (b != null)
@@ -152,7 +152,7 @@ namespace Firmware2
 
         /// <summary>
         /// Holds the channel verdicts, readings, limits and optional image; through IImageResult it
-        /// exposes the image and the channel returned by limits.a().
+        /// exposes the image and the channel returned by limits.GetOptions().
         /// </summary>
         public class CdOpenResult : IMapView.TestOutcome, IImageResult
         {
@@ -163,11 +163,11 @@ namespace Firmware2
 
             public bool IsImageEnabled()
             {
-                return limits.fhh();
+                return limits.GetDumpImage();
             }
             public int Channel()
             {
-                return limits.a();
+                return limits.GetOptions();
             }
             public FrameImage Image()
             {
@@ -235,16 +235,16 @@ namespace Firmware2
                 {
                     if (channels[i].a == false)
                     {
-                        if (resistances[i] > limits.b())
+                        if (resistances[i] > limits.GetMax())
                         {
                             // With b() = 500 and a reading of 620 on channel 3, this writes CD[3]
                             // = 620 (>500).
-                            _c.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i], limits.b());
+                            _c.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i], limits.GetMax());
                             _c.AppendLine();
                         }
-                        if (resistances[i] < limits.B())
+                        if (resistances[i] < limits.GetMin())
                         {
-                            _c.AppendFormat("CD[{0}] = {1} (<{2})", i, resistances[i], limits.B());
+                            _c.AppendFormat("CD[{0}] = {1} (<{2})", i, resistances[i], limits.GetMin());
                             _c.AppendLine();
                         }
                     }

@@ -53,7 +53,7 @@ namespace Firmware2
 
             // A false reply skips the read and goes to the failing return at the end, with no
             // image.
-            if (_c.aN().A(nCS_Open.a(), nCS_Open.B(), nCS_Open.b()))
+            if (_c.aN().A(nCS_Open.GetOptions(), nCS_Open.GetMin(), nCS_Open.GetMax()))
             {
                 bool pass;
                 // Requests 4 header bytes plus two bytes per CS channel; for 20 channels that is
@@ -83,17 +83,17 @@ namespace Firmware2
                     {
                         for (int i = nStartCS; i <= nEndCS; i++)
                         {
-                            if (i < (nStartCS + nCS_Open.e()))
+                            if (i < (nStartCS + nCS_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.D()) && !(nData[i] > nCS_Open.d());
+                                bTest[i].a = (nData[i] >= nCS_Open.GetMin3()) && !(nData[i] > nCS_Open.GetMax3());
                             }
-                            else if (i > nEndCS - nCS_Open.e())
+                            else if (i > nEndCS - nCS_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.C()) && !(nData[i] > nCS_Open.c());
+                                bTest[i].a = (nData[i] >= nCS_Open.GetMin2()) && !(nData[i] > nCS_Open.GetMax2());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.B()) && !(nData[i] > nCS_Open.b());
+                                bTest[i].a = (nData[i] >= nCS_Open.GetMin()) && !(nData[i] > nCS_Open.GetMax());
                             }
 
                             if (bTest[i].a == false)
@@ -106,17 +106,17 @@ namespace Firmware2
                         // uses D/d, while the middle stays on B/b.
                         for (int i = nStartCS; i <= nEndCS; i++)
                         {
-                            if (i < (nStartCS + nCS_Open.e()))
+                            if (i < (nStartCS + nCS_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.C()) && !(nData[i] > nCS_Open.c());
+                                bTest[i].a = (nData[i] >= nCS_Open.GetMin2()) && !(nData[i] > nCS_Open.GetMax2());
                             }
-                            else if (i > nEndCS - nCS_Open.e())
+                            else if (i > nEndCS - nCS_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.D()) && !(nData[i] > nCS_Open.d());
+                                bTest[i].a = (nData[i] >= nCS_Open.GetMin3()) && !(nData[i] > nCS_Open.GetMax3());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.B()) && !(nData[i] > nCS_Open.b());
+                                bTest[i].a = (nData[i] >= nCS_Open.GetMin()) && !(nData[i] > nCS_Open.GetMax());
                             }
 
                             // Any failing channel clears pass, but every channel is still judged.
@@ -127,7 +127,7 @@ namespace Firmware2
 
                     FrameImage image = null;
                     // Image capture is optional, and a missing image never changes pass.
-                    if (nCS_Open.fhh())
+                    if (nCS_Open.GetDumpImage())
                     {
                         FrameCapture b = _c.BA();
                         if (b != null)
@@ -154,11 +154,11 @@ namespace Firmware2
 
             public bool IsImageEnabled()
             {
-                return limits.fhh();
+                return limits.GetDumpImage();
             }
             public int Channel()
             {
-                return limits.a();
+                return limits.GetOptions();
             }
             public FrameImage Image()
             {
@@ -225,17 +225,17 @@ namespace Firmware2
                 {
                     if (channels[i].a == false)
                     {
-                        if (resistances[i] > limits.b())
+                        if (resistances[i] > limits.GetMax())
                         {
-                            _c.AppendFormat("CS[{0}] = {1} (>{2})", i, resistances[i], limits.b());
+                            _c.AppendFormat("CS[{0}] = {1} (>{2})", i, resistances[i], limits.GetMax());
                             _c.AppendLine();
                         }
 
-                        if (resistances[i] < limits.B())
+                        if (resistances[i] < limits.GetMin())
                         {
                             // For example, B() = 100 and a reading of 40 on channel 5 give CS[5] =
                             // 40 (<100).
-                            _c.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i], limits.B());
+                            _c.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i], limits.GetMin());
                             _c.AppendLine();
                         }
                     }

@@ -1,7 +1,7 @@
 /*
  * Runs the CS short-circuit check. Once the command is accepted it reads the combined reply, takes
  * the CS values that follow the CD values, and marks each CS channel from SecondIndex to
- * SecondCount as pass when its reading reaches the threshold from B(). The read's flag becomes the
+ * SecondCount as pass when its reading reaches the threshold from GetCsThreshold(). The read's flag becomes the
  * overall verdict, and a refused command returns null. CsShortResult prints the per-channel status
  * and the readings.
  */
@@ -46,7 +46,7 @@ namespace Firmware2
                 bTest[i].A = false;
 
             // Passes 0 as the first argument and the CS threshold as the second.
-            if (_c.aN().A(0, nCD_Freq_CS.B()))
+            if (_c.aN().A(0, nCD_Freq_CS.GetCsThreshold()))
             {
                 bool pass;
                 Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
@@ -59,7 +59,7 @@ namespace Firmware2
                     bTest[i].A = true;
                     // The test is >=, so a reading equal to the threshold passes; there is no
                     // upper limit.
-                    bTest[i].a = dataCS[i] >= nCD_Freq_CS.B();
+                    bTest[i].a = dataCS[i] >= nCD_Freq_CS.GetCsThreshold();
                 }
 
                 return new CsShortResult(_c, _d, this, pass, bTest, dataCS);

@@ -51,16 +51,16 @@ namespace Firmware2
 
             PacketShort p = new PacketShort();
             // The packet fields carry the same thresholds that Execute compares against below.
-            p.A = nThreshold.a();
-            p.a = 0x40;
-            p.eqe = nThreshold.B();
-			p.eqf = nThreshold.fdv();
-            p.C = nThreshold.C();
-            p.c = nThreshold.c();
-            p.B = nThreshold.D();
-            p.b = nThreshold.d();
-            p.D = nThreshold.f();
-            p.d = nThreshold.G();
+            p.Value0 = nThreshold.GetStrategy();
+            p.Value1 = 0x40;
+            p.Target0 = nThreshold.GetUpperThreshold();
+			p.Target1 = nThreshold.GetLowerThreshold();
+            p.Target2 = nThreshold.GetUpperSlope();
+            p.Target3 = nThreshold.GetLowerSlope();
+            p.Target4 = nThreshold.GetUpperRange();
+            p.Target5 = nThreshold.GetLowerRange();
+            p.Target6 = nThreshold.GetFourthStep();
+            p.Target7 = nThreshold.GetFifthStep();
             _c.aN().A(p);
             bool pass;
             DeltaData result;
@@ -70,20 +70,20 @@ namespace Firmware2
             // The read flag is discarded, and only the comparisons below decide pass.
             pass = true;
 			// Each pair fails when an upper bound is exceeded or a lower bound is undercut; for
-			// example, eqg above B() fails.
-			if (result.eqg > nThreshold.B() || result.b < nThreshold.fdv())
+			// example, eqg above GetUpperThreshold() fails.
+			if (result.eqg > nThreshold.GetUpperThreshold() || result.b < nThreshold.GetLowerThreshold())
                 pass = false;
-            if (result.eqi > nThreshold.C() || result.c < nThreshold.c())
+            if (result.eqi > nThreshold.GetUpperSlope() || result.c < nThreshold.GetLowerSlope())
                 pass = false;
-            if (result.eqh > nThreshold.D() || result.C < nThreshold.d())
+            if (result.eqh > nThreshold.GetUpperRange() || result.C < nThreshold.GetLowerRange())
                 pass = false;
-            if (result.D > nThreshold.E() || result.d > nThreshold.F() || result.E  > nThreshold.e())
+            if (result.D > nThreshold.GetFirstStep() || result.d > nThreshold.GetThirdStep() || result.E  > nThreshold.GetSecondStep())
                 pass = false;
 			// A group fails only when its value and its count both exceed their limits at the same
 			// time.
-			if (((result.D > nThreshold.f()) && (result.eqo   > nThreshold.H())) ||
-				((result.d > nThreshold.g()) && (result.eqp > nThreshold.I())) ||
-				((result.E > nThreshold.G()) && (result.eqq > nThreshold.h())) )
+			if (((result.D > nThreshold.GetFourthStep()) && (result.eqo   > nThreshold.GetFirstMargin())) ||
+				((result.d > nThreshold.GetSixthStep()) && (result.eqp > nThreshold.GetThirdMargin())) ||
+				((result.E > nThreshold.GetFifthStep()) && (result.eqq > nThreshold.GetSecondMargin())) )
                 pass = false;
 
 			t.Stop ();

@@ -35,21 +35,21 @@ namespace Firmware2 {
             {
                 RecordLayout _d = _c.A();
                 // fhm selects the channel; FrameResult.Channel() returns the same value.
-                FrameImage image = _c.A(nFrame.fhm, _d);
+                FrameImage image = _c.A(nFrame.NumFrames, _d);
                 FrameImage.FrameStatistics dd = image.j();
                 bool bRetValue = true;
                 string sMsg = String.Empty;
                 // Range test: pass needs a() above fhn and A() below a, both strictly, so a value
                 // equal to a limit fails.
-                if (nFrame.fhp)
+                if (nFrame.RangeCheck)
                 {
                     // The separator is added only when the uniformity text will follow.
-                    sMsg = sMsg + string.Format("Value: {0} ~ {1}", dd.a(), dd.A()) + (nFrame.B ? ", " : "" );
+                    sMsg = sMsg + string.Format("Value: {0} ~ {1}", dd.a(), dd.A()) + (nFrame.UniformityCheck ? ", " : "" );
                     // This assignment sets the starting verdict, and the uniformity test below can
                     // only lower it.
-                    bRetValue = dd.A() < nFrame.a && dd.a() > nFrame.fhn;
+                    bRetValue = dd.A() < nFrame.Max && dd.a() > nFrame.Min;
                 }
-                if (nFrame.B)
+                if (nFrame.UniformityCheck)
                 {
                     // Guards the division below; a zero A() fails the check with its own message.
                     if (dd.A() == 0)
@@ -63,14 +63,14 @@ namespace Firmware2 {
                         // fhq is above 90.
                         float fUniformity = (100.0f * dd.a() / dd.A());
                         sMsg = sMsg + "Uniformity: " + fUniformity.ToString("F1") + "%";
-                        if (fUniformity < nFrame.fhq)
+                        if (fUniformity < nFrame.UniformityCriteria)
                             bRetValue = false;
                     }
                     
                 }
                 // fho alone counts as a selection, so a setup that only shows the image passes
                 // with an empty message.
-                if (!nFrame.fhp && !nFrame.B && !nFrame.fho)
+                if (!nFrame.RangeCheck && !nFrame.UniformityCheck && !nFrame.DumpImage)
                 {
                     sMsg = "Selection Error";
                     bRetValue = false;
@@ -93,11 +93,11 @@ namespace Firmware2 {
 
             public bool ShowImage()
             {
-                return settings.fho;
+                return settings.DumpImage;
             }
             public int Channel()
             {
-                return settings.fhm ;
+                return settings.NumFrames ;
             }
             public FrameImage Image()
             {
@@ -140,23 +140,23 @@ namespace Firmware2 {
                 int gY = ((ReportEntry.TestResult)this).D().o();
                 int eX = ((ReportEntry.TestResult)this).D().P();
                 int eY = ((ReportEntry.TestResult)this).D().p();
-                // Scans every pixel row by row; a pixel above settings.a or below fhn adds a line
+                // Scans every pixel row by row; a pixel above settings.Max or below fhn adds a line
                 // written as Pixel[y, x] = value(limit).
                 for (int y = 0; y < Image().a(); ++y)
                 {
                     for (int x = 0; x < Image().A(); ++x)
                     {
                         float gray = Image().A(x, y);
-                        if (gray > settings.a)
+                        if (gray > settings.Max)
                         {
                             string sTemp = null;
-                            sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.a.ToString() + ")" ;
+                            sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.Max.ToString() + ")" ;
                             sb.AppendLine(sTemp);
                         }
-                        if (gray < settings.fhn)
+                        if (gray < settings.Min)
                         {
                             string sTemp = null;
-                            sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.fhn.ToString() + ")" ;
+                            sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.Min.ToString() + ")" ;
                             sb.AppendLine(sTemp);
                         }
                     }

@@ -1,10 +1,12 @@
 using System.Xml;
 using ConfigFiles;
 using Diagnostics;
+using App.Monitor;
+using DeviceAccess;
 
 namespace Firmware2
 {
-    abstract class ImageCheckBase : SyncTestBase
+    abstract class ImageCheckBase : TestBase
     {
         private ushort contrast_ = 128;
         private short upperThreshold_ = 60;
@@ -153,7 +155,7 @@ namespace Firmware2
         }
 
         public ImageCheckBase(string n, bool o = true)
-            : base(n, true, o, DiagnosticTag.ushort_e)
+            : base(n, true, o, BusStatus.Image)
         {
         }
         public ImageCheckBase(ImageCheckBase n)

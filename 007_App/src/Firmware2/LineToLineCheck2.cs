@@ -1,8 +1,8 @@
 /*
  * Runs one line check on one captured frame. A frame is grabbed only when targetItem.aN().B(...)
- * returns true for the value taken from spec.fhz. The frame is wrapped in an ImageProfile, and one
+ * returns true for the value taken from spec.NumFrames. The frame is wrapped in an ImageProfile, and one
  * per-line profile is chosen from it. hist.A turns that profile into an array of differences, and
- * each difference is tested against spec.a, either alone or together with the next one. Failing
+ * each difference is tested against spec.Diff, either alone or together with the next one. Failing
  * and passing entries build two separate texts, and only one of them becomes the result's detail.
  * The type given at construction picks the profile; any value other than 0 or 1 gives a failed
  * result with no frame.
@@ -47,13 +47,13 @@ namespace Firmware2
 
             // If this call returns false, no frame is grabbed and the method falls through to the
             // acquisition-failure result, whose image is null.
-            if (targetItem.aN().B((byte)spec.fhz))
+            if (targetItem.aN().B((byte)spec.NumFrames))
             {
                 grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
 
                 ImageProfile hist = new ImageProfile(grabImage);
 
-                // retVal starts true and is cleared only by an entry above spec.a. result collects
+                // retVal starts true and is cleared only by an entry above spec.Diff. result collects
                 // failing entries and result1 collects passing ones; whichever matches the verdict
                 // becomes the detail.
                 bool retVal = true;
@@ -77,9 +77,9 @@ namespace Firmware2
                     return new LineToLineResult(targetItem, this,false , null, "Type is wrong", _type);
                 }
 
-                // diffResults is indexed from zero, but each label adds spec.fib to the index, so
-                // with spec.fib = 2 the first entry is printed as CS2 or CD2.
-                int[] diffResults = hist.A(lineSum, this.spec.fib, this.spec.fic);
+                // diffResults is indexed from zero, but each label adds spec.IgnoreStart to the index, so
+                // with spec.IgnoreStart = 2 the first entry is printed as CS2 or CD2.
+                int[] diffResults = hist.A(lineSum, this.spec.IgnoreStart, this.spec.IgnoreEnd);
 
                 // Seeding from element 0 needs at least one difference; an empty array makes this
                 // index throw.
@@ -93,34 +93,34 @@ namespace Firmware2
                     if (diffResults[i] < minDiff)
                     {minDiff = diffResults[i];}
 
-                    // With spec.fia set, an entry fails only when it and its successor both exceed
-                    // spec.a. For example, with a = 10, the pair 12,15 fails but 12,8 does not.
+                    // With spec.CheckNeighbor set, an entry fails only when it and its successor both exceed
+                    // spec.Diff. For example, with a = 10, the pair 12,15 fails but 12,8 does not.
                     // The last entry has no successor, so it is never logged in this mode, though
                     // it still counts toward max and min.
-                    if (spec.fia)
+                    if (spec.CheckNeighbor)
                     {
                         if (i != diffResults.Length-1)
                         {
-                            if (diffResults[i] > spec.a && diffResults[i + 1] > spec.a)
+                            if (diffResults[i] > spec.Diff && diffResults[i + 1] > spec.Diff)
                             {
-                                result = result + name + (i+spec.fib).ToString() + ":" + diffResults[i].ToString() + "," + diffResults[i+1].ToString() + " ";
+                                result = result + name + (i+spec.IgnoreStart).ToString() + ":" + diffResults[i].ToString() + "," + diffResults[i+1].ToString() + " ";
                                 retVal = false;
                             }
                             else
-                            {result1 = result1 + name + (i + spec.fib).ToString() + ":" + diffResults[i].ToString() + "," + diffResults[i + 1].ToString() + " ";}
+                            {result1 = result1 + name + (i + spec.IgnoreStart).ToString() + ":" + diffResults[i].ToString() + "," + diffResults[i + 1].ToString() + " ";}
                         }
                     }
                     else
                     {
-                        // Without spec.fia, each entry is judged alone; a value equal to spec.a
+                        // Without spec.CheckNeighbor, each entry is judged alone; a value equal to spec.Diff
                         // passes because the test is strictly greater.
-                        if (diffResults[i] > spec.a)
+                        if (diffResults[i] > spec.Diff)
                         {
-                            result = result + name + (i+spec.fib).ToString() + ":" + diffResults[i].ToString() + " ";
+                            result = result + name + (i+spec.IgnoreStart).ToString() + ":" + diffResults[i].ToString() + " ";
                             retVal = false;
                         }
                         else
-                        { result1 = result1 + name + (i + spec.fib).ToString() + ":" + diffResults[i].ToString() + " "; }
+                        { result1 = result1 + name + (i + spec.IgnoreStart).ToString() + ":" + diffResults[i].ToString() + " "; }
                     }
                 }
 
@@ -167,7 +167,7 @@ namespace Firmware2
             protected void SetImage(FrameImage image) { this.image = image; }
 
             //================================================================================
-            public bool IsUsable() { return Spec.fid; }
+            public bool IsUsable() { return Spec.DumpImage; }
             public string Detail = "";
 
             public string Summary = "";

@@ -19,8 +19,8 @@ using C;
 namespace Firmware2 {
     class ShortCheck : IMapView {
         /// <summary>
-        /// GetOptions(), B() and b() are all sent with the command; B() is the CD threshold and b()
-        /// is the CS threshold.
+        /// GetOptions(), GetCdThreshold() and GetCsThreshold() are all sent with the command, the CD and
+        /// the CS threshold.
         /// </summary>
         ShortLimits nFreq_CD_CS;
         RecordLayout _d;
@@ -57,7 +57,7 @@ namespace Firmware2 {
                 bTestCS[i].A = false;
 
             // Uses the B form of the command, not the A form used by the other short checks.
-            if (_c.aN().B(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.B(), nFreq_CD_CS.b()))
+            if (_c.aN().B(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCdThreshold(), nFreq_CD_CS.GetCsThreshold()))
             {
                 bool pass;
                 // Skips the 4-byte header; data2 then holds maxCD CD values followed by maxCS CS
@@ -72,13 +72,13 @@ namespace Firmware2 {
                     bTestCD[i].A = true;
                     // A CD channel passes when its reading is at least B(); with B() = 250, a
                     // reading of 250 passes and 249 fails.
-                    bTestCD[i].a = dataCD[i] >= nFreq_CD_CS.B();
+                    bTestCD[i].a = dataCD[i] >= nFreq_CD_CS.GetCdThreshold();
                 }
                 for (int i = startCS; i <= endCS; i++)
                 {
                     bTestCS[i].A = true;
                     // CS channels use b() as their threshold.
-                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.b();
+                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
                 }
 
                 // The overall pass is the read's flag.

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using App.Core;
+using C;
 using App.Merging;
 using App.ParameterLinks;
 using Firmware2;

@@ -6,11 +6,11 @@ namespace C
 	/// </summary>
 	internal partial class FrameImage
 	{
-		private readonly double[,] values;
+		private float[,] values;
 
 		public FrameImage(int width, int height)
 		{
-			this.values = new double[height, width];
+			this.values = new float[height, width];
 		}
 
 		/// <summary>
@@ -29,12 +29,12 @@ namespace C
 			return this.values.GetLength(0);
 		}
 
-		public double A(int x, int y)
+		public float A(int x, int y)
 		{
 			return this.values[y, x];
 		}
 
-		public void A(int x, int y, double value)
+		public void A(int x, int y, float value)
 		{
 			this.values[y, x] = value;
 		}

@@ -178,6 +178,8 @@ namespace App.ParameterLinks
 
 		public const byte DeltaTest = 0xA6;
 
+		public const byte PenScan = 0xA7;
+
 		private readonly DeviceLink link;
 
 		public TestCommands(DeviceLink link)
@@ -283,6 +285,28 @@ namespace App.ParameterLinks
 				pin.Free();
 			}
 			return this.Run(DeltaTest, bytes);
+		}
+
+		/// <summary>
+		/// Pen scan of the given kind: count values per group (16 groups: 8 of CD lines from
+		/// startCd, 8 of CS lines from startCs); null when refused or the read fails.
+		/// </summary>
+		public ushort[][] C(byte kind, int startCd, int startCs, int count)
+		{
+			byte[] start = Words(startCd, startCs);
+			bool pass;
+			byte[] answer;
+			if (!this.Run(PenScan, kind, start[0], start[1], start[2], start[3], (byte)count) || (answer = this.A(out pass, 4 + 32 * count)) == null)
+			{
+				return null;
+			}
+			ushort[][] groups = new ushort[16][];
+			for (int g = 0; g < 16; g++)
+			{
+				groups[g] = new ushort[count];
+				Buffer.BlockCopy(answer, 4 + g * count * 2, groups[g], 0, count * 2);
+			}
+			return groups;
 		}
 
 		/// <summary>

@@ -1,4 +1,3 @@
-using EventMonitor;
 using Inspection.Tests;
 using System.Xml;
 using App.Monitor;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.IO;
-using EventMonitor;
 using System.Security.Cryptography;
 using App.Sweep;
 using App.Monitor;

@@ -1,7 +1,7 @@
 /*
  * Compares the two ends of a per-line profile from one captured frame and fails when they differ
- * by more than spec.a. A frame is grabbed only when the device call keyed by spec.fht returns
- * true. The profile comes from hist.A() of an ImageProfile, and only type 0 is accepted. spec.fhu
+ * by more than spec.Diff. A frame is grabbed only when the device call keyed by spec.NumFrames returns
+ * true. The profile comes from hist.A() of an ImageProfile, and only type 0 is accepted. spec.Method
  * chooses between comparing one entry at each end and comparing four-entry averages. Any bad index
  * lands in the catch as a parameter error. The nested result keeps the spec, the frame and the
  * type code, and shows the detail in reports only on failure.
@@ -41,7 +41,7 @@ namespace Inspection.Core
             Acquisition targetItem = (arg1 as Acquisition);
             FrameImage grabImage = null;
 
-            if (targetItem.aN().B((byte)spec.fht))
+            if (targetItem.aN().B((byte)spec.NumFrames))
             {
                 grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
 
@@ -66,42 +66,42 @@ namespace Inspection.Core
                 // message and still keeps the frame.
                 try
                 {
-                    // Compares entry spec.fhv from the start with entry Length - spec.B - 1 from
-                    // the end. With 20 entries and spec.B = 2, the right value is lineSum[17].
-                    if (spec.fhu == 1)
+                    // Compares entry spec.IgnoreStart from the start with entry Length - spec.IgnoreEnd - 1 from
+                    // the end. With 20 entries and spec.IgnoreEnd = 2, the right value is lineSum[17].
+                    if (spec.Method == 1)
                     {
-                        int diff = Math.Abs(lineSum[spec.fhv] - lineSum[lineSum.Length - spec.B - 1]);
-                        // A difference equal to spec.a passes; only the passing text reports both
+                        int diff = Math.Abs(lineSum[spec.IgnoreStart] - lineSum[lineSum.Length - spec.IgnoreEnd - 1]);
+                        // A difference equal to spec.Diff passes; only the passing text reports both
                         // end values.
-                        if (diff > spec.a)
+                        if (diff > spec.Diff)
                         {
                             result = result + result1 + "1 CS diff: " + diff.ToString();
                             retVal = false;
                         }
                         else
                         {
-                            result = result + result1 + "1 CS diff: " + diff.ToString() + ", Left Avg: " + lineSum[spec.fhv].ToString() + ", Right Avg: " + lineSum[lineSum.Length - spec.B - 1].ToString();
+                            result = result + result1 + "1 CS diff: " + diff.ToString() + ", Left Avg: " + lineSum[spec.IgnoreStart].ToString() + ", Right Avg: " + lineSum[lineSum.Length - spec.IgnoreEnd - 1].ToString();
                         }
                     }
                     else
                     {
                         // Any other fhu averages four consecutive entries at each end. The left
-                        // group starts at spec.fhv and the right group at Length - spec.B - 4.
-                        // With 20 entries and spec.B = 2, the right group covers 14..17 and ends
+                        // group starts at spec.IgnoreStart and the right group at Length - spec.IgnoreEnd - 4.
+                        // With 20 entries and spec.IgnoreEnd = 2, the right group covers 14..17 and ends
                         // on the same entry as single-entry mode.
-                        int index = spec.fhv;
+                        int index = spec.IgnoreStart;
                         int left = lineSum[index]+lineSum[index + 1] + lineSum[index + 2] + lineSum[index + 3];
                         // Integer division truncates, so a sum of 203 gives 50 and small
                         // differences can vanish before the comparison.
                         left /= 4;
-                        index = lineSum.Length - spec.B - 4;
+                        index = lineSum.Length - spec.IgnoreEnd - 4;
                         int right = lineSum[index] + lineSum[index + 1] + lineSum[index + 2] + lineSum[index + 3];
                         right /= 4;
 
                         int diff = Math.Abs(left - right);
-                        // As in single-entry mode, equality with spec.a passes, and only the
+                        // As in single-entry mode, equality with spec.Diff passes, and only the
                         // passing text includes the two averages.
-                        if (diff > spec.a)
+                        if (diff > spec.Diff)
                         {
                             result = result + result1 + "4 CS diff value: " + diff.ToString();
                             retVal = false;
@@ -132,7 +132,7 @@ namespace Inspection.Core
             /// Taken from the check's spec; IsUsable reads its fhw flag to decide whether the frame
             /// is printed.
             /// </summary>
-            public G EdgeSpec;
+            public E2EDataCheckCsConfig EdgeSpec;
             public int ResultCode;
             
             //================================================================================
@@ -141,7 +141,7 @@ namespace Inspection.Core
             protected void SetImage(FrameImage image) { this.image = image; }
 
             //================================================================================
-            public bool IsUsable() { return EdgeSpec.fhw; }
+            public bool IsUsable() { return EdgeSpec.DumpImage; }
             public string Detail = "";
 
             public EdgeToEdgeResult(Acquisition arg1, EdgeToEdgeCheck arg2, bool arg3, FrameImage arg4, string arg5, int type)

@@ -46,7 +46,7 @@ namespace Inspection.Core
             // starts failed with a null image.
             res = new SinglePointResult(targetItem, this, grabImage, false);
 
-            if (targetItem.aN().B((byte)specVal.Offset()))
+            if (targetItem.aN().B((byte)specVal.Offset))
             {
                 grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
 
@@ -54,13 +54,13 @@ namespace Inspection.Core
 
                 // Both checks always run, even if the first fails, so the log lists every failing
                 // region from both maps.
-                if (!this.CheckEdges(grabImage,specVal.IsInverted()))
+                if (!this.CheckEdges(grabImage,specVal.IsInverted))
                 {
                     res.SetPassed(false);
                     flag = false;
                 }
 
-                if (!this.CheckVerticalEdges(grabImage, specVal.IsInverted()))
+                if (!this.CheckVerticalEdges(grabImage, specVal.IsInverted))
                 {
                     res.SetPassed(false);
                     flag = false;
@@ -97,7 +97,7 @@ namespace Inspection.Core
 
             // The interior starts at (1,1) and is two smaller in each direction. On a 10x8 map it
             // covers columns 1..8 and rows 1..6, leaving the outer ring to the tests below.
-            if (!o.A(lHImg, res.spec.UpperLimit1(), res.spec.LowerLimit1(), new Rectangle(1, 1, lHImg.A() - 2, lHImg.a() - 2), ref error))
+            if (!o.A(lHImg, res.spec.UpperLimit1, res.spec.LowerLimit1, new Rectangle(1, 1, lHImg.A() - 2, lHImg.a() - 2), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -106,14 +106,14 @@ namespace Inspection.Core
 
             // The top row (y = 0) and bottom row (y = a() - 1) leave out the two corner columns,
             // which only the side tests can reach.
-            if (!o.A(lHImg, res.spec.UpperLimit2(), res.spec.LowerLimit2(), new Rectangle(1, 0, lHImg.A() - 2, 1), ref error))
+            if (!o.A(lHImg, res.spec.UpperLimit2, res.spec.LowerLimit2, new Rectangle(1, 0, lHImg.A() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "HorTop " + error;
             }
 
-            if (!o.A(lHImg, res.spec.UpperLimit3(), res.spec.LowerLimit3(), new Rectangle(1, lHImg.a() - 1, lHImg.A() - 2, 1), ref error))
+            if (!o.A(lHImg, res.spec.UpperLimit3, res.spec.LowerLimit3, new Rectangle(1, lHImg.a() - 1, lHImg.A() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -125,14 +125,14 @@ namespace Inspection.Core
             // so the corners fall under the left and right limits.
             if (flag)
             {
-                if (!o.A(lHImg, res.spec.UpperLimit4(), res.spec.LowerLimit4(), new Rectangle(0, 1, 1, lHImg.a() - 2), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 1, 1, lHImg.a() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
-                if (!o.A(lHImg, res.spec.UpperLimit5(), res.spec.LowerLimit5(), new Rectangle(lHImg.A() - 1, 1, 1, lHImg.a() - 2), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.A() - 1, 1, 1, lHImg.a() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -141,14 +141,14 @@ namespace Inspection.Core
             }
             else
             {
-                if (!o.A(lHImg, res.spec.UpperLimit4(), res.spec.LowerLimit4(), new Rectangle(0, 0, 1, lHImg.a()), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 0, 1, lHImg.a()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
-                if (!o.A(lHImg, res.spec.UpperLimit5(), res.spec.LowerLimit5(), new Rectangle(lHImg.A() - 1, 0, 1, lHImg.a()), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.A() - 1, 0, 1, lHImg.a()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -164,21 +164,21 @@ namespace Inspection.Core
             string error = "";
             FrameImage lVImg = o.a(img);
 
-            if (!o.A(lVImg, res.spec.UpperLimit6(), res.spec.LowerLimit6(), new Rectangle(1, 1, lVImg.A() - 2, lVImg.a() - 2), ref error))
+            if (!o.A(lVImg, res.spec.UpperLimit6, res.spec.LowerLimit6, new Rectangle(1, 1, lVImg.A() - 2, lVImg.a() - 2), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "VerIn " + error;
             }
 
-            if (!o.A(lVImg, res.spec.UpperLimit7(), res.spec.LowerLimit7(), new Rectangle(1, 0, lVImg.A() - 2, 1), ref error))
+            if (!o.A(lVImg, res.spec.UpperLimit7, res.spec.LowerLimit7, new Rectangle(1, 0, lVImg.A() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "VerTop " + error;
             }
 
-            if (!o.A(lVImg, res.spec.UpperLimit8(), res.spec.LowerLimit8(), new Rectangle(1, lVImg.a() - 1, lVImg.A() - 2, 1), ref error))
+            if (!o.A(lVImg, res.spec.UpperLimit8, res.spec.LowerLimit8, new Rectangle(1, lVImg.a() - 1, lVImg.A() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -187,14 +187,14 @@ namespace Inspection.Core
 
             if (flag)
             {
-                if (!o.A(lVImg, res.spec.UpperLimit9(), res.spec.LowerLimit9(), new Rectangle(0, 1, 1, lVImg.a() - 2), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 1, 1, lVImg.a() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
-                if (!o.A(lVImg, res.spec.UpperLimit10(), res.spec.LowerLimit10(), new Rectangle(lVImg.A() - 1, 1, 1, lVImg.a() - 2), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.A() - 1, 1, 1, lVImg.a() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -203,14 +203,14 @@ namespace Inspection.Core
             }
             else
             {
-                if (!o.A(lVImg, res.spec.UpperLimit9(), res.spec.LowerLimit9(), new Rectangle(0, 0, 1, lVImg.a()), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 0, 1, lVImg.a()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
-                if (!o.A(lVImg, res.spec.UpperLimit10(), res.spec.LowerLimit10(), new Rectangle(lVImg.A() - 1, 0, 1, lVImg.a()), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.A() - 1, 0, 1, lVImg.a()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;

@@ -42,7 +42,7 @@ namespace Inspection.Core
 
             res = new SmallAreaUniformityResult(targetItem, this, grabImage, false);
 
-            if (targetItem.aN().B((byte)specVal.Spacing()))
+            if (targetItem.aN().B((byte)specVal.Spacing))
             {
                 grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
 
@@ -96,14 +96,14 @@ namespace Inspection.Core
             string error = "";
             // A tolerance t gives a square with 2t+1 values per side centred on the point; t = 2
             // gives 5x5.
-            int rect_size = specVal.UniformTolerance() * 2 + 1;
-            int skipline = specVal.UniformTolerance();
+            int rect_size = specVal.UniformTolerance * 2 + 1;
+            int skipline = specVal.UniformTolerance;
 
             for (int j = 0; j < diff.a(); j++)
             {
                 for (int i = 0; i < diff.A(); i++)
                 {
-                    if (diff.A(i, j) > specVal.MinArea())
+                    if (diff.A(i, j) > specVal.MinArea)
                     {
                         string log = "[" + i.ToString() + "," + j.ToString() + "]=" + diff.A(i, j).ToString() + ", ";
                         float sum = 0;
@@ -134,7 +134,7 @@ namespace Inspection.Core
                             {
                                 // Only values above MinArea count, the centre included. With
                                 // MinArea 3, a window holding 5, 4 and 2 sums to 9.
-                                if (diff.A(x, y) > specVal.MinArea())
+                                if (diff.A(x, y) > specVal.MinArea)
                                 {
                                     sum += diff.A(x,y);
                                 }
@@ -144,7 +144,7 @@ namespace Inspection.Core
                         // A sum equal to MaxArea passes. Every failing centre adds its position,
                         // value and window sum to error, so overlapping windows can report the
                         // same cluster several times.
-                        if (sum > specVal.MaxArea())
+                        if (sum > specVal.MaxArea)
                         {
                             flag = false;
                             error = error + log + string.Format("sum= {0}; ", sum);

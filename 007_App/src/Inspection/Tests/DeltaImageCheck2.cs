@@ -10,7 +10,7 @@ using App.Sweep;
 
 namespace Inspection.Tests
 {
-    class DeltaImageCheck2 : Inspection.Core.b
+    class DeltaImageCheck2 : Firmware2.ImageCheckBase
     {
         private int index;
 

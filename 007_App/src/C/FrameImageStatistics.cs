@@ -1,0 +1,204 @@
+using System.Text;
+
+namespace C
+{
+    /// <summary>
+    /// The image grid's orientation, text and statistics (the part the test items use).
+    /// </summary>
+    internal partial class FrameImage
+    {
+        /// <summary>
+        /// Smallest and largest value of an image.
+        /// </summary>
+        internal class FrameStatistics
+        {
+            private readonly float min;
+            private readonly float max;
+
+            public FrameStatistics(float min, float max)
+            {
+                this.min = min;
+                this.max = max;
+            }
+
+            public float a()
+            {
+                return this.min;
+            }
+
+            public float A()
+            {
+                return this.max;
+            }
+        }
+
+        /// <summary>
+        /// Puts the image the way the panel is seen: mirror X (columns), mirror Y (rows), then swap
+        /// X / Y (transpose).
+        /// </summary>
+        public void A(bool mirrorX, bool mirrorY, bool swap)
+        {
+            int w = this.A(), h = this.a();
+            float[,] turned = new float[swap ? w : h, swap ? h : w];
+            for (int y = 0; y < h; y++)
+            {
+                for (int x = 0; x < w; x++)
+                {
+                    float v = this.values[mirrorY ? h - 1 - y : y, mirrorX ? w - 1 - x : x];
+                    if (swap)
+                        turned[x, y] = v;
+                    else
+                        turned[y, x] = v;
+                }
+            }
+            this.values = turned;
+        }
+
+        /// <summary>
+        /// The image as text: one line per row, values separated by commas.
+        /// </summary>
+        public string i()
+        {
+            StringBuilder text = new StringBuilder();
+            for (int y = 0; y < this.a(); y++)
+            {
+                for (int x = 0; x < this.A(); x++)
+                    text.Append(this.A(x, y)).Append(',');
+                text.AppendLine();
+            }
+            return text.ToString();
+        }
+
+        public FrameStatistics j()
+        {
+            float min = float.MaxValue, max = float.MinValue;
+            foreach (float v in this.values)
+            {
+                if (v < min) min = v;
+                if (v > max) max = v;
+            }
+            return new FrameStatistics(min, max);
+        }
+    }
+
+    /// <summary>
+    /// Difference maps of an image (same size as the image): A each node less the mean of its
+    /// horizontal neighbours, a the same vertically, B less the mean of its four neighbours; and a
+    /// range check of a map's area.
+    /// </summary>
+    internal static class o
+    {
+        private static FrameImage Diff(FrameImage img, int[] dx, int[] dy)
+        {
+            FrameImage map = new FrameImage(img.A(), img.a());
+            for (int y = 0; y < img.a(); y++)
+            {
+                for (int x = 0; x < img.A(); x++)
+                {
+                    float sum = 0;
+                    int n = 0;
+                    for (int k = 0; k < dx.Length; k++)
+                    {
+                        int nx = x + dx[k], ny = y + dy[k];
+                        if (nx >= 0 && ny >= 0 && nx < img.A() && ny < img.a())
+                        {
+                            sum += img.A(nx, ny);
+                            n++;
+                        }
+                    }
+                    map.A(x, y, n == 0 ? 0 : img.A(x, y) - sum / n);
+                }
+            }
+            return map;
+        }
+
+        public static FrameImage A(FrameImage img)
+        {
+            return Diff(img, new[] { -1, 1 }, new[] { 0, 0 });
+        }
+
+        public static FrameImage a(FrameImage img)
+        {
+            return Diff(img, new[] { 0, 0 }, new[] { -1, 1 });
+        }
+
+        public static FrameImage B(FrameImage img)
+        {
+            return Diff(img, new[] { -1, 1, 0, 0 }, new[] { 0, 0, -1, 1 });
+        }
+
+        /// <summary>
+        /// True when every value of the area lies in [lower, upper]; each one outside adds
+        /// "[x,y]=value " to error.
+        /// </summary>
+        public static bool A(FrameImage map, int upper, int lower, System.Drawing.Rectangle area, ref string error)
+        {
+            bool pass = true;
+            for (int y = area.Top; y < area.Bottom; y++)
+            {
+                for (int x = area.Left; x < area.Right; x++)
+                {
+                    float v = map.A(x, y);
+                    if (v > upper || v < lower)
+                    {
+                        error += "[" + x + "," + y + "]=" + v + " ";
+                        pass = false;
+                    }
+                }
+            }
+            return pass;
+        }
+    }
+
+    /// <summary>
+    /// Line profiles of an image: A() the mean of each column (one per CS line), a() the mean of
+    /// each row (one per CD line), and the differences between neighbouring lines of a profile.
+    /// </summary>
+    internal class ImageProfile
+    {
+        private readonly FrameImage image;
+
+        public ImageProfile(FrameImage image)
+        {
+            this.image = image;
+        }
+
+        public int[] A()
+        {
+            int[] profile = new int[this.image.A()];
+            for (int x = 0; x < profile.Length; x++)
+            {
+                float sum = 0;
+                for (int y = 0; y < this.image.a(); y++)
+                    sum += this.image.A(x, y);
+                profile[x] = (int)(sum / this.image.a());
+            }
+            return profile;
+        }
+
+        public int[] a()
+        {
+            int[] profile = new int[this.image.a()];
+            for (int y = 0; y < profile.Length; y++)
+            {
+                float sum = 0;
+                for (int x = 0; x < this.image.A(); x++)
+                    sum += this.image.A(x, y);
+                profile[y] = (int)(sum / this.image.A());
+            }
+            return profile;
+        }
+
+        /// <summary>
+        /// |line[i + 1] - line[i]| from line ignoreStart up to the last line less ignoreEnd.
+        /// </summary>
+        public int[] A(int[] line, int ignoreStart, int ignoreEnd)
+        {
+            int count = line.Length - ignoreStart - ignoreEnd - 1;
+            int[] diff = new int[count < 0 ? 0 : count];
+            for (int i = 0; i < diff.Length; i++)
+                diff[i] = System.Math.Abs(line[ignoreStart + i + 1] - line[ignoreStart + i]);
+            return diff;
+        }
+    }
+}
