@@ -282,6 +282,10 @@ namespace Drawing
                         {
                             foreach (TouchReport r in touchReports)
                             {
+                                // A report held back until the rest of its frame comes is null.
+                                if (r == null)
+                                    continue;
+
                                 // A report with more than six touches is skipped whole. The
                                 // previous report is cleared so the next stroke does not join to
                                 // stale positions.
