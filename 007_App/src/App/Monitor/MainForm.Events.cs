@@ -8,6 +8,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 using Configuration;
 using DeltaTest.Controls;
 using Firmware;
@@ -215,6 +216,7 @@ namespace App.Monitor
 			this.Uplink.RightEdgeMinCount = s.NoiseREdgeMinCount;
 			this.Uplink.LeftEdgeMinCount = s.NoiseLEdgeMinCount;
 			this.Uplink.InnerMinCount = s.NoiseInnerMinCount;
+			this.LoadTestConfig(Path.ChangeExtension(path, ".xml"));
 		}
 
 		/// <summary>Writes the controls into the station INI; the other options keep the file's values.</summary>
@@ -297,6 +299,7 @@ namespace App.Monitor
 			s.NoiseInnerMinCount = this.Uplink.InnerMinCount;
 			s.SaveAll();
 			this.Station = s;
+			this.SaveTestConfig(Path.ChangeExtension(path, ".xml"));
 		}
 
 		private void OnSaveIniClick(object sender, EventArgs e)
@@ -307,6 +310,125 @@ namespace App.Monitor
 		private void OnLoadIniClick(object sender, EventArgs e)
 		{
 			this.LoadSettings(Program.gdh);
+		}
+		#endregion
+
+		#region XML test config
+		/// <summary>True while a refused test config is counted in ErrorCount.</summary>
+		private bool testConfigRefused;
+
+		/// <summary>
+		/// Reads the test sequence (the WT0031 element of the XML test config beside the station
+		/// INI) and shows its settings in the strips; a missing file gives the default sequence. A
+		/// file the sequence refuses leaves the sequence as it was and stops Run with its message.
+		/// </summary>
+		private void LoadTestConfig(string path)
+		{
+			TestConfig config = new TestConfig();
+			try
+			{
+				if (File.Exists(path))
+				{
+					XmlDocument doc = new XmlDocument();
+					doc.Load(path);
+					config.Load(doc);
+				}
+			}
+			catch (Exception ex)
+			{
+				if (!this.testConfigRefused)
+				{
+					this.testConfigRefused = true;
+					this.ErrorCount = this.ErrorCount + 1;
+				}
+				this.SetStatus(ex.Message, Color.Red, true);
+				this.OnSettingError();
+				return;
+			}
+			if (this.testConfigRefused)
+			{
+				this.testConfigRefused = false;
+				this.ErrorCount = this.ErrorCount - 1;
+				if (this.ErrorCount == 0)
+					this.SetStatus("Ready", Color.Cyan, false);
+			}
+			this.CalibrationState = config;
+			this.TestConfigToStrips();
+		}
+
+		/// <summary>Writes the strips into the test sequence and the sequence into its XML file, keeping the file's other elements.</summary>
+		private void SaveTestConfig(string path)
+		{
+			if (this.CalibrationState == null)
+				this.CalibrationState = new TestConfig();
+			this.StripsToTestConfig();
+			XmlDocument doc = new XmlDocument();
+			if (File.Exists(path))
+				doc.Load(path);
+			else
+				doc.AppendChild(doc.CreateElement("Configuration"));
+			this.CalibrationState.Save(doc);
+			doc.Save(path);
+		}
+
+		private void TestConfigToStrips()
+		{
+			TestConfig c = this.CalibrationState;
+			this.HighLimit.SetL2LTestState(c.LtlDataCheckCd.IsEnabled());
+			this.HighLimit.SetDataDiffThreshold(c.LtlDataCheckCd.Diff);
+			this.HighLimit.SetNeighborCheck(c.LtlDataCheckCd.CheckNeighbor);
+			this.HighLimit.SetIgnoreStart(c.LtlDataCheckCd.IgnoreStart);
+			this.HighLimit.SetIgnoreEnd(c.LtlDataCheckCd.IgnoreEnd);
+			this.HighLimit.SetSampleNum(c.LtlDataCheckCd.NumFrames);
+			this.LowLimit.SetL2LTestState(c.LtlDataCheckCs.IsEnabled());
+			this.LowLimit.SetDataDiffThreshold(c.LtlDataCheckCs.Diff);
+			this.LowLimit.SetNeighborCheck(c.LtlDataCheckCs.CheckNeighbor);
+			this.LowLimit.SetIgnoreStart(c.LtlDataCheckCs.IgnoreStart);
+			this.LowLimit.SetIgnoreEnd(c.LtlDataCheckCs.IgnoreEnd);
+			this.LowLimit.SetSampleNum(c.LtlDataCheckCs.NumFrames);
+		}
+
+		/// <summary>
+		/// Copies the strips of the sequence's tests into it: the CD / CS line-to-line checks, the
+		/// single point test (its ten limit pairs, horizontal then vertical: inner, top, bottom, left,
+		/// right) and the small area uniformity check.
+		/// </summary>
+		internal void StripsToTestConfig()
+		{
+			TestConfig c = this.CalibrationState;
+			c.LtlDataCheckCd.SetEnabled(this.HighLimit.GetL2LTestState());
+			c.LtlDataCheckCd.Diff = (ushort)this.HighLimit.GetDataDiffThreshold();
+			c.LtlDataCheckCd.CheckNeighbor = this.HighLimit.GetNeighborCheck();
+			c.LtlDataCheckCd.IgnoreStart = this.HighLimit.GetIgnoreStart();
+			c.LtlDataCheckCd.IgnoreEnd = this.HighLimit.GetIgnoreEnd();
+			c.LtlDataCheckCd.NumFrames = (ushort)this.HighLimit.GetSampleNum();
+			c.LtlDataCheckCs.SetEnabled(this.LowLimit.GetL2LTestState());
+			c.LtlDataCheckCs.Diff = (ushort)this.LowLimit.GetDataDiffThreshold();
+			c.LtlDataCheckCs.CheckNeighbor = this.LowLimit.GetNeighborCheck();
+			c.LtlDataCheckCs.IgnoreStart = this.LowLimit.GetIgnoreStart();
+			c.LtlDataCheckCs.IgnoreEnd = this.LowLimit.GetIgnoreEnd();
+			c.LtlDataCheckCs.NumFrames = (ushort)this.LowLimit.GetSampleNum();
+
+			SinglePointTestPanel p = this.ExportTool;
+			c.PenStatusTest.SetEnabled(p.SinglePointEnabled);
+			c.PenStatusTest.Offset = (short)p.SampleNum;
+			c.PenStatusTest.IsInverted = p.NoCornerChecked;
+			c.PenStatusTest.UpperLimit1 = p.InnerHMax; c.PenStatusTest.LowerLimit1 = p.InnerHMin;
+			c.PenStatusTest.UpperLimit2 = p.TopHMax; c.PenStatusTest.LowerLimit2 = p.TopHMin;
+			c.PenStatusTest.UpperLimit3 = p.BottomHMax; c.PenStatusTest.LowerLimit3 = p.BottomHMin;
+			c.PenStatusTest.UpperLimit4 = p.LeftHMax; c.PenStatusTest.LowerLimit4 = p.LeftHMin;
+			c.PenStatusTest.UpperLimit5 = p.RightHMax; c.PenStatusTest.LowerLimit5 = p.RightHMin;
+			c.PenStatusTest.UpperLimit6 = p.InnerVMax; c.PenStatusTest.LowerLimit6 = p.InnerVMin;
+			c.PenStatusTest.UpperLimit7 = p.TopVMax; c.PenStatusTest.LowerLimit7 = p.TopVMin;
+			c.PenStatusTest.UpperLimit8 = p.BottomVMax; c.PenStatusTest.LowerLimit8 = p.BottomVMin;
+			c.PenStatusTest.UpperLimit9 = p.LeftVMax; c.PenStatusTest.LowerLimit9 = p.LeftVMin;
+			c.PenStatusTest.UpperLimit10 = p.RightVMax; c.PenStatusTest.LowerLimit10 = p.RightVMin;
+
+			c.SinglePointTest.SetEnabled(this.AddressMap.SmallAreaChecked);
+			c.SinglePointTest.Spacing = (short)this.AddressMap.SampleNum;
+			c.SinglePointTest.MinArea = (ushort)this.AddressMap.Th1;
+			c.SinglePointTest.MaxArea = (ushort)this.AddressMap.Th2;
+			c.SinglePointTest.UniformTolerance = (ushort)this.AddressMap.Expan;
 		}
 		#endregion
 
@@ -452,6 +574,7 @@ namespace App.Monitor
 
 		private void OnRunClick(object sender, EventArgs e)
 		{
+			this.RunSequence();
 		}
 
 		/// <summary>
