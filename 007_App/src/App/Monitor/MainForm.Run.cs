@@ -1,0 +1,194 @@
+/*
+ * The Run button's job: App.Monitor.TestConfig's sequence runs on the open device in measurement
+ * mode, one grid row per test item (PASS / FAIL and its name), "Stop If any Fail" ends it at the
+ * first failure; the PASS / FAIL / Total counters, the message boxes behind the grid and the logs
+ * follow, then the exit rule ("Exit MP Tool": If Pass / If Finished). Logs: the daily log (log
+ * path), the per-panel log named by the detailed file-name formats (in PASS / FAIL folders unless
+ * "w/o PASS/FAIL Classify"), the PNL log (005_LogFormat) with "PNL Write", and errors in
+ * MpTool_Error_Log.txt (Common.ErrorLogHelper).
+ */
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using App.ParameterLinks;
+using C;
+using Common;
+using LogFormat;
+
+namespace App.Monitor
+{
+	internal partial class MainForm
+	{
+		private int PassCount;
+
+		private int FailCount;
+
+		/// <summary>Runs the test sequence once; false when it did not pass (or could not run).</summary>
+		internal bool RunSequence()
+		{
+			Acquisition device = this.Link as Acquisition;
+			if (this.IsRunning)
+				return false;
+			if (device == null)
+			{
+				this.SetStatus("No device", Color.Red, true);
+				return false;
+			}
+			this.IsRunning = true;
+			this.RunButton.Enabled = false;
+			this.SetStatus("Testing...", Color.Yellow, false);
+			this.Grid.Rows.Clear();
+			if (this.CalibrationState == null)
+				this.CalibrationState = new TestConfig();
+
+			DateTime start = DateTime.Now;
+			StringBuilder log = new StringBuilder();
+			StringBuilder fails = new StringBuilder();
+			ResultOfPNL pnl = new ResultOfPNL();
+			bool passed = true;
+			try
+			{
+				device.A(device.aO().f(), 100, 5);
+				foreach (ReportEntry entry in this.CalibrationState.BuildReport())
+				{
+					IMapView item = entry as IMapView;
+					if (item == null)
+						continue;
+					IMapView.TestOutcome outcome = item.Execute(device, this.Wire);
+					bool ok = outcome != null && outcome.c();
+					string message = outcome == null ? "No result" : outcome.e();
+					log.AppendLine(">> " + item.A() + ", " + (ok ? "PASS" : "FAIL") + (string.IsNullOrEmpty(message) ? "" : ": " + message));
+					if (outcome != null)
+						log.AppendLine(outcome.ToReport(1));
+					int row = this.Grid.Rows.Add(ok ? "PASS" : "FAIL", item.A());
+					this.Grid.Rows[row].DefaultCellStyle.ForeColor = ok ? Color.Green : Color.Red;
+					if (ok)
+						continue;
+					passed = false;
+					fails.AppendLine(">> " + item.A() + ", FAIL");
+					fails.AppendLine(outcome == null ? message : outcome.GetFailureDetails());
+					if (item.A().Contains("short"))
+						pnl.ResultOfShort = ResultOfPNL.Short.Short;
+					else if (item.A().Contains("open"))
+						pnl.ResultOfOpen = ResultOfPNL.Open.ManyOpen;
+					else if (item.A().StartsWith("Line to Line"))
+						pnl.ResultOfL2LCheck = ResultOfPNL.L2LCheck.DIFFAbnormal;
+					else
+						pnl.ResultOfCheckFailure = ResultOfPNL.CheckFailure.Abnormal;
+					if (this.EnableOption.Checked)
+						break;
+				}
+				device.A(100, 5);
+			}
+			catch (Exception ex)
+			{
+				passed = false;
+				log.AppendLine(">> Exception, FAIL: " + ex.Message);
+				pnl.ResultOfConnectionFailure = ResultOfPNL.ConnectionFailure.Abnormal;
+				ErrorLogHelper.WriteErrorLog(ex.ToString());
+			}
+			if (this.Grid.Rows.Count == 0)
+				log.AppendLine("No items are tested. <<");
+
+			if (passed) this.PassCount++; else this.FailCount++;
+			this.TotalCount = this.PassCount + this.FailCount;
+			this.RateLabel.Text = string.Format("{0:0.0}% ({1})\r\n{2:0.0}% ({3})\r\n{4}", 100.0 * this.PassCount / this.TotalCount, this.PassCount,
+				100.0 * this.FailCount / this.TotalCount, this.FailCount, this.TotalCount);
+			this.DetailText.Text = fails.ToString();
+			this.RawText.Text = log.ToString();
+			try
+			{
+				this.WriteLogs(start, passed, log.ToString(), pnl);
+			}
+			catch (Exception ex)
+			{
+				ErrorLogHelper.WriteErrorLog(ex.ToString());
+			}
+
+			this.IsRunning = false;
+			this.SetStatus(passed ? "PASS" : "FAIL", passed ? Color.Lime : Color.Red, !passed);
+			this.RunButton.Enabled = passed || !this.AutoScrollOption.Checked;
+			this.OnRunFinished(passed);
+			if (this.IntervalBox.SelectedIndex == 2 || (this.IntervalBox.SelectedIndex == 1 && passed))
+				this.Close();
+			return passed;
+		}
+
+		/// <summary>
+		/// The per-panel file name: the four detailed formats in order, joined by "_" (the date and
+		/// time when none is chosen).
+		/// </summary>
+		private string PanelFileName(DateTime start, bool passed)
+		{
+			List<string> parts = new List<string>();
+			foreach (ComboBox format in new[] { this.FilterLevelBox, this.FilterSourceBox, this.FilterTargetBox, this.FilterModeBox })
+			{
+				switch (format.SelectedIndex)
+				{
+					case 1:
+						if (!string.IsNullOrEmpty(this.SerialNumber))
+							parts.Add(this.SerialNumber);
+						break;
+					case 2:
+						if (this.ParityOption.Checked)
+							parts.Add(this.PortBox.Text);
+						break;
+					case 3:
+						parts.Add(start.ToString("yyMMdd_HHmmss"));
+						break;
+					case 4:
+						parts.Add(start.ToString("yyMMddHHmmss"));
+						break;
+					case 5:
+						parts.Add(passed ? "OK" : "NG");
+						break;
+				}
+			}
+			if (parts.Count == 0)
+				parts.Add(start.ToString("yyMMdd_HHmmss"));
+			return string.Join("_", parts.ToArray());
+		}
+
+		/// <summary>
+		/// One line per run in the daily log, the run's whole log in the per-panel file beside it
+		/// and, with "PNL Write", the PNL log of the run; nothing when the log is disabled.
+		/// </summary>
+		private void WriteLogs(DateTime start, bool passed, string log, ResultOfPNL pnl)
+		{
+			if (this.BaudBox.SelectedIndex == 2)
+				return;
+			string daily = this.ProfileSource.Text.Trim();
+			if (daily == "")
+				daily = "Log_" + start.ToString("yyyyMMdd") + ".txt";
+			string folder = Path.GetDirectoryName(Path.GetFullPath(daily));
+			Directory.CreateDirectory(folder);
+			string name = this.PanelFileName(start, passed);
+			File.AppendAllText(daily, string.Format("{0:yyyy/MM/dd HH:mm:ss}, {1}, {2}, {3}\r\n", start, name, passed ? "PASS" : "FAIL",
+				this.Link == null ? "" : this.Link.Identity()));
+
+			if (this.BaudBox.SelectedIndex == 0)
+				folder = Path.Combine(folder, passed ? "PASS" : "FAIL");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, name + ".txt"), log);
+
+			if (!this.FlowOption.Checked)
+				return;
+			int defects = 0;
+			string inf = "", data = "", dft = "";
+			foreach (string line in log.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				if (line.StartsWith(">> "))
+					LogPnl.ContentToPnl(line, defects, inf, data, dft, out defects, out inf, out data, out dft);
+			}
+			Acquisition device = this.Link as Acquisition;
+			string result = pnl.JudgeTestResultOfPNL(this.SerialNumber ?? "");
+			LogPnl.LogTitle(name, log, this.SerialNumber ?? "", this.Link == null ? "" : this.Link.FirmwareVersion(), this.CalibrationState.TpModel,
+				device == null ? 0 : device.P(), device == null ? 0 : device.p(), device == null ? 0 : device.O(), device == null ? 0 : device.o(),
+				defects, inf, data, dft, out inf, out data, out dft, result);
+			File.WriteAllText(Path.Combine(folder, name + ".pnl"), inf + data + dft);
+		}
+	}
+}

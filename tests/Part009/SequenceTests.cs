@@ -1,0 +1,114 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Tests.Part007;
+using Xunit;
+
+namespace Tests.Part009
+{
+    /// <summary>
+    /// The window's Run job (007_App): App.Monitor.TestConfig's sequence on the simulated
+    /// controller (stubs/hid, model zalnoza), one test item at a time, on a good panel and on a
+    /// panel with the fault the item looks for.
+    /// </summary>
+    public class SequenceTests : IDisposable
+    {
+        const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        readonly string dir = Path.Combine(Path.GetTempPath(), "p9-" + Guid.NewGuid().ToString("N"));
+
+        public SequenceTests()
+        {
+            Directory.CreateDirectory(dir);
+            Assembly.Load("SelsaTiaGui").GetType("SelsaTiaGui.Program").GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic)
+                .SetValue(null, Path.Combine(dir, "station.ini"));
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("HIDSTUB_DEVICES", null);
+            Directory.Delete(dir, true);
+        }
+
+        internal static object Member(object o, string name) =>
+            o.GetType().GetProperty(name, All)?.GetValue(o) ?? o.GetType().GetField(name, All).GetValue(o);
+
+        internal static void Set(object o, string name, object value)
+        {
+            PropertyInfo p = o.GetType().GetProperty(name, All);
+            if (p != null) p.SetValue(o, value); else o.GetType().GetField(name, All).SetValue(o, value);
+        }
+
+        internal static object Invoke(object o, string name, params object[] args) =>
+            o.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
+
+        internal class Run
+        {
+            public string Rows, Rate, Log, Folder;
+            public bool Passed => Rows.StartsWith("PASS") && !Rows.Contains("FAIL");
+        }
+
+        /// <summary>
+        /// A simulated panel (lines added to the good one), the window opened on it, only the
+        /// setting (a TestConfig property) enabled and set up, then Run as the button runs it.
+        /// </summary>
+        internal Run RunItem(string faults, string setting, Action<object> setup, Action<Form> window = null)
+        {
+            string devices = Path.Combine(dir, "dev" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(devices);
+            File.WriteAllText(Path.Combine(devices, "panel.txt"), "cd 10\ncs 14\nshort 1000\nopen 500\nraw 1500\nnoise 2\n" + faults.Replace(';', '\n') + "\n");
+            File.WriteAllText(Path.Combine(devices, "p.hid"), "device=zalnoza\nusage=1\nvid=0x2575\npid=0xC300\nserial=" + Guid.NewGuid().ToString("N") +
+                "\nmodel=ZALNOZA7236\nfirmware=0x01020304\nboot_ms=0\ncharge_short=1\npanel=panel.txt\n");
+            Environment.SetEnvironmentVariable("HIDSTUB_DEVICES", devices);
+            using (Form form = MainWindowTests.Open())
+            {
+                form.Show();
+                MainWindowTests.Get<ComboBox>(form, "SearchBox").SelectedIndex = 0;
+                object config = Member(form, "CalibrationState");
+                foreach (object s in (IEnumerable)Member(config, "Settings"))
+                    Invoke(s, "SetEnabled", false);
+                object item = Member(config, setting);
+                Invoke(item, "SetEnabled", true);
+                setup?.Invoke(item);
+                string folder = Path.Combine(dir, "log" + Guid.NewGuid().ToString("N"));
+                MainWindowTests.Get<TextBox>(form, "ProfileSource").Text = Path.Combine(folder, "Log_day.txt");
+                MainWindowTests.Get<ComboBox>(form, "BaudBox").SelectedIndex = 0;
+                MainWindowTests.Get<CheckBox>(form, "FlowOption").Checked = true;
+                window?.Invoke(form);
+                MainWindowTests.Call(form, "OnRunClick");
+                DataGridView grid = MainWindowTests.Get<DataGridView>(form, "Grid");
+                return new Run
+                {
+                    Rows = string.Join("|", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value)),
+                    Rate = MainWindowTests.Get<Label>(form, "RateLabel").Text,
+                    Log = MainWindowTests.Get<RichTextBox>(form, "RawText").Text,
+                    Folder = folder,
+                };
+            }
+        }
+
+        static void Thresholds(object s) { Invoke(s, "SetCdThreshold", (ushort)800); Invoke(s, "SetCsThreshold", (ushort)800); }
+
+        /// <summary>The short test: PASS on a good panel, FAIL with a shorted CD line; the counters and all logs show it.</summary>
+        [Fact]
+        public void ShortTestPassesAGoodPanelAndFailsAShortedOneWithCountersAndLogs()
+        {
+            Run good = RunItem("", "ShortTest", Thresholds);
+            Assert.Equal("PASS Short test", good.Rows);
+            Assert.Equal("100.0% (1)\r\n0.0% (0)\r\n1", good.Rate);
+            Assert.Contains("Log_day.txt", Directory.GetFiles(good.Folder).Select(Path.GetFileName));
+            Assert.Contains(", PASS, ", File.ReadAllText(Path.Combine(good.Folder, "Log_day.txt")));
+            Assert.Single(Directory.GetFiles(Path.Combine(good.Folder, "PASS"), "*.txt"));
+
+            Run bad = RunItem("short cd 3 100", "ShortTest", Thresholds);
+            Assert.Equal("FAIL Short test", bad.Rows);
+            Assert.Equal("0.0% (0)\r\n100.0% (1)\r\n1", bad.Rate);
+            Assert.Contains("## Cd Short\nPass, Pass, Pass, Fail, Pass,", bad.Log);
+            string pnl = File.ReadAllText(Directory.GetFiles(Path.Combine(bad.Folder, "FAIL"), "*.pnl").Single());
+            Assert.Contains("PNL_DAT", pnl);
+            Assert.Contains("SHORT", pnl);
+        }
+    }
+}
