@@ -137,8 +137,8 @@ namespace Drawing
             DwPathWid = (int)Math.Ceiling((float)PathWid * Width / TpWidth);
             DwFrameHei = (int)Math.Ceiling((float)FrameWid * Height / TpHeight);
             DwFrameWid = (int)Math.Ceiling((float)FrameWid * Width / TpWidth);
-            DwFingersIntW = (int)Math.Ceiling((float)FingersInt * Height / TpHeight);
-            DwFingersIntH = (int)Math.Ceiling((float)FingersInt * Width / TpWidth);
+            DwFingersIntW = (int)Math.Ceiling((float)FingersInt * Width / TpWidth);
+            DwFingersIntH = (int)Math.Ceiling((float)FingersInt * Height / TpHeight);
             // Coordinates must exist before the areas are built from them. ClearDrawing below must
             // follow SetDrawArea because DrawBkgnd reads Areas.
             SetCoordinate();

@@ -119,8 +119,8 @@ namespace Drawing
             DwPathWid = (int)Math.Ceiling(PathWid * (float)Width / TpWidth);
             DwFrameHei = (int)Math.Ceiling(FrameWid * (float)Height / TpHeight);
             DwFrameWid = (int)Math.Ceiling(FrameWid * (float)Width / TpWidth);
-            DwFingersIntW = (int)Math.Ceiling(FingersInt * (float)Height / TpHeight);
-            DwFingersIntH = (int)Math.Ceiling(FingersInt * (float)Width / TpWidth);
+            DwFingersIntW = (int)Math.Ceiling(FingersInt * (float)Width / TpWidth);
+            DwFingersIntH = (int)Math.Ceiling(FingersInt * (float)Height / TpHeight);
 
             SetCoordinate();
             SetDrawArea();

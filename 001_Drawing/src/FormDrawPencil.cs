@@ -117,7 +117,7 @@ namespace Drawing
             // one pixel: PathWid 40, Height 1080 and TpHeight 4096 give 40*1080/4096 = 10.55, so
             // 11. TpWidth and TpHeight must be nonzero before Load.
             DwPathHei = (int)Math.Ceiling(PathWid * (float)Height / TpHeight);
-            DwPathWid = (int)Math.Ceiling(PathWid * (float)Height / TpHeight);
+            DwPathWid = (int)Math.Ceiling(PathWid * (float)Width / TpWidth);
             DwFrameHei = (int)Math.Ceiling(FrameWid * (float)Height / TpHeight);
             DwFrameWid = (int)Math.Ceiling(FrameWid * (float)Width / TpWidth);
             SetCoordinate();
