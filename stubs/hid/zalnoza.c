@@ -4,7 +4,7 @@
  * Bridge commands: B0 select I2C target, B1 power-on reset by GPIO. Controller commands: C0 / C3 /
  * C6 memory, C7 buffered answer, C9 status, CA mode, CB report kind, D0-D5 flash, D8 reset,
  * E8 production test (A1 short, A2 CD open, A3 CS open, A4 raw image, A5 charge-time short,
- * A6 delta). The controller keeps what is written to it (mode, registers, flash) for as long as
+ * A6 delta, A7 pen scan). The controller keeps what is written to it (mode, registers, flash) for as long as
  * the library is loaded; a reset clears the registers and boots it again (boot_ms).
  * Description file keys: device=zalnoza, serial (opens of the same serial share one device),
  * vid, pid, manufacturer, product, location, usage (1 controller, 2 bridge), i2c_address,
@@ -24,7 +24,7 @@ enum {
     READ_FLASH = 0xD1, ERASE_FLASH = 0xD2, WRITE_FLASH = 0xD3, PROTECT_FLASH = 0xD4,
     FLASH_CHECKSUM = 0xD5, RESET_DEVICE = 0xD8, RUN_TEST = 0xE8,
 };
-enum { T_SHORT = 0xA1, T_CD_OPEN, T_CS_OPEN, T_IMAGE, T_CHARGE_SHORT, T_DELTA };
+enum { T_SHORT = 0xA1, T_CD_OPEN, T_CS_OPEN, T_IMAGE, T_CHARGE_SHORT, T_DELTA, T_PEN_SCAN };
 enum { M_INIT = 0x00, M_SENSING = 0x01, M_COMMAND = 0x90, M_FLASH = 0x96, M_PARAM = 0x99, M_MEASURE = 0x9F };
 
 #define MAX_CH 64
@@ -45,9 +45,9 @@ struct zalnoza {
     unsigned char result[4 + 2 * MAX_CH * MAX_CH];
     int result_len, result_pos;
     unsigned seed;
-    /* panel: channel counts, per channel short / open values, per node raw value and noise */
+    /* panel: channel counts, per channel short / open values and pen signal, per node raw value and noise */
     int cd, cs;
-    unsigned short short_cd[MAX_CH], short_cs[MAX_CH], open_cd[MAX_CH], open_cs[MAX_CH];
+    unsigned short short_cd[MAX_CH], short_cs[MAX_CH], open_cd[MAX_CH], open_cs[MAX_CH], pen_cd[MAX_CH], pen_cs[MAX_CH];
     unsigned short raw[MAX_CH][MAX_CH], noise[MAX_CH][MAX_CH];
 };
 
@@ -76,8 +76,8 @@ static int range(const char *s, int n, int *lo, int *hi)
     return *lo >= 0 && *lo <= *hi;
 }
 
-/* Panel lines: "cd N", "cs N", "flags N" (orientation bits); "short|open|raw|noise V" for every
- * channel / node; "short|open cd|cs RANGE V" for channels; "raw|noise CDRANGE CSRANGE V" for an
+/* Panel lines: "cd N", "cs N", "flags N" (orientation bits); "short|open|pen|raw|noise V" for every
+ * channel / node; "short|open|pen cd|cs RANGE V" for channels (pen: the pen signal a pen scan reads); "raw|noise CDRANGE CSRANGE V" for an
  * area of nodes. A RANGE is "a" or "a-b". */
 static void load_panel(struct zalnoza *d, const char *path)
 {
@@ -89,8 +89,8 @@ static void load_panel(struct zalnoza *d, const char *path)
     while (f && fgets(line, sizeof line, f)) {
         int n = line[0] == '#' ? 0 : sscanf(line, "%31s %31s %31s %31s", w[0], w[1], w[2], w[3]);
         unsigned short v = n >= 2 ? (unsigned short)strtoul(w[n - 1], NULL, 0) : 0;
-        int kind = n < 2 ? 0 : !strcmp(w[0], "short") ? 1 : !strcmp(w[0], "open") ? 2 : !strcmp(w[0], "raw") ? 3 : !strcmp(w[0], "noise") ? 4 : 0;
-        unsigned short *cd = kind == 1 ? d->short_cd : d->open_cd, *cs = kind == 1 ? d->short_cs : d->open_cs;
+        int kind = n < 2 ? 0 : !strcmp(w[0], "short") ? 1 : !strcmp(w[0], "open") ? 2 : !strcmp(w[0], "raw") ? 3 : !strcmp(w[0], "noise") ? 4 : !strcmp(w[0], "pen") ? 5 : 0;
+        unsigned short *cd = kind == 1 ? d->short_cd : kind == 5 ? d->pen_cd : d->open_cd, *cs = kind == 1 ? d->short_cs : kind == 5 ? d->pen_cs : d->open_cs;
         int lo, hi, lo2, hi2;
 
         if (n == 2 && !strcmp(w[0], "cd"))
@@ -102,14 +102,14 @@ static void load_panel(struct zalnoza *d, const char *path)
         else if (n == 2 && kind)
             for (int i = 0; i < MAX_CH; i++)
                 for (int j = 0; j < MAX_CH; j++)
-                    if (kind <= 2)
+                    if (kind <= 2 || kind == 5)
                         cd[i] = cs[i] = v;
                     else
                         (kind == 3 ? d->raw : d->noise)[i][j] = v;
-        else if (n == 4 && (kind == 1 || kind == 2) && range(w[2], MAX_CH, &lo, &hi))
+        else if (n == 4 && (kind == 1 || kind == 2 || kind == 5) && range(w[2], MAX_CH, &lo, &hi))
             for (int i = lo; i <= hi; i++)
                 (!strcmp(w[1], "cd") ? cd : cs)[i] = v;
-        else if (n == 4 && kind >= 3 && range(w[1], MAX_CH, &lo, &hi) && range(w[2], MAX_CH, &lo2, &hi2))
+        else if (n == 4 && (kind == 3 || kind == 4) && range(w[1], MAX_CH, &lo, &hi) && range(w[2], MAX_CH, &lo2, &hi2))
             for (int i = lo; i <= hi; i++)
                 for (int j = lo2; j <= hi2; j++)
                     (kind == 3 ? d->raw : d->noise)[i][j] = v;
@@ -127,7 +127,7 @@ static void boot(struct zalnoza *d)
     d->error = 0;
 }
 
-static struct zalnoza *devices[16];
+static struct zalnoza *devices[64];
 
 static void *zalnoza_open(const struct hidstub_conf *conf)
 {
@@ -136,10 +136,10 @@ static void *zalnoza_open(const struct hidstub_conf *conf)
     const char *serial = hidstub_get(conf, "serial", ""), *slash = strrchr(conf->path, '/');
     int slot;
 
-    for (slot = 0; slot < 16 && devices[slot]; slot++)
+    for (slot = 0; slot < 64 && devices[slot]; slot++)
         if (!strcmp(devices[slot]->serial, serial))
             return devices[slot];
-    if (slot == 16 || !(d = calloc(1, sizeof *d)))
+    if (slot == 64 || !(d = calloc(1, sizeof *d)))
         return NULL;
     devices[slot] = d;
     snprintf(d->serial, sizeof d->serial, "%s", serial);
@@ -207,7 +207,7 @@ static int run_test(struct zalnoza *d, const unsigned char *a)
     unsigned char *r = d->result, *p = r + 4;
     int pass = 1;
 
-    if (d->mode != M_MEASURE || (a[0] == T_CHARGE_SHORT && !d->charge_short) || a[0] < T_SHORT || a[0] > T_DELTA)
+    if (d->mode != M_MEASURE || (a[0] == T_CHARGE_SHORT && !d->charge_short) || a[0] < T_SHORT || a[0] > T_PEN_SCAN)
         return 0;
     if (a[0] == T_SHORT || a[0] == T_CHARGE_SHORT) {
         const unsigned char *t = a + (a[0] == T_SHORT ? 1 : 2);
@@ -231,21 +231,31 @@ static int run_test(struct zalnoza *d, const unsigned char *a)
         for (int i = 0; i < d->cd; i++)
             for (int j = 0; j < d->cs; j++, p += 2)
                 put16(p, frame_value(d, i, j, a[1] ? a[1] : 1));
-    } else {                                  /* delta: peak deltas over 16 frames, nodes over the threshold */
-        int hi = 0, lo = 0, over = 0;
+    } else if (a[0] == T_DELTA) {             /* delta: per band (CS line 0, inner, last) over 16 frames */
+        int max[3] = { 0 }, min[3] = { 0 }, peak[3] = { 0 }, count[3] = { 0 };
         for (int f = 0; f < 16; f++)
             for (int i = 0; i < d->cd; i++)
                 for (int j = 0; j < d->cs; j++) {
-                    int delta = noise_sample(d, d->noise[i][j]);
-                    hi = delta > hi ? delta : hi;
-                    lo = delta < lo ? delta : lo;
-                    over += (unsigned)abs(delta) > get16(a + 1);
+                    int b = j == 0 ? 0 : j == d->cs - 1 ? 2 : 1, delta = noise_sample(d, d->noise[i][j]);
+                    max[b] = delta > max[b] ? delta : max[b];
+                    min[b] = delta < min[b] ? delta : min[b];
+                    peak[b] = abs(delta) > peak[b] ? abs(delta) : peak[b];
+                    count[b] += abs(delta) > (short)get16(a + 17);   /* over the fourth step */
                 }
-        put16(p, hi);
-        put16(p + 2, -lo);
-        put16(p + 4, over);
-        p += 6;
-        pass = over == 0;
+        /* max / min of L, In, R; peak L, In, R; count L, In, R */
+        for (int b = 0; b < 3; b++, p += 4) {
+            put16(p, (unsigned)max[b]);
+            put16(p + 2, (unsigned)min[b]);
+        }
+        for (int b = 0; b < 3; b++, p += 2)
+            put16(p, (unsigned)peak[b]);
+        for (int b = 0; b < 3; b++, p += 2)
+            put16(p, (unsigned)count[b]);
+    } else {                                  /* pen scan: n values of 8 CD and 8 CS groups from the start lines */
+        unsigned cd0 = get16(a + 2), cs0 = get16(a + 4), n = a[6];
+        for (int g = 0; g < 16; g++)
+            for (unsigned k = 0; k < n; k++, p += 2)
+                put16(p, g < 8 ? (cd0 + k < (unsigned)d->cd ? d->pen_cd[cd0 + k] : 0) : (cs0 + k < (unsigned)d->cs ? d->pen_cs[cs0 + k] : 0));
     }
     r[0] = !pass;
     r[1] = a[0];
@@ -297,7 +307,7 @@ static int controller_command(struct zalnoza *d, unsigned char cmd, const unsign
         return 1;
     case READ_STATUS:
         memset(d->resp, 0, sizeof d->resp);
-        d->resp[0] = a[0] == 0x04 ? d->mode : a[0] == 0x05 ? (a[1] >= T_SHORT && a[1] <= T_DELTA && (a[1] != T_CHARGE_SHORT || d->charge_short))
+        d->resp[0] = a[0] == 0x04 ? d->mode : a[0] == 0x05 ? (a[1] >= T_SHORT && a[1] <= T_PEN_SCAN && (a[1] != T_CHARGE_SHORT || d->charge_short))
             : (unsigned char)(d->error << 1);
         return 1;
     case SET_MODE:

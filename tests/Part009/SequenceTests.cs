@@ -59,7 +59,7 @@ namespace Tests.Part009
             string devices = Path.Combine(dir, "dev" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(devices);
             File.WriteAllText(Path.Combine(devices, "panel.txt"), "cd 10\ncs 14\nshort 1000\nopen 500\nraw 1500\nnoise 2\n" + faults.Replace(';', '\n') + "\n");
-            File.WriteAllText(Path.Combine(devices, "p.hid"), "device=zalnoza\nusage=1\nvid=0x2575\npid=0xC300\nserial=" + Guid.NewGuid().ToString("N") +
+            File.WriteAllText(Path.Combine(devices, "p.hid"), "device=zalnoza\nusage=1\nvid=0x2575\npid=0xC300\nserial=p9" + faults.GetHashCode().ToString("X") +
                 "\nmodel=ZALNOZA7236\nfirmware=0x01020304\nboot_ms=0\ncharge_short=1\npanel=panel.txt\n");
             Environment.SetEnvironmentVariable("HIDSTUB_DEVICES", devices);
             using (Form form = MainWindowTests.Open())
@@ -109,6 +109,63 @@ namespace Tests.Part009
             string pnl = File.ReadAllText(Directory.GetFiles(Path.Combine(bad.Folder, "FAIL"), "*.pnl").Single());
             Assert.Contains("PNL_DAT", pnl);
             Assert.Contains("SHORT", pnl);
+        }
+        /// <summary>Thresholds the good panel's values (short 1000, raw 1500) meet.</summary>
+        static void Setup(object s)
+        {
+            if (s.GetType().GetMethod("SetThreshold", All) != null)
+                Invoke(s, "SetThreshold", (ushort)800);
+            if (s.GetType().GetMethod("SetCdThreshold", All) != null)
+                Thresholds(s);
+            if (s.GetType().Name == "FrameImageDataCheckConfig")
+            {
+                Set(s, "RangeCheck", true);
+                Set(s, "Min", (ushort)1000);
+                Set(s, "Max", (ushort)2000);
+            }
+        }
+
+        /// <summary>Each test item of the sequence: PASS on the good panel, FAIL on one with the fault it looks for.</summary>
+        [Theory]
+        [InlineData("CdCsShortTest", "short cs 5 100", "CD CS short test")]
+        [InlineData("CdShortTest", "short cd 2 100", "CD short test")]
+        [InlineData("CsShortTest", "short cs 9 100", "CS short test")]
+        [InlineData("CdOpenTest", "open cd 4 1500", "CD open test")]
+        [InlineData("CsOpenTest", "open cs 0 1500", "CS open test")]
+        [InlineData("FrameImageDataCheck", "raw 2 3 2500", "Frame image data check")]
+        [InlineData("E2EDataCheckCs", "raw 0-9 10-13 1600", "Edge to edge data check")]
+        [InlineData("LtlDataCheckCd", "raw 5 0-13 1600", "Line to Line data check")]
+        [InlineData("LtlDataCheckCs", "raw 0-9 6 1600", "Line to Line data check")]
+        [InlineData("PenStatusTest", "raw 4 6 1600", "Single Point test")]
+        [InlineData("SinglePointTest", "raw 3-5 5-7 1700", "Small Area Uniformity Check")]
+        [InlineData("SmallAreaUniformChk", "noise 3 4 100", "Delta image check")]
+        [InlineData("DiscoveryTest", "pen cd 3 40", "Discovery Test")]
+        public void EachItemPassesAGoodPanelAndFailsOneWithItsFault(string setting, string fault, string name)
+        {
+            Assert.Equal("PASS " + name, RunItem("", setting, Setup).Rows);
+            Assert.Equal("FAIL " + name, RunItem(fault, setting, Setup).Rows);
+        }
+
+        /// <summary>The sync test scans, but its threshold map (an encrypted *.csvs, key not in the tree) is empty: it fails on the map size.</summary>
+        [Fact]
+        public void SyncTestScansAndFailsWithoutItsThresholdMap()
+        {
+            Run run = RunItem("", "SyncTest", null);
+            Assert.Equal("FAIL Sync Test", run.Rows);
+            Assert.Contains("Scan result and Thold size mismatch.", run.Log);
+        }
+
+        /// <summary>"Stop If any Fail" ends the sequence at the first failing item; without it every item runs.</summary>
+        [Fact]
+        public void StopIfAnyFailEndsTheSequenceAtTheFirstFailure()
+        {
+            Action<Form> withOpenTest(bool stop) => form =>
+            {
+                Invoke(Member(Member(form, "CalibrationState"), "CdOpenTest"), "SetEnabled", true);
+                MainWindowTests.Get<CheckBox>(form, "EnableOption").Checked = stop;
+            };
+            Assert.Equal("FAIL Short test", RunItem("short cd 3 100", "ShortTest", Thresholds, withOpenTest(true)).Rows);
+            Assert.Equal("FAIL Short test|PASS CD open test", RunItem("short cd 3 100", "ShortTest", Thresholds, withOpenTest(false)).Rows);
         }
     }
 }
