@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -22,13 +21,14 @@ namespace Tests.Part010
 
         public void Dispose() { Directory.Delete(dir, true); }
 
-        /// <summary>Runs the window's steps after the test items; each step's (name, verdict, message).</summary>
-        internal static List<Tuple<string, bool, string>> StepsAfter(Form form)
+        /// <summary>Presses Run; the 3rd-party step's grid row (PASS / FAIL).</summary>
+        static string Run(Form form)
         {
-            var rows = new List<Tuple<string, bool, string>>();
-            Action<string, bool, string> report = (n, ok, m) => rows.Add(Tuple.Create(n, ok, m));
-            form.GetType().GetMethod("RunStationSteps", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { false, report });
-            return rows;
+            MainWindowTests.Call(form, "OnRunClick");
+            foreach (DataGridViewRow row in MainWindowTests.Get<DataGridView>(form, "Grid").Rows)
+                if ((string)row.Cells[1].Value == "3rd Party Test")
+                    return (string)row.Cells[0].Value;
+            return null;
         }
 
         [Fact]
@@ -37,20 +37,23 @@ namespace Tests.Part010
             using (Form form = MainWindowTests.Open())
             {
                 MainWindowTests.Get<ComboBox>(form, "SearchBox").SelectedIndex = 0;
+                // The sequence's own test items are off: only the station steps run.
+                object sequence = MainWindowTests.Get<object>(form, "CalibrationState");
+                foreach (PropertyInfo item in sequence.GetType().GetProperties())
+                    item.PropertyType.GetMethod("SetEnabled")?.Invoke(item.GetValue(sequence), new object[] { false });
                 object strip = MainWindowTests.Get<object>(form, "Device");
                 strip.GetType().GetProperty("ThirdPartyChecked").SetValue(strip, true);
                 strip.GetType().GetProperty("ExeFile").SetValue(strip, Path.Combine(Bin, "ThirdPartyTest.exe"));
                 strip.GetType().GetProperty("Args").SetValue(strip, "device=zalnoza serial=ZT-0002");
 
-                var rows = StepsAfter(form);
-                Assert.Equal("3rd Party Test", rows[0].Item1);
-                Assert.False(rows[0].Item2);
-                Assert.Contains(">> 3rd Party Test(ThirdPartyTest), FAIL", rows[0].Item3);
-                Assert.Contains("$ serial is ZT-0001, expected ZT-0002", rows[0].Item3);
-                Assert.Contains("device: zalnoza OK", rows[0].Item3);
+                Assert.Equal("FAIL", Run(form));
+                string log = MainWindowTests.Get<RichTextBox>(form, "RawText").Text;
+                Assert.Contains(">> 3rd Party Test(ThirdPartyTest), FAIL", log);
+                Assert.Contains("$ serial is ZT-0001, expected ZT-0002", log);
+                Assert.Contains("device: zalnoza OK", log);
 
                 strip.GetType().GetProperty("Args").SetValue(strip, "serial=ZT-0001");
-                Assert.True(StepsAfter(form)[0].Item2);
+                Assert.Equal("PASS", Run(form));
             }
         }
     }

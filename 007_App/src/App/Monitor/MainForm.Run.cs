@@ -35,6 +35,7 @@ namespace App.Monitor
 			if (device == null)
 			{
 				this.SetStatus("No device", Color.Red, true);
+				this.OnRunFinished(false);
 				return false;
 			}
 			this.IsRunning = true;
@@ -49,11 +50,22 @@ namespace App.Monitor
 			StringBuilder fails = new StringBuilder();
 			ResultOfPNL pnl = new ResultOfPNL();
 			bool passed = true;
+			Action<string, bool, string> report = (name, ok, message) =>
+			{
+				log.AppendLine(">> " + name + ", " + (ok ? "PASS" : "FAIL") + (string.IsNullOrEmpty(message) ? "" : ": " + message));
+				int row = this.Grid.Rows.Add(ok ? "PASS" : "FAIL", name);
+				this.Grid.Rows[row].DefaultCellStyle.ForeColor = ok ? Color.Green : Color.Red;
+				if (!ok)
+					fails.AppendLine(">> " + name + ", FAIL\r\n" + message);
+			};
 			try
 			{
+				passed = this.RunStationSteps(true, report);
 				device.A(device.aO().f(), 100, 5);
 				foreach (ReportEntry entry in this.CalibrationState.BuildReport())
 				{
+					if (!passed && this.EnableOption.Checked)
+						break;
 					IMapView item = entry as IMapView;
 					if (item == null)
 						continue;
@@ -82,6 +94,8 @@ namespace App.Monitor
 						break;
 				}
 				device.A(100, 5);
+				if (passed || !this.EnableOption.Checked)
+					passed &= this.RunStationSteps(false, report);
 			}
 			catch (Exception ex)
 			{
