@@ -304,7 +304,7 @@ namespace App.Monitor
                             this.SyncTest.LoadXml(child);
                             break;
                         case "SinglePointTest":
-                            this.SinglePointTest.LoadXml(child);
+                            this.PenStatusTest.LoadXml(child);
                             break;
                         case "SmallAreaUniformChk":
                             this.SinglePointTest.LoadXml(child);
