@@ -69,8 +69,13 @@ namespace Tests.Part009
                 object config = Member(form, "CalibrationState");
                 foreach (object s in (IEnumerable)Member(config, "Settings"))
                     Invoke(s, "SetEnabled", false);
+                foreach (string strip in new[] { "HighLimit", "LowLimit", "ExportTool", "AddressMap", "Uplink", "SensorB", "SensorA" })
+                    Strip(form, strip, false);
                 object item = Member(config, setting);
-                Invoke(item, "SetEnabled", true);
+                if (Strips.ContainsKey(setting))
+                    Strip(form, Strips[setting], true);
+                else
+                    Invoke(item, "SetEnabled", true);
                 setup?.Invoke(item);
                 string folder = Path.Combine(dir, "log" + Guid.NewGuid().ToString("N"));
                 MainWindowTests.Get<TextBox>(form, "ProfileSource").Text = Path.Combine(folder, "Log_day.txt");
@@ -86,6 +91,28 @@ namespace Tests.Part009
                     Log = MainWindowTests.Get<RichTextBox>(form, "RawText").Text,
                     Folder = folder,
                 };
+            }
+        }
+
+        /// <summary>The window's strips that set the settings of these items when Run starts.</summary>
+        static readonly System.Collections.Generic.Dictionary<string, string> Strips = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "LtlDataCheckCd", "HighLimit" }, { "LtlDataCheckCs", "LowLimit" }, { "PenStatusTest", "ExportTool" }, { "SinglePointTest", "AddressMap" },
+            { "SmallAreaUniformChk", "Uplink" }, { "DiscoveryTest", "SensorB" }, { "SyncTest", "SensorA" },
+        };
+
+        /// <summary>Ticks a strip's test item as a user does (the threshold map strips with a map file).</summary>
+        void Strip(Form form, string name, bool on)
+        {
+            object strip = Member(form, name);
+            if (name.EndsWith("Limit"))
+                Invoke(strip, "SetL2LTestState", on);
+            else
+                Set(strip, new[] { "SinglePointEnabled", "SmallAreaChecked", "DeltaTestChecked", "TestItemChecked" }.First(p => strip.GetType().GetProperty(p) != null), on);
+            if (on && name.StartsWith("Sensor"))
+            {
+                File.WriteAllText(Path.Combine(dir, "map.csvs"), "");
+                Set(strip, "PathText", Path.Combine(dir, "map.csvs"));
             }
         }
 

@@ -16,6 +16,7 @@ using System.Windows.Forms;
 using App.ParameterLinks;
 using C;
 using Common;
+using DeltaTest.Controls;
 using LogFormat;
 
 namespace App.Monitor
@@ -32,9 +33,9 @@ namespace App.Monitor
 			Acquisition device = this.Link as Acquisition;
 			if (this.IsRunning)
 				return false;
-			if (device == null)
+			if (device == null || this.CalibrationState == null)
 			{
-				this.SetStatus("No device", Color.Red, true);
+				this.SetStatus(device == null ? "No device" : "No test config", Color.Red, true);
 				this.OnRunFinished(false);
 				return false;
 			}
@@ -42,8 +43,8 @@ namespace App.Monitor
 			this.RunButton.Enabled = false;
 			this.SetStatus("Testing...", Color.Yellow, false);
 			this.Grid.Rows.Clear();
-			if (this.CalibrationState == null)
-				this.CalibrationState = new TestConfig();
+			this.StripsToTestConfig();
+			this.SequenceStripsToTestConfig();
 
 			DateTime start = DateTime.Now;
 			StringBuilder log = new StringBuilder();
@@ -129,6 +130,56 @@ namespace App.Monitor
 			if (this.IntervalBox.SelectedIndex == 2 || (this.IntervalBox.SelectedIndex == 1 && passed))
 				this.Close();
 			return passed;
+		}
+
+		/// <summary>
+		/// The strips of the delta check and the discovery / sync tests into the sequence: the
+		/// delta strip's bands are L = CS line 0, In, R = last CS line (limits, then the
+		/// processed-maximum caps Th1 and Th2 with the minimum counts); a threshold map that does
+		/// not load marks its path.
+		/// </summary>
+		private void SequenceStripsToTestConfig()
+		{
+			TestConfig c = this.CalibrationState;
+			DeltaTestControl u = this.Uplink;
+			c.SmallAreaUniformChk.SetEnabled(u.DeltaTestChecked);
+			c.SmallAreaUniformChk.SetContrast((ushort)u.Frames);
+			c.SmallAreaUniformChk.SetUpperThreshold((short)u.DeltaLfMax);
+			c.SmallAreaUniformChk.SetLowerThreshold((short)u.DeltaLfMin);
+			c.SmallAreaUniformChk.SetUpperSlope((short)u.DeltaInMax);
+			c.SmallAreaUniformChk.SetLowerSlope((short)u.DeltaInMin);
+			c.SmallAreaUniformChk.SetUpperRange((short)u.DeltaRtMax);
+			c.SmallAreaUniformChk.SetLowerRange((short)u.DeltaRtMin);
+			c.SmallAreaUniformChk.SetFirstStep((short)u.Th1LeftEdge);
+			c.SmallAreaUniformChk.SetSecondStep((short)u.Th1Inner);
+			c.SmallAreaUniformChk.SetThirdStep((short)u.Th1RightEdge);
+			c.SmallAreaUniformChk.SetFourthStep((short)u.Th2LeftEdge);
+			c.SmallAreaUniformChk.SetFifthStep((short)u.Th2Inner);
+			c.SmallAreaUniformChk.SetSixthStep((short)u.Th2RightEdge);
+			c.SmallAreaUniformChk.SetFirstMargin((short)u.LeftEdgeMinCount);
+			c.SmallAreaUniformChk.SetSecondMargin((short)u.InnerMinCount);
+			c.SmallAreaUniformChk.SetThirdMargin((short)u.RightEdgeMinCount);
+
+			c.DiscoveryTest.SetEnabled(this.SensorB.TestItemChecked);
+			if (this.SensorB.TestItemChecked && !LoadMap(() => c.DiscoveryTest.LoadThresholds(this.SensorB.PathText)))
+				this.SensorB.MarkPathError("Invalid threshold map");
+			c.SyncTest.SetEnabled(this.SensorA.TestItemChecked);
+			if (this.SensorA.TestItemChecked && !LoadMap(() => c.SyncTest.LoadFile(this.SensorA.PathText)))
+				this.SensorA.MarkPathError("Invalid threshold map");
+		}
+
+		/// <summary>A map load that throws (the decryption key refused) counts as not loaded.</summary>
+		private static bool LoadMap(Func<bool> load)
+		{
+			try
+			{
+				return load();
+			}
+			catch (Exception ex)
+			{
+				ErrorLogHelper.WriteErrorLog(ex.ToString());
+				return false;
+			}
 		}
 
 		/// <summary>
