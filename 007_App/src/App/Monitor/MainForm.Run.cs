@@ -39,6 +39,11 @@ namespace App.Monitor
 				this.OnRunFinished(false);
 				return false;
 			}
+			if (!this.ReadBarcode())
+			{
+				this.OnRunFinished(false);
+				return false;
+			}
 			this.IsRunning = true;
 			this.RunButton.Enabled = false;
 			this.SetStatus("Testing...", Color.Yellow, false);

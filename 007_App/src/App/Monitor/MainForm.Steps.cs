@@ -1,15 +1,20 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using App.ParameterLinks;
+using C;
 using Channels;
+using DeltaTest.Controls;
 using Drawing;
 
 namespace App.Monitor
 {
 	/// <summary>
 	/// The station steps around the XML test items, as the station INI and the setting strips turn
-	/// them on: after the test items the 3rd-party test and the drawing tests.
+	/// them on: before a run the barcode; after the test items the 3rd-party test, the image dump
+	/// and the drawing tests.
 	/// </summary>
 	partial class MainForm
 	{
@@ -25,6 +30,12 @@ namespace App.Monitor
 			{
 				bool ok = this.RunThirdPartyTest(out message);
 				report("3rd Party Test", ok, message);
+				passed &= ok;
+			}
+			if (!beforeTests && this.LastPacket.GetDumpImageEnabled() && this.LastPacket.GetRawImage())
+			{
+				bool ok = this.DumpImages(out message);
+				report("Dump Image", ok, message);
 				passed &= ok;
 			}
 			if (!beforeTests && this.Station != null)
@@ -104,6 +115,69 @@ namespace App.Monitor
 				report(name, ok, retMsg());
 				return ok;
 			}
+		}
+	
+		/// <summary>
+		/// With the barcode strip on, asks for the panel's barcode before a run (at most the strip's
+		/// character count; exactly that many with "Fixed Char Length"), which becomes the panel ID.
+		/// False when it is cancelled or of the wrong length: the run does not start.
+		/// </summary>
+		internal bool ReadBarcode()
+		{
+			if (!this.CurrentBatch.GetBarcodeEnabled())
+				return true;
+			int count = this.CurrentBatch.GetInputCharCount();
+			using (Form prompt = new Form())
+			{
+				TextBox box = new TextBox { MaxLength = count, Dock = DockStyle.Top, Name = "tbBarcode" };
+				Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+				prompt.Text = "Barcode";
+				prompt.FormBorderStyle = FormBorderStyle.FixedDialog;
+				prompt.StartPosition = FormStartPosition.CenterParent;
+				prompt.ClientSize = new Size(200, 50);
+				prompt.Controls.Add(box);
+				prompt.Controls.Add(ok);
+				prompt.AcceptButton = ok;
+				string code = prompt.ShowDialog(this) == DialogResult.OK ? box.Text.Trim() : "";
+				if (code == "" || (this.CurrentBatch.GetFixedCharLength() && code.Length != count))
+				{
+					this.SetStatus("Barcode Error", Color.Red, true);
+					return false;
+				}
+				this.SerialNumber = code;
+				return true;
+			}
+		}
+
+		/// <summary>
+		/// The dump image strip: the strip's number of raw frames of the open device (in its
+		/// measurement mode), each saved as an image report (ReportWriter) beside the log, named by
+		/// the panel ID (or the time) and number.
+		/// </summary>
+		private bool DumpImages(out string message)
+		{
+			Acquisition device = this.Link as Acquisition;
+			ReportWriter writer = new ReportWriter(device);
+			string folder = Path.GetDirectoryName(Path.GetFullPath(string.IsNullOrEmpty(this.ProfileSource.Text) ? "Log.txt" : this.ProfileSource.Text));
+			string name = string.IsNullOrEmpty(this.SerialNumber) ? DateTime.Now.ToString("yyyyMMdd_HHmmss") : this.SerialNumber;
+			int frames = this.LastPacket.GetDumpFrames();
+			message = "";
+			bool ok = device.A(device.aO().f(), 100, 5);
+			for (int i = 1; ok && i <= frames; i++)
+			{
+				FrameImage image = device.A(1, device.A());
+				if (image == null)
+				{
+					message += "Unable to get frame image " + i;
+					ok = false;
+					break;
+				}
+				string path = Path.Combine(folder, name + "_RawImage_" + i + ".txt");
+				writer.SaveReport("Raw Image", path, image, i);
+				message += path + "\r\n";
+			}
+			device.A(100, 5);
+			return ok;
 		}
 	}
 }
