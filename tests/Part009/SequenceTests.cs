@@ -194,5 +194,32 @@ namespace Tests.Part009
             Assert.Equal("FAIL Short test", RunItem("short cd 3 100", "ShortTest", Thresholds, withOpenTest(true)).Rows);
             Assert.Equal("FAIL Short test|PASS CD open test", RunItem("short cd 3 100", "ShortTest", Thresholds, withOpenTest(false)).Rows);
         }
+        /// <summary>With Autorun on, a device that arrives is opened and the sequence runs on it.</summary>
+        [Fact]
+        public void AutorunTestsADeviceThatArrives()
+        {
+            Run run = RunItem("", "ShortTest", Thresholds, form =>
+            {
+                ComboBox combo = MainWindowTests.Get<ComboBox>(form, "SearchBox");
+                Set(form, "Link", null);
+                MainWindowTests.Get<CheckBox>(form, "VerboseOption").Checked = true;
+                // WM_DEVICECHANGE / DBT_DEVICEARRIVAL with the device's interface path.
+                byte[] name = System.Text.Encoding.Unicode.GetBytes(Member(combo.Items[0], "Path") + "\0");
+                IntPtr broadcast = System.Runtime.InteropServices.Marshal.AllocHGlobal(28 + name.Length);
+                System.Runtime.InteropServices.Marshal.WriteInt32(broadcast, 0, 28 + name.Length);
+                System.Runtime.InteropServices.Marshal.WriteInt32(broadcast, 4, 5);
+                System.Runtime.InteropServices.Marshal.Copy(name, 0, broadcast + 28, name.Length);
+                Invoke(form, "WndProc", Message.Create(form.Handle, 0x0219, new IntPtr(0x8000), broadcast));
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(broadcast);
+                Assert.Equal("PASS Short test", string.Join("|", MainWindowTests.Get<DataGridView>(form, "Grid").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value)));
+            });
+            Assert.Equal("100.0% (2)\r\n0.0% (0)\r\n2", run.Rate);
+        }
+        /// <summary>The delta check goes back to the mode it found: the items after it still run in measurement mode.</summary>
+        [Fact]
+        public void ItemsAfterTheDeltaCheckStillMeasure()
+        {
+            Assert.Equal("PASS Delta image check|PASS Small Area Uniformity Check", RunItem("", "SmallAreaUniformChk", null, form => Strip(form, "AddressMap", true)).Rows);
+        }
     }
 }

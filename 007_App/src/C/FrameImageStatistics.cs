@@ -84,12 +84,14 @@ namespace C
     /// <summary>
     /// Difference maps of an image (same size as the image): A each node less the mean of its
     /// horizontal neighbours, a the same vertically, B less the mean of its four neighbours; and a
-    /// range check of a map's area.
+    /// range check of a map's area. No image (a capture that failed) gives no map.
     /// </summary>
     internal static class o
     {
         private static FrameImage Diff(FrameImage img, int[] dx, int[] dy)
         {
+            if (img == null)
+                return null;
             FrameImage map = new FrameImage(img.A(), img.a());
             for (int y = 0; y < img.a(); y++)
             {

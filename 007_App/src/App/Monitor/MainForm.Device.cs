@@ -92,6 +92,8 @@ namespace App.Monitor
 					this.StatusTime.Enabled = false;
 				}
 				this.FillDeviceList();
+				if (eventType == DeviceArrival)
+					this.AutorunOnArrival(data.adg);
 			}
 			base.WndProc(ref m);
 		}

@@ -138,6 +138,26 @@ namespace App.Monitor
 		}
 
 		/// <summary>
+		/// Autorun: a ZALNOZA device that arrives while none is open is opened and tested, as Run
+		/// does (not while a setting holds an error).
+		/// </summary>
+		private void AutorunOnArrival(string path)
+		{
+			if (!this.VerboseOption.Checked || this.Link != null || this.IsRunning)
+				return;
+			foreach (f.UsbDeviceInfo device in this.SearchBox.Items)
+			{
+				if (string.Equals(device.Path, path, StringComparison.OrdinalIgnoreCase))
+				{
+					this.OpenDevice(device);
+					if (this.Link != null && this.RunButton.Enabled)
+						this.RunSequence();
+					return;
+				}
+			}
+		}
+
+		/// <summary>
 		/// The strips of the delta check and the discovery / sync tests into the sequence: the
 		/// delta strip's bands are L = CS line 0, In, R = last CS line (limits, then the
 		/// processed-maximum caps Th1 and Th2 with the minimum counts); a threshold map that does

@@ -183,7 +183,7 @@ namespace App.Merging
 		public bool A(Q mode, int timeout, int interval)
 		{
 			Q current;
-			if (this.host.QueryState(out current) && current != mode)
+			if (this.host.QueryState(out current))
 			{
 				this.restoreMode = current;
 			}
