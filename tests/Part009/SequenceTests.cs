@@ -69,7 +69,7 @@ namespace Tests.Part009
                 object config = Member(form, "CalibrationState");
                 foreach (object s in (IEnumerable)Member(config, "Settings"))
                     Invoke(s, "SetEnabled", false);
-                foreach (string strip in new[] { "HighLimit", "LowLimit", "ExportTool", "AddressMap", "Uplink", "SensorB", "SensorA" })
+                foreach (string strip in new[] { "LastScan", "HighLimit", "LowLimit", "ExportTool", "AddressMap", "Uplink", "SensorB", "SensorA" })
                     Strip(form, strip, false);
                 object item = Member(config, setting);
                 if (Strips.ContainsKey(setting))
@@ -97,7 +97,7 @@ namespace Tests.Part009
         /// <summary>The window's strips that set the settings of these items when Run starts.</summary>
         static readonly System.Collections.Generic.Dictionary<string, string> Strips = new System.Collections.Generic.Dictionary<string, string>
         {
-            { "LtlDataCheckCd", "HighLimit" }, { "LtlDataCheckCs", "LowLimit" }, { "PenStatusTest", "ExportTool" }, { "SinglePointTest", "AddressMap" },
+            { "ShortTest", "LastScan" }, { "LtlDataCheckCd", "HighLimit" }, { "LtlDataCheckCs", "LowLimit" }, { "PenStatusTest", "ExportTool" }, { "SinglePointTest", "AddressMap" },
             { "SmallAreaUniformChk", "Uplink" }, { "DiscoveryTest", "SensorB" }, { "SyncTest", "SensorA" },
         };
 
@@ -107,6 +107,12 @@ namespace Tests.Part009
             object strip = Member(form, name);
             if (name.EndsWith("Limit"))
                 Invoke(strip, "SetL2LTestState", on);
+            else if (name == "LastScan")
+            {
+                Invoke(strip, "SetShortTestEnabled", on);
+                Invoke(strip, "SetCdThreshold", 800);
+                Invoke(strip, "SetCsThreshold", 800);
+            }
             else
                 Set(strip, new[] { "SinglePointEnabled", "SmallAreaChecked", "DeltaTestChecked", "TestItemChecked" }.First(p => strip.GetType().GetProperty(p) != null), on);
             if (on && name.StartsWith("Sensor"))

@@ -158,14 +158,19 @@ namespace App.Monitor
 		}
 
 		/// <summary>
-		/// The strips of the delta check and the discovery / sync tests into the sequence: the
-		/// delta strip's bands are L = CS line 0, In, R = last CS line (limits, then the
+		/// The strips of the charge-time short test (charge time code, CD / CS thresholds), the delta
+		/// check and the discovery / sync tests into the sequence: the delta strip's bands are L = CS line 0, In, R = last CS line (limits, then the
 		/// processed-maximum caps Th1 and Th2 with the minimum counts); a threshold map that does
 		/// not load marks its path.
 		/// </summary>
 		private void SequenceStripsToTestConfig()
 		{
 			TestConfig c = this.CalibrationState;
+			c.ShortTest.SetEnabled(this.LastScan.GetShortTestEnabled());
+			c.ShortTest.SetCount(byte.Parse(this.LastScan.GetChargeTimeValue()));
+			c.ShortTest.SetCdThreshold((ushort)this.LastScan.GetCdThreshold());
+			c.ShortTest.SetCsThreshold((ushort)this.LastScan.GetCsThreshold());
+
 			DeltaTestControl u = this.Uplink;
 			c.SmallAreaUniformChk.SetEnabled(u.DeltaTestChecked);
 			c.SmallAreaUniformChk.SetContrast((ushort)u.Frames);
