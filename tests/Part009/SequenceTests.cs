@@ -47,6 +47,7 @@ namespace Tests.Part009
         internal class Run
         {
             public string Rows, Rate, Log, Folder;
+            public bool Closed;
             public bool Passed => Rows.StartsWith("PASS") && !Rows.Contains("FAIL");
         }
 
@@ -90,6 +91,7 @@ namespace Tests.Part009
                     Rate = MainWindowTests.Get<Label>(form, "RateLabel").Text,
                     Log = MainWindowTests.Get<RichTextBox>(form, "RawText").Text,
                     Folder = folder,
+                    Closed = form.IsDisposed,
                 };
             }
         }
@@ -186,6 +188,8 @@ namespace Tests.Part009
             Run run = RunItem("", "SyncTest", null);
             Assert.Equal("FAIL Sync Test", run.Rows);
             Assert.Contains("Scan result and Thold size mismatch.", run.Log);
+            string errors = Path.Combine(Path.GetDirectoryName(Assembly.Load("SelsaTiaGui").Location), "MpTool_Error_Log.txt");
+            Assert.Contains("TripleDES", File.ReadAllText(errors));
         }
 
         /// <summary>"Stop If any Fail" ends the sequence at the first failing item; without it every item runs.</summary>
@@ -226,6 +230,15 @@ namespace Tests.Part009
         public void ItemsAfterTheDeltaCheckStillMeasure()
         {
             Assert.Equal("PASS Delta image check|PASS Small Area Uniformity Check", RunItem("", "SmallAreaUniformChk", null, form => Strip(form, "AddressMap", true)).Rows);
+        }
+        /// <summary>"Exit MP Tool": If Pass closes the window after a passing run only, If Finished after any run.</summary>
+        [Fact]
+        public void ExitRuleClosesTheWindow()
+        {
+            Action<Form> exit(int rule) => form => MainWindowTests.Get<ComboBox>(form, "IntervalBox").SelectedIndex = rule;
+            Assert.False(RunItem("short cd 3 100", "ShortTest", Thresholds, exit(1)).Closed);
+            Assert.True(RunItem("", "ShortTest", Thresholds, exit(1)).Closed);
+            Assert.True(RunItem("short cd 3 100", "ShortTest", Thresholds, exit(2)).Closed);
         }
     }
 }

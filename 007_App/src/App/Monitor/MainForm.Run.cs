@@ -159,7 +159,8 @@ namespace App.Monitor
 
 		/// <summary>
 		/// The strips of the charge-time short test (charge time code, CD / CS thresholds), the delta
-		/// check and the discovery / sync tests into the sequence: the delta strip's bands are L = CS line 0, In, R = last CS line (limits, then the
+		/// check and the discovery / sync tests into the sequence: the delta strip's bands are
+		/// L = CS line 0, In, R = last CS line (limits, then the
 		/// processed-maximum caps Th1 and Th2 with the minimum counts); a threshold map that does
 		/// not load marks its path.
 		/// </summary>
