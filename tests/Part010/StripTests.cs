@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -7,7 +8,7 @@ using Xunit;
 
 namespace Tests.Part010
 {
-    /// <summary>The barcode and dump image strips in a run on the simulated device.</summary>
+    /// <summary>The barcode, dump image and show image strips in a run on the simulated device.</summary>
     public class StripTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "p10-" + Guid.NewGuid().ToString("N"));
@@ -41,9 +42,9 @@ namespace Tests.Part010
         }
 
         [Fact]
-        public void BarcodeNamesThePanelAndItsDumpedFrames()
+        public void BarcodeNamesThePanelAndItsFramesAreDumpedAndShown()
         {
-            File.WriteAllText(Path.Combine(dir, "station.ini"), "[Parameters]\r\nBarcodeTI=1\r\nBC_InputChars=6\r\nBC_CharLimit=1\r\nDumpImageData=1\r\nDumpFrames=2\r\n[Path]\r\nLogPath=" + Path.Combine(dir, "log.txt") + "\r\n");
+            File.WriteAllText(Path.Combine(dir, "station.ini"), "[Parameters]\r\nBarcodeTI=1\r\nBC_InputChars=6\r\nBC_CharLimit=1\r\nDumpImageData=1\r\nDumpFrames=2\r\nShowImage=1\r\n[Path]\r\nLogPath=" + Path.Combine(dir, "log.txt") + "\r\n");
             using (Form form = MainWindowTests.Open())
             {
                 ThirdPartyTests.OnlyStationSteps(form);
@@ -57,6 +58,13 @@ namespace Tests.Part010
                 Assert.Contains("@@ Raw Image 2\r\n", frame);
                 Assert.Contains("@@ Raw Image 1\r\n", frame);
                 Assert.Matches(@"\r\n(\d+(\.\d+)?,){2,}", frame);
+
+                // The show image strip: the raw image in a window of its own, on top.
+                Form view = MainWindowTests.Get<Form>(form, "ImageView");
+                Assert.True(view.Visible && view.TopMost);
+                Image image = ((PictureBox)view.Controls[0]).Image;
+                Assert.Equal(frame.Split('\n')[5].Split(',').Length - 1, image.Width);
+                view.Close();
             }
         }
     }

@@ -13,8 +13,8 @@ namespace App.Monitor
 {
 	/// <summary>
 	/// The station steps around the XML test items, as the station INI and the setting strips turn
-	/// them on: before a run the barcode; after the test items the 3rd-party test, the image dump
-	/// and the drawing tests.
+	/// them on: before a run the barcode; after the test items the 3rd-party test, the image dump,
+	/// the image view and the drawing tests.
 	/// </summary>
 	partial class MainForm
 	{
@@ -38,6 +38,8 @@ namespace App.Monitor
 				report("Dump Image", ok, message);
 				passed &= ok;
 			}
+			if (!beforeTests && this.BatchQueue.GetShowImage())
+				this.ShowRawImage();
 			if (!beforeTests && this.Station != null)
 				passed &= this.RunDrawingTests(report);
 			return passed;
@@ -162,10 +164,10 @@ namespace App.Monitor
 			string name = string.IsNullOrEmpty(this.SerialNumber) ? DateTime.Now.ToString("yyyyMMdd_HHmmss") : this.SerialNumber;
 			int frames = this.LastPacket.GetDumpFrames();
 			message = "";
-			bool ok = device.A(device.aO().f(), 100, 5);
+			bool ok = true;
 			for (int i = 1; ok && i <= frames; i++)
 			{
-				FrameImage image = device.A(1, device.A());
+				FrameImage image = CaptureRaw(device);
 				if (image == null)
 				{
 					message += "Unable to get frame image " + i;
@@ -176,8 +178,73 @@ namespace App.Monitor
 				writer.SaveReport("Raw Image", path, image, i);
 				message += path + "\r\n";
 			}
-			device.A(100, 5);
 			return ok;
+		}
+
+		/// <summary>One raw frame of the device, taken in its measurement mode; null when it fails.</summary>
+		private static FrameImage CaptureRaw(Acquisition device)
+		{
+			FrameImage image = device.A(device.aO().f(), 100, 5) ? device.A(1, device.A()) : null;
+			device.A(100, 5);
+			return image;
+		}
+
+		/// <summary>The window of the show image strip, while it is open.</summary>
+		private Form ImageView;
+
+		/// <summary>
+		/// The show image strip: after a run the open device's raw image is shown in its own window,
+		/// on top with "Top Most", beside this window with "Auto Arrange"; without "Still Image" it
+		/// takes a new frame every half second while no run is going.
+		/// </summary>
+		private void ShowRawImage()
+		{
+			Acquisition device = this.Link as Acquisition;
+			FrameImage image = CaptureRaw(device);
+			if (image == null)
+				return;
+			if (this.ImageView != null)
+				this.ImageView.Close();
+			PictureBox box = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.StretchImage, Image = ToBitmap(image) };
+			Form view = new Form { Text = "Raw Image", TopMost = this.BatchQueue.GetTopMost(), ClientSize = new Size(image.A() * 16, image.a() * 16) };
+			view.Controls.Add(box);
+			if (this.BatchQueue.GetAutoArrange())
+			{
+				view.StartPosition = FormStartPosition.Manual;
+				view.Location = new Point(this.Right, this.Top);
+			}
+			if (!this.BatchQueue.GetStillImage())
+			{
+				Timer timer = new Timer { Interval = 500 };
+				timer.Tick += (s, e) =>
+				{
+					FrameImage next = this.IsRunning || this.Link != device ? null : CaptureRaw(device);
+					if (next != null)
+						box.Image = ToBitmap(next);
+				};
+				view.FormClosed += (s, e) => timer.Dispose();
+				timer.Start();
+			}
+			view.FormClosed += (s, e) => { if (this.ImageView == view) this.ImageView = null; };
+			this.ImageView = view;
+			view.Show(this);
+		}
+
+		/// <summary>The image in grey levels, black at its minimum and white at its maximum.</summary>
+		private static Bitmap ToBitmap(FrameImage image)
+		{
+			FrameImage.FrameStatistics range = image.j();
+			float span = Math.Max(range.A() - range.a(), 1);
+			Bitmap bitmap = new Bitmap(image.A(), image.a());
+			for (int y = 0; y < image.a(); y++)
+			{
+				for (int x = 0; x < image.A(); x++)
+				{
+					int level = (int)((image.A(x, y) - range.a()) * 255 / span);
+					bitmap.SetPixel(x, y, Color.FromArgb(level, level, level));
+				}
+			}
+			return bitmap;
 		}
 	}
 }
