@@ -34,38 +34,66 @@ namespace Tests.Part010
             while (!done()) { Assert.True(sw.ElapsedMilliseconds < ms, "timed out: " + what); Application.DoEvents(); Thread.Sleep(20); }
         }
 
+        string Record => Path.Combine(dir, "record.txt");
+
+        string[] Rec()
+        {
+            if (!File.Exists(Record)) return new string[0];
+            using (var r = new StreamReader(new FileStream(Record, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return r.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+        }
+
+        /// <summary>Runs the line host stand-in with a script, connects the window's client to it and waits for the script's end.</summary>
+        void Line(Form client, string script, params object[] values)
+        {
+            Process line = Process.Start(new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(Bin, "LineHost.exe"), Path.Combine(Bin, "scripts", script), Record }
+                .Concat(values.Select(v => v.ToString())).Select(a => "\"" + a + "\""))) { UseShellExecute = false });
+            try
+            {
+                Pump(() => Rec().Any(l => l.StartsWith("# listening")), "line host listening");
+                ((Button)client.Controls.Find("btnConnect", true)[0]).PerformClick();
+                Pump(() => Rec().Contains("# end"), "line host script done");
+            }
+            finally { if (!line.WaitForExit(5000)) line.Kill(); }
+        }
+
         [Fact]
         public void LineHostsIdAndRunReachTheWindowAndTheResultGoesBack()
         {
             int port = Station.FreePort();
             File.WriteAllText(ini, "[Parameters]\r\nTCP=1\r\nServer_IP=127.0.0.1\r\nServer_Port=" + port + "\r\nTCP_ProtocolVer=0\r\n");
-            string record = Path.Combine(dir, "record.txt");
-            Func<string[]> rec = () => {
-                if (!File.Exists(record)) return new string[0];
-                using (var r = new StreamReader(new FileStream(record, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                    return r.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
-            };
             using (Form form = MainWindowTests.Open())
             {
                 form.Show();
                 MainWindowTests.Get<ComboBox>(form, "SearchBox").SelectedIndex = 0;
                 Form client = MainWindowTests.Get<Form>(form, "Client");
                 Assert.True(client.Visible);
-                Process line = Process.Start(new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(Bin, "LineHost.exe"), Path.Combine(Bin, "scripts", "b3.script"), record, port.ToString() }.Select(a => "\"" + a + "\""))) { UseShellExecute = false });
-                try
-                {
-                    Pump(() => rec().Any(l => l.StartsWith("# listening")), "line host listening");
-                    ((Button)client.Controls.Find("btnConnect", true)[0]).PerformClick();
-                    Pump(() => rec().Contains("# end"), "result reported");
-                }
-                finally { if (!line.WaitForExit(5000)) line.Kill(); }
+                Line(client, "b3.script", port);
                 Assert.Equal("ID0001", MainWindowTests.Get<string>(form, "SerialNumber"));
-                Assert.Contains(rec(), l => l.StartsWith("< ICTPRTR,C,,,"));
+                Assert.Contains(Rec(), l => l.StartsWith("< ICTPRTR,C,,,"));
                 Assert.Contains("Server_Port=" + port, File.ReadAllText(ini));
 
                 // Closing the client (its close box) unticks "TCP Connect".
                 client.Close();
                 Assert.False(MainWindowTests.Get<CheckBox>(form, "DebugOption").Checked);
+            }
+        }
+
+        /// <summary>B8: the FG code's station settings, fetched by the client over FTP, become the window's.</summary>
+        [Fact]
+        public void FgCodeLoadsTheLinesStationSettings()
+        {
+            int port = Station.FreePort(), ftp = Station.FreePort();
+            Directory.CreateDirectory(Path.Combine(dir, "ftp", "inis"));
+            File.WriteAllText(Path.Combine(dir, "ftp", "inis", "FG001"), "[String_Parameters]\r\nModelName=\"LINE-7\"\r\n");
+            File.WriteAllText(ini, "[Parameters]\r\nTCP=1\r\nServer_IP=127.0.0.1\r\nServer_Port=" + port + "\r\nTCP_ProtocolVer=1\r\nTCP_FtpInisIP=127.0.0.1\r\nTCP_FtpInisPort=" + ftp +
+                "\r\nTCP_FtpInisUser=username\r\nTCP_FtpInisPass=password\r\nTCP_FtpInisPath=inis\r\n");
+            using (Form form = MainWindowTests.Open())
+            {
+                form.Show();
+                Line(MainWindowTests.Get<Form>(form, "Client"), "b8.script", port, ftp, Path.Combine(dir, "ftp"));
+                Assert.Equal("LINE-7", MainWindowTests.Get<TextBox>(form, "TimeoutBox").Text);
+                Assert.Equal("ID0001", MainWindowTests.Get<string>(form, "SerialNumber"));
             }
         }
     }

@@ -82,9 +82,11 @@ namespace App.Monitor
 					this.SerialNumber = this.Client.tbId1.Text;
 					break;
 				case SYVOTIX_Trans.cmdTp.FgCode:
-					// The client has fetched the FG code's settings file by FTP.
+					// The client has fetched the FG code's station settings by FTP; the test sequence
+					// stays the station's own.
 					this.SerialNumber = this.Client.tbId1.Text;
 					this.LoadSettings(Path.Combine(Path.GetTempPath(), "MP_Tool_FTP.inis"));
+					this.LoadTestConfig(Path.ChangeExtension(SelsaTiaGui.Program.gdh, ".xml"));
 					break;
 				case SYVOTIX_Trans.cmdTp.Reset:
 					this.OnResetDeviceClick(this, EventArgs.Empty);
