@@ -62,7 +62,7 @@ namespace App.Monitor
 			message = result.GetMessage() + result.GetLog();
 			return result.GetPassed();
 		}
-	
+
 		/// <summary>
 		/// The drawing, ten-finger and pen-drawing tests the station INI turns on, each a full-screen
 		/// form of 001_Drawing with the station's settings; the form's RetMsg is the result. With
