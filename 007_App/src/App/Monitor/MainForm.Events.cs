@@ -81,19 +81,25 @@ namespace App.Monitor
 		/// <summary>Opens the Options page once the station password is typed.</summary>
 		private void OnSettingLabelClick(object sender, EventArgs e)
 		{
+			if (this.PromptText("Password", new TextBox { PasswordChar = '*', Name = "tbPassword" }) == this.Station.Password)
+				this.Tabs.SelectedTab = this.AdvancedTab;
+		}
+
+		/// <summary>Asks for one line of text in a small dialog; null when it is not confirmed.</summary>
+		private string PromptText(string title, TextBox box)
+		{
 			using (Form prompt = new Form())
 			{
-				TextBox box = new TextBox { PasswordChar = '*', Dock = DockStyle.Top, Name = "tbPassword" };
+				box.Dock = DockStyle.Top;
 				Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-				prompt.Text = "Password";
+				prompt.Text = title;
 				prompt.FormBorderStyle = FormBorderStyle.FixedDialog;
 				prompt.StartPosition = FormStartPosition.CenterParent;
 				prompt.ClientSize = new Size(200, 50);
 				prompt.Controls.Add(box);
 				prompt.Controls.Add(ok);
 				prompt.AcceptButton = ok;
-				if (prompt.ShowDialog(this) == DialogResult.OK && box.Text == this.Station.Password)
-					this.Tabs.SelectedTab = this.AdvancedTab;
+				return prompt.ShowDialog(this) == DialogResult.OK ? box.Text : null;
 			}
 		}
 

@@ -129,26 +129,14 @@ namespace App.Monitor
 			if (!this.CurrentBatch.GetBarcodeEnabled())
 				return true;
 			int count = this.CurrentBatch.GetInputCharCount();
-			using (Form prompt = new Form())
+			string code = (this.PromptText("Barcode", new TextBox { MaxLength = count, Name = "tbBarcode" }) ?? "").Trim();
+			if (code == "" || (this.CurrentBatch.GetFixedCharLength() && code.Length != count))
 			{
-				TextBox box = new TextBox { MaxLength = count, Dock = DockStyle.Top, Name = "tbBarcode" };
-				Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-				prompt.Text = "Barcode";
-				prompt.FormBorderStyle = FormBorderStyle.FixedDialog;
-				prompt.StartPosition = FormStartPosition.CenterParent;
-				prompt.ClientSize = new Size(200, 50);
-				prompt.Controls.Add(box);
-				prompt.Controls.Add(ok);
-				prompt.AcceptButton = ok;
-				string code = prompt.ShowDialog(this) == DialogResult.OK ? box.Text.Trim() : "";
-				if (code == "" || (this.CurrentBatch.GetFixedCharLength() && code.Length != count))
-				{
-					this.SetStatus("Barcode Error", Color.Red, true);
-					return false;
-				}
-				this.SerialNumber = code;
-				return true;
+				this.SetStatus("Barcode Error", Color.Red, true);
+				return false;
 			}
+			this.SerialNumber = code;
+			return true;
 		}
 
 		/// <summary>
