@@ -20,10 +20,14 @@ namespace Tests.Part007
         {
             Directory.CreateDirectory(dir);
             ini = Path.Combine(dir, "station.ini");
-            ProgramType.GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, ini);
+            UseStationIni(ini);
         }
 
         public void Dispose() { Directory.Delete(dir, true); }
+
+        /// <summary>Where the program keeps its station INI (Program.gdh).</summary>
+        internal static void UseStationIni(string path) =>
+            ProgramType.GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, path);
 
         internal static T Get<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
@@ -269,7 +273,7 @@ namespace Tests.Part007
             string dir = Path.Combine(Path.GetTempPath(), "p7e-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Type program = Assembly.Load("SelsaTiaGui").GetType("SelsaTiaGui.Program");
-            program.GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Path.Combine(dir, "s.ini"));
+            MainWindowTests.UseStationIni(Path.Combine(dir, "s.ini"));
             using (Form form = MainWindowTests.Open())
             {
                 program.GetField("MainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, form);

@@ -17,8 +17,7 @@ namespace Tests.Part007
         {
             Directory.CreateDirectory(dir);
             xml = Path.Combine(dir, "station.xml");
-            Assembly.Load("SelsaTiaGui").GetType("SelsaTiaGui.Program").GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic)
-                .SetValue(null, Path.Combine(dir, "station.ini"));
+            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
         }
 
         public void Dispose() { Directory.Delete(dir, true); }

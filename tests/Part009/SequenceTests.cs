@@ -22,8 +22,7 @@ namespace Tests.Part009
         public SequenceTests()
         {
             Directory.CreateDirectory(dir);
-            Assembly.Load("SelsaTiaGui").GetType("SelsaTiaGui.Program").GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic)
-                .SetValue(null, Path.Combine(dir, "station.ini"));
+            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
         }
 
         public void Dispose()

@@ -16,7 +16,7 @@ namespace Tests.Part010
         public StripTests()
         {
             Directory.CreateDirectory(dir);
-            Assembly.Load("SelsaTiaGui").GetType("SelsaTiaGui.Program").GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Path.Combine(dir, "station.ini"));
+            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
         }
 
         public void Dispose() { Directory.Delete(dir, true); }

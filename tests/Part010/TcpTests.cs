@@ -22,7 +22,7 @@ namespace Tests.Part010
         {
             Directory.CreateDirectory(dir);
             ini = Path.Combine(dir, "station.ini");
-            Assembly.Load("SelsaTiaGui").GetType("SelsaTiaGui.Program").GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, ini);
+            MainWindowTests.UseStationIni(ini);
         }
 
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
