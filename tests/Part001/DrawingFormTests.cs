@@ -106,10 +106,22 @@ namespace Tests.Part001
         [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
 
         /// <summary>
-        /// The Esc key, pressed and released on the form's window (X KeyPress / KeyRelease).
+        /// The Esc key, pressed and released on the form's window (X KeyPress / KeyRelease), again
+        /// every 300 ms until the form closes: Mono gives a key to the window that has the focus,
+        /// which the form may not hold yet when it is shown.
         /// </summary>
         private static void Escape(Form form)
         {
+            var again = new Timer { Interval = 300 };
+            again.Tick += (s, e) => SendEscape(form);
+            form.FormClosed += (s, e) => again.Dispose();
+            again.Start();
+            SendEscape(form);
+        }
+
+        private static void SendEscape(Form form)
+        {
+            form.Focus();
             IntPtr display = XOpenDisplay(IntPtr.Zero), xevent = Marshal.AllocHGlobal(192);
             foreach (int type in new[] { 2, 3 })
             {
