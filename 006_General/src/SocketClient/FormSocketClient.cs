@@ -336,9 +336,11 @@ namespace SocketClient {
                 }
 
                 string txt = ToHexString(theSockId.DataBuffer);
-                rtbRxMsg.Text = txt;
-                rtbRxMsg.SelectionStart = rtbRxMsg.Text.Length;
-                rtbRxMsg.ScrollToCaret();
+                this.Invoke(new MethodInvoker(() => {
+                    rtbRxMsg.Text = txt;
+                    rtbRxMsg.SelectionStart = rtbRxMsg.Text.Length;
+                    rtbRxMsg.ScrollToCaret();
+                }));
 
                 ThdTcpGetAckByte(theSockId.DataBuffer);
                 WaitForByte();
@@ -414,9 +416,11 @@ namespace SocketClient {
                     var msgBufChar = new char[msgBufLen];
                     Array.Copy(allChars, idxStx + 1, msgBufChar, 0, msgBufLen);
                     string rxMsg = new string(msgBufChar);
-                    rtbRxMsg.Text = rxMsg;
-                    rtbRxMsg.SelectionStart = rtbRxMsg.Text.Length;
-                    rtbRxMsg.ScrollToCaret();
+                    this.Invoke(new MethodInvoker(() => {
+                        rtbRxMsg.Text = rxMsg;
+                        rtbRxMsg.SelectionStart = rtbRxMsg.Text.Length;
+                        rtbRxMsg.ScrollToCaret();
+                    }));
                     ThdTcpGetAckMsg(rxMsg);
                 }
                 // Re-arms the read after every byte whether or not a frame finished. A failure
@@ -509,9 +513,11 @@ namespace SocketClient {
                 if (idxStx >= 0 && idxEtx > 1) {
 
                     string rxMsg = Encoding.UTF8.GetString(data);
-                    rtbRxMsg.Text = rxMsg;
-                    rtbRxMsg.SelectionStart = rtbRxMsg.Text.Length;
-                    rtbRxMsg.ScrollToCaret();
+                    this.Invoke(new MethodInvoker(() => {
+                        rtbRxMsg.Text = rxMsg;
+                        rtbRxMsg.SelectionStart = rtbRxMsg.Text.Length;
+                        rtbRxMsg.ScrollToCaret();
+                    }));
 
                     ThdTcpGetCellTestAckByByteArray(data);
                 }
