@@ -141,7 +141,6 @@ namespace App.Monitor
 		}
 
 		#region Station INI
-		private static bool Flag(CheckBox box) { return box.Checked; }
 
 		/// <summary>Reads the station INI into the controls.</summary>
 		private void LoadSettings(string path)
@@ -231,28 +230,28 @@ namespace App.Monitor
 			DeltaTest.Controls.TestConfig s = new DeltaTest.Controls.TestConfig(path, Application.StartupPath);
 			if (this.Station != null)
 				s.Password = this.Station.Password;
-			s.AutorunEnable = Flag(this.VerboseOption);
-			s.HotkeyEnable = Flag(this.QuietOption);
+			s.AutorunEnable = this.VerboseOption.Checked;
+			s.HotkeyEnable = this.QuietOption.Checked;
 			s.CustomizedName = this.CommandBox.Text;
 			s.ExitCode = this.IntervalBox.SelectedIndex;
 			s.RetryCounts = this.IndicatorLeft.Text;
 			s.ConnectionDelay = this.IndicatorRight.Text;
-			s.EnableRunIfPass = Flag(this.AutoScrollOption);
-			s.BarcodeEnable = Flag(this.AutoConnectBox);
-			s.StopIfFail = Flag(this.EnableOption);
-			s.GpioControl = Flag(this.AlertOption);
-			s.ShowOsd = Flag(this.ReportOption);
-			s.GpioPowerOnReset = Flag(this.ExportOption);
-			s.StopDrawTestIfFail = Flag(this.LoggingOption);
-			s.RecPrefixNameEnable = Flag(this.ParityOption);
+			s.EnableRunIfPass = this.AutoScrollOption.Checked;
+			s.BarcodeEnable = this.AutoConnectBox.Checked;
+			s.StopIfFail = this.EnableOption.Checked;
+			s.GpioControl = this.AlertOption.Checked;
+			s.ShowOsd = this.ReportOption.Checked;
+			s.GpioPowerOnReset = this.ExportOption.Checked;
+			s.StopDrawTestIfFail = this.LoggingOption.Checked;
+			s.RecPrefixNameEnable = this.ParityOption.Checked;
 			s.RecPrefixName = this.PortBox.Text;
-			s.PnlWrite = Flag(this.FlowOption);
+			s.PnlWrite = this.FlowOption.Checked;
 			s.FilenameFormat1 = this.FilterLevelBox.SelectedIndex;
 			s.FilenameFormat2 = this.FilterSourceBox.SelectedIndex;
 			s.FilenameFormat3 = this.FilterTargetBox.SelectedIndex;
 			s.FilenameFormat4 = this.FilterModeBox.SelectedIndex;
 			s.ModelName = this.TimeoutBox.Text;
-			s.ShowModelName = Flag(this.RetryOption);
+			s.ShowModelName = this.RetryOption.Checked;
 			s.LogSelect = this.BaudBox.SelectedIndex;
 			s.LogPath = this.ProfileSource.Text;
 			s.TestConditionEnable = this.JobScheduler.ConditionChecked;
@@ -262,7 +261,7 @@ namespace App.Monitor
 			s.CusVid = this.ValueFormat.Vid;
 			s.CusPid = this.ValueFormat.Pid;
 			s.GpioBitmap = (ushort)this.IndicatorBottom.GetValue();
-			s.TcpEnable = Flag(this.DebugOption);
+			s.TcpEnable = this.DebugOption.Checked;
 
 			s.BarcodeTi = this.CurrentBatch.GetBarcodeEnabled();
 			s.BcInputChars = this.CurrentBatch.GetInputCharCount();

@@ -56,14 +56,16 @@ namespace App.Monitor
 			StringBuilder fails = new StringBuilder();
 			ResultOfPNL pnl = new ResultOfPNL();
 			bool passed = true;
-			Action<string, bool, string> report = (name, ok, message) =>
+			// One result: its log line, its grid row and, when it failed, its details in the failure text.
+			Action<string, bool, string, string> record = (name, ok, message, details) =>
 			{
 				log.AppendLine(">> " + name + ", " + (ok ? "PASS" : "FAIL") + (string.IsNullOrEmpty(message) ? "" : ": " + message));
 				int row = this.Grid.Rows.Add(ok ? "PASS" : "FAIL", name);
 				this.Grid.Rows[row].DefaultCellStyle.ForeColor = ok ? Color.Green : Color.Red;
 				if (!ok)
-					fails.AppendLine(">> " + name + ", FAIL\r\n" + message);
+					fails.AppendLine(">> " + name + ", FAIL\r\n" + details);
 			};
+			Action<string, bool, string> report = (name, ok, message) => record(name, ok, message, message);
 			try
 			{
 				passed = this.RunStationSteps(true, report);
@@ -78,16 +80,12 @@ namespace App.Monitor
 					IMapView.TestOutcome outcome = item.Execute(device, this.Wire);
 					bool ok = outcome != null && outcome.c();
 					string message = outcome == null ? "No result" : outcome.e();
-					log.AppendLine(">> " + item.A() + ", " + (ok ? "PASS" : "FAIL") + (string.IsNullOrEmpty(message) ? "" : ": " + message));
+					record(item.A(), ok, message, ok || outcome == null ? message : outcome.GetFailureDetails());
 					if (outcome != null)
 						log.AppendLine(outcome.ToReport(1));
-					int row = this.Grid.Rows.Add(ok ? "PASS" : "FAIL", item.A());
-					this.Grid.Rows[row].DefaultCellStyle.ForeColor = ok ? Color.Green : Color.Red;
 					if (ok)
 						continue;
 					passed = false;
-					fails.AppendLine(">> " + item.A() + ", FAIL");
-					fails.AppendLine(outcome == null ? message : outcome.GetFailureDetails());
 					if (item.A().Contains("short"))
 						pnl.ResultOfShort = ResultOfPNL.Short.Short;
 					else if (item.A().Contains("open"))

@@ -153,7 +153,7 @@ namespace App.Monitor
 			int frames = this.LastPacket.GetDumpFrames();
 			message = "";
 			bool ok = true;
-			for (int i = 1; ok && i <= frames; i++)
+			for (int i = 1; i <= frames; i++)
 			{
 				FrameImage image = CaptureRaw(device);
 				if (image == null)
