@@ -30,6 +30,12 @@ struct hidstub_model {
 extern const struct hidstub_model melrolix_model;
 extern const struct hidstub_model zalnoza_model;
 
+/* The little-endian 32-bit value at p, as the models' reports carry numbers. */
+static inline unsigned long get32(const unsigned char *p)
+{
+    return p[0] | p[1] << 8 | p[2] << 16 | (unsigned long)p[3] << 24;
+}
+
 /* The device behind an open handle when it is one of model's, else NULL. */
 void *hidstub_find(void *handle, const struct hidstub_model *model);
 

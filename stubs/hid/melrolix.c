@@ -39,11 +39,6 @@ static void put32(unsigned char *p, unsigned long v)
         p[i] = (unsigned char)(v >> (8 * i));
 }
 
-static unsigned long get32(const unsigned char *p)
-{
-    return p[0] | p[1] << 8 | p[2] << 16 | (unsigned long)p[3] << 24;
-}
-
 /* One step of the 16-bit multiple-input signature register the bridge checksums with. */
 static unsigned short misr(unsigned short cur, unsigned short in)
 {

@@ -60,7 +60,6 @@ static double now_ms(void)
 
 static void put16(unsigned char *p, unsigned v) { p[0] = (unsigned char)v; p[1] = (unsigned char)(v >> 8); }
 static unsigned get16(const unsigned char *p) { return p[0] | p[1] << 8; }
-static unsigned long get32(const unsigned char *p) { return p[0] | p[1] << 8 | p[2] << 16 | (unsigned long)p[3] << 24; }
 
 /* "a" or "a-b" into a range clipped to n channels; 0 when it is not one. */
 static int range(const char *s, int n, int *lo, int *hi)
