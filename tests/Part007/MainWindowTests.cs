@@ -8,23 +8,11 @@ using Xunit;
 namespace Tests.Part007
 {
     /// <summary>The SelsaTiaGui main window, driven through its own handlers (found by name).</summary>
-    public class MainWindowTests : IDisposable
+    public class MainWindowTests : StationFolder
     {
         static readonly Assembly App = Assembly.Load("SelsaTiaGui");
         static readonly Type FormType = App.GetType("App.Monitor.MainForm");
         static readonly Type ProgramType = App.GetType("SelsaTiaGui.Program");
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p7-" + Guid.NewGuid().ToString("N"));
-        readonly string ini;
-
-        public MainWindowTests()
-        {
-            Directory.CreateDirectory(dir);
-            ini = Path.Combine(dir, "station.ini");
-            UseStationIni(ini);
-        }
-
-        public void Dispose() { Directory.Delete(dir, true); }
-
         /// <summary>Where the program keeps its station INI (Program.gdh).</summary>
         internal static void UseStationIni(string path) =>
             ProgramType.GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, path);

@@ -8,19 +8,11 @@ using Xunit;
 namespace Tests.Part007
 {
     /// <summary>The XML test config beside the station INI, saved with "Save ini" and read with "Load ini".</summary>
-    public class TestConfigTests : IDisposable
+    public class TestConfigTests : StationFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p7x-" + Guid.NewGuid().ToString("N"));
         readonly string xml;
 
-        public TestConfigTests()
-        {
-            Directory.CreateDirectory(dir);
-            xml = Path.Combine(dir, "station.xml");
-            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
-        }
-
-        public void Dispose() { Directory.Delete(dir, true); }
+        public TestConfigTests() { xml = Path.Combine(dir, "station.xml"); }
 
         static object Strip(Form form, string name) => MainWindowTests.Get<object>(form, name);
         static object Call(object o, string method, params object[] args) => o.GetType().GetMethod(method).Invoke(o, args);

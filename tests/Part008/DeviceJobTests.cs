@@ -15,20 +15,12 @@ namespace Tests.Part008
     /// The SelsaTiaGui window's device jobs on the simulated controller and bridge (stubs/hid):
     /// open through the picker, reset, the identity in the status bar.
     /// </summary>
-    public class DeviceJobTests : IDisposable
+    public class DeviceJobTests : StationFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p8-" + Guid.NewGuid().ToString("N"));
-
-        public DeviceJobTests()
-        {
-            Directory.CreateDirectory(dir);
-            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             Environment.SetEnvironmentVariable("HIDSTUB_DEVICES", null);
-            Directory.Delete(dir, true);
+            base.Dispose();
         }
 
         /// <summary>Lists the simulated devices from description files in a folder of the test's own (a key given first wins).</summary>

@@ -14,21 +14,13 @@ namespace Tests.Part009
     /// controller (stubs/hid, model zalnoza), one test item at a time, on a good panel and on a
     /// panel with the fault the item looks for.
     /// </summary>
-    public class SequenceTests : IDisposable
+    public class SequenceTests : StationFolder
     {
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p9-" + Guid.NewGuid().ToString("N"));
-
-        public SequenceTests()
-        {
-            Directory.CreateDirectory(dir);
-            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             Environment.SetEnvironmentVariable("HIDSTUB_DEVICES", null);
-            Directory.Delete(dir, true);
+            base.Dispose();
         }
 
         internal static object Member(object o, string name) =>

@@ -9,22 +9,12 @@ using Xunit;
 namespace Tests.Part010
 {
     /// <summary>The station's drawing tests: 001_Drawing's forms in the run, on the stand-in panel (stubs/drawing).</summary>
-    public class DrawingTests : IDisposable
+    public class DrawingTests : StationFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p10-" + Guid.NewGuid().ToString("N"));
-        readonly string ini;
-
-        public DrawingTests()
-        {
-            Directory.CreateDirectory(dir);
-            ini = Path.Combine(dir, "station.ini");
-            MainWindowTests.UseStationIni(ini);
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             Environment.SetEnvironmentVariable("DRAWING_TRACK", null);
-            Directory.Delete(dir, true);
+            base.Dispose();
         }
 
         [Fact]

@@ -9,18 +9,8 @@ using Xunit;
 namespace Tests.Part010
 {
     /// <summary>The barcode, dump image and show image strips in a run on the simulated device.</summary>
-    public class StripTests : IDisposable
+    public class StripTests : StationFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p10-" + Guid.NewGuid().ToString("N"));
-
-        public StripTests()
-        {
-            Directory.CreateDirectory(dir);
-            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
-        }
-
-        public void Dispose() { Directory.Delete(dir, true); }
-
         /// <summary>Presses Run and types code into the barcode prompt when it shows.</summary>
         static void RunWithBarcode(Form form, string code)
         {
@@ -44,7 +34,7 @@ namespace Tests.Part010
         [Fact]
         public void BarcodeNamesThePanelAndItsFramesAreDumpedAndShown()
         {
-            File.WriteAllText(Path.Combine(dir, "station.ini"), "[Parameters]\r\nBarcodeTI=1\r\nBC_InputChars=6\r\nBC_CharLimit=1\r\nDumpImageData=1\r\nDumpFrames=2\r\nShowImage=1\r\n[Path]\r\nLogPath=" + Path.Combine(dir, "log.txt") + "\r\n");
+            File.WriteAllText(ini, "[Parameters]\r\nBarcodeTI=1\r\nBC_InputChars=6\r\nBC_CharLimit=1\r\nDumpImageData=1\r\nDumpFrames=2\r\nShowImage=1\r\n[Path]\r\nLogPath=" + Path.Combine(dir, "log.txt") + "\r\n");
             using (Form form = MainWindowTests.Open())
             {
                 ThirdPartyTests.OnlyStationSteps(form);

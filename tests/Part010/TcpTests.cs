@@ -12,20 +12,10 @@ using Xunit;
 namespace Tests.Part010
 {
     /// <summary>The SelsaTiaGui window under remote control of the line host stand-in (stubs/linehost).</summary>
-    public class TcpTests : IDisposable
+    public class TcpTests : StationFolder
     {
         static readonly string Bin = Path.GetDirectoryName(typeof(TcpTests).Assembly.Location);
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p10-" + Guid.NewGuid().ToString("N"));
-        readonly string ini;
-
-        public TcpTests()
-        {
-            Directory.CreateDirectory(dir);
-            ini = Path.Combine(dir, "station.ini");
-            MainWindowTests.UseStationIni(ini);
-        }
-
-        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
+        public override void Dispose() { try { base.Dispose(); } catch { } }
 
         /// <summary>Waits while the window's thread handles its messages.</summary>
         internal static void Pump(Func<bool> done, string what, int ms = 30000)

@@ -9,19 +9,9 @@ using Xunit;
 namespace Tests.Part010
 {
     /// <summary>The 3rd-party test step: the strip's program (stubs/thirdparty) on the open device, its report read back.</summary>
-    public class ThirdPartyTests : IDisposable
+    public class ThirdPartyTests : StationFolder
     {
         static readonly string Bin = Path.GetDirectoryName(typeof(ThirdPartyTests).Assembly.Location);
-        readonly string dir = Path.Combine(Path.GetTempPath(), "p10-" + Guid.NewGuid().ToString("N"));
-
-        public ThirdPartyTests()
-        {
-            Directory.CreateDirectory(dir);
-            MainWindowTests.UseStationIni(Path.Combine(dir, "station.ini"));
-        }
-
-        public void Dispose() { Directory.Delete(dir, true); }
-
         /// <summary>Opens the simulated device and turns the sequence's own test items off, so a run has only the station steps.</summary>
         internal static void OnlyStationSteps(Form form)
         {
