@@ -69,24 +69,25 @@ namespace Tests.Part006
             return p;
         }
 
-        /// <summary>Runs the stand-in with one of its scripts; the values fill {0}, {1}, ...</summary>
-        public void StartLine(string script, params object[] values)
+        /// <summary>Runs the stand-in with one of its scripts and the record it keeps; the values fill {0}, {1}, ...</summary>
+        public static Process RunLineHost(string script, string record, params object[] values)
         {
-            string args = string.Join(" ", new[] { Path.Combine(Bin, "LineHost.exe"), Path.Combine(Bin, "scripts", script), Path.Combine(Dir, "record.txt") }
+            string args = string.Join(" ", new[] { Path.Combine(Bin, "LineHost.exe"), Path.Combine(Bin, "scripts", script), record }
                 .Concat(values.Select(v => v.ToString())).Select(a => "\"" + a + "\""));
-            line = Process.Start(new ProcessStartInfo("mono", args) { UseShellExecute = false });
+            return Process.Start(new ProcessStartInfo("mono", args) { UseShellExecute = false });
         }
 
-        public string[] Record
+        /// <summary>The lines of the stand-in's record so far, while it may still write to it.</summary>
+        public static string[] ReadRecord(string f)
         {
-            get
-            {
-                string f = Path.Combine(Dir, "record.txt");
-                if (!File.Exists(f)) return new string[0];
-                using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                    return r.ReadToEnd().Split('\n');
-            }
+            if (!File.Exists(f)) return new string[0];
+            using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return r.ReadToEnd().Split('\n');
         }
+
+        public void StartLine(string script, params object[] values) => line = RunLineHost(script, Path.Combine(Dir, "record.txt"), values);
+
+        public string[] Record => ReadRecord(Path.Combine(Dir, "record.txt"));
 
         public List<string> Told { get { lock (host.Told) return host.Told.ToList(); } }
 

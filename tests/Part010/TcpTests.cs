@@ -14,7 +14,6 @@ namespace Tests.Part010
     /// <summary>The SelsaTiaGui window under remote control of the line host stand-in (stubs/linehost).</summary>
     public class TcpTests : StationFolder
     {
-        static readonly string Bin = Path.GetDirectoryName(typeof(TcpTests).Assembly.Location);
         public override void Dispose() { try { base.Dispose(); } catch { } }
 
         /// <summary>Waits while the window's thread handles its messages.</summary>
@@ -26,18 +25,12 @@ namespace Tests.Part010
 
         string Record => Path.Combine(dir, "record.txt");
 
-        string[] Rec()
-        {
-            if (!File.Exists(Record)) return new string[0];
-            using (var r = new StreamReader(new FileStream(Record, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                return r.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
-        }
+        string[] Rec() => Station.ReadRecord(Record);
 
         /// <summary>Runs the line host stand-in with a script, connects the window's client to it and waits for the script's end.</summary>
         void Line(Form client, string script, params object[] values)
         {
-            Process line = Process.Start(new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(Bin, "LineHost.exe"), Path.Combine(Bin, "scripts", script), Record }
-                .Concat(values.Select(v => v.ToString())).Select(a => "\"" + a + "\""))) { UseShellExecute = false });
+            Process line = Station.RunLineHost(script, Record, values);
             try
             {
                 Pump(() => Rec().Any(l => l.StartsWith("# listening")), "line host listening");
