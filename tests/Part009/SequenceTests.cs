@@ -121,7 +121,9 @@ namespace Tests.Part009
         [Fact]
         public void ShortTestPassesAGoodPanelAndFailsAShortedOneWithCountersAndLogs()
         {
-            Run good = RunItem("", "ShortTest", Thresholds);
+            string before = null;
+            Run good = RunItem("", "ShortTest", Thresholds, f => before = MainWindowTests.Get<Label>(f, "RateLabel").Text);
+            Assert.Equal("0.0% (0)\r\n0.0% (0)\r\n0", before);
             Assert.Equal("PASS Short test", good.Rows);
             Assert.Equal("100.0% (1)\r\n0.0% (0)\r\n1", good.Rate);
             Assert.Contains("Log_day.txt", Directory.GetFiles(good.Folder).Select(Path.GetFileName));

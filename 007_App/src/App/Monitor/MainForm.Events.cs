@@ -28,6 +28,8 @@ namespace App.Monitor
 			this.InitializeComponent();
 			this.Icon = Program.A();
 			this.StatusText = "";
+			// No run yet: the counters start from zero, in the format a run writes.
+			this.RateLabel.Text = "0.0% (0)\r\n0.0% (0)\r\n0";
 			this.CreateSettingStrips();
 			this.KeyDown += new KeyEventHandler(this.OnHotkeyDown);
 		}
