@@ -40,20 +40,25 @@ namespace Tests.Part010
             finally { if (!line.WaitForExit(5000)) line.Kill(); }
         }
 
-        [Fact]
-        public void LineHostsIdAndRunReachTheWindowAndTheResultGoesBack()
+        /// <summary>B3 (the line's ID) and IXLATIX (its QR code, then ON and close): the ID names the panel in the run's log and the result goes back.</summary>
+        [Theory]
+        [InlineData(0, "b3.script", "ID0001", "< ICTPRTR,C,,,")]
+        [InlineData(2, "ixlatix.script", "QR12345", "< FF FF FF FF 0F 00 20 11 00 ")]
+        public void LineHostsIdAndRunReachTheWindowAndTheResultGoesBack(int protocol, string script, string id, string result)
         {
             int port = Station.FreePort();
-            File.WriteAllText(ini, "[Parameters]\r\nTCP=1\r\nServer_IP=127.0.0.1\r\nServer_Port=" + port + "\r\nTCP_ProtocolVer=0\r\n");
+            string log = Path.Combine(dir, "log.txt");
+            File.WriteAllText(ini, "[Parameters]\r\nTCP=1\r\nServer_IP=127.0.0.1\r\nServer_Port=" + port + "\r\nTCP_ProtocolVer=" + protocol + "\r\n[Path]\r\nLogPath=" + log + "\r\n");
             using (Form form = MainWindowTests.Open())
             {
                 form.Show();
                 MainWindowTests.Get<ComboBox>(form, "SearchBox").SelectedIndex = 0;
                 Form client = MainWindowTests.Get<Form>(form, "Client");
                 Assert.True(client.Visible);
-                Line(client, "b3.script", port);
-                Assert.Equal("ID0001", MainWindowTests.Get<string>(form, "SerialNumber"));
-                Assert.Contains(Rec(), l => l.StartsWith("< ICTPRTR,C,,,"));
+                Line(client, script, port);
+                Assert.Equal(id, MainWindowTests.Get<string>(form, "SerialNumber"));
+                Assert.Contains(", " + id + "_", File.ReadAllText(log));
+                Assert.Contains(Rec(), l => l.StartsWith(result));
                 Assert.Contains("Server_Port=" + port, File.ReadAllText(ini));
 
                 // Closing the client (its close box) unticks "TCP Connect".

@@ -92,6 +92,9 @@ namespace App.Monitor
 					this.OnResetDeviceClick(this, EventArgs.Empty);
 					break;
 				case SYVOTIX_Trans.cmdTp.Run:
+					// IXLATIX sends no IdNum notice: the QR code the client holds names the panel.
+					if (this.Client.cmbTcpProtVer.SelectedIndex == 2)
+						this.SerialNumber = this.Client.tbId1.Text;
 					this.OnRunClick(this, EventArgs.Empty);
 					break;
 				case SYVOTIX_Trans.cmdTp.Close:
