@@ -117,26 +117,39 @@ namespace Tests.Part009
 
         static void Thresholds(object s) { Invoke(s, "SetCdThreshold", (ushort)800); Invoke(s, "SetCsThreshold", (ushort)800); }
 
-        /// <summary>The short test: PASS on a good panel, FAIL with a shorted CD line; the counters and all logs show it.</summary>
+        /// <summary>
+        /// The short test (with the line-to-line items on the good panel): PASS on a good panel, FAIL with a shorted CD line;
+        /// the counters and all logs show it, the PNL log a field per item and a defect per failed item.
+        /// </summary>
         [Fact]
         public void ShortTestPassesAGoodPanelAndFailsAShortedOneWithCountersAndLogs()
         {
             string before = null;
-            Run good = RunItem("", "ShortTest", Thresholds, f => before = MainWindowTests.Get<Label>(f, "RateLabel").Text);
+            Run good = RunItem("", "ShortTest", Thresholds, f =>
+            {
+                before = MainWindowTests.Get<Label>(f, "RateLabel").Text;
+                Strip(f, "HighLimit", true);
+                Strip(f, "LowLimit", true);
+            });
             Assert.Equal("0.0% (0)\r\n0.0% (0)\r\n0", before);
-            Assert.Equal("PASS Short test", good.Rows);
+            Assert.Equal("PASS Short test|PASS Line to Line data check|PASS Line to Line data check", good.Rows);
             Assert.Equal("100.0% (1)\r\n0.0% (0)\r\n1", good.Rate);
             Assert.Contains("Log_day.txt", Directory.GetFiles(good.Folder).Select(Path.GetFileName));
             Assert.Contains(", PASS, ", File.ReadAllText(Path.Combine(good.Folder, "Log_day.txt")));
             Assert.Single(Directory.GetFiles(Path.Combine(good.Folder, "PASS"), "*.txt"));
+            string[] pnl = File.ReadAllLines(Directory.GetFiles(Path.Combine(good.Folder, "PASS"), "*.pnl").Single());
+            Assert.EndsWith("^DEFECT_QTY^SHORT_TEST^LINE_TO_LINE_DATA_CHECK^LINE_TO_LINE_DATA_CHECK", pnl[0]);
+            Assert.EndsWith("^0^PASS^PASS^PASS", pnl[1]);
+            Assert.DoesNotContain(pnl, l => l.StartsWith("DFT_DAT"));
 
             Run bad = RunItem("short cd 3 100", "ShortTest", Thresholds);
             Assert.Equal("FAIL Short test", bad.Rows);
             Assert.Equal("0.0% (0)\r\n100.0% (1)\r\n1", bad.Rate);
             Assert.Contains("## Cd Short\nPass, Pass, Pass, Fail, Pass,", bad.Log);
-            string pnl = File.ReadAllText(Directory.GetFiles(Path.Combine(bad.Folder, "FAIL"), "*.pnl").Single());
-            Assert.Contains("PNL_DAT", pnl);
-            Assert.Contains("SHORT", pnl);
+            pnl = File.ReadAllLines(Directory.GetFiles(Path.Combine(bad.Folder, "FAIL"), "*.pnl").Single());
+            Assert.EndsWith("^DEFECT_QTY^SHORT_TEST", pnl[0]);
+            Assert.EndsWith("^1^FAIL", pnl[1]);
+            Assert.Equal("DFT_DAT^4^1^SHORT_TEST^***", pnl[3]);
         }
         /// <summary>Thresholds the good panel's values (short 1000, raw 1500) meet.</summary>
         static void Setup(object s)

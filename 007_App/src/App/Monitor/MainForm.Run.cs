@@ -54,6 +54,9 @@ namespace App.Monitor
 			DateTime start = DateTime.Now;
 			StringBuilder log = new StringBuilder();
 			StringBuilder fails = new StringBuilder();
+			// The PNL log's lines in the form its parser reads: the item's name, its result and, for
+			// a failed item, its values (up to a "(", which the parser would take as the name's end).
+			StringBuilder pnlLines = new StringBuilder();
 			ResultOfPNL pnl = new ResultOfPNL();
 			bool passed = true;
 			// One result: its log line, its grid row and, when it failed, its details in the failure text.
@@ -64,6 +67,7 @@ namespace App.Monitor
 				this.Grid.Rows[row].DefaultCellStyle.ForeColor = ok ? Color.Green : Color.Red;
 				if (!ok)
 					fails.AppendLine(">> " + name + ", FAIL\r\n" + details);
+				pnlLines.AppendLine((">> " + name + ", " + (ok ? "PASS" : "FAIL" + (string.IsNullOrEmpty(message) ? "" : ": " + message))).Split('(')[0]);
 			};
 			Action<string, bool, string> report = (name, ok, message) => record(name, ok, message, message);
 			try
@@ -105,6 +109,7 @@ namespace App.Monitor
 			{
 				passed = false;
 				log.AppendLine(">> Exception, FAIL: " + ex.Message);
+				pnlLines.AppendLine((">> Exception, FAIL: " + ex.Message).Split('(')[0]);
 				pnl.ResultOfConnectionFailure = ResultOfPNL.ConnectionFailure.Abnormal;
 				ErrorLogHelper.WriteErrorLog(ex.ToString());
 			}
@@ -119,7 +124,7 @@ namespace App.Monitor
 			this.RawText.Text = log.ToString();
 			try
 			{
-				this.WriteLogs(start, passed, log.ToString(), pnl);
+				this.WriteLogs(start, passed, log.ToString(), pnlLines.ToString(), pnl);
 			}
 			catch (Exception ex)
 			{
@@ -250,7 +255,7 @@ namespace App.Monitor
 		/// One line per run in the daily log, the run's whole log in the per-panel file beside it
 		/// and, with "PNL Write", the PNL log of the run; nothing when the log is disabled.
 		/// </summary>
-		private void WriteLogs(DateTime start, bool passed, string log, ResultOfPNL pnl)
+		private void WriteLogs(DateTime start, bool passed, string log, string pnlLines, ResultOfPNL pnl)
 		{
 			if (this.BaudBox.SelectedIndex == 2)
 				return;
@@ -272,7 +277,7 @@ namespace App.Monitor
 				return;
 			int defects = 0;
 			string inf = "", data = "", dft = "";
-			foreach (string line in log.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+			foreach (string line in pnlLines.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				if (line.StartsWith(">> "))
 					LogPnl.ContentToPnl(line, defects, inf, data, dft, out defects, out inf, out data, out dft);
