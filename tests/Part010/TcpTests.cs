@@ -40,7 +40,7 @@ namespace Tests.Part010
             finally { if (!line.WaitForExit(5000)) line.Kill(); }
         }
 
-        /// <summary>B3 (the line's ID) and IXLATIX (its QR code, then ON and close): the ID names the panel in the run's log and the result goes back.</summary>
+        /// <summary>B3 (the line's ID, then a run) and IXLATIX (its QR code, ON, then close): the ID names the panel in the run's log and the result goes back.</summary>
         [Theory]
         [InlineData(0, "b3.script", "ID0001", "< ICTPRTR,C,,,")]
         [InlineData(2, "ixlatix.script", "QR12345", "< FF FF FF FF 0F 00 20 11 00 ")]
@@ -61,9 +61,14 @@ namespace Tests.Part010
                 Assert.Contains(Rec(), l => l.StartsWith(result));
                 Assert.Contains("Server_Port=" + port, File.ReadAllText(ini));
 
-                // Closing the client (its close box) unticks "TCP Connect".
-                client.Close();
-                Assert.False(MainWindowTests.Get<CheckBox>(form, "DebugOption").Checked);
+                // The IXLATIX script's close closes the window; under B3, closing the client (its close box) unticks "TCP Connect".
+                if (protocol == 2)
+                    Pump(() => form.IsDisposed, "the line's close closes the window");
+                else
+                {
+                    client.Close();
+                    Assert.False(MainWindowTests.Get<CheckBox>(form, "DebugOption").Checked);
+                }
             }
         }
 
