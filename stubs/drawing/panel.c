@@ -16,11 +16,10 @@
  * with x, y and pressure from 0 to 1 over the panel. A frame becomes the device's HID input
  * reports; each report is posted to the registered window as WM_INPUT through Mono's X11
  * driver (an X ClientMessage of type _SWF_PostMessageAtom, which the driver turns into a
- * window message), and GetRawInputData hands out the report. Registering another window
+ * window message; stubs/x11post), and GetRawInputData hands out the report. Registering another window
  * starts the track again; removing the last registration stops it.
  */
 #include <ctype.h>
-#include <dlfcn.h>
 #include <math.h>
 #include <pthread.h>
 #include <stdint.h>
@@ -29,6 +28,7 @@
 #include <string.h>
 #include <strings.h>
 #include <time.h>
+#include "../x11post/x11post.h"
 
 #define EXPORT __attribute__((visibility("default")))
 
@@ -557,70 +557,6 @@ EXPORT BOOL SetupDiDestroyDeviceInfoList(void *set)
 	return set == &device_info_set;
 }
 
-/* ---------------------------------------------------------------- X11 through dlopen */
-
-typedef struct {
-	int type;
-	unsigned long serial;
-	int send_event;
-	void *display;
-	unsigned long window;
-	unsigned long message_type;
-	int format;
-	long l[5];
-} XClientMessage;
-
-typedef union {
-	int type;
-	XClientMessage xclient;
-	long pad[24];
-} XEvent_;
-
-typedef int (*XErrorHandler_)(void *, void *);
-
-static struct {
-	void *(*OpenDisplay)(const char *);
-	unsigned long (*InternAtom)(void *, const char *, int);
-	int (*SendEvent)(void *, unsigned long, int, long, XEvent_ *);
-	int (*Flush)(void *);
-	XErrorHandler_ (*SetErrorHandler)(XErrorHandler_);
-} x;
-
-static void *x_display;
-static unsigned long post_atom;
-static XErrorHandler_ previous_error_handler;
-
-/* A window that went away before its form unregistered gives BadWindow on this connection
- * only; errors of other connections go on to the handler that was there before. */
-static int on_x_error(void *display, void *error)
-{
-	if (display == x_display)
-		return 0;
-	return previous_error_handler ? previous_error_handler(display, error) : 0;
-}
-
-static int x_open(void)
-{
-	static int tried;
-	if (!tried) {
-		tried = 1;
-		void *lib = dlopen("libX11.so.6", RTLD_NOW | RTLD_GLOBAL);
-		if (!lib)
-			return 0;
-		x.OpenDisplay = dlsym(lib, "XOpenDisplay");
-		x.InternAtom = dlsym(lib, "XInternAtom");
-		x.SendEvent = dlsym(lib, "XSendEvent");
-		x.Flush = dlsym(lib, "XFlush");
-		x.SetErrorHandler = dlsym(lib, "XSetErrorHandler");
-		x_display = x.OpenDisplay(NULL);
-		if (x_display) {
-			post_atom = x.InternAtom(x_display, "_SWF_PostMessageAtom", 0);
-			previous_error_handler = x.SetErrorHandler(on_x_error);
-		}
-	}
-	return x_display != NULL;
-}
-
 /* ---------------------------------------------------------------- user32.dll raw input */
 
 #define WM_INPUT 0x00FF
@@ -670,21 +606,8 @@ static void post_report(int d, const uint8_t *report)
 	p->dev = d;
 	memcpy(p->report, report, dev[d].report_len);
 	pthread_mutex_unlock(&lock);
-	if (!hwnd)
-		return;
-
-	XEvent_ e;
-	memset(&e, 0, sizeof e);
-	e.xclient.type = 33; /* ClientMessage */
-	e.xclient.window = (unsigned long)hwnd;
-	e.xclient.message_type = post_atom;
-	e.xclient.format = 32;
-	e.xclient.l[0] = (long)hwnd;
-	e.xclient.l[1] = WM_INPUT;
-	e.xclient.l[2] = 0; /* RIM_INPUT */
-	e.xclient.l[3] = (long)(0x10000 + seq);
-	x.SendEvent(x_display, (unsigned long)hwnd, 0, 0, &e);
-	x.Flush(x_display);
+	if (hwnd)
+		x11post(hwnd, WM_INPUT, 0 /* RIM_INPUT */, (long)(0x10000 + seq));
 }
 
 static uint32_t scaled(device_t *d, uint16_t coll, uint16_t page, uint16_t usage, double v)
@@ -755,7 +678,7 @@ static void *play_track(void *arg)
 {
 	const char *name = getenv("DRAWING_TRACK");
 	FILE *f = name ? fopen(name, "r") : NULL;
-	if (!f || !x_open()) {
+	if (!f || !x11post_open()) {
 		if (f)
 			fclose(f);
 		return NULL;
