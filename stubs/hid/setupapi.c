@@ -2,13 +2,19 @@
  * Register / UnregisterDeviceNotification) on Linux, mapped with Mono's dllmap. The present HID
  * interfaces are the device description files (*.hid, see hidstub.h) in the folder that
  * HIDSTUB_DEVICES names, else in hid-devices/ beside this library; an interface's path is its
- * description file, its location the file's "location=" value. */
+ * description file, its location the file's "location=" value. While a window is registered
+ * for device notices, a description file that comes into or leaves that folder is posted to it
+ * as WM_DEVICECHANGE (stubs/x11post), as a device plugged in or unplugged. */
 #define _GNU_SOURCE
 #include <dirent.h>
 #include <dlfcn.h>
+#include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/mman.h>
+#include <unistd.h>
+#include "../x11post/x11post.h"
 
 #define MAX_INTERFACES 32
 
@@ -30,23 +36,27 @@ static int by_name(const void *a, const void *b)
     return strcmp(a, b);
 }
 
-void *SetupDiGetClassDevsW(const unsigned char *guid, const void *enumerator, void *parent, unsigned flags)
+static void device_folder(char *dir, size_t size)
 {
-    struct device_set *set = calloc(1, sizeof *set);
-    char dir[400];
     const char *env = getenv("HIDSTUB_DEVICES");
     Dl_info self;
-    DIR *d;
-    struct dirent *e;
 
     if (env)
-        snprintf(dir, sizeof dir, "%s", env);
-    else if (dladdr((void *)SetupDiGetClassDevsW, &self) && strrchr(self.dli_fname, '/'))
-        snprintf(dir, sizeof dir, "%.*s/hid-devices", (int)(strrchr(self.dli_fname, '/') - self.dli_fname), self.dli_fname);
+        snprintf(dir, size, "%s", env);
+    else if (dladdr((void *)device_folder, &self) && strrchr(self.dli_fname, '/'))
+        snprintf(dir, size, "%.*s/hid-devices", (int)(strrchr(self.dli_fname, '/') - self.dli_fname), self.dli_fname);
     else
-        snprintf(dir, sizeof dir, "hid-devices");
-    if (!set || memcmp(guid, hid_guid, 16) != 0 || !(d = opendir(dir)))
-        return set;
+        snprintf(dir, size, "hid-devices");
+}
+
+static void list_devices(struct device_set *set, const char *dir)
+{
+    DIR *d = opendir(dir);
+    struct dirent *e;
+
+    set->n = 0;
+    if (!d)
+        return;
     while ((e = readdir(d)) && set->n < MAX_INTERFACES) {
         size_t len = strlen(e->d_name);
         if (len > 4 && strcmp(e->d_name + len - 4, ".hid") == 0)
@@ -54,6 +64,17 @@ void *SetupDiGetClassDevsW(const unsigned char *guid, const void *enumerator, vo
     }
     closedir(d);
     qsort(set->path, set->n, sizeof set->path[0], by_name);
+}
+
+void *SetupDiGetClassDevsW(const unsigned char *guid, const void *enumerator, void *parent, unsigned flags)
+{
+    struct device_set *set = calloc(1, sizeof *set);
+    char dir[400];
+
+    if (set && memcmp(guid, hid_guid, 16) == 0) {
+        device_folder(dir, sizeof dir);
+        list_devices(set, dir);
+    }
     return set;
 }
 
@@ -125,17 +146,91 @@ int SetupDiDestroyDeviceInfoList(struct device_set *set)
     return 1;
 }
 
-/* The simulated devices neither come nor go, so a registration only has to be remembered. */
-void *RegisterDeviceNotification(void *recipient, const void *filter, unsigned flags)
+#define WM_DEVICECHANGE 0x0219
+#define DBT_DEVICEARRIVAL 0x8000
+#define DBT_DEVICEREMOVECOMPLETE 0x8004
+#define MAX_NOTICES 64
+
+/* DEV_BROADCAST_DEVICEINTERFACE: size, type, reserved, class GUID, then the path in UTF-16. The
+ * window reads it after the message has been posted, so the last MAX_NOTICES stay; they lie in
+ * the low 2 GB, as the X message carries 32 bits a value. */
+struct broadcast { unsigned size, type, reserved; unsigned char guid[16]; unsigned short name[512]; };
+static struct broadcast *notices;
+static unsigned next_notice;
+static pthread_mutex_t notice_lock = PTHREAD_MUTEX_INITIALIZER;
+
+struct registration { void *recipient; char dir[400]; struct device_set seen; volatile int stop; pthread_t watcher; };
+
+/* Posts event for each path of a that b does not hold. */
+static void post_notices(struct registration *r, const struct device_set *a, const struct device_set *b, unsigned event)
 {
-    void **registration = malloc(sizeof *registration);
-    if (registration)
-        *registration = recipient;
-    return registration;
+    for (int i = 0; i < a->n; i++) {
+        int j = 0;
+        struct broadcast *notice;
+        size_t k;
+
+        while (j < b->n && strcmp(a->path[i], b->path[j]) != 0)
+            j++;
+        if (j < b->n)
+            continue;
+        pthread_mutex_lock(&notice_lock);
+        notice = &notices[next_notice++ % MAX_NOTICES];
+        pthread_mutex_unlock(&notice_lock);
+        for (k = 0; a->path[i][k] && k < 511; k++)
+            notice->name[k] = (unsigned char)a->path[i][k];
+        notice->name[k] = 0;
+        notice->size = 28 + 2 * (unsigned)(k + 1);
+        notice->type = 5;                       /* DBT_DEVTYP_DEVICEINTERFACE */
+        memcpy(notice->guid, hid_guid, 16);
+        x11post(r->recipient, WM_DEVICECHANGE, event, (long)notice);
+    }
 }
 
-int UnregisterDeviceNotification(void *registration)
+/* Lists the folder again every 100 ms: a file gone is a removal, a new one an arrival. */
+static void *watch(void *arg)
 {
-    free(registration);
-    return registration != NULL;
+    struct registration *r = arg;
+    struct device_set now;
+
+    while (!r->stop) {
+        usleep(100000);
+        list_devices(&now, r->dir);
+        post_notices(r, &r->seen, &now, DBT_DEVICEREMOVECOMPLETE);
+        post_notices(r, &now, &r->seen, DBT_DEVICEARRIVAL);
+        r->seen = now;
+    }
+    return NULL;
+}
+
+/* The recipient is told of the description files that come into or leave the folder listed now. */
+void *RegisterDeviceNotification(void *recipient, const void *filter, unsigned flags)
+{
+    struct registration *r = calloc(1, sizeof *r);
+
+    pthread_mutex_lock(&notice_lock);
+    if (!notices)
+        notices = mmap(NULL, MAX_NOTICES * sizeof *notices, PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_32BIT, -1, 0);
+    pthread_mutex_unlock(&notice_lock);
+    if (!r || notices == MAP_FAILED) {
+        free(r);
+        return NULL;
+    }
+    r->recipient = recipient;
+    device_folder(r->dir, sizeof r->dir);
+    list_devices(&r->seen, r->dir);
+    if (pthread_create(&r->watcher, NULL, watch, r) != 0) {
+        free(r);
+        return NULL;
+    }
+    return r;
+}
+
+int UnregisterDeviceNotification(struct registration *r)
+{
+    if (!r)
+        return 0;
+    r->stop = 1;
+    pthread_join(r->watcher, NULL);
+    free(r);
+    return 1;
 }
