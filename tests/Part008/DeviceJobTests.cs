@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.InteropServices;
-using System.Text;
 using System.Windows.Forms;
 using Tests.Part007;
 using Xunit;
@@ -88,17 +85,9 @@ namespace Tests.Part008
                 combo.SelectedIndex = 0;
                 Assert.Equal("ZALNOZA7236 FW 0.0.0.0 Param 0x0000 @ I2C 0x13", Status(form));
 
-                // The device is unplugged: WM_DEVICECHANGE / DBT_DEVICEREMOVECOMPLETE with its interface path.
-                string path = combo.Items[0].GetType().GetProperty("Path").GetValue(combo.Items[0]).ToString();
-                byte[] name = Encoding.Unicode.GetBytes(path + "\0");
-                IntPtr broadcast = Marshal.AllocHGlobal(28 + name.Length);
-                Marshal.WriteInt32(broadcast, 0, 28 + name.Length);
-                Marshal.WriteInt32(broadcast, 4, 5);
-                Marshal.Copy(name, 0, broadcast + 28, name.Length);
-                Message removal = Message.Create(form.Handle, 0x0219, new IntPtr(0x8004), broadcast);
-                form.GetType().GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { removal });
-                Marshal.FreeHGlobal(broadcast);
-                Assert.Empty(combo.Items);
+                // The device is unplugged: its description file leaves the folder.
+                File.Delete(combo.Items[0].GetType().GetProperty("Path").GetValue(combo.Items[0]).ToString());
+                Tests.Part010.TcpTests.Pump(() => combo.Items.Count == 0, "the removal", 5000);
                 Assert.Equal("No device", Status(form));
             }
         }

@@ -204,15 +204,12 @@ namespace Tests.Part009
                 ComboBox combo = MainWindowTests.Get<ComboBox>(form, "SearchBox");
                 Set(form, "Link", null);
                 MainWindowTests.Get<CheckBox>(form, "VerboseOption").Checked = true;
-                // WM_DEVICECHANGE / DBT_DEVICEARRIVAL with the device's interface path.
-                byte[] name = System.Text.Encoding.Unicode.GetBytes(Member(combo.Items[0], "Path") + "\0");
-                IntPtr broadcast = System.Runtime.InteropServices.Marshal.AllocHGlobal(28 + name.Length);
-                System.Runtime.InteropServices.Marshal.WriteInt32(broadcast, 0, 28 + name.Length);
-                System.Runtime.InteropServices.Marshal.WriteInt32(broadcast, 4, 5);
-                System.Runtime.InteropServices.Marshal.Copy(name, 0, broadcast + 28, name.Length);
-                Invoke(form, "WndProc", Message.Create(form.Handle, 0x0219, new IntPtr(0x8000), broadcast));
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(broadcast);
-                Assert.Equal("PASS Short test", string.Join("|", MainWindowTests.Get<DataGridView>(form, "Grid").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value)));
+                // The device is plugged in: a description file of it comes into the folder.
+                string path = (string)Member(combo.Items[0], "Path");
+                File.Copy(path, Path.ChangeExtension(path, ".2.hid"));
+                DataGridView grid = MainWindowTests.Get<DataGridView>(form, "Grid");
+                Tests.Part010.TcpTests.Pump(() => grid.Rows.Count > 0, "the autorun", 10000);
+                Assert.Equal("PASS Short test", string.Join("|", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value)));
             });
             Assert.Equal("100.0% (2)\r\n0.0% (0)\r\n2", run.Rate);
         }
