@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests.Part007
 {
+    using Control = System.Windows.Forms.Control;
     /// <summary>The SelsaTiaGui main window, driven through its own handlers (found by name).</summary>
     public class MainWindowTests : StationFolder
     {

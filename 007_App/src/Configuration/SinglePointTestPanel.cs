@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 namespace Configuration {
+    using Control = System.Windows.Forms.Control;
     /// <summary>
     /// 단일 포인트 테스트의 영역별 Min/Max 임계값을 설정하는 컨트롤
     /// </summary>

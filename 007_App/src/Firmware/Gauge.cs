@@ -7,7 +7,7 @@ namespace Firmware
     /// Progress bar: value E between d and D, drawn in i_ (h once it reaches c percent) on B with
     /// border C; A(text) writes a caption over it in hpq and H.
     /// </summary>
-    public class Gauge : Control
+    public class Gauge : System.Windows.Forms.Control
     {
         public Color h_ { get; set; }
         public Color i_ { get; set; }

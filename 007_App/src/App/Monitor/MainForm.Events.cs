@@ -16,6 +16,7 @@ using SelsaTiaGui;
 
 namespace App.Monitor
 {
+	using Control = System.Windows.Forms.Control;
 	internal partial class MainForm
 	{
 		private Label RateLabel;
