@@ -64,11 +64,9 @@ namespace Tests.Part010
                 // The IXLATIX script's close closes the window; under B3, closing the client (its close box) unticks "TCP Connect".
                 if (protocol == 2)
                     Pump(() => form.IsDisposed, "the line's close closes the window");
-                else
-                {
-                    client.Close();
+                client.Close();
+                if (protocol == 0)
                     Assert.False(MainWindowTests.Get<CheckBox>(form, "DebugOption").Checked);
-                }
             }
         }
 
