@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using Drawing;
@@ -100,42 +99,16 @@ namespace Tests.Part001
             }
         }
 
-        [DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
-        [DllImport("libX11")] private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
-        [DllImport("libX11")] private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, IntPtr xevent);
-        [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
-
         /// <summary>
-        /// The Esc key, pressed and released on the form's window (X KeyPress / KeyRelease), again
-        /// every 300 ms until the form closes: Mono gives a key to the window that has the focus,
-        /// which the form may not hold yet when it is shown.
+        /// The Esc key as the form's window gets it (WM_KEYDOWN, WM_CHAR, WM_KEYUP through its
+        /// WndProc): an X key event reaches only the window that Mono holds as focused, which the
+        /// form under Xvfb at times never becomes.
         /// </summary>
         private static void Escape(Form form)
         {
-            var again = new Timer { Interval = 300 };
-            again.Tick += (s, e) => SendEscape(form);
-            form.FormClosed += (s, e) => again.Dispose();
-            again.Start();
-            SendEscape(form);
-        }
-
-        private static void SendEscape(Form form)
-        {
-            form.Focus();
-            IntPtr display = XOpenDisplay(IntPtr.Zero), xevent = Marshal.AllocHGlobal(192);
-            foreach (int type in new[] { 2, 3 })
-            {
-                for (int i = 0; i < 192; i += 8)
-                    Marshal.WriteInt64(xevent, i, 0);
-                Marshal.WriteInt32(xevent, 0, type);
-                Marshal.WriteIntPtr(xevent, 24, display);
-                Marshal.WriteIntPtr(xevent, 32, form.Handle);
-                Marshal.WriteInt32(xevent, 84, XKeysymToKeycode(display, (IntPtr)0xff1b));
-                Marshal.WriteInt32(xevent, 88, 1);
-                XSendEvent(display, form.Handle, false, IntPtr.Zero, xevent);
-            }
-            XCloseDisplay(display);
-            Marshal.FreeHGlobal(xevent);
+            var wndProc = typeof(Form).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            foreach (int msg in new[] { 0x0100, 0x0102, 0x0101 })
+                wndProc.Invoke(form, new object[] { Message.Create(form.Handle, msg, (IntPtr)27, IntPtr.Zero) });
         }
 
         // The panel is given the form's size in pixels, so the widths the forms take in panel
