@@ -62,12 +62,13 @@ namespace App.Monitor
 			// One result: its log line, its grid row and, when it failed, its details in the failure text.
 			Action<string, bool, string, string> record = (name, ok, message, details) =>
 			{
-				log.AppendLine(">> " + name + ", " + (ok ? "PASS" : "FAIL") + (string.IsNullOrEmpty(message) ? "" : ": " + message));
+				string line = ">> " + name + ", " + (ok ? "PASS" : "FAIL") + (string.IsNullOrEmpty(message) ? "" : ": " + message);
+				log.AppendLine(line);
 				int row = this.Grid.Rows.Add(ok ? "PASS" : "FAIL", name);
 				this.Grid.Rows[row].DefaultCellStyle.ForeColor = ok ? Color.Green : Color.Red;
 				if (!ok)
 					fails.AppendLine(">> " + name + ", FAIL\r\n" + details);
-				pnlLines.AppendLine((">> " + name + ", " + (ok ? "PASS" : "FAIL" + (string.IsNullOrEmpty(message) ? "" : ": " + message))).Split('(')[0]);
+				pnlLines.AppendLine(ok ? ">> " + name + ", PASS" : line.Split('(')[0]);
 			};
 			Action<string, bool, string> report = (name, ok, message) => record(name, ok, message, message);
 			try
@@ -108,8 +109,9 @@ namespace App.Monitor
 			catch (Exception ex)
 			{
 				passed = false;
-				log.AppendLine(">> Exception, FAIL: " + ex.Message);
-				pnlLines.AppendLine((">> Exception, FAIL: " + ex.Message).Split('(')[0]);
+				string line = ">> Exception, FAIL: " + ex.Message;
+				log.AppendLine(line);
+				pnlLines.AppendLine(line.Split('(')[0]);
 				pnl.ResultOfConnectionFailure = ResultOfPNL.ConnectionFailure.Abnormal;
 				ErrorLogHelper.WriteErrorLog(ex.ToString());
 			}
