@@ -119,7 +119,7 @@ namespace Tests.Part009
 
         /// <summary>
         /// The short test (with the line-to-line items on the good panel): PASS on a good panel, FAIL with a shorted CD line;
-        /// the counters and all logs show it, the PNL log a field per item and a defect per failed item.
+        /// the counters and all logs show it, the PNL log a field per item, a defect per failed item and a SHORT judgement.
         /// </summary>
         [Fact]
         public void ShortTestPassesAGoodPanelAndFailsAShortedOneWithCountersAndLogs()
@@ -149,6 +149,7 @@ namespace Tests.Part009
             pnl = File.ReadAllLines(Directory.GetFiles(Path.Combine(bad.Folder, "FAIL"), "*.pnl").Single());
             Assert.EndsWith("^DEFECT_QTY^SHORT_TEST", pnl[0]);
             Assert.EndsWith("^1^FAIL", pnl[1]);
+            Assert.Equal("SHORT", pnl[1].Split('^')[Array.IndexOf(pnl[0].Split('^'), "TEST_RESULT")]);
             Assert.Equal("DFT_DAT^4^1^SHORT_TEST^***", pnl[3]);
         }
         /// <summary>Thresholds the good panel's values (short 1000, raw 1500) meet.</summary>

@@ -91,7 +91,7 @@ namespace App.Monitor
 					if (ok)
 						continue;
 					passed = false;
-					if (item.A().Contains("short"))
+					if (item.A().ToLower().Contains("short"))
 						pnl.ResultOfShort = ResultOfPNL.Short.Short;
 					else if (item.A().Contains("open"))
 						pnl.ResultOfOpen = ResultOfPNL.Open.ManyOpen;
