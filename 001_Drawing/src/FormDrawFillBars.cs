@@ -84,6 +84,7 @@ namespace Drawing
         private readonly object GraphicLock = new object();
 
         private StringFormat ValueStringFormat = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+        private readonly Font StatusFont = new Font("Arial", 14, FontStyle.Bold);
         private String paintStatus;
 
         private PointF[] BackSlashNoJudgementArea0;
@@ -312,14 +313,14 @@ namespace Drawing
                 // paintStatus is empty until the first status update and holds the time-left text
                 // afterwards.
                 SizeF messageSize = new SizeF();
-                messageSize = e.Graphics.MeasureString(paintStatus, new Font("Arial", 14, FontStyle.Bold));
+                messageSize = e.Graphics.MeasureString(paintStatus, StatusFont);
                 var messageX = (this.Width - messageSize.Width) / 2;
                 var messageY = _y1 + 2;
 
                 RectangleF messageRect = new RectangleF(new PointF(messageX, messageY), messageSize);
 
                 e.Graphics.DrawString(paintStatus,
-                    new Font("Arial", 14, FontStyle.Bold), Brushes.Yellow, messageRect, ValueStringFormat);
+                    StatusFont, Brushes.Yellow, messageRect, ValueStringFormat);
             }
         }
 
@@ -724,7 +725,7 @@ namespace Drawing
                             {
                                 lock (GraphicLock)
                                 {
-                                    _BGfx?.Graphics.FillPolygon(new SolidBrush(Color.Cyan), slice.AreaByPoints);
+                                    _BGfx?.Graphics.FillPolygon(Brushes.Cyan, slice.AreaByPoints);
                                 }
                             }
                             catch { }
@@ -776,7 +777,7 @@ namespace Drawing
                             {
                                 lock (GraphicLock)
                                 {
-                                    _BGfx?.Graphics.FillPolygon(new SolidBrush(Color.DarkOrange), slice.AreaByPoints);
+                                    _BGfx?.Graphics.FillPolygon(Brushes.DarkOrange, slice.AreaByPoints);
                                 }
                             }
                         }
@@ -801,6 +802,17 @@ namespace Drawing
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                RefreshTimer?.Dispose();
+                TickTimer?.Dispose();
+                lock (GraphicLock)
+                {
+                    _BGfx?.Dispose();
+                    _BGfx = null;
+                }
+                StatusFont.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -900,15 +912,16 @@ namespace Drawing
                     //Draw Image as Background
                     try
                     {
-                        using (Bitmap bmp = new Bitmap(Image.FromFile(BmpImage)))
+                        using (Image img = Image.FromFile(BmpImage))
+                        using (Bitmap bmp = new Bitmap(img))
                         {
                             // The form's back color is taken from the image's top-left pixel, so
                             // areas the image does not cover blend in. A missing or unreadable
                             // file falls back to black.
                             this.BackColor = bmp.GetPixel(0, 0);
-                        }
 
-                        g?.DrawImage(Image.FromFile(BmpImage), 0, 0);
+                            g?.DrawImage(img, 0, 0);
+                        }
                     }
                     catch
                     {
@@ -916,7 +929,8 @@ namespace Drawing
                     }
                 }
 
-                g?.FillPolygon(new SolidBrush(color), area);
+                using (SolidBrush areaBrush = new SolidBrush(color))
+                    g?.FillPolygon(areaBrush, area);
             }
         }
 
@@ -963,12 +977,13 @@ namespace Drawing
                     //Draw Image as Background
                     try
                     {
-                        using (Bitmap bmp = new Bitmap(Image.FromFile(BmpImage)))
+                        using (Image img = Image.FromFile(BmpImage))
+                        using (Bitmap bmp = new Bitmap(img))
                         {
                             this.BackColor = bmp.GetPixel(0, 0);
-                        }
 
-                        g?.DrawImage(Image.FromFile(BmpImage), 0, 0);
+                            g?.DrawImage(img, 0, 0);
+                        }
                     }
                     catch
                     {
