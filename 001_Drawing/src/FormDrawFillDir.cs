@@ -161,13 +161,15 @@ namespace Drawing
             {
                 _BGfx?.Render(e.Graphics);
                 SizeF statusSize = new SizeF();
-                statusSize = e.Graphics.MeasureString(paintStatus, new Font("Arial", 14, FontStyle.Bold));
+                using (Font measureFont = new Font("Arial", 14, FontStyle.Bold))
+                    statusSize = e.Graphics.MeasureString(paintStatus, measureFont);
                 float x = (this.Width - statusSize.Width) / 2;
                 // The status text sits just below the top band.
                 int y = _y1 + 2;
 
                 RectangleF verticalStatusRect = new RectangleF(new PointF(x, y), statusSize);
-                e.Graphics.DrawString(paintStatus, new Font("Arial", 14, FontStyle.Bold), Brushes.Yellow, verticalStatusRect, this.ValueStringFormat);
+                using (Font statusFont = new Font("Arial", 14, FontStyle.Bold))
+                    e.Graphics.DrawString(paintStatus, statusFont, Brushes.Yellow, verticalStatusRect, this.ValueStringFormat);
             }
         }
 
@@ -379,7 +381,8 @@ namespace Drawing
                                     preDrawCnt = k;
                                     try
                                     {
-                                        graphics.FillPolygon(new SolidBrush(Color.Cyan), Areas[_stage].Slices[k].AreaByPoints);
+                                        using (SolidBrush cyanBrush = new SolidBrush(Color.Cyan))
+                                            graphics.FillPolygon(cyanBrush, Areas[_stage].Slices[k].AreaByPoints);
                                     }catch(Exception) { }
                                 }
                             }
@@ -422,23 +425,23 @@ namespace Drawing
                                 {
                                     // This is the same mapping as in DrawArea, and both must
                                     // change together.
-                                    xcoord = this.Width - (int)Math.Ceiling((float)report.Points[p].Normalized.Y * this.Width);
-                                    ycoord = (int)Math.Ceiling((float)report.Points[p].Normalized.X * this.Height);
+                                    xcoord = this.Width - (int)Math.Ceiling((float)point.Value.Normalized.Y * this.Width);
+                                    ycoord = (int)Math.Ceiling((float)point.Value.Normalized.X * this.Height);
                                 }
                                 else if (SystemInformation.ScreenOrientation == ScreenOrientation.Angle180)
                                 {
-                                    xcoord = this.Width - (int)Math.Ceiling((float)report.Points[p].Normalized.X * this.Width);
-                                    ycoord = this.Height - (int)Math.Ceiling((float)report.Points[p].Normalized.Y * this.Height);
+                                    xcoord = this.Width - (int)Math.Ceiling((float)point.Value.Normalized.X * this.Width);
+                                    ycoord = this.Height - (int)Math.Ceiling((float)point.Value.Normalized.Y * this.Height);
                                 }
                                 else if (SystemInformation.ScreenOrientation == ScreenOrientation.Angle270)
                                 {
-                                    xcoord = (int)Math.Ceiling((float)report.Points[p].Normalized.Y * this.Width);
-                                    ycoord = this.Height - (int)Math.Ceiling((float)report.Points[p].Normalized.X * this.Height);
+                                    xcoord = (int)Math.Ceiling((float)point.Value.Normalized.Y * this.Width);
+                                    ycoord = this.Height - (int)Math.Ceiling((float)point.Value.Normalized.X * this.Height);
                                 }
                                 else
                                 {
-                                    xcoord = (int)Math.Ceiling((float)report.Points[p].Normalized.X * this.Width);
-                                    ycoord = (int)Math.Ceiling((float)report.Points[p].Normalized.Y * this.Height);
+                                    xcoord = (int)Math.Ceiling((float)point.Value.Normalized.X * this.Width);
+                                    ycoord = (int)Math.Ceiling((float)point.Value.Normalized.Y * this.Height);
                                 }
                                 string areaType = Areas[_stage].GetCurrentAreaType();
                                 bool isInNoCheckzone0=false, isInNoCheckzone1=false;
@@ -508,7 +511,7 @@ namespace Drawing
             // A timeout counts as one failure and restarts the band.
             if (timeLeft <= 0 && !_testComplete)
             {
-                ClearAreas();
+                lock (GraphicLock) ClearAreas();
             }
             paintStatus = areaStage + "Touch Drawing Test:  Time Left : " + timeLeft + " sec" + Environment.NewLine +
                     "Fail Count : " + _currentFailTimes;
@@ -535,8 +538,10 @@ namespace Drawing
                     g.FillRectangle(myBrush, 0, 0, this.Width, this.Height);
                 }
 
-                g.FillRectangle(new SolidBrush(Color.Black), new Rectangle(0, 0, this.Width, this.Height));
-                g.FillPolygon(new SolidBrush(color), areaSlice.AreaByPoints);
+                using (SolidBrush blackBrush = new SolidBrush(Color.Black))
+                    g.FillRectangle(blackBrush, new Rectangle(0, 0, this.Width, this.Height));
+                using (SolidBrush areaBrush = new SolidBrush(color))
+                    g.FillPolygon(areaBrush, areaSlice.AreaByPoints);
 
                 // A blue arrow from the centre of the first slice to the last shows the direction
                 // to trace.
@@ -546,6 +551,7 @@ namespace Drawing
                 PointF pointA = PositionAlgorithmHelper.GetCentroid(areaSlice.Slices[0].AreaByPoints, 4);
                 PointF pointB = PositionAlgorithmHelper.GetCentroid(areaSlice.Slices[areaSlice.Slices.Length - 1].AreaByPoints, 4);
                 g.DrawLine(myPen, pointA, pointB);
+                myPen.Dispose();
             }
         }
 
