@@ -370,6 +370,10 @@ namespace Drawing
                     catch
                     {
                     }
+                    finally
+                    {
+                        pen.Dispose();
+                    }
                 }
             }
         }
@@ -634,9 +638,10 @@ namespace Drawing
         private void DrawVerticalBars(Color color)
         {
             Rectangle[] rects = new Rectangle[] { Bar0, Bar1, Bar2, Bar3, Bar4, Bar5 };
-            var aSolidBrush = new SolidBrush(color);
-
-            _ThisGraphics.FillRectangles(aSolidBrush, rects);
+            using (var aSolidBrush = new SolidBrush(color))
+            {
+                _ThisGraphics.FillRectangles(aSolidBrush, rects);
+            }
         }
 
         private void DrawStartEndArea(Color color)
@@ -645,9 +650,10 @@ namespace Drawing
                                                   Area5, Area6, Area7, Area8, Area9,
                                                   Area10, Area11
             };
-            var aSolidBrush = new SolidBrush(color);
-
-            _ThisGraphics.FillRectangles(aSolidBrush, rects);
+            using (var aSolidBrush = new SolidBrush(color))
+            {
+                _ThisGraphics.FillRectangles(aSolidBrush, rects);
+            }
         }
 
         /// <summary>
