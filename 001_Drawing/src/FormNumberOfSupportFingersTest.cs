@@ -233,8 +233,8 @@ namespace Drawing
                                     {
                                         _maxTouchCount = report.NumTouches;
                                     }
-                                    // Compare MaxTouchCount is equal to the minimum finger requirement
-                                    if (_maxTouchCount == CheckFingers)
+                                    // Compare MaxTouchCount reaches the minimum finger requirement
+                                    if (_maxTouchCount >= CheckFingers)
                                     {
                                         RetMsg = "PASS";
                                         lbTestInfo.Text = "Test has done, please remove your fingers";
