@@ -12,7 +12,7 @@ namespace Drawing.InteropHelper
 			// Allocate a new block of unmanaged memory.
 			IntPtr pnt = Marshal.AllocHGlobal(length);
 			// Copy the struct into the unmanaged memory block.
-			Marshal.StructureToPtr(obj, pnt, true);
+			Marshal.StructureToPtr(obj, pnt, false);
 			// Copy the unmanaged memory to the byte array.
 			Marshal.Copy(pnt, array, 0, length);
 			// Free the unmanaged memory block.
@@ -45,7 +45,7 @@ namespace Drawing.InteropHelper
 			using (var pnt_bytes = new AutoPinnedPtr(bytes)) {
 				// No bounds check: the offset plus the struct size must fit inside the array.
 				IntPtr pnt = (IntPtr)pnt_bytes + offset;
-				Marshal.StructureToPtr(obj, pnt, true);
+				Marshal.StructureToPtr(obj, pnt, false);
 			}
 		}
 		
