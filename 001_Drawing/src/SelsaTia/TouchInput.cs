@@ -48,6 +48,7 @@ namespace Drawing.SelsaTia
         public long SystemCounterTicks;
 
         public int MaxPoints { get { return this.Points.Length; } }
+        internal int NumPointsSet;
         public static long TimerFrequency { get { return Stopwatch.Frequency; } }
 
         static TouchReport ()
@@ -83,29 +84,29 @@ namespace Drawing.SelsaTia
         }
 
         /// <summary>
-        /// Appends the nonzero-id points of the given report into the first free slots of this one.
-        /// A point with id 0 counts as an empty slot. Points that don't fit are dropped silently.
+        /// Appends the points set by the parser in the given report into the free slots of this one,
+        /// up to this report's contact count. Points that don't fit are dropped silently.
         /// </summary>
         public void Merge (TouchReport report)
         {
             int i = 0;
-            // i stops at the first slot with id 0. Everything after that slot is overwritten, even
-            // if later slots are occupied.
+            // i stops at the first slot not yet set by the parser.
             for (; i < this.Points.Length; i++)
             {
-                if (this.Points[i].id == 0)
+                if (i >= this.NumPointsSet)
                     break;
             }
 
-            for (int j = 0; j < report.Points.Length && i < this.Points.Length; j++)
+            for (int j = 0; j < report.Points.Length && i < this.Points.Length && i < this.NumTouches; j++)
             {
-                if (report.Points[j].id == 0) 
+                if (j >= report.NumPointsSet) 
                 {
                     continue;
                 }
                 this.Points[i] = report.Points[j];
                 i++;
             }
+            this.NumPointsSet = i;
         }
 
         /// <summary>
@@ -168,7 +169,8 @@ namespace Drawing.SelsaTia
             report.ScanTime = (ushort) nScanScan;
             
             // Only the first NumTouchesPerReport slots are filled. The rest keep their default id
-            // 0, which Merge treats as free.
+            // 0 and are not counted as set.
+            report.NumPointsSet = target_device.NumTouchesPerReport;
             for (int i = 0; i < target_device.NumTouchesPerReport; i++) 
             {
                 var v = new ushort [2];
