@@ -21,7 +21,7 @@ namespace Drawing.Win32Api
 
         /// <summary>
         /// Uses the usual two calls: the first, with a null buffer, only gets the required size in
-        /// dwSize; the second fills the buffer. Returns null for rejected HID sizes.
+        /// dwSize; the second fills the buffer. Returns null for non-HID input and rejected HID sizes.
         /// </summary>
         public static RawInputInfo FromMessage(ref Message m)
         {
@@ -44,7 +44,7 @@ namespace Drawing.Win32Api
                 rawInputInfo.RawInputData = (RawInputDevice.RawInput)Marshal.PtrToStructure(buffer, typeof(RawInputDevice.RawInput));
 
                 // Make sure we only work with HID messages.
-                if (rawInputInfo.RawInputData.Header.Type == RawInputDevice.RawInputType.Hid &&
+                if (rawInputInfo.RawInputData.Header.Type != RawInputDevice.RawInputType.Hid ||
                     rawInputInfo.RawInputData.Data.Hid.Size > 0xFF || rawInputInfo.RawInputData.Data.Hid.Size < 0)
                 {
                     return null;
