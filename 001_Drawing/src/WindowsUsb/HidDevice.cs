@@ -196,9 +196,9 @@ namespace Drawing.WindowsUsb {
 		}
 		
 		public bool IsOpened {
-			// A handle that was never opened is invalid but not closed, so this reads true until
-			// Close runs.
-			get { return !handle.IsClosed; }
+			// A handle that was never opened is invalid but not closed, so validity is checked
+			// as well.
+			get { return !handle.IsClosed && !handle.IsInvalid; }
 		}
 		
 		public bool IsInvalid {
@@ -325,7 +325,7 @@ namespace Drawing.WindowsUsb {
 			// ID.
 			int obj_size = Marshal.SizeOf(obj);
 			using (var buf = new InteropHelper.AutoIntPtr(obj_size)) {
-				Marshal.StructureToPtr(obj, buf, true);
+				Marshal.StructureToPtr(obj, buf, false);
 				return Hid.HidD_SetFeature(handle, buf, obj_size);
 			}
 		}
@@ -374,7 +374,7 @@ namespace Drawing.WindowsUsb {
 		/// </summary>
 		public bool SetFeatureReport(object obj, int obj_size) {
 			using (var buf = new InteropHelper.AutoIntPtr(obj_size)) {
-				Marshal.StructureToPtr(obj, buf, true);
+				Marshal.StructureToPtr(obj, buf, false);
 				int n_retries = 0;
 				while (n_retries < 3) {
 					if (Hid.HidD_SetFeature(handle, buf, obj_size)) {
@@ -392,7 +392,7 @@ namespace Drawing.WindowsUsb {
 		/// still reads the full size of T.
 		/// </summary>
 		public T GetFeatureReport<T>(byte id, int size) {
-			using (var buf = new InteropHelper.AutoIntPtr(size)) {
+			using (var buf = new InteropHelper.AutoIntPtr(Math.Max(size, Marshal.SizeOf(typeof(T))))) {
 				Marshal.WriteByte(buf, id);
 				int n_retries = 0;
 				while (n_retries < 3) {
@@ -407,7 +407,7 @@ namespace Drawing.WindowsUsb {
 		}
 		
 		public bool GetFeatureReport<T>(byte id, out T report, int size) {
-			using (var buf = new InteropHelper.AutoIntPtr(size)) {
+			using (var buf = new InteropHelper.AutoIntPtr(Math.Max(size, Marshal.SizeOf(typeof(T))))) {
 				Marshal.WriteByte(buf, id);
 				if (Hid.HidD_GetFeature(handle, buf, size)) {
 					report = (T)Marshal.PtrToStructure(buf, typeof(T));
