@@ -129,6 +129,11 @@ namespace Drawing.WindowsUsb
 				return null;
 				
 			}
+			finally
+			{
+				if (readKey != null)
+					readKey.Close();
+			}
 
 		}
 	}
