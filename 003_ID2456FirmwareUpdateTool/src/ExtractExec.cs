@@ -7,7 +7,7 @@ namespace ID2456FirmwareUpdateTool
     {
         static public void ExctractZip(string zip_fn, string extract_path)
         {
-            using (ZipArchive archive = ZipFile.Open(zip_fn, ZipArchiveMode.Update))
+            using (ZipArchive archive = ZipFile.Open(zip_fn, ZipArchiveMode.Read))
             {
                 // ExtractToDirectory throws if a file it would write already exists, so the target
                 // folder must start empty.
