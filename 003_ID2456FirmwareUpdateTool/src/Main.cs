@@ -185,6 +185,7 @@ namespace ID2456FirmwareUpdateTool
                 foreach (Process process in Process.GetProcessesByName(strProcName))
                 {
                     process.Kill();
+                    process.WaitForExit();
                 }
             }
             catch (Exception)
@@ -202,6 +203,7 @@ namespace ID2456FirmwareUpdateTool
             try
             {
                 string strTempPath = Path.GetTempFileName();
+                File.Delete(strTempPath);
                 string strUniqueName = Path.GetTempFileName();
                 // The first temp file's name without its extension names the folder, e.g.
                 // "tmpA1B2.tmp" gives "<temp>\tmpA1B2".
