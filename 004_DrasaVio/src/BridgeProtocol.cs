@@ -155,7 +155,11 @@ namespace DrasaVio
             }
 
             // Step 4. check bridge boot driver version before program
-            ConfigDriverVersion();
+            if (!ConfigDriverVersion())
+            {
+                sw.WriteLine("Check boot driver version failed.");
+                return false;
+            }
 
             // Step 5. configure bridge firmware & checksum
             if (!EraseFlash(FlashFwOffset, FlashFwSection))
