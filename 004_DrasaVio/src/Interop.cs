@@ -14,7 +14,7 @@ namespace DrasaVio
             IntPtr pointer = Marshal.AllocHGlobal(length);
 
             // We copy the struct to that allocated space
-            Marshal.StructureToPtr(obj, pointer, true);
+            Marshal.StructureToPtr(obj, pointer, false);
 
             // Get the copied struct data from the new memory space and put it on the array
             Marshal.Copy(pointer, array, 0, length);
