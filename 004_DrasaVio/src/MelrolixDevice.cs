@@ -263,7 +263,7 @@ namespace DrasaVio
 
         /// <summary>
         /// Sends READ_DEVICE_STATUS with arguments 0x04, 0x01, then reads the first byte of the
-        /// 9-byte reply as the mode. The return values of both calls are not checked.
+        /// 9-byte reply as the mode. The send result is not checked; a failed read gives MODE_NONE.
         /// </summary>
         DeviceMode GetDeviceMode ()
         {
@@ -273,9 +273,10 @@ namespace DrasaVio
 
             SetFeatureReport (packet);
 
-            GetFeatureReport ((byte)VendorReportId.VND_CMD9,
+            if (!GetFeatureReport ((byte)VendorReportId.VND_CMD9,
                     out ReadPacket9 packet_in,
-                    Marshal.SizeOf (typeof (ReadPacket9)));
+                    Marshal.SizeOf (typeof (ReadPacket9))))
+                return DeviceMode.MODE_NONE;
 
             return (DeviceMode)packet_in.data [0];
         }
@@ -333,9 +334,10 @@ namespace DrasaVio
 
                 SetFeatureReport (packet);
 
-                GetFeatureReport ((byte)VendorReportId.VND_CMD9,
+                if (!GetFeatureReport ((byte)VendorReportId.VND_CMD9,
                         out ReadPacket9 packet_in,
-                        Marshal.SizeOf (typeof (ReadPacket9)));
+                        Marshal.SizeOf (typeof (ReadPacket9))))
+                    continue;
 
                 if ((packet_in.data [0] & checkbit) == 0)
                     return true;
@@ -533,7 +535,7 @@ namespace DrasaVio
         }
 
         /// <summary>
-        /// Both the address and the size are rounded down to 256 bytes. The smallest unprotected
+        /// The address is rounded down and the end of the range up to 256 bytes. The smallest unprotected
         /// region that covers the whole range is chosen. Whole-chip unprotect is only allowed when
         /// the range starts at 0. Any other range returns false.
         /// </summary>
@@ -543,7 +545,7 @@ namespace DrasaVio
                 return ProtectFlash ((ushort)FlashProtect.ProtectAll512k);
             else {
                 uint addr = address & ~0xFFU;
-                uint u_size = (uint)size & ~0xFFU;
+                uint u_size = ((address - addr) + (uint)size + 0xFFU) & ~0xFFU;
 
                 if (addr < 0x20000 && addr + u_size <= 0x20000)
                     return ProtectFlash ((ushort)FlashProtect.UnprotectLower128k);
@@ -622,7 +624,8 @@ namespace DrasaVio
         /// </summary>
         public bool ReadSpiFlash (uint address, byte[] buffer, int start, int size)
         {
-            SetFlashAddress (address);
+            if (!SetFlashAddress (address))
+                return false;
 
             int offset = 0;
             int bytes;
@@ -803,7 +806,7 @@ namespace DrasaVio
             int cb = Marshal.SizeOf (obj);
 
             using (var aptr = new AutoIntPtr (cb)) {
-                Marshal.StructureToPtr (obj, aptr, true);
+                Marshal.StructureToPtr (obj, aptr, false);
 
                 return Hid.HidD_SetFeature (handle,
                     aptr, cb);
@@ -824,7 +827,7 @@ namespace DrasaVio
         /// </summary>
         public bool GetFeatureReport<T> (byte id, out T report, int size)
         {
-            using (var aptr = new AutoIntPtr (size)) {
+            using (var aptr = new AutoIntPtr (Math.Max (size, Marshal.SizeOf (typeof (T))))) {
                 Marshal.WriteByte (aptr, id);
 
                 if (Hid.HidD_GetFeature (handle, aptr, size)) {
