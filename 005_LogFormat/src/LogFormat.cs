@@ -80,7 +80,7 @@ namespace LogFormat
                 // The comma that ends the check name is searched from i3 when there is no "Update
                 // Wif", otherwise from past the "Update Wif, " prefix, so the comma inside that
                 // prefix is not taken as the name/result separator.
-                int i4 = content.IndexOf(",", i3 < 0 ? i1 : i2 < 0 ? i3 : content.IndexOf(",", i1 + "Update Wif, ".Length), StringComparison.OrdinalIgnoreCase);
+                int i4 = content.IndexOf(",", i3 < 0 ? i1 : i2 < 0 ? i3 : Math.Min(i2 + "Update Wif, ".Length, content.Length), StringComparison.OrdinalIgnoreCase);
                 // The name runs from after ">> " to the "(" or "Update Wif" marker if one follows,
                 // else to the comma; with neither, the length is zero and the name is empty, which
                 // makes the method return without adding anything.
