@@ -26,9 +26,14 @@ namespace General.CSharp
             // A port that is not a number falls back to 21, the standard FTP control port.
             int portNum = int.TryParse(port, out portNum) ? portNum : 21;
             IAsyncResult ar = tcpClient.BeginConnect(ipV4Addr, portNum, null, null);
-            // Success means the connect finished within the timeout. A connect that completed with
-            // an error also signals the wait handle, so a refused port can still return true here.
+            // Success means the connect finished within the timeout and EndConnect reported no
+            // error, so a refused port returns false.
             bool success = ar.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout));
+            if (success)
+            {
+                try { tcpClient.EndConnect(ar); }
+                catch { success = false; }
+            }
             tcpClient.Close();
             return success;
         }
@@ -100,9 +105,11 @@ namespace General.CSharp
                     byte[] buff = new byte[file.Length];
                     file.Read(buff, 0, buff.Length);
                     file.Close();
-                    Stream strm = reqFTP.GetRequestStream();
-                    strm.Write(buff, 0, buff.Length);
-                    strm.Flush(); strm.Close();
+                    using (Stream strm = reqFTP.GetRequestStream())
+                    {
+                        strm.Write(buff, 0, buff.Length);
+                        strm.Flush(); strm.Close();
+                    }
                 }
             }
             catch { errMsg = "FTP Upload Not Completed !"; return false; }
@@ -123,7 +130,7 @@ namespace General.CSharp
                 reqFTP.Method = "SIZE";
                 if (!string.IsNullOrEmpty(username)) reqFTP.Credentials = new NetworkCredential(username, password);
                 reqFTP.KeepAlive = false;
-                bytes = (int)reqFTP.GetResponse().ContentLength;
+                using (WebResponse sizeResp = reqFTP.GetResponse()) bytes = (int)sizeResp.ContentLength;
 
                 // A request object can be sent only once, so a new one is built for the download
                 // itself.
@@ -146,18 +153,20 @@ namespace General.CSharp
                 try { toDelete.Delete(); }
                 catch { errMsg = "FTP Download to Local File Error !"; return false; }
             }
-            FileStream outputStream = new FileStream(localFilePath, FileMode.Create);
-            FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse();
+            FileStream outputStream = null;
+            FtpWebResponse response = null;
             try
             {
+                outputStream = new FileStream(localFilePath, FileMode.Create);
+                response = (FtpWebResponse)reqFTP.GetResponse();
                 using (Stream strm = response.GetResponseStream())
                 {
                     byte[] buffer = new byte[5];
-                    // If the server closes the stream early, Read returns 0 and this loop never
-                    // ends.
+                    // If the server closes the stream early, Read returns 0 and this loop stops.
                     while (outputStream.Length < bytes)
                     {
                         tByte = strm.Read(buffer, 0, buffer.Length);
+                        if (tByte == 0) break;
                         outputStream.Write(buffer, 0, tByte);
                     }
                     outputStream.Flush();
@@ -167,7 +176,8 @@ namespace General.CSharp
                 }
             }
             catch (WebException) { errMsg = "FTP Download Not Completed !"; }
-            response.Close(); return retrun;
+            finally { if (outputStream != null) outputStream.Close(); }
+            if (response != null) response.Close(); return retrun;
         }
     }
 }
