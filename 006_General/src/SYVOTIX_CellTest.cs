@@ -169,7 +169,7 @@ public static class SYVOTIX_CellTest
                     ICTestResultEventReportCommandAck icTestResultEventReportCommandAck = new ICTestResultEventReportCommandAck();
                     icTestResultEventReportCommandAck.EQPType = "P";
                     icTestResultEventReportCommandAck.Command = "21";
-                    icTestResultEventReportCommandAck.Type = "04";
+                    icTestResultEventReportCommandAck.Type = "06";
                     icTestResultEventReportCommandAck.PanelID = PanelID;
                     icTestResultEventReportCommandAck.Ack = (icTestResultEventReportCommand.CheckSize(data, dataLength))? "0" : "2";
                     ackInByteArray = icTestResultEventReportCommandAck.GetCommandInByteArray();
