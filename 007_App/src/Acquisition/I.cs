@@ -136,7 +136,7 @@ namespace Acquisition
 
                 // A null read counts as a mismatch. The task then logs ERROR and ends without
                 // setting e.Cancel or a result.
-                if ((data == null) || !data.SequenceEqual(buffer))
+                if ((data == null) || (buffer == null) || !data.SequenceEqual(buffer))
                 {
                     Log("ERROR!" + Environment.NewLine); return;
                 }
@@ -151,6 +151,7 @@ namespace Acquisition
                     if (_worker.CancellationPending)
                     {
                         Log("Cancelled!" + Environment.NewLine);
+                        e.Cancel = true;
                         return;
                     }
                     Thread.Sleep(100);
@@ -404,7 +405,10 @@ namespace Acquisition
                             // A status of 0xFF is the end marker. It is added to the list before
                             // returning.
                             if (_pen_status.Status == 0xFF)
+                            {
+                                e.Result = list_pen_status;
                                 return;
+                            }
 
                             data_offset += pen_status_size;
                             buffer_tail_index -= pen_status_size;
@@ -423,7 +427,7 @@ namespace Acquisition
 
                     // e.Result refers to the same list object, so records added later, including
                     // the end marker, are still visible through it. If the end marker arrives in
-                    // the first non-empty chunk, e.Result is never assigned.
+                    // the first non-empty chunk, e.Result is assigned before returning.
                     e.Result = list_pen_status;
                 }
             }
@@ -485,9 +489,10 @@ namespace Acquisition
             }
             catch
             {
-                // If the switch into measurement mode fails, the task returns with no result and
+                // If the switch into measurement mode fails, the task returns a failed result and
                 // skips the switch back to sensing mode.
                 Log("Set device to measurement mode Failed." + Environment.NewLine);
+                e.Result = new SyncScanResult(false, "Set device to measurement mode Failed.", _set0_records, _set1_records);
                 return;
             }
 
@@ -496,13 +501,12 @@ namespace Acquisition
                 bool need_cal_succeed = false;
                 if (_set.Set0 || _set.All)
                 {
-                    // Success in the result reflects only the set 0 scan; the set 1 return value
-                    // is not used.
                     need_cal_succeed = OutputScanResult_BeforeTipRepair(0);
                 }
                 if (_set.Set1 || _set.All)
                 {
-                    OutputScanResult_BeforeTipRepair(1);
+                    // Success needs every requested set to scan without a null result.
+                    need_cal_succeed = OutputScanResult_BeforeTipRepair(1) && (need_cal_succeed || !(_set.Set0 || _set.All));
                 }
 
                 if (need_cal_succeed)
@@ -712,8 +716,8 @@ namespace Acquisition
             public DiscoveryResult(bool __result, string __msg,string __luts)
             {
                 this.Success = __result;
-                this.Data = __msg;
-                this.Message = __luts;
+                this.Message = __msg;
+                this.Data = __luts;
             }
 
             /// <summary>
