@@ -100,7 +100,7 @@ namespace Acquisition
                 ((DeviceConnection)this.device).A(((DeviceConnection)this.device).aN().Channels.GetChannel1(), (byte)0x0, (byte)0x0);
                 Thread.Sleep(100);
                 
-                int initTime = 0;
+                int initTime = Environment.TickCount;
                 int initRetryNumber = 0;
 
                 while (true)
