@@ -74,6 +74,11 @@ namespace Adapters {
             }
 
 
+            TxBC_CD.Clear(); RxBC_CD.Clear(); TxPT_CD.Clear(); RxPT_CD.Clear();
+            TxPR_CD.Clear(); RxPR_CD.Clear(); TxHFBC_CD.Clear(); RxHFBC_CD.Clear();
+            TxBC_CS.Clear(); RxBC_CS.Clear(); TxPT_CS.Clear(); RxPT_CS.Clear();
+            TxPR_CS.Clear(); RxPR_CS.Clear(); TxHFBC_CS.Clear(); RxHFBC_CS.Clear();
+
             // Only scans 0 to 3 feed the CD lists, while the CS loop below reads all six scans.
             for (int i = 0; i < 4; ++i) {
                 TxBC_CD.Add(srs[i].Get_BcTxCd(false));
