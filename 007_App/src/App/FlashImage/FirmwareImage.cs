@@ -92,7 +92,7 @@ namespace App.FlashImage {
       // Presence is inferred only from whether the buffer extends past each offset. When the
       // header is invalid, the offsets are 0, so any non-empty buffer counts as present.
       SetParameterPresent(Data().Length > ParameterOffset());
-      SetParameterSectionValid(Data().Length > ParameterLength());
+      SetParameterSectionValid(IsRangeInData(ParameterOffset(), ParameterLength()));
       SetBackupPresent(Data().Length > BackupOffset());
     }
 
