@@ -44,9 +44,9 @@ namespace App.FlashImage
         {
             string result = "";
 
-            // FormatReport is called with the defaults step 1 and no size check, so the checkSize
-            // argument here has no effect.
-            result += FormatReport(title, image, index);
+            // FormatReport is called with the default step 1 and the given checkSize
+            // argument.
+            result += FormatReport(title, image, index, 1, checkSize);
             result += ImageDumpReport.BuildCsvTable(this.device, image, "@@ Raw Image 1");
 
             // With a path, the text is written to the file, overwriting it, and an empty string is
