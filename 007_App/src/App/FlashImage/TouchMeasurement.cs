@@ -227,13 +227,26 @@ namespace App.FlashImage
             double[] times = new double[count];
             double[] logs = new double[count];
 
+            List<double> fitTimes = new List<double>();
+            List<double> fitLogs = new List<double>();
+
             for (int i = 0; i < count; i++)
             {
                 times[i] = start + step * i;
                 logs[i] = -Math.Log(1.0 - samples[i] / fullValue);
+                if (!double.IsInfinity(logs[i]) && !double.IsNaN(logs[i]))
+                {
+                    fitTimes.Add(times[i]);
+                    fitLogs.Add(logs[i]);
+                }
             }
 
-            Tuple<double, double> line = Fit.Line(times, logs);
+            if (fitTimes.Count < 2)
+            {
+                return double.NaN;
+            }
+
+            Tuple<double, double> line = Fit.Line(fitTimes.ToArray(), fitLogs.ToArray());
             double lineIntercept = line.Item1;
             double lineSlope = line.Item2;
             double timeConstant = double.NaN;
@@ -884,7 +897,7 @@ namespace App.FlashImage
             {
                 stats = percentage.GetStatistics();
                 // Every row ends with a trailing comma after its last field.
-                sb.Append(time.ToString() + ",");
+                sb.Append(time.ToString(format) + ",");
                 sb.Append(Math.Round(stats.GetMean(), 3).ToString(format) + ",");
                 sb.Append(Math.Round(stats.GetStdDev(), 3).ToString(format) + ",");
                 sb.Append(Math.Round(stats.GetMax(), 3).ToString(format) + ",");
@@ -964,7 +977,7 @@ namespace App.FlashImage
                 sb.Append("x,y,rc,full_charged,3rc,2rc,");
                 for (int n = 0; n < samples.Length; ++n)
                 {
-                    sb.AppendFormat("t={0},", timeStart + timeStep * n);
+                    sb.AppendFormat(format, "t={0},", timeStart + timeStep * n);
                 }
                 sb.AppendLine();
 
@@ -985,7 +998,7 @@ namespace App.FlashImage
 
                         for (int k = 0; k < samples.Length; k++)
                         {
-                            sb.Append(samples[k]);
+                            sb.Append(samples[k].ToString(format));
                             sb.Append(",");
                         }
                         sb.AppendLine();
