@@ -128,9 +128,9 @@ namespace App.Merging
             //Check target for new parameters
             foreach (Parameter parameter in target.Parameters)
             {
-                // This pass has no group filter. Target parameters from every group that are
-                // missing in the source are reported as Added.
-                if (source.FindParameter(parameter.Name, strict) == null)
+                // Only target parameters of the Pen and Sync Engine groups that are missing in
+                // the source are reported as Added.
+                if ((parameter.GetGroup() == "Pen" || parameter.GetGroup() == "Sync Engine") && source.FindParameter(parameter.Name, strict) == null)
                 {
                     entries.Add(new DiffEntry(null, parameter, null, DiffEntry.DiffKind.Added)); //New parameter
                     addedCount++;
