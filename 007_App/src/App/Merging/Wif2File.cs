@@ -204,6 +204,10 @@ namespace App.Merging
         public void SaveFile(string path)
         {
             byte[] buffer = ToBytes();
+            if (buffer == null)
+            {
+                throw new InvalidOperationException("WIF2 layout validation failed");
+            }
             File.WriteAllBytes(path, buffer);
         }
 
