@@ -96,8 +96,8 @@ namespace App.Monitor
                     ,string penData)
             {
                 this.Succeeded = passOr;
-                this.ScanData = errMessage;
-                this.Message = penData;
+                this.Message = errMessage;
+                this.ScanData = penData;
             }
 
             public string FormatReport(int setNum = 0)
