@@ -51,8 +51,8 @@ namespace App.Monitor
             public GenerateThresholdResult(bool r, string des, string cont)
             {
                 Succeeded = r;
-                Data = des;
-                Message = cont;
+                Message = des;
+                Data = cont;
             }
         }
     }
