@@ -56,7 +56,7 @@ namespace App.Monitor
                         int ch_cd = Convert.ToInt32((pen.aB().A("Pen", "Algo", "WIN_START_ADR_CD", false) as global::App.ParameterLinks.RegisterSetting).b());
                         int ch_cs = Convert.ToInt32((pen.aB().A("Pen", "Algo", "WIN_START_ADR_CS", false) as global::App.ParameterLinks.RegisterSetting).b());
 
-                        doLog(string.Format("Start CH:(CS, CD) = ({0}, {1})", ch_cd, ch_cs) + Environment.NewLine);
+                        doLog(string.Format("Start CH:(CS, CD) = ({0}, {1})", ch_cs, ch_cd) + Environment.NewLine);
                     }
                     else
                     {
@@ -121,8 +121,8 @@ namespace App.Monitor
             public PenNoiseScanResult(bool r, string des, string cont)
             {
                 Succeeded = r;
-                Data = des;
-                Message = cont;
+                Data = cont;
+                Message = des;
             }
 
             public string BuildReport(int options = 0)
