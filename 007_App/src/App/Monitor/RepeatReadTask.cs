@@ -40,7 +40,7 @@ namespace App.Monitor
                 while (true)
                 {
                     byte[] rt = device.ReadData(reportCmd);
-                    if (rt == null || !rt.SequenceEqual(lastResult))
+                    if (rt == null || lastResult == null || !rt.SequenceEqual(lastResult))
                     {
                         WriteLog("ERROR!" + Environment.NewLine);
                         return;
@@ -55,6 +55,7 @@ namespace App.Monitor
                         if (worker.CancellationPending)
                         {
                             WriteLog("Cancelled!" + Environment.NewLine);
+                            e.Cancel = true;
                             return;
                         }
                         Thread.Sleep(100);
