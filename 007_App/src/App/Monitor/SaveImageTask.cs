@@ -177,11 +177,16 @@ namespace App.Monitor
                     }
                     else
                     {
-                        // Without recovery, a false return keeps the image from the first pack,
-                        // and the job still reports success.
+                        // Without recovery, a false return stops the job before a file is
+                        // written.
                         if (packageUtility.A(0, 0, null, hall_temp, hall_var))
                         {
                             buf = packageUtility.a();
+                        }
+                        else
+                        {
+                            e.Result = new SaveImageResult(false, "Fail to generate wif : packed error 2");
+                            return;
                         }
                     }
                 }
