@@ -52,8 +52,8 @@ namespace App.Monitor
             bool pass = false;
             try
             {
-                // If entering measurement mode throws, the job logs it and returns before the scan
-                // try block, and e.Result stays unset.
+                // If entering measurement mode throws, the job logs it and returns a failed result
+                // before the scan try block.
                 this.device.EnterOpState(this.device.GetOpStates().Measurement(), 100, 5);
                 WriteLog("Set device to measurement mode." + Environment.NewLine);
             }
@@ -61,6 +61,7 @@ namespace App.Monitor
             {
 
                 WriteLog("Set device to measurement mode Failed." + Environment.NewLine);
+                e.Result = new SyncScanResult(false, "Set device to measurement mode Failed.", this.penScanList0, this.penScanList1);
                 return;
             }
 
@@ -70,7 +71,7 @@ namespace App.Monitor
                     pass = ScanPen(0);
 
                 if (this.setMap.Set1 || this.setMap.All)
-                    pass = ScanPen(1);
+                    pass = ScanPen(1) && (pass || !(this.setMap.Set0 || this.setMap.All));
 
                 // pass is also false when the map selects neither set, because then no scan runs.
                 if (pass == false)
