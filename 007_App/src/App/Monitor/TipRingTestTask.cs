@@ -85,8 +85,8 @@ namespace App.Monitor
             public TipRingTestResult(bool r, string des, string cont)
             {
                 Succeeded = r;
-                Data = des;
-                Message = cont;
+                Message = des;
+                Data = cont;
             }
 
             public string BuildReport(int options = 0)
