@@ -37,8 +37,8 @@ namespace App.Sweep
         public string WriteReport(string name, string path, global::C.FrameImage image, int index, bool check = false)
         {
             string ret = "";
-            // Called without validate, so the size check never runs here.
-            ret += FormatImage(name, image, index);
+            // Passes check as validate, so the size check runs only when asked.
+            ret += FormatImage(name, image, index, 1, check);
             ret += global::C.FrameFormatter.A((App.Merging.DeviceLink)_device, image, "@@ Raw Image 1");
             if (!string.IsNullOrEmpty(path))
             {
