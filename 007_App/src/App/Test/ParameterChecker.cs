@@ -40,7 +40,7 @@ namespace App.Test
             ParameterEntry watchdog = base.GetParameters().Find("Watchdog", "ENABLE_WATCHDOG", true);
             if (watchdog != null && watchdog.GetValue() == 0L)
             {
-                report.AppendLine("Warning(" + watchdog + "): The watchdog counter is not enabled.");
+                report.AppendLine("Warning(" + watchdog.GetPath() + "): The watchdog counter is not enabled.");
                 hasWarning = true;
             }
 
