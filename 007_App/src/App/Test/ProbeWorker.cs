@@ -432,7 +432,7 @@ namespace App.Test
 
                 Thread.Sleep(100);
 
-                int lastCapture = 0;
+                int lastCapture = Environment.TickCount;
 
                 int captureCount = 0;
 
@@ -749,6 +749,8 @@ namespace App.Test {
         {
             this.device.a(this.device.at().a(), 100, 5);
 
+            try
+            {
             // The sweep goes on only when S() equals at().a() after the call above.
             if (this.device.S() != this.device.at().a())
             {
@@ -807,11 +809,14 @@ namespace App.Test {
                 worker.ReportProgress(step * 100 / this.sweep.A().Length, new SweepSample(step, 100, stats.C(), stats.A(), stats.a(), stats.D()));
             }
 
-            // Reached only on normal completion. There is no try/finally, so an exception leaves
-            // these two calls unrun.
-            this.device.av();
+            }
+            finally
+            {
+                // Runs on every exit, including exceptions.
+                this.device.av();
 
-            this.device.A(100, 5);
+                this.device.A(100, 5);
+            }
         }
 
         public class SweepResult : C.BackgroundJob.JobResult
