@@ -122,7 +122,7 @@ namespace Axis.Config
             {
                 var d = _device.B((DeviceAddress)r);
 
-                if (d == null || !d.SequenceEqual(df))
+                if (d == null || df == null || !d.SequenceEqual(df))
                 {
                     Notify($"ERROR!{Environment.NewLine}");
                     return;
@@ -138,7 +138,7 @@ namespace Axis.Config
                     if (worker.CancellationPending)
                     {
                         Notify($"Cancelled!{Environment.NewLine}");
-                     
+                        e.Cancel = true;
                         return;
                     }
                     System.Threading.Thread.Sleep(100);
