@@ -54,6 +54,7 @@ namespace Axis.Config
                 int iRdCnt = 0;
 
                 List<q> qs = new List<q>();
+                p.Result = qs;
 
                 while (true)
                 {
