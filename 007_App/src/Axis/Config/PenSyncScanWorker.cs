@@ -102,9 +102,10 @@ namespace Axis.Config
             }
             catch
             {
-                // If the mode switch fails, the job returns with no result and no switch back to
+                // If the mode switch fails, the job returns a failed result and no switch back to
                 // sensing mode, because the finally belongs to the next try only.
                 Log("Set device to measurement mode Failed." + Environment.NewLine);
+                p.Result = new SyncScanResult(false, "Set device to measurement mode Failed.", m_coordiantesNorth, m_coordinatesSouth);
                 return;
             }
 
@@ -113,15 +114,17 @@ namespace Axis.Config
             try
             {
                 bool result = false;
+                bool set0Ok = true;
 
                 if (m_penScanSet.Set0 || m_penScanSet.All)
                 {
-                    result = ScanSet(0);
+                    set0Ok = ScanSet(0);
+                    result = set0Ok;
                 }
 
                 if (m_penScanSet.Set1 || m_penScanSet.All)
                 {
-                    ScanSet(1);
+                    result = ScanSet(1) && set0Ok;
                 }
 
                 if (result)
