@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using BELNOREX;
 using Newtonsoft.Json;
@@ -34,8 +35,8 @@ namespace Calibration
 				// Rows without exactly nine fields are skipped without an error.
 				if (array.Length == 9)
 				{
-					// float.Parse throws on any value that does not parse in the current culture.
-					float[] values = Array.ConvertAll(array, float.Parse);
+					// float.Parse throws on any value that does not parse in the invariant culture.
+					float[] values = Array.ConvertAll(array, s => float.Parse(s, CultureInfo.InvariantCulture));
 					// "1,2,3,4,5,6,7,8,9" gives level/time pairs (1,2), (3,4), (5,6), (7,8) and
 					// duration 9.
 					SamplePoint[] points = new SamplePoint[4]
