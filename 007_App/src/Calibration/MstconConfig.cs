@@ -614,7 +614,7 @@ namespace Calibration
             int cdoe = injCycles - sample + 1;      // Cycles
 
             // Check timing.
-            if (reset <= 0 || cdoe < 1)
+            if (!csaResetRange.Contains(reset) || cdoe < 1)
                 return false;
 
             // Fields are written only after both checks pass, so a false return leaves the
@@ -653,7 +653,7 @@ namespace Calibration
             var builder = new StringBuilder();
             builder.AppendFormat("MSTCON Clock = {0}MHz", GetClock() / 1e6);
                 builder.AppendLine();
-            builder.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}, Burst polarity=0x{3}", NumBursts, NumEdges, EnumHelper.GetDescription((Enum) GetFilterType()), BurstPolarity);
+            builder.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}, Burst polarity=0x{3:X}", NumBursts, NumEdges, EnumHelper.GetDescription((Enum) GetFilterType()), (ushort) BurstPolarity);
                 builder.AppendLine();
             builder.AppendLine("ADC Timing (Cycles):");
                 builder.AppendFormat("  Delay = {0}, High = {1}, Low = {2}, Clocks = {3}", GetDelay(), GetHigh(), GetLow(), GetClocks());
