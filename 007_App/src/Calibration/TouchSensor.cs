@@ -276,7 +276,21 @@ namespace Calibration
 
             // Fit.Line returns the intercept as Item1 and the slope as Item2, so the fitted line
             // is a + b*t.
-            Tuple<double, double> parameters = MathNet.Numerics.Fit.Line(t, volt);
+            List<double> fitT = new List<double>();
+            List<double> fitVolt = new List<double>();
+            for (int i = 0; i < L; i++)
+            {
+                if (!double.IsNaN(volt[i]) && !double.IsInfinity(volt[i]))
+                {
+                    fitT.Add(t[i]);
+                    fitVolt.Add(volt[i]);
+                }
+            }
+            if (fitT.Count < 2)
+            {
+                return double.NaN;
+            }
+            Tuple<double, double> parameters = MathNet.Numerics.Fit.Line(fitT.ToArray(), fitVolt.ToArray());
             double a = parameters.Item1;
             double b = parameters.Item2;
 
@@ -891,7 +905,7 @@ namespace Calibration
 
                     // Every row ends with a trailing comma before the line break, whether or not
                     // the extra columns are included.
-                    outputFileBuilder.Append($"{num},");
+                    outputFileBuilder.Append(num.ToString(invariantCulture) + ",");
 
                     outputFileBuilder.Append(Math.Round(kn.C(), 3).ToString(invariantCulture) + ",");
                     outputFileBuilder.Append(Math.Round(kn.D(), 3).ToString(invariantCulture) + ",");
@@ -986,7 +1000,7 @@ namespace Calibration
                 outputFileBuilder.Append("x,y,rc,full_charged,3rc,2rc,");
                 for (int i = 0; i < lineHistoryForPixelNode.Length; ++i)
                 {
-                    outputFileBuilder.AppendFormat("t={0},", _inc + (_deltaTime * i));
+                    outputFileBuilder.AppendFormat(invariantCulture, "t={0},", _inc + (_deltaTime * i));
                 }
 
                 outputFileBuilder.AppendLine();
@@ -1006,7 +1020,7 @@ namespace Calibration
                         outputFileBuilder.AppendFormat(invariantCulture, "{0},{1},{2},", v, v * 0.95f, v * 0.865f);
                         for (int i = 0; i < lineHistoryForPixelNode.Length; i++)
                         {
-                            outputFileBuilder.Append(lineHistoryForPixelNode[i]);
+                            outputFileBuilder.Append(lineHistoryForPixelNode[i].ToString(invariantCulture));
                             outputFileBuilder.Append(",");
                         }
                         outputFileBuilder.AppendLine();
