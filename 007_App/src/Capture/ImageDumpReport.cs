@@ -180,7 +180,7 @@ namespace Capture {
                         text = text + rowPrefix + (flipY ? (firstRow + image.a() - 1 - row) : (firstRow + row)).ToString("D2") + ",";
                     } else {
                         float value = image.A(column, row);
-                        text = text + value.ToString() + ",";
+                        text = text + value.ToString(CultureInfo.InvariantCulture) + ",";
                         sum += (double)value;
                     }
                 }
@@ -188,8 +188,7 @@ namespace Capture {
             }
             // The divisor is the cell count. An empty image gives 0/0, which is NaN.
             sum /= (double)(image.a() * image.A());
-            // The average uses the invariant culture, but the cell values above use the current
-            // culture.
+            // The average uses the invariant culture, as do the cell values above.
             text = text + "Average," + sum.ToString("F1", CultureInfo.InvariantCulture) + "\r\n";
             return text + "\r\n";
         }
