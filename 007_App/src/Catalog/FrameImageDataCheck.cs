@@ -62,6 +62,7 @@ namespace Checks
 
         public void CopySettings(FrameCheckBase source)
         {
+            NumFrames = source.NumFrames;
             Min = source.Min;
             Max = source.Max;
             DumpImage = source.DumpImage;
@@ -100,6 +101,19 @@ namespace Checks
                 else
                 {
                     throw new System.Exception("Invalid Max number in " + Name());
+                }
+            }
+
+            if ((child = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte value;
+                if (byte.TryParse(child.InnerText.Trim(), out value))
+                {
+                    NumFrames = value;
+                }
+                else
+                {
+                    throw new System.Exception("Invalid NumFrames number in " + Name());
                 }
             }
 
