@@ -141,7 +141,7 @@ namespace ChannelProfiles
                                         if (new_dev.GetMonitor().ReadRange() != SensorRange.Zero) break;
                                     }
                                 }
-                                else if (res == SensorRange.HighMax || res == SensorRange.HighMax || res == SensorRange.Low || res == SensorRange.LowMax || res == SensorRange.Wide)
+                                else if (res == SensorRange.High || res == SensorRange.HighMax || res == SensorRange.Low || res == SensorRange.LowMax || res == SensorRange.Wide)
                                 { 
                                     // These ranges reset the monitor and start a new attempt
                                     // rather than using this connection.
