@@ -93,8 +93,8 @@ namespace ChannelProfiles
         public override void DoWork(System.ComponentModel.BackgroundWorker worker, DoWorkEventArgs e)
         {
             uint local_crc;
-            // The image CRC is computed before the device is touched, so it is in the result even
-            // when the device call fails.
+            // The image CRC is computed before the device is touched; a failing device call is
+            // passed on to the caller.
             uint hex_crc = Crc.Compute(0, image.GetData(), 0, image.GetData().Length);
             try
             {
@@ -112,6 +112,7 @@ namespace ChannelProfiles
             catch
             {
                 e.Result = new ImageChecksumResult(image.GetData().Length, hex_crc, index);
+                throw;
             }
 
         }
