@@ -451,10 +451,9 @@ namespace ChannelProfiles
 
 				// get image and save to file
 				int failures = 0;
-				// Only RangeTrigger starts at 1 so the trigger frame counts as image 1. After an
-				// OutOfRangeTrigger, image 1 is written a second time and imageCount + 1 frames
-				// are saved.
-				for ( int index = ( trigger is RangeTrigger ) ? 1 : 0; index < imageCount; )
+				// Both trigger modes start at 1 so the trigger frame counts as image 1 and
+				// imageCount frames are saved.
+				for ( int index = ( trigger is RangeTrigger || trigger is OutOfRangeTrigger ) ? 1 : 0; index < imageCount; )
 				{
 					Thread.Sleep( 50 );
 
@@ -687,9 +686,9 @@ namespace ChannelProfiles
 					}
 
 					int failures = 0;
-					// The same RangeTrigger-only offset as in DumpTriggered, so an
-					// OutOfRangeTrigger frame is numbered 1 twice.
-					for ( int index = ( trigger is RangeTrigger ) ? 1 : 0; index < imageCount; )
+					// The same trigger offset as in DumpTriggered, so the trigger frame
+					// counts as image 1.
+					for ( int index = ( trigger is RangeTrigger || trigger is OutOfRangeTrigger ) ? 1 : 0; index < imageCount; )
 					{
 						Thread.Sleep( 50 );
 
