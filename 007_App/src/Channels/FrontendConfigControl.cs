@@ -135,6 +135,7 @@ namespace Channels
 			// 32 is also the designer value and the maximum of numericUpDownVcd (range 5 to 32),
 			// so the bound spinner starts in range.
 			vcd = 32;
+			userVcd = vcd;
 			this.InitializeComponent();
 			Datasets.AfeRegisters cfg = new Datasets.AfeRegisters(4, 4, 0, 80u, 1u, 8u, 32u, 2u);
 			this.SetCurrentConfig(cfg);
@@ -142,7 +143,7 @@ namespace Channels
 			// The timing bindings and the burst mode handler all target this same instance.
 			// Replacing channelSettings or timing later would leave them editing the old object.
 			this.timingConfig = this.channelSettings.timing;
-			foreach (System.Object ctrl in this.Controls)
+			foreach (System.Object ctrl in this.panelOther.Controls)
 			{
 				if (ctrl is System.Windows.Forms.NumericUpDown)
 				{
@@ -295,7 +296,7 @@ namespace Channels
 				Common.BurstEdgeMode BurstMode = new Common.BurstEdgeMode(touchConfig.timing.NumBursts, touchConfig.timing.NumEdges, touchConfig.timing.FilterType);
 				// The mode is matched by its display text. A new BurstEdgeMode instance would not
 				// match the list items by reference.
-				comboBoxBurstEdgeModes.SelectedIndex = comboBoxBurstEdgeModes.FindStringExact(BurstMode.ToString());
+				comboBoxBurstEdgeModes.SelectedIndex = System.Math.Max(0, comboBoxBurstEdgeModes.FindStringExact(BurstMode.ToString()));
 				Common.GainStep shGain = Common.ChannelSettings.FindGain(touchConfig.ShGain);
 				comboBoxSHGain.SelectedIndex = comboBoxSHGain.FindStringExact(shGain.ToString());
 				return true;
@@ -343,7 +344,10 @@ namespace Channels
 		{
 			// LoadConfig, then Vcd, then the enable state. The last step reflects the checkbox
 			// state, which a caller may have set before the control was shown.
-			this.LoadConfig(userConfig);
+			if (userConfig != null)
+			{
+				this.LoadConfig(userConfig);
+			}
 			this.SetVcd(userVcd);
 			// The handler ignores its arguments. Passing nulls just reapplies the enabled state
 			// for the current checkbox value.
