@@ -157,12 +157,16 @@ namespace Channels
                     }
                     else
                     {
-                        // If this rewrite fails the image is still saved without packet settings,
-                        // unlike the recovery path, which aborts.
+                        // If this rewrite fails nothing is saved, as in the recovery path.
                         bool af = image.Rewrite(0u, 0u, null, calibrationVersion, this.packetSettings);
                         if (af)
                         {
                             raw_data = image.GetData();
+                        }
+                        else
+                        {
+                            args.Result = new ImageSaveResult(false, "Fail to generate wif : packed error 2");
+                            return;
                         }
                     }
                 }
