@@ -172,10 +172,9 @@ namespace Channels
             ini.a("SyncTst", this.syncTst.b() ? "1" : "0", "Parameters");
             ini.a("Drawing", this.drawing.b() ? "1" : "0", "Parameters");
             ini.a("Drawing_Select", this.drawingSelect.SelectedIndex.ToString(), "Parameters");
-            // SelectedText is the highlighted part of the combo's edit box, not the chosen item's
-            // text, so this key can be empty even when an item is selected. The index on the next
+            // Text is the chosen item's text as shown in the combo. The index on the next
             // line is the value that identifies the pattern.
-            ini.a("Drawing_PatternText", this.drawingPattern.SelectedText, "Parameters");
+            ini.a("Drawing_PatternText", this.drawingPattern.Text, "Parameters");
             ini.a("Drawing_Pattern", this.drawingPattern.SelectedIndex.ToString(), "Parameters");
             ini.a("Drawing_TouchFingers", this.drawingTouchFingers.SelectedIndex.ToString(), "Parameters");
             ini.a("Drawing_Grid", this.drawingGrid.Checked ? "1" : "0", "Parameters");
@@ -192,9 +191,9 @@ namespace Channels
             ini.a("Drawing2_WidthC", this.drawing2WidthC.Text, "Parameters");
             ini.a("Drawing2_TimeLimit", this.drawing2TimeLimit.Text, "Parameters");
             ini.a("Drawing2_FailLimit", this.drawing2FailLimit.Text, "Parameters");
-            // Drawing2_PatternText has the same SelectedText behaviour as Drawing_PatternText
+            // Drawing2_PatternText is taken from Text in the same way as Drawing_PatternText
             // above.
-            ini.a("Drawing2_PatternText", this.drawing2Pattern.SelectedText, "Parameters");
+            ini.a("Drawing2_PatternText", this.drawing2Pattern.Text, "Parameters");
             ini.a("Drawing2_Pattern", this.drawing2Pattern.SelectedIndex.ToString(), "Parameters");
             ini.a("Drawing2_SliceSizeOfBar", this.drawing2SliceSize.Text, "Parameters");
             ini.a("TenFingersTest", this.tenFingersTest.b() ? "1" : "0", "Parameters");
