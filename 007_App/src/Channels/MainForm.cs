@@ -214,10 +214,14 @@ namespace Channels
             this.drawingSelect.SelectedIndex = Convert.ToInt32(ini.Read("Drawing_Select", "Parameters", "0"));
             this.drawingPattern.SelectedIndex = Convert.ToInt32(ini.Read("Drawing_Pattern", "Parameters", "0"));
             // The same Drawing_Pattern key is read twice, first as an index and then as a value.
-            // With the default "0", the second read sets SelectedValue to "0", and the key's
-            // default "Rectangle + Bar" is never used because the key's stored value is returned
-            // instead.
-            this.drawingPattern.SelectedValue = ini.Read("Drawing_Pattern", "Parameters", "Rectangle + Bar");
+            // A numeric stored value is applied only as the index; the value read is applied only
+            // when it is not numeric, as with the default "Rectangle + Bar" for a missing key.
+            int drawingPatternIndex;
+            string drawingPatternValue = ini.Read("Drawing_Pattern", "Parameters", "Rectangle + Bar");
+            if (!int.TryParse(drawingPatternValue, out drawingPatternIndex))
+            {
+                this.drawingPattern.SelectedValue = drawingPatternValue;
+            }
             this.drawingTouchFingers.SelectedIndex = Convert.ToInt32(ini.Read("Drawing_TouchFingers", "Parameters", "0"));
             this.drawingGrid.Checked = ini.Read("Drawing_Grid", "Parameters", this.drawingGrid.Checked ? "1" : "0") == "1";
             this.drawingWidth.SetValue(ini.Read("Drawing_Width", "Parameters", this.drawingWidth.Text));
@@ -236,7 +240,12 @@ namespace Channels
             this.drawing2Pattern.SelectedIndex = Convert.ToInt32(ini.Read("Drawing2_Pattern", "Parameters", "0"));
             // Follows the same two-step pattern as Drawing_Pattern, first as an index and then as
             // a value, using the one Drawing2_Pattern key.
-            this.drawing2Pattern.SelectedValue = ini.Read("Drawing2_Pattern", "Parameters", "Rectangle + Bar");
+            int drawing2PatternIndex;
+            string drawing2PatternValue = ini.Read("Drawing2_Pattern", "Parameters", "Rectangle + Bar");
+            if (!int.TryParse(drawing2PatternValue, out drawing2PatternIndex))
+            {
+                this.drawing2Pattern.SelectedValue = drawing2PatternValue;
+            }
             this.drawing2SliceSize.SetValue(ini.Read("Drawing2_SliceSizeOfBar", "Parameters", this.drawing2SliceSize.Text));
             this.tenFingersTest.SetChecked(ini.Read("TenFingersTest", "Parameters", this.tenFingersTest.IsChecked() ? "1" : "0") == "1");
             // The ten-finger limits and all the DrawingPen numbers below must parse as integers;
