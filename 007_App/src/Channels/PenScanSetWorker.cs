@@ -64,6 +64,7 @@ namespace Channels
             catch
             {
                 this.ConsoleLog("Set device to measurement mode Failed." + Environment.NewLine);
+                e.Result = new ScanSetOutcome(false, "Set device to measurement mode Failed.", _ScanResult_Ref0, _ScanResult_Ref1);
                 return;
             }
 
@@ -73,10 +74,9 @@ namespace Channels
             {
                 if (ScanSet.Set0 || ScanSet.All)
                     result = _ScanPen(0);
-                // result holds only the outcome of the last set scanned. A Set0 failure followed
-                // by a Set1 success still counts as success.
+                // result is true only if every requested set was scanned without a null result.
                 if (ScanSet.Set1 || ScanSet.All)
-                    result = _ScanPen(1);
+                    result = _ScanPen(1) && (result || !(ScanSet.Set0 || ScanSet.All));
 
                 if (!result)
                 {
@@ -87,14 +87,16 @@ namespace Channels
             catch (Exception es)
             {
                 this.ConsoleLog(es.Message + Environment.NewLine);
+                e.Result = new ScanSetOutcome(false, es.Message, _ScanResult_Ref0, _ScanResult_Ref1);
+                return;
             }
             finally
             {
                 ((DeviceConnection)_dev).SetMode(((DeviceConnection)_dev).GetParameterClass().tSenseMode, 100 /*wait ms time*/, 5 /* try times */);
                 this.ConsoleLog("Set device to Sensing mode." + Environment.NewLine);
             }
-            // This line is reached on success and after a swallowed exception. It is skipped only
-            // by the early return on a null result.
+            // This line is reached only on success. It is skipped by the early returns on a null
+            // result or an exception.
             e.Result = new ScanSetOutcome(true, "", _ScanResult_Ref0, _ScanResult_Ref1);
         }
 
