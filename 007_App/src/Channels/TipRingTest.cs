@@ -66,8 +66,8 @@ namespace Channels
             public TipRingTestResult(bool result, string data, string message)
             {
                 this.Succeeded = result;
-                this.Data = data;
-                this.Message = message;
+                this.Data = message;
+                this.Message = data;
             }
             public string BuildReport(int level = 0)
             {
