@@ -243,7 +243,7 @@ namespace Channels
             // A header is accepted if its chip id is one of the listed ids or its top nibble is 4,
             // and if its tag's top byte is 0 or the marker byte that MakeEntryTag writes.
             uint family = header.ChipId & 4278190080u;
-            if (header.ChipId != 943011640u && header.ChipId != 808859448u && header.ChipId != 825636664u && header.ChipId != 825636664u && (family & 4026531840u) != 1073741824u)
+            if (header.ChipId != 943011640u && header.ChipId != 808859448u && header.ChipId != 825636664u && header.ChipId != 1498825554u && (family & 4026531840u) != 1073741824u)
             {
                 return false;
             }
