@@ -195,12 +195,12 @@ namespace CheckFramework
         /// </summary>
         public void BindOptions()
         {
-            // The LOG_X* names are bound to the Y accessors, and the LOG_Y* names to the X
+            // The LOG_X* names are bound to the X accessors, and the LOG_Y* names to the Y
             // accessors.
-            this.SetLogY1Node((object)this.GetNode("LOG_X1", false) as ConfigNode);
-            this.SetLogYNNode((object)this.GetNode("LOG_XN", false) as ConfigNode);
-            this.SetLogX1Node((object)this.GetNode("LOG_Y1", false) as ConfigNode);
-            this.SetLogXNNode((object)this.GetNode("LOG_YN", false) as ConfigNode);
+            this.SetLogX1Node((object)this.GetNode("LOG_X1", false) as ConfigNode);
+            this.SetLogXNNode((object)this.GetNode("LOG_XN", false) as ConfigNode);
+            this.SetLogY1Node((object)this.GetNode("LOG_Y1", false) as ConfigNode);
+            this.SetLogYNNode((object)this.GetNode("LOG_YN", false) as ConfigNode);
             this.SetOutSwapXYNode((object)this.GetNode("OUT_SWAP_XY", false) as ConfigNode);
             this.SetOutFlipXNode((object)this.GetNode("OUT_FLIP_X", false) as ConfigNode);
             this.SetOutFlipYNode((object)this.GetNode("OUT_FLIP_Y", false) as ConfigNode);
