@@ -40,6 +40,7 @@ namespace CheckFramework
             // This is set before the designer builds the Vcd box, whose start value of 32 is the
             // same as 0x20.
             vcd = 0x20;
+            m_vcd = vcd;
 
             this.InitializeComponent();
             // The same default record seeds both the settings object and
@@ -50,9 +51,9 @@ namespace CheckFramework
             // The bindings edit this timing object, and it belongs to configs, so timing edits
             // reach the record built by ToRecord.
             burstConfig = configs.Timing;
-            // Only direct children of the control are visited here. The timing boxes sit inside
-            // the table layout, so they are hooked in the next loop.
-            foreach (object control in this.Controls)
+            // The editors sit inside panelOther, not directly in this.Controls. The timing boxes
+            // sit inside the table layout, so they are hooked in the next loop.
+            foreach (object control in this.panelOther.Controls)
             {
                 if (control is NumericUpDown)
                 {
@@ -230,6 +231,10 @@ namespace CheckFramework
                 }
                 else
                 {
+                    if (this.comboBoxBurstEdgeModes.FindStringExact(new Foundation.BurstPattern(cfbg.Timing.NumBursts, cfbg.Timing.NumEdges, cfbg.Timing.FilterType).ToString()) < 0)
+                    {
+                        return false;
+                    }
                     // The settings object is updated first. Setting the controls afterwards fires
                     // their ValueChanged handlers, which write the same values back.
                     this.configs.ApplyRecord(n);
@@ -303,7 +308,10 @@ namespace CheckFramework
         {
             // Values applied before the control was shown are replayed here, and then the enabled
             // state is synced with the checkbox.
-            this.ApplyConfig(cachedConfig);
+            if (cachedConfig != null)
+            {
+                this.ApplyConfig(cachedConfig);
+            }
             this.ApplyVcd(m_vcd);
             // The handler ignores its arguments, so passing null is enough.
             this.checkBoxUseDeviceDefaultConfig_CheckedChanged(null, null);
