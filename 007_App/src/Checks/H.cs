@@ -354,12 +354,12 @@ namespace Checks
                     s.AppendLine("# " + ((ReportEntry.ko)this).c());
                 }
                 s.AppendLine(c() ? "Pass" : "Fail");
-                if (HasMask())
+                if (HasMask() && Mask() != null)
                 {
                     s.AppendLine("## mask");
                     s.Append(Mask().i());
                 }
-                if (HasImage())
+                if (HasImage() && Image() != null)
                 {
                     s.AppendLine("## image");
                     s.Append(Image().i());
@@ -411,6 +411,7 @@ namespace Checks
                 {
                     // 実際のアップデート
                     List<DataSegment> segments = App.Sweep.p.a(path);
+                    Exception writeError = null;
                     // Verify Only Flag is False
                     if (!settings.IsVerifyOnly)
                     {
@@ -431,9 +432,10 @@ namespace Checks
                                     n.A((ImageData)segment);
                                 }
                             }
-                            catch
+                            catch (Exception segmentError)
                             {
                                 passed = false;
+                                writeError = segmentError;
                             }
                             finally
                             {
@@ -464,7 +466,7 @@ namespace Checks
                     }
                     if (!passed)
                     {
-                        message = "Checksum Fails";
+                        message = writeError != null ? "Exception Occurred" + Environment.NewLine + writeError.Message : "Checksum Fails";
                     }
                 }
                 else
