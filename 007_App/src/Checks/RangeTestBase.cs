@@ -105,6 +105,7 @@ namespace Checks
             SetSecondLowerBound(other.SecondLowerBound());
             SetSecondUpperBound(other.SecondUpperBound());
             SetDumpImage(other.DumpImage());
+            SetFrameCount(other.Settings());
         }
 
         /// <summary>
@@ -137,6 +138,14 @@ namespace Checks
                 else
                 {
                     throw new Exception("Invalid Max number in " + a());
+                }
+            }
+            if ((child = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte value;
+                if (byte.TryParse(child.InnerText.Trim(), out value))
+                {
+                    SetFrameCount(value);
                 }
             }
 
