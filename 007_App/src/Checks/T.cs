@@ -49,10 +49,10 @@ namespace Checks
         {
             channelCount = other.channelCount;
             this.maskLength = other.maskLength;
-            // The threshold and mask arrays are shared with the source, not copied, so editing one
-            // configuration's thresholds changes the other's.
-            channelThresholds = other.channelThresholds;
-            channelMask = other.channelMask;
+            // The threshold and mask arrays are copied from the source, so each configuration's
+            // thresholds can be edited without changing the other's.
+            channelThresholds = (byte[])other.channelThresholds.Clone();
+            channelMask = (byte[])other.channelMask.Clone();
             dumpImage = other.dumpImage;
         }
 
