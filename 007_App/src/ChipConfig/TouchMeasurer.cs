@@ -195,8 +195,8 @@ namespace ChipConfig
         private static double FitTimeConstant(double[] samples, double start, double step, double fullValue)
         {
             // Raising fullValue to at least the largest sample keeps 1 - v/full from going
-            // negative. A sample equal to the maximum still gives -log(0) = +infinity, which then
-            // enters the fit.
+            // negative. A sample equal to the maximum would give -log(0) = +infinity, so only
+            // samples below it enter the fit.
             for (int i = 0; i < samples.Length; i++) {
                 if (samples[i] > fullValue) {
                     fullValue = samples[i];
@@ -206,11 +206,20 @@ namespace ChipConfig
             int count = samples.Length;
             double[] times = new double[count];
             double[] logs = new double[count];
+            List<double> fitTimes = new List<double>();
+            List<double> fitLogs = new List<double>();
             for (int i = 0; i < count; i++) {
                 times[i] = start + step * i;
                 logs[i] = -Math.Log(1d - samples[i] / fullValue);
+                if (samples[i] < fullValue) {
+                    fitTimes.Add(times[i]);
+                    fitLogs.Add(logs[i]);
+                }
             }
-            Tuple<double, double> line = Fit.Line(times, logs);
+            if (fitTimes.Count < 2) {
+                return double.NaN;
+            }
+            Tuple<double, double> line = Fit.Line(fitTimes.ToArray(), fitLogs.ToArray());
             double intercept = line.Item1;
             double slope = line.Item2;
 
@@ -694,7 +703,7 @@ namespace ChipConfig
 
                 // This uses the current culture, unlike the columns that follow, which use the
                 // invariant culture.
-                report.Append(time.ToString() + ",");
+                report.Append(time.ToString(culture) + ",");
                 report.Append(Math.Round(stats.C(), 3).ToString(culture) + ",");
                 report.Append(Math.Round(stats.D(), 3).ToString(culture) + ",");
                 report.Append(Math.Round((double)stats.A(), 3).ToString(culture) + ",");
@@ -762,7 +771,7 @@ namespace ChipConfig
                 report.AppendLine("# Extra info");
                 report.Append("x,y,rc,full_charged,3rc,2rc,");
                 for (int k = 0; k < values.Length; k++) {
-                    report.AppendFormat("t={0},", this.timeStart + this.timeStep * k);
+                    report.AppendFormat(culture, "t={0},", this.timeStart + this.timeStep * k);
                 }
                 report.AppendLine();
 
@@ -779,7 +788,7 @@ namespace ChipConfig
                         report.AppendFormat(culture, "{0},{1},{2},", fullValue, fullValue * 0.95f, fullValue * 0.865f);
 
                         for (int k = 0; k < values.Length; k++) {
-                            report.Append(values[k]);
+                            report.Append(values[k].ToString(culture));
                             report.Append(",");
                         }
                         report.AppendLine();
