@@ -437,8 +437,8 @@ namespace Common
             int minCDOEDelay = InjTime - CdoeCycles + 1;
 
             // On failure no fields are changed. The result is not range-checked against
-            // CsaResetRange or InjRange, so IsValid may still fail.
-            if (CsaRstWait <= 0 || minCDOEDelay < 1)
+            // InjRange, so IsValid may still fail.
+            if (!CsaResetRange.Contains(CsaRstWait) || minCDOEDelay < 1)
             {
                 return false;
             }
@@ -696,7 +696,9 @@ namespace Common
         public virtual ChannelSettings Clone()
         {
             this.CreateEmpty();
-            return (ChannelSettings)this.MemberwiseClone();
+            ChannelSettings copy = (ChannelSettings)this.MemberwiseClone();
+            copy.timing = timing?.Clone();
+            return copy;
         }
 
         public static object[] GetConvertedGains { get; private set; }
