@@ -79,6 +79,7 @@ namespace Common
                 }
 
                 fileDialog.Title = "Load File";
+                fileDialog.RestoreDirectory = true;
                 fileDialog.Filter = ctlfile.ToUpper() + " Files (*." + ctlfile + ")|*." + ctlfile + "|All Files (*.*)|*.*";
                 fileDialog.InitialDirectory = System.IO.Directory.Exists(fileName) ? fileName : System.IO.Path.GetDirectoryName(fileName);
                 bool result = fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK;
