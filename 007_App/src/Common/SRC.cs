@@ -99,7 +99,7 @@ namespace Common
             TipRingData max = this.CalculateMax(multiplier);
 
             // Values use current-culture ToString; in a culture with a decimal comma, the comma
-            // splits the value when ThresholdFile.Load reads it back.
+            // stays within the value when ThresholdFile.Load reads it back.
             return "MaxTholdSig0, " + max.evc.ToString() + Environment.NewLine +
                    "MaxTholdSig1, " + max.a.ToString() + Environment.NewLine +
                    "MaxTholdSig2, " + max.B.ToString() + Environment.NewLine +
@@ -406,9 +406,9 @@ namespace Common
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    // Either a comma or a tab separates fields, and a value written with a decimal
-                    // comma is split into two fields.
-                    string[] fields = line.Split(',', '\t');
+                    // Either a comma or a tab separates the name from the value, and a value written
+                    // with a decimal comma is kept whole in the second field.
+                    string[] fields = line.Split(new[] { ',', '\t' }, 2);
                     // Lines with a single field, such as blank lines, are skipped.
                     if (fields.Length > 1)
                     {
