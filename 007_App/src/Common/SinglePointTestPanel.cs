@@ -95,7 +95,7 @@ namespace Common
         /// </summary>
         private void OnPanelLoad(object sender, EventArgs e)
         {
-            ToolTip toolTip = new System.Windows.Forms.ToolTip();
+            ToolTip toolTip = new System.Windows.Forms.ToolTip(this.components);
             toolTip.AutoPopDelay = 5000;
             toolTip.InitialDelay = 1000;
             toolTip.ReshowDelay = 500;
@@ -165,7 +165,7 @@ namespace Common
                     }
                 }
             }
-            catch { }
+            catch { minValue = 1; maxValue = -1; }
 
             // The rule is strict: equal limits are an error too. For example, Min 20 and Max 20
             // marks both boxes, while -20 and 20 clears both. Both boxes of the pair always get
