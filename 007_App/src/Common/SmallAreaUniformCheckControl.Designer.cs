@@ -174,7 +174,7 @@ namespace Common
             // 
             // ntbSPTestExpan
             // 
-            this.ntbSPTestExpan.MaxValue = 0L;
+            this.ntbSPTestExpan.MaxValue = int.MaxValue;
             this.ntbSPTestExpan.MinValue = 0L;
             this.ntbSPTestExpan.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.ntbSPTestExpan.InputMode = ValueBox.NumericBoxMode.X1;
