@@ -76,9 +76,12 @@ namespace Common
             AutoCompleteTextBox ac = aa as AutoCompleteTextBox;
             if (ac == null) { return; }
 
-            // A relative path is resolved against the current directory, so it passes only when
-            // that directory still holds the file.
-            if (System.IO.File.Exists(ac.Text) && ac.Text.EndsWith("." + ab, StringComparison.OrdinalIgnoreCase))
+            // A relative path is resolved against the startup folder, matching how BrowseFile
+            // stores it.
+            string ad = ac.Text;
+            try { if (!System.IO.Path.IsPathRooted(ad)) { ad = System.IO.Path.Combine(Application.StartupPath, ad); } }
+            catch (ArgumentException) { }
+            if (System.IO.File.Exists(ad) && ac.Text.EndsWith("." + ab, StringComparison.OrdinalIgnoreCase))
             {
                 ErrorProvider1.SetError(ac, "");
                 ac.ResetBackColor();
