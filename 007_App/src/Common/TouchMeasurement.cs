@@ -196,7 +196,7 @@ namespace Common
 		private static double FitTimeConstant(double[] values, double start, double step, double fullCharge)
 		{
 			// Full charge is raised to the largest sample so that 1 - v/full never goes negative.
-			// The largest sample itself gives a log of +infinity.
+			// The largest sample itself gives a log of +infinity, so it is left out of the fit.
 			for (int i = 0; i < values.Length; i++)
 			{
 				if (values[i] > fullCharge)
@@ -212,7 +212,21 @@ namespace Common
 				times[i] = start + step * (double)i;
 				logs[i] = -Math.Log(1.0 - values[i] / fullCharge);
 			}
-			Tuple<double, double> fit = MathNet.Numerics.Fit.Line(times, logs);
+			List<double> fitTimes = new List<double>();
+			List<double> fitLogs = new List<double>();
+			for (int i = 0; i < count; i++)
+			{
+				if (!double.IsNaN(logs[i]) && !double.IsInfinity(logs[i]))
+				{
+					fitTimes.Add(times[i]);
+					fitLogs.Add(logs[i]);
+				}
+			}
+			if (fitTimes.Count < 2)
+			{
+				return double.NaN;
+			}
+			Tuple<double, double> fit = MathNet.Numerics.Fit.Line(fitTimes.ToArray(), fitLogs.ToArray());
 			double intercept = fit.Item1;
 			double slope = fit.Item2;
 			double result = double.NaN;
@@ -725,7 +739,7 @@ namespace Common
 			foreach (ImageData current3 in this.chargePercentImages)
 			{
 				ImageData.ImageStatistics stats = current3.j();
-				stringBuilder.Append(time.ToString() + ",");
+				stringBuilder.Append(time.ToString(provider) + ",");
 				stringBuilder.Append(Math.Round((double)stats.C(), 3).ToString(provider) + ",");
 				stringBuilder.Append(Math.Round((double)stats.D(), 3).ToString(provider) + ",");
 				stringBuilder.Append(Math.Round((double)stats.A(), 3).ToString(provider) + ",");
@@ -803,7 +817,7 @@ namespace Common
 				stringBuilder.Append("x,y,rc,full_charged,3rc,2rc,");
 				for (int i = 0; i < samples.Length; i++)
 				{
-					stringBuilder.AppendFormat("t={0},", this.timeStartUs + this.timeStepUs * (double)i);
+					stringBuilder.AppendFormat(provider, "t={0},", this.timeStartUs + this.timeStepUs * (double)i);
 				}
 				stringBuilder.AppendLine();
 				for (int y = 0; y < height; y++)
@@ -819,7 +833,7 @@ namespace Common
 						stringBuilder.AppendFormat(provider, "{0},{1},{2},", fullCharge, fullCharge * 0.95f, fullCharge * 0.865f);
 						for (int m = 0; m < samples.Length; m++)
 						{
-							stringBuilder.Append(samples[m]);
+							stringBuilder.Append(samples[m].ToString(provider));
 							stringBuilder.Append(",");
 						}
 						stringBuilder.AppendLine();
