@@ -39,7 +39,7 @@ namespace ConfigFiles
             while (true)
             {
                 byte[] data = ((DeviceLink)this.device).B(range);
-                if (data == null || !data.SequenceEqual(reference))
+                if (data == null || reference == null || !data.SequenceEqual(reference))
                 {
                     this.Write("ERROR!" + Environment.NewLine);
                     return;
@@ -55,6 +55,7 @@ namespace ConfigFiles
                     if (worker.CancellationPending)
                     {
                         this.Write("Cancelled!" + Environment.NewLine);
+                        e.Cancel = true;
                         return;
                     }
                     Thread.Sleep(100);
