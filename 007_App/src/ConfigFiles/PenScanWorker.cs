@@ -94,7 +94,7 @@ namespace ConfigFiles
                     {
                         int start_adr_cd = Convert.ToInt32((tP0054.aB().A("Pen", "Algo", "WIN_START_ADR_CD", false) as O).b());
                         int start_adr_cs = Convert.ToInt32((tP0054.aB().A("Pen", "Algo", "WIN_START_ADR_CS", false) as O).b());
-                        Display_msg($"Start CH:(CS, CD) = ({start_adr_cd}, {start_adr_cs})" + Environment.NewLine);
+                        Display_msg($"Start CH:(CS, CD) = ({start_adr_cs}, {start_adr_cd})" + Environment.NewLine);
                     }
                     else
                     {
