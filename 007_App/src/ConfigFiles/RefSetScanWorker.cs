@@ -66,7 +66,7 @@ namespace ConfigFiles
             //Set device to measurement mode.
             try
             {
-                // If this throws, the job returns without a result, and the finally block below is
+                // If this throws, the job returns a failed result, and the finally block below is
                 // never entered.
                 mp_Tool0038.A(mp_Tool0038.at().f(), 100, 5);
                 Display_msg("Set device to measurement mode." + Environment.NewLine);
@@ -74,6 +74,7 @@ namespace ConfigFiles
             catch
             {
                 Display_msg("Set device to measurement mode Failed." + Environment.NewLine);
+                e.Result = new RefSetScanResult(false, "Set device to measurement mode Failed.", this.ref0Set, this.ref1Set);
                 return;
             }
             bool ScanResult = false;
@@ -84,10 +85,10 @@ namespace ConfigFiles
                 if (ctrlInfo.Set0 || ctrlInfo.All)
                     ScanResult = DoPenScan(0);
 
-                // ScanResult keeps only the outcome of the last set scanned; if neither set nor
+                // ScanResult is true only if every chosen set succeeded; if neither set nor
                 // All is chosen, it stays false and the job reports failure.
                 if (ctrlInfo.Set1 || ctrlInfo.All)
-                    ScanResult = DoPenScan(1);
+                    ScanResult = DoPenScan(1) && (ScanResult || !(ctrlInfo.Set0 || ctrlInfo.All));
 
                 if (!ScanResult)
                 {
@@ -101,9 +102,10 @@ namespace ConfigFiles
 
             catch (Exception ex)
             {
-                // After an exception is shown here, execution continues to the success result at
-                // the end.
+                // After an exception is shown here, a failure result is set and the job returns.
                 Display_msg(ex.Message + Environment.NewLine);
+                e.Result = new RefSetScanResult(false, ex.Message, this.ref0Set, this.ref1Set);
+                return;
             }
             finally
             {
