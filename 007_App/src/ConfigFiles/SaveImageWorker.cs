@@ -162,8 +162,15 @@ namespace ConfigFiles
                         }
                         else
                         {
-                            builder.A(0u, 0u, (ImageData)null, this.packValue, this.packOptions);
-                            image = builder.a();
+                            if (builder.A(0u, 0u, (ImageData)null, this.packValue, this.packOptions))
+                            {
+                                image = builder.a();
+                            }
+                            else
+                            {
+                                e.Result = new SaveImageResult(false, "Fail to generate wif : packed error 2");
+                                return;
+                            }
                         }
                     }
                 }
