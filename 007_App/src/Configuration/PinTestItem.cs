@@ -76,7 +76,7 @@ namespace Configuration
             tlpItemMap.ColumnStyles.Add(new ColumnStyle());
             tlpItemMap.ColumnStyles.Add(new ColumnStyle());
             tlpItemMap.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 380));
-            tlpItemMap.Controls.Add(this.tpenCheckBox, 0, 0);
+            tlpItemMap.Controls.Add(this.tpenCheckBox, 1, 0);
             tlpItemMap.Controls.Add(this.intCheckBox, 0, 0);
             tlpItemMap.Dock = DockStyle.Fill;
             tlpItemMap.Location = new System.Drawing.Point(120, 0);
