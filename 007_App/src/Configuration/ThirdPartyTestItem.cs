@@ -65,6 +65,7 @@ namespace Configuration
                 }
 
                 dialog.Title = "Load File";
+                dialog.RestoreDirectory = true;
                 dialog.Filter = extension.ToUpper() + " Files (*." + extension + ")|*." + extension + "|All Files (*.*)|*.*";
                 // A file path or a missing folder opens the dialog in its parent folder.
                 dialog.InitialDirectory = System.IO.Directory.Exists(path) ? path : System.IO.Path.GetDirectoryName(path);
