@@ -110,6 +110,7 @@ namespace Configuration
                     str = Application.StartupPath;
                 }
                 openFileDialog.Title = "Load File";
+                openFileDialog.RestoreDirectory = true;
                 openFileDialog.Filter = extension.ToUpper() + " Files (*." + extension + ")|*." + extension + "|All Files (*.*)|*.*";
                 // A file path isn't a directory, so open in its parent folder.
                 openFileDialog.InitialDirectory = !Directory.Exists(path: str) ? Path.GetDirectoryName(path: str) : str;
