@@ -126,8 +126,12 @@ namespace Datasets
             System.Collections.Generic.List<SweepInput> list = new System.Collections.Generic.List<SweepInput>();
             var dut = this.BuildBaseSettings();
             var num = CsaResetLowBound;
-            // A step of zero or less never advances and loops forever; the setters do not guard
-            // this.
+            // A step of zero or less would never advance, so no points are built for it; the
+            // setters do not guard this.
+            if (BurstCyclesStep <= 0 || InjCyclesStep <= 0)
+            {
+                return list;
+            }
             for (int i = BurstCyclesStart;
                 i <= BurstCyclesEnd;
                 i += BurstCyclesStep)
