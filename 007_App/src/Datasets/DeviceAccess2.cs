@@ -205,11 +205,9 @@ namespace Datasets
             ushort short3;
             if (this.TryReadWordPair((byte)byte2, out short2, out short3))
             {
-                // The low nibble n of the index is both shift and mask, so bit n*2^n is tested; n
-                // of zero always gives false, and from n 5 up the tested bit lies beyond the
-                // 16-bit word.
+                // The low nibble n of the index selects bit n of the first word.
                 int num = (int)(byte2 & 15);
-                if (((int)short2 & num << num) != 0)
+                if (((int)short2 & 1 << num) != 0)
                 {
                     return true;
                 }
