@@ -102,14 +102,14 @@ namespace Datasets
         }
         
         /// <summary>
-        /// Shifting a byte right by 8 always gives 0, so the first digit is always '0'.
+        /// The high nibble of the byte gives the first digit and the low nibble the second.
         /// </summary>
         public string GetRomVersionText()
         {
             return new string(new char[] {
-                (char)(48 + (this.romVersionMajor >> 8 & 255)),
+                (char)(48 + (this.romVersionMajor >> 4 & 15)),
                 '.',
-                (char)(48 + (this.romVersionMajor & 255))
+                (char)(48 + (this.romVersionMajor & 15))
             });
         }
         
