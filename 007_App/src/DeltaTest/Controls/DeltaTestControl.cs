@@ -43,6 +43,12 @@ namespace DeltaTest.Controls
         public DeltaTestControl()//class constructor
         {
             this.InitializeComponent(); // required by designer
+            this.deltaLfMinBox.TextChanged += new System.EventHandler(this.MinMaxTextChanged);
+            this.deltaLfMaxBox.TextChanged += new System.EventHandler(this.MinMaxTextChanged);
+            this.deltaInMinBox.TextChanged += new System.EventHandler(this.MinMaxTextChanged);
+            this.deltaInMaxBox.TextChanged += new System.EventHandler(this.MinMaxTextChanged);
+            this.deltaRtMinBox.TextChanged += new System.EventHandler(this.MinMaxTextChanged);
+            this.deltaRtMaxBox.TextChanged += new System.EventHandler(this.MinMaxTextChanged);
         }
 
         public int Frames
@@ -164,8 +170,8 @@ namespace DeltaTest.Controls
             // The start values fail the check, since 1 is not below -1. A pair where neither box
             // could be read is therefore marked.
             long minValue = 1, maxValue = -1;
-            // Text that does not parse as a whole number stops the scan. Values read before it are
-            // kept, and the rest keep their start values.
+            // Text that does not parse as a whole number stops the scan and puts both values back
+            // to their start values, so the pair is marked.
             try
             {
                 // Only direct children of noiseTestLayout are searched, so both boxes of a pair
@@ -185,7 +191,7 @@ namespace DeltaTest.Controls
                     }
                 }
             }
-            catch { }
+            catch { minValue = 1; maxValue = -1; }
 
             foreach (Control control in this.noiseTestLayout.Controls)
             {
