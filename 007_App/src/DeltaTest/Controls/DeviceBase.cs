@@ -91,7 +91,7 @@ namespace DeltaTest.Controls
 
         public string GetHardwareRevisionText()
         {
-            return new string(new char[] { (char)(0x30 + ((HardwareRevision >> 8) & 255)), '.', (char)(0x30 + (HardwareRevision & 255)) });
+            return new string(new char[] { (char)(0x30 + ((HardwareRevision >> 4) & 15)), '.', (char)(0x30 + (HardwareRevision & 15)) });
         }
 
         public string GetProductCodeText()
