@@ -58,11 +58,11 @@ namespace DeltaTest.Controls {
 		protected void ReadHopping(DeviceContext store) {
 			ValueSlot entry;
 			entry = store.a("Touch Frontend", "Hopping", "MAX_HOPPING_SETS", true);
-			// A missing MAX_HOPPING_SETS entry falls back to 4, while HOPPING_NUM is read without
-			// a null check.
+			// A missing MAX_HOPPING_SETS entry falls back to 4, while a missing HOPPING_NUM keeps
+			// its current value.
 			SetMaxHoppingSets((int)(entry?.b() ?? 4));
 			entry = store.a("Touch Frontend", "Hopping", "HOPPING_NUM", true);
-			SetHoppingNum((int)entry.b());
+			SetHoppingNum((int)(entry?.b() ?? GetHoppingNum()));
 			// The array length follows the stored count, and HOPPING_NUM is not checked against
 			// it.
 			SetSets(new AcquisitionConfig[GetMaxHoppingSets()]);
