@@ -1207,6 +1207,7 @@ namespace DeltaTest.Controls
             this.DrawingPenSelectText = Ini.ReadValue("DrawingPen_SelectText", "Parameters", "Path Test");
             this.DrawingPenPattern = Convert.ToInt32(Ini.ReadValue("DrawingPen_Pattern", "Parameters", "0"));
             this.DrawingPenPatternText = Ini.ReadValue("DrawingPen_PatternText", "Parameters", "Rectangle + Bar");
+            this.DrawingPenGrid = (Ini.ReadValue("DrawingPen_Grid", "Parameters", DrawingPenGrid ? "1" : "0") == "1");
             this.DrawingPenStrictBarPath = (Ini.ReadValue("DrawingPen_StrictBarPath", "Parameters", DrawingPenStrictBarPath ? "1" : "0") == "1");
             this.DrawingPenWidth = Convert.ToInt32(Ini.ReadValue("DrawingPen_Width", "Parameters", DrawingPenWidth.ToString()));
             this.DrawingPenHeight = Convert.ToInt32(Ini.ReadValue("DrawingPen_Height", "Parameters", DrawingPenHeight.ToString()));
