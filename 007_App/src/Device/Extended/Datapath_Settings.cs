@@ -93,12 +93,12 @@ namespace Device.Extended
         }
 
         /// <summary>
-        /// NumFrames is not copied here, so a copy keeps the default of 16 whatever the source
-        /// holds.
+        /// NumFrames is copied here along with the limits, so a copy holds the source's value.
         /// </summary>
         public RangeCheckBase(RangeCheckBase def)
             : base(def)
         {
+            this.NumFrames = def.NumFrames;
             this.Min = def.Min;
             this.Max = def.Max;
             this.SecondaryMin = def.SecondaryMin;
@@ -111,11 +111,20 @@ namespace Device.Extended
 
         /// <summary>
         /// Only elements present in the node are applied; missing ones leave the current values.
-        /// NumFrames is written by SaveXmlSettings but never read back here.
+        /// NumFrames is written by SaveXmlSettings and read back here.
         /// </summary>
         public override void LoadXmlSettings(XmlNode node)
         {
             XmlNode subnode;
+
+            if ((subnode = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte numFrames = 0;
+                if (byte.TryParse(subnode.InnerText.Trim(), out numFrames))
+                {
+                    this.NumFrames = numFrames;
+                }
+            }
 
             if ((subnode = node.SelectSingleNode("Min")) != null)
             {
