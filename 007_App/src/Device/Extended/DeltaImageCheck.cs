@@ -53,13 +53,14 @@ namespace Device.Extended
 			calibration.ThresholdY = settings.UpperSkew();
 			device.GetCommands().SendCalibration(calibration);
 			bool ok = false;
+			bool readOk = false;
 			global::Hardware.Layouts.DeltaMeasurement measurement;
 			// The reply has a 4-byte header before the structure, so the read adds 4 and parsing
 			// starts at offset 4.
-			global::App.FlashImage.BufferHelper.ReadStruct(device.GetCommands().ReadData(out ok, 4 + Marshal.SizeOf(typeof(global::Hardware.Layouts.DeltaMeasurement))), 4, out measurement);
-			// The read status is overwritten, so a failed read is judged only on whatever values
-			// were parsed.
-			ok = true;
+			global::App.FlashImage.BufferHelper.ReadStruct(device.GetCommands().ReadData(out readOk, 4 + Marshal.SizeOf(typeof(global::Hardware.Layouts.DeltaMeasurement))), 4, out measurement);
+			// The read status is kept, so a failed read fails the check whatever values were
+			// parsed.
+			ok = readOk;
 			if (measurement.LeftDeltaMax > settings.UpperLimit() || measurement.LeftDeltaMin < settings.LowerLimit())
 			{
 				ok = false;
