@@ -39,10 +39,11 @@ namespace Device.Extended
         }
 
         /// <summary>
-        /// numFrames is not copied, so a copy keeps the default of 16.
+        /// numFrames is copied along with the other settings.
         /// </summary>
         public void CopySettings(UniformityCheckBase def)
         {
+            this.numFrames = def.numFrames;
             this.minimum = def.minimum;
             this.maximum = def.maximum;
             this.dumpImage = def.dumpImage;
@@ -52,12 +53,20 @@ namespace Device.Extended
         }
 
         /// <summary>
-        /// numFrames is saved but never read back here, so an edited NumFrames value in the XML has
-        /// no effect on load.
+        /// numFrames is read back from the NumFrames element when it holds a valid number.
         /// </summary>
         public override void LoadXmlSettings(XmlNode node)
         {
             XmlNode subnode;
+
+            if ((subnode = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte frames = 0;
+                if (byte.TryParse(subnode.InnerText.Trim(), out frames))
+                {
+                    this.numFrames = frames;
+                }
+            }
 
             if ((subnode = node.SelectSingleNode("Min")) != null)
             {
