@@ -116,6 +116,15 @@ namespace Device.Extended
         public PenDiscoveryTest(PenDiscoveryTest t)
             : base(t)
         {
+            bcCdMax = (ushort[])t.bcCdMax.Clone();
+            ptCdMax = (ushort[])t.ptCdMax.Clone();
+            bcCsMax = (ushort[])t.bcCsMax.Clone();
+            ptCsMax = (ushort[])t.ptCsMax.Clone();
+            bcCdMin = (ushort[])t.bcCdMin.Clone();
+            ptCdMin = (ushort[])t.ptCdMin.Clone();
+            bcCsMin = (ushort[])t.bcCsMin.Clone();
+            ptCsMin = (ushort[])t.ptCsMin.Clone();
+            fileHash = t.fileHash;
         }
         /// <summary>
         /// 讀入.csvs檔, 解密並計算md5
@@ -146,7 +155,7 @@ namespace Device.Extended
                         }
                     }
 
-                    using (FileStream fileStream = File.Open(t, FileMode.OpenOrCreate))
+                    using (FileStream fileStream = File.OpenRead(t))
                     {
                         using (TripleDES triDes = TripleDES.Create())
                         {
