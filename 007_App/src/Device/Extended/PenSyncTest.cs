@@ -472,7 +472,7 @@ namespace Device.Extended
 							SetFileHash(stringBuilder.ToString());
 						}
 					}
-					using (FileStream fileStream3 = File.Open(path, FileMode.OpenOrCreate))
+					using (FileStream fileStream3 = File.OpenRead(path))
 					using (TripleDES tripleDES = TripleDES.Create())
 					using (CryptoStream stream = new CryptoStream(fileStream3, tripleDES.CreateDecryptor(tripleDESCryptoServiceProvider.Key, tripleDESCryptoServiceProvider.IV), CryptoStreamMode.Read))
 					using (StreamReader streamReader2 = new StreamReader(stream))
@@ -491,6 +491,10 @@ namespace Device.Extended
 				{
 					return false;
 				}
+			}
+			else
+			{
+				return false;
 			}
 			return true;
 		}
