@@ -54,12 +54,19 @@ namespace Device.Extended
 					result.SetPassed(false);
 				}
 			}
-			// The diff images are built even when capture failed, with a null image.
+			else
+			{
+				passed = false;
+			}
+			// The diff images are built only when capture succeeded.
 			result.image = image;
-			result.HorizontalDiff = GetProfile("Hor", image);
-			result.VerticalDiff = GetProfile("Ver", image);
+			if (image != null)
+			{
+				result.HorizontalDiff = GetProfile("Hor", image);
+				result.VerticalDiff = GetProfile("Ver", image);
+			}
 			// The final flag overrides every earlier SetPassed call; a failed capture leaves it
-			// true.
+			// false.
 			result.SetPassed(passed);
 			return result;
 		}
