@@ -32,6 +32,10 @@ namespace Device.Extended
 					passed = false;
 				}
 			}
+			else
+			{
+				passed = false;
+			}
 			// Orientation is applied after checking, so reported positions follow the raw capture
 			// layout.
 			if (image != null)
@@ -40,7 +44,7 @@ namespace Device.Extended
 			}
 			result.image = image;
 			result.DiffImage = GetProfile("HV", image);
-			// A failed capture leaves the result passed.
+			// A failed capture marks the result as failed.
 			result.SetPassed(passed);
 			return result;
 		}
