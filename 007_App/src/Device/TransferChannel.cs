@@ -106,13 +106,13 @@ namespace Device
         }
 
         /// <summary>
-        /// Returns null on failure, so callers must check for it. This calls WriteBlock on a zeroed
-        /// buffer, not ReadBlock.
+        /// Returns null on failure, so callers must check for it. This calls ReadBlock to fill the
+        /// buffer.
         /// </summary>
         public Byte[] ReadBytes(Int32 byteLength)
         {
             Byte[] data = new Byte[byteLength];
-            if (this.WriteBlock(data, 0, data.Length) == true)
+            if (this.ReadBlock(data, 0, data.Length) == true)
             {
                 return data;
             }
