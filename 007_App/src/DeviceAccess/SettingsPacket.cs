@@ -221,12 +221,12 @@ namespace DeviceAccess
 		/// </summary>
 		public void LoadNamedNodes()
 		{
-			// Node names are crossed here: LOG_X1 binds the Y1 accessor, LOG_XN the Yn one, and
-			// LOG_Y1 and LOG_YN the X ones.
-			SetLogY1Node(FindNode("LOG_X1", false) as ConfigNode);
-			SetLogYnNode(FindNode("LOG_XN", false) as ConfigNode);
-			SetLogX1Node(FindNode("LOG_Y1", false) as ConfigNode);
-			SetLogXnNode(FindNode("LOG_YN", false) as ConfigNode);
+			// Node names map directly: LOG_X1 binds the X1 accessor, LOG_XN the Xn one, and
+			// LOG_Y1 and LOG_YN the Y ones.
+			SetLogX1Node(FindNode("LOG_X1", false) as ConfigNode);
+			SetLogXnNode(FindNode("LOG_XN", false) as ConfigNode);
+			SetLogY1Node(FindNode("LOG_Y1", false) as ConfigNode);
+			SetLogYnNode(FindNode("LOG_YN", false) as ConfigNode);
 			SetSwapXyNode(FindNode("OUT_SWAP_XY", false) as ConfigNode);
 			SetFlipXNode(FindNode("OUT_FLIP_X", false) as ConfigNode);
 			SetFlipYNode(FindNode("OUT_FLIP_Y", false) as ConfigNode);
