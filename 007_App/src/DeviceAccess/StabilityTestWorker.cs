@@ -37,7 +37,7 @@ namespace DeviceAccess
             var count = 0;
             while (true) {
                 var current = device.b(request);
-                if (current == null || !reference.SequenceEqual(current)) {
+                if (reference == null || current == null || !reference.SequenceEqual(current)) {
                     WriteOutput("ERROR!" + Environment.NewLine);
                     return;
                 }
@@ -49,6 +49,7 @@ namespace DeviceAccess
                 for (var i = 0; i < 30; i++) {
                     if (worker.CancellationPending) {
                         WriteOutput("Cancelled!" + Environment.NewLine);
+                        e.Cancel = true;
                         return;
                     }
                     Thread.Sleep(100);
