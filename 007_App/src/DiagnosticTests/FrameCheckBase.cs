@@ -62,6 +62,7 @@ namespace DiagnosticTests
 
         public void CopyFrom(FrameCheckBase source)
         {
+            NumFrames = source.NumFrames;
             Min = source.Min;
             Max = source.Max;
             DumpImage = source.DumpImage;
@@ -106,6 +107,19 @@ namespace DiagnosticTests
                 else
                 {
                     throw new Exception("Invalid Max number in " + this.a());
+                }
+            }
+            child = node.SelectSingleNode("NumFrames");
+            if (child != null)
+            {
+                byte numFrames;
+                if (byte.TryParse(child.InnerText.Trim(), out numFrames))
+                {
+                    this.NumFrames = numFrames;
+                }
+                else
+                {
+                    throw new Exception("Invalid NumFrames number in " + this.a());
                 }
             }
             child = node.SelectSingleNode("Enable");
