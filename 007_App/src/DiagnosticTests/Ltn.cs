@@ -413,6 +413,7 @@ namespace DiagnosticTests
                 if (System.IO.File.Exists(fileName))
                 {
                     var list = global::App.FlashImage.FirmwareImage.SplitFile(fileName);
+                    Exception writeError = null;
                     if (!this.settings.IsVerifyOnly)
                     {
                         // Writes are tried RetryTimes + 1 times in all; any exception in a pass
@@ -428,9 +429,10 @@ namespace DiagnosticTests
                                     device.WriteBlock(entry);
                                 }
                             }
-                            catch
+                            catch (Exception blockError)
                             {
                                 success = false;
+                                writeError = blockError;
                             }
                             attempts += 1u;
                             if (success || attempts > this.settings.RetryTimes)
@@ -455,7 +457,7 @@ namespace DiagnosticTests
                     }
                     if (!success)
                     {
-                        text = "Checksum Fails";
+                        text = writeError != null ? string.Concat("Exception Occurred", Environment.NewLine, writeError.Message) : "Checksum Fails";
                     }
                 }
                 else
