@@ -75,9 +75,9 @@ namespace Diagnostics
         public string WriteImageReport(string title, string path, FrameImage image, int index, bool checkSize = false)
         {
             string text = "";
-            // The header is always built without the size check and for a count of 1, whatever
-            // checkSize holds.
-            text += this.BuildImageDump(title, image, index, 1, false);
+            // The header is always built for a count of 1, with the size check when checkSize
+            // is set.
+            text += this.BuildImageDump(title, image, index, 1, checkSize);
             text += FrameFormatter.FormatImage((DeviceLink)this.device, image, "@@ Raw Image 1");
             if (!string.IsNullOrEmpty(path))
             {
