@@ -704,7 +704,7 @@ namespace Diagnostics
 			int injdly = 8;
 			int csareset = expbase - (num + adcCycles + injdly + expmax * edges);
 			int rem = expmax - expmin + 1;
-			if (csareset <= 0 || rem < 1)
+			if (!CsaResetRange.Contains(csareset) || rem < 1)
 			{
 				return false;
 			}
@@ -731,7 +731,7 @@ namespace Diagnostics
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			sb.AppendFormat("MSTCON Clock = {0}MHz", GetClockFrequency() / 1000000.0);
 			sb.AppendLine();
-			sb.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}, Burst polarity=0x{3}", NumBursts, NumEdges, C.E.A(GetBurstFilter()), BurstPolarity);
+			sb.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}, Burst polarity=0x{3:X}", NumBursts, NumEdges, C.E.A(GetBurstFilter()), (ushort)BurstPolarity);
 			sb.AppendLine();
 			sb.AppendLine("ADC Timing (Cycles):");
 			sb.AppendFormat("  Delay = {0}, High = {1}, Low = {2}, Clocks = {3}", ADCClockDelay, ADCClockHigh, ADCClockLow, ADCClockNumber);
