@@ -110,8 +110,8 @@ namespace Diagnostics
             // Builds a three-character "x.y" string by adding two shifted parts of
             // protocolVersionWord to the '0' character.
             return new string(new char[]{
-                (char)((byte)0x30 + (this.protocolVersionWord >> 8 & 255)),'.',
-                (char)((byte)0x30 + (this.protocolVersionWord >> 0 & 255))
+                (char)((byte)0x30 + (this.protocolVersionWord >> 4 & 15)),'.',
+                (char)((byte)0x30 + (this.protocolVersionWord >> 0 & 15))
             });
         }
         public string GetAsciiTag()
