@@ -41,9 +41,9 @@ namespace ElectrodeChecks {
                         results[i] = Convert.ToUInt16(data[4 + i * 2] | data[4 + i * 2 + 1] << 8);
                     }
 
-                    // Copies the first eCD-sCD+1 entries from index 0, not from sCD, so result_use
-                    // matches the tested channels only when sCD is 0.
-                    Array.Copy(results, result_use, eCD - sCD + 1);
+                    // Copies the eCD-sCD+1 entries starting at sCD, so result_use holds the tested
+                    // channels in order.
+                    Array.Copy(results, sCD, result_use, 0, eCD - sCD + 1);
 
                     // The edge windows swap with CD2: Floor/Ceiling is used at the start and
                     // Low/High at the end when CD2 is used, and the reverse when it is not.
@@ -143,11 +143,10 @@ namespace ElectrodeChecks {
                 if (level >= 1)
                 {
                     summary.AppendLine("## average");
-                    // values has only eCD-sCD+1 entries, so indexing from GetCdStart to GetCdEnd
-                    // fits only when the start is 0.
+                    // values has only eCD-sCD+1 entries, so it is indexed relative to GetCdStart.
                     for (int i = GetDevice().GetCdStart(); i <= GetDevice().GetCdEnd(); ++i)
                     {
-                        summary.Append(values[i].ToString() + ", ");
+                        summary.Append(values[i - GetDevice().GetCdStart()].ToString() + ", ");
                     }
                     summary.AppendLine();
 
@@ -174,17 +173,21 @@ namespace ElectrodeChecks {
                 {
                     if (!channels[i].IsPass)
                     {
-                        // Only the centre Min/Max window is reported here. An edge channel that
-                        // failed only its Floor/Ceiling or Low/High window, while staying within
-                        // Min/Max, adds no line.
-                        if (values[i] > this.limits.Max)
+                        // Channels outside the centre Min/Max window show that bound; other
+                        // failing channels are listed with their value only.
+                        if (values[i - start] > this.limits.Max)
                         {
-                            failOut.AppendFormat("CD[{0}] = {1} (>{2})", i, values[i], limits.Max);
+                            failOut.AppendFormat("CD[{0}] = {1} (>{2})", i, values[i - start], limits.Max);
                             failOut.AppendLine();
                         }
-                        if (values[i] < limits.Min)
+                        if (values[i - start] < limits.Min)
                         {
-                            failOut.AppendFormat("CD[{0}] = {1} (<{2})", i, values[i], limits.Min);
+                            failOut.AppendFormat("CD[{0}] = {1} (<{2})", i, values[i - start], limits.Min);
+                            failOut.AppendLine();
+                        }
+                        if (values[i - start] >= limits.Min && values[i - start] <= this.limits.Max)
+                        {
+                            failOut.AppendFormat("CD[{0}] = {1}", i, values[i - start]);
                             failOut.AppendLine();
                         }
                     }
