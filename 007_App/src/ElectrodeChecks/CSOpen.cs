@@ -42,9 +42,8 @@ namespace ElectrodeChecks {
                         results[i] = Convert.ToUInt16(data[4 + i * 2] | data[4 + i * 2 + 1] << 8);
                     }
 
-                    // Copies from index 0, so result_use lines up with the tested channels only
-                    // when sCS is 0.
-                    Array.Copy(results, result_use, eCS - sCS + 1);
+                    // Copies the tested span, so result_use[0] holds channel sCS.
+                    Array.Copy(results, sCS, result_use, 0, eCS - sCS + 1);
 
                     // When CS2 is used, the start edge gets Floor/Ceiling and the end edge gets
                     // Low/High; otherwise the two are swapped.
@@ -138,10 +137,9 @@ namespace ElectrodeChecks {
 
                 if (level >= 1) {
                     summary.AppendLine("## average");
-                    // Relies on the CS range starting at 0, because values holds only the tested
-                    // span.
+                    // values holds only the tested span, starting at the CS start channel.
                     for (int i = GetDevice().GetCsStart(); i <= GetDevice().GetCsEnd(); ++i) {
-                        summary.Append(values[i].ToString() + ", ");
+                        summary.Append(values[i - GetDevice().GetCsStart()].ToString() + ", ");
                     }
                     summary.AppendLine();
 
@@ -164,14 +162,18 @@ namespace ElectrodeChecks {
                 int end = GetDevice().GetCsEnd();
                 for (int i = start; i <= end; ++i) {
                     if (!channels[i].IsPass) {
-                        // Only channels outside the centre Min/Max window get a line, so
-                        // edge-window failures may go unlisted.
-                        if (values[i] > this.limits.Max) {
-                            failOut.AppendFormat("CS[{0}] = {1} (>{2})", i, values[i], limits.Max);
+                        // Channels outside the centre Min/Max window show that bound; other
+                        // failing channels are listed with their value only.
+                        if (values[i - start] > this.limits.Max) {
+                            failOut.AppendFormat("CS[{0}] = {1} (>{2})", i, values[i - start], limits.Max);
                             failOut.AppendLine();
                         }
-                        if (values[i] < limits.Min) {
-                            failOut.AppendFormat("CS[{0}] = {1} (<{2})", i, values[i], limits.Min);
+                        if (values[i - start] < limits.Min) {
+                            failOut.AppendFormat("CS[{0}] = {1} (<{2})", i, values[i - start], limits.Min);
+                            failOut.AppendLine();
+                        }
+                        if (values[i - start] >= limits.Min && values[i - start] <= this.limits.Max) {
+                            failOut.AppendFormat("CS[{0}] = {1}", i, values[i - start]);
                             failOut.AppendLine();
                         }
                     }
