@@ -40,7 +40,10 @@ namespace ElectrodeChecks {
             if (cmptdev.CreateLogger().TriggerMeasureAndWaitResult(para.Settings(), para.CsThreshold)) {
                 bool isRead;
                 // The reply holds a 4-byte header, then tx CD values, then rx CS values.
-                Buffer.BlockCopy(cmptdev.CreateLogger().Read(out isRead, 4 + (tx + rx) * 2), 4,
+                byte[] raw = cmptdev.CreateLogger().Read(out isRead, 4 + (tx + rx) * 2);
+                if (raw == null || raw.Length < 4 + (tx + rx) * 2)
+                    return new CdCsShortResult(cmptdev, chdef, this, false, isOK_Cd, isOK_Cs, result_Cd, result_Cs);
+                Buffer.BlockCopy(raw, 4,
                     results, 0, results.Length * 2);
                 Buffer.BlockCopy(results, 0, result_Cd, 0, result_Cd.Length * 2);
                 // The CS block starts right after the CD block, at byte offset tx * 2.
