@@ -57,6 +57,9 @@ namespace ElectrodeChecks
         public DiscoveryThresholdTest(DiscoveryThresholdTest p)
             : base(p)
         {
+            m_BCminCD = (ushort[])p.m_BCminCD.Clone(); m_BCminCS = (ushort[])p.m_BCminCS.Clone(); m_BCmaxCD = (ushort[])p.m_BCmaxCD.Clone(); m_BCmaxCS = (ushort[])p.m_BCmaxCS.Clone();
+            m_PTminCD = (ushort[])p.m_PTminCD.Clone(); m_PTminCS = (ushort[])p.m_PTminCS.Clone(); m_PTmaxCD = (ushort[])p.m_PTmaxCD.Clone(); m_PTmaxCS = (ushort[])p.m_PTmaxCS.Clone();
+            m_file_md5 = p.m_file_md5;
         }
 
         public bool LoadSettingsFile(string thresholdLimitsFile, bool enableCIM = false)
