@@ -116,11 +116,10 @@ namespace ElectrodeChecks
                 retStr.AppendLine("# " + Title());
                 retStr.AppendLine((Passed() ? "Pass" : "Fail") + " (" + Message() + ")");
 
-                if (HasImage())
+                if (HasImage() && ImageData() != null)
                 {
                     retStr.AppendLine("## image");
-                    // Assumes ImageData is set; after an acquisition failure it is null, so
-                    // DumpImage must not be on for that path.
+                    // After an acquisition failure ImageData is null and no image is dumped.
                     retStr.Append(ImageData().Dump());
                 }
                 retStr.AppendLine();
@@ -140,6 +139,9 @@ namespace ElectrodeChecks
                 Device().XStart();
                 Device().XEnd();
 
+                if (this.ImageData() == null)
+                    return out1.ToString();
+
                 for (int ii = 0; ii < this.ImageData().Height(); ii++)
                 {
                     for (int jj = 0; jj < this.ImageData().Width(); jj++)
@@ -147,13 +149,13 @@ namespace ElectrodeChecks
                         float value = this.ImageData().Value(jj, ii);
                         // Both limit tests are independent, so a pixel is listed once per bound it
                         // breaks.
-                        if (value > this.settings.CsOpenTestRunner)
+                        if (value >= this.settings.CsOpenTestRunner)
                         {
                             string ss = null;
                             ss = "Pixel[" + ii.ToString() + ", " + jj.ToString() + "] = " + value.ToString() + "(" + this.settings.CsOpenTestRunner.ToString() + ")";
                             out1.AppendLine(ss);
                         }
-                        if (value < this.settings.Min)
+                        if (value <= this.settings.Min)
                         {
                             string ss = null;
                             ss = "Pixel[" + ii.ToString() + ", " + jj.ToString() + "] = " + value.ToString() + "(" + this.settings.Min.ToString() + ")";
