@@ -70,11 +70,15 @@ namespace ElectrodeChecks
                     this.result.SetPassed(false);
                 }
             }
-            // Acquisition failure leaves j null while b1 stays true, and the difference profiles
-            // are still built from it.
+            else
+            {
+                b1 = false;
+            }
+            // Acquisition failure leaves j null and fails the test, and the difference profiles
+            // are only built from a captured frame.
             this.result.imageData = j;
-            this.result.horizontalDiff = SelectProfile("Hor", j);
-            this.result.verticalDiff = SelectProfile("Ver", j);
+            this.result.horizontalDiff = j != null ? SelectProfile("Hor", j) : null;
+            this.result.verticalDiff = j != null ? SelectProfile("Ver", j) : null;
 
             // This final call decides the reported outcome, overriding the SetPassed calls made
             // earlier.
@@ -280,7 +284,7 @@ namespace ElectrodeChecks
                 {
                     retStr.Append(pendingLineBreaks);
                 }
-                if (level >= 1)
+                if (level >= 1 && this.horizontalDiff != null && this.verticalDiff != null)
                 {
                     retStr.AppendLine("\r\n# DiffH");
                     for (int ii = 0; ii < this.horizontalDiff.Height(); ii++)
