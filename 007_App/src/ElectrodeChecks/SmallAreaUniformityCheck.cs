@@ -40,17 +40,22 @@ namespace ElectrodeChecks
             if (kLdevice.Acquirer().Acquire((byte)this.settings.Settings()))
             {
                 j = kLdevice.FrameBuffer().GetImage(kLdevice.XStart(), kLdevice.XEnd(), kLdevice.YStart(), kLdevice.YEnd());
+                j.Orient(kLdevice.MirrorX(), kLdevice.MirrorY(), kLdevice.SwapXY());
                 if (!this.CheckUniformity(j))
                 {
                     this.result.SetPassed(false);
                     b1 = false;
                 }
             }
-            // Runs even after a failed acquisition, when j is still null.
-            j.Orient(kLdevice.MirrorX(), kLdevice.MirrorY(), kLdevice.SwapXY());
+            else
+            {
+                this.result.SetPassed(false);
+                return this.result;
+            }
+            // Runs only after a successful acquisition.
             this.result.imageData = j;
-            // The stored diff image is computed from the oriented frame, while CheckUniformity ran
-            // on the unoriented one.
+            // The stored diff image is computed from the same oriented frame that CheckUniformity
+            // ran on.
             this.result.diffImage = SelectProfile("HV", j);
 
             this.result.SetPassed(b1);
@@ -171,7 +176,7 @@ namespace ElectrodeChecks
                 {
                     retStr.Append(messages);
                 }
-                if (level >= 1)
+                if (level >= 1 && this.diffImage != null)
                 {
                     retStr.AppendLine("\r\n# DiffHV");
                     for (int ii = 0; ii < this.diffImage.Height(); ii++)
@@ -193,8 +198,7 @@ namespace ElectrodeChecks
 
             public override string FullReport()
             {
-                messages += "\r\n";
-                output += messages;
+                output = messages + "\r\n";
                 return output;
             }
         }
