@@ -131,12 +131,12 @@ namespace ElectrodeChecks {
         public OpenTestBase(string name, bool option = true) : base(name, true, option, App.Sync.CheckCategory.OpenShort) { }
 
         /// <summary>
-        /// The copy takes the limits and DumpImage but not numFrames, so a copy always starts with
-        /// 16 frames whatever the source had.
+        /// The copy takes numFrames, the limits and DumpImage.
         /// </summary>
         public OpenTestBase(OpenTestBase other)
             : base(other)
         {
+            this.numFrames = other.numFrames;
             this.Min = other.Min;
             this.Max = other.Max;
             this.Low = other.Low;
@@ -155,6 +155,18 @@ namespace ElectrodeChecks {
         public override void ReadXml(XmlNode node)
         {
             XmlNode child;
+            if ((child = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte frameCount;
+                if (byte.TryParse(child.InnerText.Trim(), out frameCount))
+                {
+                    this.NumFrames = frameCount;
+                }
+                else
+                {
+                    throw new System.Exception("Invalid NumFrames number in " + ((Capture.CryptoKeys)this).GetName());
+                }
+            }
             if ((child = node.SelectSingleNode("Min")) != null)
             {
                 ushort minValue;
@@ -216,8 +228,7 @@ namespace ElectrodeChecks {
             XmlElement xmlElement2 = doc.CreateElement(((Capture.CryptoKeys)this).GetName());
             node.AppendChild(xmlElement2);
             xmlElement = doc.CreateElement("NumFrames");
-            // NumFrames is written here but ReadXml never reads it back, so a value edited in the
-            // file is ignored on load and the field keeps 16 or whatever the setter last stored.
+            // NumFrames is written here and read back by ReadXml.
             xmlElement.InnerText = this.Settings().ToString();
             xmlElement2.AppendChild(xmlElement);
             xmlElement = doc.CreateElement("Enable");
@@ -520,13 +531,14 @@ internal abstract class UniformityTestBase : Acquisition.CheckBase {
 
         public UniformityTestBase(string name, bool option = true) : base(name, true, option, App.Sync.CheckCategory.ImageData) { }
         /// <summary>
-        /// CopyFrom leaves out NumFrames, so a copy keeps the default of 16 frames.
+        /// CopyFrom copies NumFrames with the other settings.
         /// </summary>
         public UniformityTestBase(UniformityTestBase other) : base(other) {
             this.CopyFrom(other);
         }
 
         public void CopyFrom(UniformityTestBase other) {
+            this.NumFrames = other.NumFrames;
             this.Min = other.Min;
             this.CsOpenTestRunner = other.CsOpenTestRunner;
             this.DumpImage = other.DumpImage;
@@ -536,12 +548,24 @@ internal abstract class UniformityTestBase : Acquisition.CheckBase {
         }
 
         /// <summary>
-        /// NumFrames is written but never read back. UniformityCriteria is parsed as any int, with
-        /// no range check.
+        /// NumFrames is read back as a byte. UniformityCriteria is parsed as any int, with no range
+        /// check.
         /// </summary>
         public override void ReadXml(XmlNode node)
         {
             XmlNode child;
+            if ((child = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte frameCount;
+                if (byte.TryParse(child.InnerText.Trim(), out frameCount))
+                {
+                    this.NumFrames = frameCount;
+                }
+                else
+                {
+                    throw new System.Exception("Invalid NumFrames number in " + ((Capture.CryptoKeys)this).GetName());
+                }
+            }
             if ((child = node.SelectSingleNode("Min")) != null)
             {
                 ushort minValue;
@@ -702,11 +726,12 @@ internal abstract class AcquireImageTestBase : Acquisition.CheckBase {
         public AcquireImageTestBase(string name, bool option = true) : base(name, true, option, App.Sync.CheckCategory.ImageData) { }
 
         /// <summary>
-        /// CopyFrom leaves out NumFrames, so a copy resets it to 1.
+        /// CopyFrom leaves out NumFrames, so the copy constructor takes it from the source itself.
         /// </summary>
         public AcquireImageTestBase(AcquireImageTestBase other) : base(other)
         {
             this.CopyFrom(other);
+            this.NumFrames = other.NumFrames;
         }
 
         public void CopyFrom(AcquireImageTestBase other)
