@@ -235,7 +235,7 @@ namespace ElectrodeChecks
                             this.SetSourceName(stringBuilder.ToString());
                         }
                     }
-                    using (FileStream fileStream3 = File.Open(path, FileMode.OpenOrCreate))
+                    using (FileStream fileStream3 = File.OpenRead(path))
                     {
                         using (TripleDES symmetricAlgorithm = TripleDES.Create())
                         {
@@ -422,6 +422,7 @@ namespace ElectrodeChecks
 
         private void ReadCdRows(List<ushort[]> rows)
         {
+            rows.Clear();
             for (int i = 0; i < 4; i++)
             {
                 string str = this.mapReader.ReadLine();
@@ -431,6 +432,7 @@ namespace ElectrodeChecks
 
         private void ReadCsRows(List<ushort[]> rows)
         {
+            rows.Clear();
             for (int i = 0; i < 6; i++)
             {
                 string str = this.mapReader.ReadLine();
