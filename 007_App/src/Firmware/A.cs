@@ -22,6 +22,7 @@ namespace Firmware
             {
                 DrawRoundRectangle(g, _Pen, Offset, Offset, W - 1 - (Offset * 2), H - 1 - (Offset * 2), Radius, BackColor);
             }
+            _Pen.Dispose();
         }
         private static void DrawRoundRectangle(System.Drawing.Graphics g, System.Drawing.Pen _Pen, float x, float y, float w, float h, float r, System.Drawing.Brush BackColor = null)
         {
