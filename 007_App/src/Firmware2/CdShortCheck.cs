@@ -58,7 +58,10 @@ namespace Firmware2
                 bool pass;
                 // Skips the 4-byte header and copies all maxALL values; the CD values are the
                 // first maxCD of them.
-                Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
+                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                if (raw == null)
+                    return new CdShortResult(_c, _d, this, false, bTest, data);
+                Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 Buffer.BlockCopy(data2, 0, data, 0, data.Length * sizeof(UInt16));
                 for (int i = startCD; i <= endCD; i++)
                 {
