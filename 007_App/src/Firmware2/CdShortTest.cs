@@ -62,8 +62,11 @@ namespace Firmware2
                 bool _ret;
                 // BlockCopy works in bytes. It skips the first 4 bytes and copies CDCSRes.Length*2
                 // bytes. With 40 CD and 30 CS channels that means reading a 144-byte buffer and
-                // filling 70 ushorts. A null buffer makes BlockCopy throw.
-                Buffer.BlockCopy(container.aN().A(out _ret, 4 + (CDNum + CSNum) * 2), 4, CDCSRes, 0, CDCSRes.Length * 2);
+                // filling 70 ushorts. A null buffer is reported as a failed result.
+                var raw = container.aN().A(out _ret, 4 + (CDNum + CSNum) * 2);
+                if (raw == null)
+                    return new CdShortTestResult(container, layout, this, false, channels, CDRes);
+                Buffer.BlockCopy(raw, 4, CDCSRes, 0, CDCSRes.Length * 2);
                 // The first CDNum values are the CD channels.
                 Buffer.BlockCopy(CDCSRes, 0, CDRes, 0, CDRes.Length * 2);
 
