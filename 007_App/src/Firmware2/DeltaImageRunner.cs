@@ -94,11 +94,18 @@ namespace Firmware2
             ImageTestResult result;
             // The FIFO reply is a 4-byte header followed by the structure, so the read length is
             // the marshalled size plus 4 and FromBytes starts at offset 4.
-            StructMarshaller.FromBytes<ImageTestResult>(device.Command().ReadFifo(out buffok, 4 + Marshal.SizeOf(typeof(ImageTestResult))), 4, out result);
+            int fifoSize = 4 + Marshal.SizeOf(typeof(ImageTestResult));
+            var fifo = device.Command().ReadFifo(out buffok, fifoSize);
+            bool readOk = buffok && fifo != null && fifo.Length >= fifoSize;
+            result = default(ImageTestResult);
+            if (readOk)
+            {
+                StructMarshaller.FromBytes<ImageTestResult>(fifo, 4, out result);
+            }
 
-            // This overwrites the read status in buffok; from here it holds the verdict, which
-            // starts true and is cleared by any failed check.
-            buffok = true;
+            // From here buffok holds the verdict, which starts as the read status and is cleared
+            // by any failed check.
+            buffok = readOk;
             // Each region's deltas must stay within its own pair of limits: L uses the thresholds,
             // In the slopes and R the ranges. A value equal to a limit passes.
             if (result.DeltaMaxL > Param.GetUpperThreshold() || result.DeltaMinL < Param.GetLowerThreshold())
