@@ -123,8 +123,8 @@ namespace Firmware2 {
                 // The check's message is printed after the verdict, for example Pass (Value: 10 ~
                 // 200).
                 sb.AppendLine((this.c() ? "Pass" : "Fail") + " (" + this.e() + ")");
-                // The image text is added whenever fho is set, whatever the detail level.
-                if (this.ShowImage())
+                // The image text is added when fho is set and an image exists, whatever the detail level.
+                if (this.ShowImage() && this.Image() != null)
                 {
                     sb.AppendLine("## image");
                     sb.Append(this.Image().i());
@@ -140,20 +140,20 @@ namespace Firmware2 {
                 int gY = ((ReportEntry.TestResult)this).D().o();
                 int eX = ((ReportEntry.TestResult)this).D().P();
                 int eY = ((ReportEntry.TestResult)this).D().p();
-                // Scans every pixel row by row; a pixel above settings.Max or below fhn adds a line
+                // Scans every pixel row by row; a pixel at or above settings.Max or at or below fhn adds a line
                 // written as Pixel[y, x] = value(limit).
-                for (int y = 0; y < Image().a(); ++y)
+                for (int y = 0; Image() != null && y < Image().a(); ++y)
                 {
                     for (int x = 0; x < Image().A(); ++x)
                     {
                         float gray = Image().A(x, y);
-                        if (gray > settings.Max)
+                        if (gray >= settings.Max)
                         {
                             string sTemp = null;
                             sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.Max.ToString() + ")" ;
                             sb.AppendLine(sTemp);
                         }
-                        if (gray < settings.Min)
+                        if (gray <= settings.Min)
                         {
                             string sTemp = null;
                             sTemp = "Pixel[" + y.ToString() + ", " + x.ToString() + "] = " + gray.ToString() + "(" + settings.Min.ToString() + ")" ;
