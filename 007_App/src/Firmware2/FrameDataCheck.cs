@@ -189,7 +189,7 @@ namespace Firmware2
                 buf.AppendLine((this.IsPass() ? "Pass" : "Fail") + " (" + this.GetMessage() + ")");
 
                 // The image dump is appended only when dumpImage is set.
-                if (this.IsSelected())
+                if (this.IsSelected() && this.GetImage() != null)
                 {
                     buf.AppendLine("## image");
                     buf.Append(this.GetImage().Dump());
@@ -209,21 +209,21 @@ namespace Firmware2
                 // p walks rows and l walks columns, so each line reads Pixel[row, column] = value,
                 // followed by the broken limit in parentheses. For example, a pixel of 1200
                 // against a max level of 1000 prints as "Pixel[3, 7] = 1200(1000)".
-                for (int p = 0; p < this.GetImage().Height(); p++)
+                for (int p = 0; this.GetImage() != null && p < this.GetImage().Height(); p++)
                 {
                     for (int l = 0; l < this.GetImage().Width(); l++)
                     {
                         float data = this.GetImage().getPixel(l, p);
-                        // Only values strictly above maxLevel or strictly below minLevel are
-                        // listed.
-                        if (data > this.owner.maxLevel)
+                        // Values at or above maxLevel or at or below minLevel are listed, as the
+                        // strict range check fails them.
+                        if (data >= this.owner.maxLevel)
                         {
                             string tmpPix = null;
                             tmpPix = "Pixel[" + p.ToString() + ", " + l.ToString() + "] = " + data.ToString() + "(" + this.owner.maxLevel.ToString() + ")";
                             buf.AppendLine(tmpPix);
                         }
 
-                        if (data < this.owner.minLevel)
+                        if (data <= this.owner.minLevel)
                         {
                             string tmpPix = null;
                             tmpPix = "Pixel[" + p.ToString() + ", " + l.ToString() + "] = " + data.ToString() + "(" + this.owner.minLevel.ToString() + ")";
