@@ -69,7 +69,7 @@ namespace Firmware2
                     for (int i = 0; i < CDNum; i++)
                         cdOpenData[i] = Convert.ToUInt16(((data[(4 + i * 2)] | (data[((4 + i * 2) + 1)] << 8))));
 
-                    Array.Copy(cdOpenData, mpCDData, CDEnd - CDStart + 1);
+                    Array.Copy(cdOpenData, CDStart, mpCDData, 0, CDEnd - CDStart + 1);
 
                     // When R() is true, the first GetStep() channels use Limit..Cap and the last
                     // use Floor..Peak; when it is false, the two are swapped, and the middle
@@ -198,7 +198,7 @@ namespace Firmware2
                     sb.AppendLine("## average");
                     for (int i = ((ReportEntry.TestResult)this).D().O(); i <= ((ReportEntry.TestResult)this).D().o(); i++)
                     {
-                        sb.Append(this.average[i].ToString() + ", ");
+                        sb.Append(this.average[i - ((ReportEntry.TestResult)this).D().O()].ToString() + ", ");
                     }
                     sb.AppendLine();
                 }
@@ -227,14 +227,15 @@ namespace Firmware2
                 {
                     if (!channel[i].a)
                     {
-                        if (this.average[i] > openCheck.GetMax())
+                        ushort v = this.average[i - ((ReportEntry.TestResult)this).D().O()];
+                        if (v > openCheck.GetMax())
                         {
-                            sb.AppendFormat("CD[{0}] = {1} (>{2})", i, this.average[i], openCheck.GetMax());
+                            sb.AppendFormat("CD[{0}] = {1} (>{2})", i, v, openCheck.GetMax());
                             sb.AppendLine();
                         }
-                        if (this.average[i] < openCheck.GetMin())
+                        if (v < openCheck.GetMin())
                         {
-                            sb.AppendFormat("CD[{0}] = {1} (<{2})", i, this.average[i], openCheck.GetMin());
+                            sb.AppendFormat("CD[{0}] = {1} (<{2})", i, v, openCheck.GetMin());
                             sb.AppendLine();
                         }
                     }
