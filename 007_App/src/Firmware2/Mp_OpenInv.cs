@@ -67,7 +67,7 @@ namespace Firmware2
                     for (int i = 0; i < CSNum; i++)
                         csOpenData[i] = (System.Convert.ToUInt16((data[(4 + (i * 2))] | ((data[((4 + (i * 2)) + 1)] << 8)))));
 
-                    Array.Copy(csOpenData, mpCSData, CSEnd - CSStart + 1);
+                    Array.Copy(csOpenData, CSStart, mpCSData, 0, CSEnd - CSStart + 1);
 
                     // When q() is true, the first GetStep() channels use Limit..Cap and the last
                     // use Floor..Peak; when it is false, the edges swap. Channels between the
@@ -193,7 +193,7 @@ namespace Firmware2
                     sb.AppendLine("## average");
                     for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
                     {
-                        sb.Append(this.average[i].ToString() + ", ");
+                        sb.Append(this.average[i - ((ReportEntry.TestResult)this).D().P()].ToString() + ", ");
                     }
                     sb.AppendLine();
                 }
@@ -222,14 +222,15 @@ namespace Firmware2
                 {
                     if (!channel[i].a)
                     {
-                        if (this.average[i] > openCheck.GetMax())
+                        ushort v = this.average[i - ((ReportEntry.TestResult)this).D().P()];
+                        if (v > openCheck.GetMax())
                         {
-                            sb.AppendFormat("CS[{0}] = {1} (>{2})", i, this.average[i], openCheck.GetMax());
+                            sb.AppendFormat("CS[{0}] = {1} (>{2})", i, v, openCheck.GetMax());
                             sb.AppendLine();
                         }
-                        if (this.average[i] < openCheck.GetMin())
+                        if (v < openCheck.GetMin())
                         {
-                            sb.AppendFormat("CS[{0}] = {1} (<{2})", i, this.average[i], openCheck.GetMin());
+                            sb.AppendFormat("CS[{0}] = {1} (<{2})", i, v, openCheck.GetMin());
                             sb.AppendLine();
                         }
                     }
