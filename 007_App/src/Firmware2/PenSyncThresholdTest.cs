@@ -188,8 +188,7 @@ internal class PenSyncThresholdTest : global::ConfigFiles.SyncTestBase {
                             }
                         }
                         using (global::System.IO.FileStream fileStream =
-                            global::System.IO.File.Open(path,
-                                global::System.IO.FileMode.OpenOrCreate))
+                            global::System.IO.File.OpenRead(path))
                         using (global::System.Security.Cryptography.TripleDES des =
                             global::System.Security.Cryptography.TripleDES.Create())
                         using (global::System.Security.Cryptography.CryptoStream cryptoStream =
@@ -207,6 +206,8 @@ internal class PenSyncThresholdTest : global::ConfigFiles.SyncTestBase {
                         return false;
                     }
                 }
+            } else {
+                return false;
             }
             return true;
         }
