@@ -209,9 +209,9 @@ namespace Firmware2
                 buf.AppendLine();
                 buf.AppendLine("## Cs Short");
                 PenDevice device = ((ReportEntry.TestResult)this).GetDevice();
-                // The Cs states are walked over the device's own CsStart..CsEnd, not over the
-                // layout bounds that Execute used when filling them.
-                for (int i = device.CsStart(); i <= device.CsEnd(); i++)
+                // The Cs states are walked over the same layout bounds that Execute used when
+                // filling them.
+                for (int i = this.channels.SecondIndex; i <= this.channels.SecondCount; i++)
                 {
                     buf.Append(StateText(this.csStates[i]));
                 }
