@@ -89,11 +89,18 @@ namespace Firmware2
                     this.result.SetPassed(false);
                 }
             }
+            else
+            {
+                cmd_result = false;
+            }
 
             this.result.image = full_image;
             // Both projections are stored for the DiffH and DiffV grids of the report.
-            this.result.diffH = this.GetProfile("Hor", full_image);
-            this.result.diffV = this.GetProfile("Ver", full_image);
+            if (full_image != null)
+            {
+                this.result.diffH = this.GetProfile("Hor", full_image);
+                this.result.diffV = this.GetProfile("Ver", full_image);
+            }
 
             // This last call sets the final verdict, replacing the ones set inside the checks.
             this.result.SetPassed(cmd_result);
@@ -396,6 +403,11 @@ namespace Firmware2
             {
                 // Rows are printed one per line with a comma after each pixel, so a row of 3, 4, 5
                 // prints as "3,4,5,".
+                if (source == null)
+                {
+                    return;
+                }
+
                 for (int y = 0; y < source.Height(); y++)
                 {
                     for (int x = 0; x < source.Width(); x++)
