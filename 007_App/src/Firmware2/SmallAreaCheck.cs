@@ -65,12 +65,19 @@ namespace Firmware2
                     cmd_result = false;
                 }
             }
+            else
+            {
+                cmd_result = false;
+            }
 
             // The orientation is applied after the check, so the check sees the image as read;
             // only the stored image and projection are oriented.
-            full_image.check_image(device.OrientationX(), device.OrientationY(), device.SwapXY());
-            this.result.image = full_image;
-            this.result.diffHV = this.GetProfile("HV", full_image);
+            if (full_image != null)
+            {
+                full_image.check_image(device.OrientationX(), device.OrientationY(), device.SwapXY());
+                this.result.image = full_image;
+                this.result.diffHV = this.GetProfile("HV", full_image);
+            }
 
             this.result.SetPassed(cmd_result);
             return this.result;
@@ -273,7 +280,7 @@ namespace Firmware2
                 if (mode >= 1)
                 {
                     buf.AppendLine("\r\n# DiffHV");
-                    for (int y = 0; y < this.diffHV.Height(); y++)
+                    for (int y = 0; this.diffHV != null && y < this.diffHV.Height(); y++)
                     {
                         for (int x = 0; x < this.diffHV.Width(); x++)
                         {
