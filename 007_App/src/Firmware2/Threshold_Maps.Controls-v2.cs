@@ -112,7 +112,18 @@ namespace Firmware2
             Array.Clear(this.GetPtCsMin(), 0, this.GetPtCsMin().Length);
         }
         public DiscoveryConfig(DiscoveryConfig c)
-            : base(c) { }
+            : base(c)
+        {
+            SetBcCdMax((ushort[])c.GetStrategy().Clone());
+            SetBcCdMin((ushort[])c.GetBcCdMin().Clone());
+            SetBcCsMax((ushort[])c.GetBcCsMax().Clone());
+            SetBcCsMin((ushort[])c.GetBcCsMin().Clone());
+            SetPtCdMax((ushort[])c.GetPtCdMax().Clone());
+            SetPtCdMin((ushort[])c.GetPtCdMin().Clone());
+            SetPtCsMax((ushort[])c.GetPtCsMax().Clone());
+            SetPtCsMin((ushort[])c.GetPtCsMin().Clone());
+            SetMapTitle(c.GetMapTitle());
+        }
 
         //returns true if file exists and is valid
         //returns false if there is a problem reading or verifying encrypted file
@@ -156,7 +167,7 @@ namespace Firmware2
                             SetMapTitle(sb.ToString());
                         }
                     }
-                    using (FileStream fs = File.Open(f, FileMode.OpenOrCreate))
+                    using (FileStream fs = File.OpenRead(f))
                     using (TripleDES des = TripleDES.Create())
                     using (CryptoStream csDecrypt = new CryptoStream(fs, des.CreateDecryptor(encoder.Key, encoder.IV), CryptoStreamMode.Read))
                     using (StreamReader srDecrypt = new StreamReader(csDecrypt))
