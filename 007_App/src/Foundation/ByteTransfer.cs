@@ -39,7 +39,7 @@ namespace Foundation
         public byte[] ReadBytes(int count)
         {
             byte[] buffer = new byte[count];
-            if (TryWrite(buffer, 0, buffer.Length))
+            if (TryRead(buffer, 0, buffer.Length))
             {
                 return buffer;
             }
