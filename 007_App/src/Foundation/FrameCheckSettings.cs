@@ -37,8 +37,8 @@ namespace Foundation
 		public string SaveReport(string name, string path, global::Capture.ImageData image, int frameCount, bool checkDimension = false)
 		{
 			string text = "";
-			// The dimension check is always off here, whatever the caller passes.
-			text += BuildDeviceReport(name, image, frameCount, 1, false);
+			// The dimension check follows the caller's flag.
+			text += BuildDeviceReport(name, image, frameCount, 1, checkDimension);
 			text += global::Capture.ImageDumpReport.BuildCsvTable(device, image, "@@ Raw Image 1");
 			// When a path is given the report goes to that file, overwriting it, and an empty
 			// string is returned.
