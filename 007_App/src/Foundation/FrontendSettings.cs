@@ -243,9 +243,13 @@ namespace Foundation
 		public virtual FrontendSettings Clone()
 		{
 			NewDefault();
-			// The copy is shallow, so the clone shares the same Timing object with the source. The
-			// copy constructor makes a separate MstconConfig.
-			return (FrontendSettings)MemberwiseClone();
+			// The clone gets its own copy of the Timing object, as the copy constructor does.
+			FrontendSettings copy = (FrontendSettings)MemberwiseClone();
+			if (Timing != null)
+			{
+				copy.Timing = new MstconConfig(Timing);
+			}
+			return copy;
 		}
 
 		public FrontendSettings(InfoRecord values)
