@@ -621,7 +621,7 @@ namespace Foundation
 			int cdoeDelay = injDuration - sampleDuration + 1;
 
 			// If all the values of timings are valid
-			if (   csaResetTime > 0
+			if (   CsaResetRange.Contains(csaResetTime)
 				&& cdoeDelay >= 1)
 			{
 				// Set the usable values from the previously fixed ones.
