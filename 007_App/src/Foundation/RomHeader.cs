@@ -93,7 +93,7 @@ namespace Foundation
         }
         public string GetFormatString()
         {
-            return new string(new[] { (char)('0' + (formatVersion >> 8 & 255)), '.', (char)('0' + (formatVersion & 255)) });
+            return new string(new[] { (char)('0' + (formatVersion >> 4 & 15)), '.', (char)('0' + (formatVersion & 15)) });
         }
         public string GetVendorName()
         {
