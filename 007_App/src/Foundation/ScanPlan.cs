@@ -122,8 +122,8 @@ namespace Foundation
             return settings;
         }
         /// <summary>
-        /// Returns null when the plan is usable, otherwise one line per problem. PlanBursts is run
-        /// in full here, so each call rebuilds every point.
+        /// Returns null when the plan is usable, otherwise one line per problem. When both steps
+        /// are positive, PlanBursts is run in full here, so each call rebuilds every point.
         /// </summary>
         public string Validate()
         {
@@ -136,7 +136,12 @@ namespace Foundation
                 sb.AppendLine("Error : Invalid burst range.");
                 errorCount++;
             }
-            if (PlanBursts().Count == 0)
+            if (burstCyclesStep <= 0 || injCyclesStep <= 0)
+            {
+                sb.AppendLine("Error : Burst and injection steps must be positive.");
+                errorCount++;
+            }
+            else if (PlanBursts().Count == 0)
             {
                 sb.AppendLine("Error : Reset/INJ time cannot fit into a burst. Make a burst longer or shorten Reset/INJ time.");
                 errorCount++;
