@@ -202,7 +202,8 @@ namespace Foundation
         {
 
             // The reference maximum is raised to the largest sample so that 1 - data/max never
-            // goes negative; a sample equal to max still gives log(0) = infinity.
+            // goes negative; a sample equal to max gives log(0) = infinity and is left out of
+            // the fit.
             for (int i = 0; i < data.Length; i++)
             {
                 if (data[i] > max)
@@ -222,8 +223,23 @@ namespace Foundation
                 q[i] = -Math.Log(1 - data[i] / max);
             }
 
+            List<double> fitT = new List<double>();
+            List<double> fitQ = new List<double>();
+            for (int i = 0; i < n; i++)
+            {
+                if (!double.IsNaN(q[i]) && !double.IsInfinity(q[i]))
+                {
+                    fitT.Add(t[i]);
+                    fitQ.Add(q[i]);
+                }
+            }
+            if (fitT.Count < 2)
+            {
+                return double.NaN;
+            }
+
             Tuple<double, double> fit;
-            fit = Fit.Line(t, q);
+            fit = Fit.Line(fitT.ToArray(), fitQ.ToArray());
             double a = fit.Item1;
             double b = fit.Item2;
 
@@ -792,7 +808,7 @@ namespace Foundation
             foreach (var i in this.chargePercents)
             {
                 dev = i.Statistics();
-                sb.Append(discharge_time.ToString() + ",");
+                sb.Append(discharge_time.ToString(dt) + ",");
                 sb.Append(Math.Round(dev.Mean(), 3).ToString(dt) + ",");
                 sb.Append(Math.Round(dev.StdDev(), 3).ToString(dt) + ",");
                 sb.Append(Math.Round(dev.Max(), 3).ToString(dt) + ",");
@@ -869,7 +885,7 @@ namespace Foundation
                 sb.Append("x,y,rc,full_charged,3rc,2rc,");
                 for (int i = 0; i < data.Length; i++)
                 {
-                    sb.AppendFormat("t={0},", dischargeStart + dischargeStep * i);
+                    sb.AppendFormat(dt, "t={0},", dischargeStart + dischargeStep * i);
                 }
                 sb.AppendLine();
                 for (int y = 0; y < N; y++)
@@ -885,9 +901,9 @@ namespace Foundation
                         sb.AppendFormat(dt, "{0},{1},{2},", max, max * 0.95f, max * 0.865f);
                         for (int k = 0; k < data.Length; k++)
                         {
-                            // Appended with the current culture, unlike the invariant-formatted
-                            // fields on this row.
-                            sb.Append(data[k]);
+                            // Appended with the invariant culture, like the other fields on this
+                            // row.
+                            sb.Append(data[k].ToString(dt));
                             sb.Append(",");
                         }
                         sb.AppendLine();
