@@ -5,7 +5,7 @@
  * isItemsInThold does every comparison and writes out-of-range cells into one shared
  * StringBuilder. The AND of all sixteen checks becomes the pass flag. SyncTestResult holds the
  * frames, the failure text as key data, and the parameter's SourcePath as checksum. The sixteen
- * lists are fields that are only added to and never cleared.
+ * lists are fields that are emptied at the start of each fill and then added to.
  */
 using System;
 using System.Collections.Generic;
@@ -90,6 +90,10 @@ namespace Framing
 
             // Only frames 0 to 7 feed lists 1 to 4, so those lists hold 8 arrays each. Frames 8
             // and 9 reach only lists 5 to 8, which hold 10.
+            CDThold1.Clear(); CSThold1.Clear(); CDThold2.Clear(); CSThold2.Clear();
+            CDThold3.Clear(); CSThold3.Clear(); CDThold4.Clear(); CSThold4.Clear();
+            CDThold5.Clear(); CSThold5.Clear(); CDThold6.Clear(); CSThold6.Clear();
+            CDThold7.Clear(); CSThold7.Clear(); CDThold8.Clear(); CSThold8.Clear();
             for (int loop = 0; loop < 8; loop++)
             {
                 CDThold1.Add(scaned_data[loop].a(false));
