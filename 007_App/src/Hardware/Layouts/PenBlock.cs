@@ -750,7 +750,7 @@ namespace Hardware.Layouts
         {
             byte[] data = new Byte[count];
 
-            if (this.TryWrite(data, 0, data.Length))
+            if (this.TryRead(data, 0, data.Length))
             {
                 return data;
             }
