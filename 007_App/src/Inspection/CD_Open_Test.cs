@@ -57,9 +57,9 @@ namespace Inspection
                         readings[y] = Convert.ToUInt16(response[4 + (2 * y)] | (response[4 + (2 * y) + 1] << 8));
                     }
 
-                    // This copies from index 0, not from start, so the first end - start + 1
-                    // readings are kept whatever start is.
-                    Array.Copy(readings, averages, end - start + 1);
+                    // This copies from start, so the end - start + 1 readings of the tested
+                    // channels are kept.
+                    Array.Copy(readings, start, averages, 0, end - start + 1);
 
                     // On a reversed layout, the limit sets for the two edge bands swap sides, so
                     // the band at start gets the limits used at end in normal order.
@@ -146,7 +146,7 @@ namespace Inspection
 
             public bool IsPassed()
             {
-                return Thresholds.CdCsShortTestRunner();
+                return base.Passed();
             }
 
             public int ChannelCount()
@@ -184,11 +184,11 @@ namespace Inspection
                 if (level >= 1)
                 {
                     text.AppendLine("## average");
-                    // The report indexes Readings by absolute channel from CdStart to CdEnd, while
-                    // the stored array holds end - start + 1 values taken from index 0.
+                    // The report walks channels from CdStart to CdEnd, while the stored array
+                    // holds end - start + 1 values taken from CdStart, so indexes are offset.
                     for (int x = ((IReportItem.IResultInfo)this).Device().CdStart(); x <= ((IReportItem.IResultInfo)this).Device().CdEnd(); x++)
                     {
-                        text.Append(this.Readings[x] + ", ");
+                        text.Append(this.Readings[x - ((IReportItem.IResultInfo)this).Device().CdStart()] + ", ");
                     }
                     text.AppendLine();
                 }
@@ -210,21 +210,27 @@ namespace Inspection
 
                 int first = ((IReportItem.IResultInfo)this).Device().CdStart();
                 int last = ((IReportItem.IResultInfo)this).Device().CdEnd();
-                // Only failed channels that break the middle-band limits are listed; an edge-band
-                // failure within GetMin and GetMax adds no line.
+                // Failed channels that break the middle-band limits are listed with the crossed
+                // limit; an edge-band failure within GetMin and GetMax is listed with its value alone.
                 for (int index = first; index <= last; index++)
                 {
                     if (!Channels[index].Passed)
                     {
-                        if (Readings[index] > this.Thresholds.GetMax())
+                        if (Readings[index - first] > this.Thresholds.GetMax())
                         {
-                            text.AppendFormat("CD[{0}] = {1} (>{2})", index, Readings[index], this.Thresholds.GetMax());
+                            text.AppendFormat("CD[{0}] = {1} (>{2})", index, Readings[index - first], this.Thresholds.GetMax());
                             text.AppendLine();
                         }
 
-                        if (Readings[index] < this.Thresholds.GetMin())
+                        if (Readings[index - first] < this.Thresholds.GetMin())
                         {
-                            text.AppendFormat("CD[{0}] = {1} (<{2})", index, Readings[index], this.Thresholds.GetMin());
+                            text.AppendFormat("CD[{0}] = {1} (<{2})", index, Readings[index - first], this.Thresholds.GetMin());
+                            text.AppendLine();
+                        }
+
+                        if (Readings[index - first] >= this.Thresholds.GetMin() && Readings[index - first] <= this.Thresholds.GetMax())
+                        {
+                            text.AppendFormat("CD[{0}] = {1}", index, Readings[index - first]);
                             text.AppendLine();
                         }
                     }
