@@ -55,9 +55,9 @@ namespace Inspection
                         readings[x] = Convert.ToUInt16(response[4 + (2 * x)] | (response[4 + (2 * x) + 1] << 8));
                     }
 
-                    // This copies from index 0 rather than from start, so the averages hold the
-                    // first end - start + 1 readings.
-                    Array.Copy(readings, averages, (end - start + 1));
+                    // This copies from start, so the averages hold the readings of the tested
+                    // channels start to end.
+                    Array.Copy(readings, start, averages, 0, (end - start + 1));
 
                     // A reversed layout swaps which edge band gets which limit pair.
                     if (device.CsReversed())
@@ -139,7 +139,7 @@ namespace Inspection
 
             public bool IsPassed()
             {
-                return Thresholds.CdCsShortTestRunner();
+                return base.Passed();
             }
 
             public int ChannelCount()
@@ -177,11 +177,11 @@ namespace Inspection
                 if (level >= 1)
                 {
                     text.AppendLine("## average");
-                    // Readings is indexed by absolute channel from CsStart to CsEnd, while the
-                    // stored array holds end - start + 1 values copied from index 0.
+                    // The stored array holds end - start + 1 values beginning at CsStart, so it is
+                    // indexed relative to CsStart.
                     for (int x = ((IReportItem.IResultInfo)this).Device().CsStart(); x <= ((IReportItem.IResultInfo)this).Device().CsEnd(); x++)
                     {
-                        text.Append(this.Readings[x] + ", ");
+                        text.Append(this.Readings[x - ((IReportItem.IResultInfo)this).Device().CsStart()] + ", ");
                     }
                     text.AppendLine();
                 }
@@ -202,21 +202,27 @@ namespace Inspection
 
                 int first = ((IReportItem.IResultInfo)this).Device().CsStart();
                 int last = ((IReportItem.IResultInfo)this).Device().CsEnd();
-                // Only channels outside the middle-band limits are listed; an edge-band failure
-                // inside GetMin and GetMax prints nothing.
+                // Channels outside the middle-band limits are listed with the crossed limit; an
+                // edge-band failure inside GetMin and GetMax is listed with its value alone.
                 for (int index = first; index <= last; index++)
                 {
                     if (!Channels[index].Passed)
                     {
-                        if (Readings[index] > this.Thresholds.GetMax())
+                        if (Readings[index - first] > this.Thresholds.GetMax())
                         {
-                            text.AppendFormat("CS[{0}] = {1} (>{2})", index, Readings[index], this.Thresholds.GetMax());
+                            text.AppendFormat("CS[{0}] = {1} (>{2})", index, Readings[index - first], this.Thresholds.GetMax());
                             text.AppendLine();
                         }
 
-                        if (Readings[index] < this.Thresholds.GetMin())
+                        if (Readings[index - first] < this.Thresholds.GetMin())
                         {
-                            text.AppendFormat("CS[{0}] = {1} (<{2})", index, Readings[index], this.Thresholds.GetMin());
+                            text.AppendFormat("CS[{0}] = {1} (<{2})", index, Readings[index - first], this.Thresholds.GetMin());
+                            text.AppendLine();
+                        }
+
+                        if (Readings[index - first] >= this.Thresholds.GetMin() && Readings[index - first] <= this.Thresholds.GetMax())
+                        {
+                            text.AppendFormat("CS[{0}] = {1}", index, Readings[index - first]);
                             text.AppendLine();
                         }
                     }
