@@ -56,7 +56,11 @@ namespace Inspection
                 // Reply size is a 4-byte header plus 2 bytes per CD and CS channel.
                 byte[] response = device.Commands().ReadReport(out passed, 4 + (cdCount + csCount) * 2);
 
-                // Response is not checked for null; a failed read throws at this copy.
+                // A failed read gives a failed result with no channels tested.
+                if (response == null)
+                {
+                    return new CdCsShortResult(device, this.layout, this, false, cdStates, csStates, cdValues, csValues);
+                }
                 Buffer.BlockCopy(response, 4, raw, 0, raw.Length * 2);
                 Buffer.BlockCopy(raw, 0, cdValues, 0, cdValues.Length * 2);
                 // CS values start right after the CD block: 20 CD channels puts them at byte 40 of
