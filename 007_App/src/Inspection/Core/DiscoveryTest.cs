@@ -118,6 +118,15 @@ namespace Inspection.Core
         public DiscoveryTest(DiscoveryTest source)
             : base(source)
         {
+            this.bcCdMax = (ushort[])source.bcCdMax.Clone();
+            this.ptCdMax = (ushort[])source.ptCdMax.Clone();
+            this.bcCsMax = (ushort[])source.bcCsMax.Clone();
+            this.ptCsMax = (ushort[])source.ptCsMax.Clone();
+            this.bcCdMin = (ushort[])source.bcCdMin.Clone();
+            this.ptCdMin = (ushort[])source.ptCdMin.Clone();
+            this.bcCsMin = (ushort[])source.bcCsMin.Clone();
+            this.ptCsMin = (ushort[])source.ptCsMin.Clone();
+            this.filePath = source.filePath;
         }
 
         public bool LoadThresholds(string path, bool allowPlain = false)
@@ -159,7 +168,7 @@ namespace Inspection.Core
                                 this.FilePath = stringBuilder.ToString();
                             }
                         }
-                        using (FileStream fileStream3 = File.Open(path, FileMode.OpenOrCreate))
+                        using (FileStream fileStream3 = File.OpenRead(path))
                         {
                             using (TripleDES tripleDES = TripleDES.Create())
                             {
