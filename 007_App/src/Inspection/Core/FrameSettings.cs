@@ -48,6 +48,7 @@ namespace Inspection.Core
         public void CopyFrom(FrameSettings source)
         {
             this.Min = source.Min;
+            this.NumFrames = source.NumFrames;
             this.Max = source.Max;
             this.DumpImage = source.DumpImage;
             this.RangeCheck = source.RangeCheck;
@@ -62,6 +63,18 @@ namespace Inspection.Core
         public override void ReadXmlNode(XmlNode node)
         {
             XmlNode child = null;
+            if ((child = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte frames;
+                if (byte.TryParse(child.InnerText.Trim(), out frames))
+                {
+                    this.NumFrames = frames;
+                }
+                else
+                {
+                    throw new Exception("Invalid NumFrames number in " + this.GetName());
+                }
+            }
             if ((child = node.SelectSingleNode("Min")) != null)
             {
                 ushort status;
