@@ -1,7 +1,7 @@
 /*
  * Holds the open-test limits that CdOpenLimits and CsOpenLimits share: a frame count, three
  * min/max pairs, an image-dump flag and a count, each behind a get/set pair. The constructor fixes
- * BusStatus.DC for the base. ReadXmlNode loads Min, Max, Enable and DumpImage from child elements
+ * BusStatus.DC for the base. ReadXmlNode loads NumFrames, Min, Max, Enable and DumpImage from child elements
  * of a settings node and leaves any absent value as it was. ReadXmlElement writes the settings as
  * a new child element named after the test. Subclasses supply only the name and the check object
  * that CreateReport builds.
@@ -134,12 +134,13 @@ namespace Inspection.Core
         { }
 
         /// <summary>
-        /// After base(source) has run, copies the limits, DumpImage and count from source through
+        /// After base(source) has run, copies the frame count, limits, DumpImage and count from source through
         /// the accessors.
         /// </summary>
         public OpenLimitsBase(OpenLimitsBase source)
             : base(source)
         {
+            this.SetNumFrames(source.GetOptions());
             this.SetMin(source.GetMin());
             this.SetMax(source.GetMax());
             this.SetMin2(source.GetMin2());
@@ -156,6 +157,18 @@ namespace Inspection.Core
             // Each block runs only when its element exists, so a partial node updates just those
             // values. Text is trimmed first, so ' 12 ' gives 12, while '-1', '70000' or empty text
             // fail ushort.TryParse and throw 'Invalid Min number in CdOpenTest' for that test.
+            if ((child = node.SelectSingleNode("NumFrames")) != null)
+            {
+                byte frames;
+                if (byte.TryParse(child.InnerText.Trim(), out frames))
+                {
+                    this.SetNumFrames(frames);
+                }
+                else
+                {
+                    throw new Exception("Invalid NumFrames number in " + this.GetName());
+                }
+            }
             if ((child = node.SelectSingleNode("Min")) != null)
             {
                 ushort status;
