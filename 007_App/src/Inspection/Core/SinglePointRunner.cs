@@ -75,11 +75,18 @@ namespace Inspection.Core
                     res.SetPassed(false);
                 }
             }
+            else
+            {
+                flag = false;
+            }
 
             // The maps are rebuilt from the frame for the report rather than kept from the checks.
             res.Image = grabImage;
-            res.HorizontalDiff = this.GetProjection("Hor", grabImage);
-            res.VerticalDiff = this.GetProjection("Ver", grabImage);
+            if (grabImage != null)
+            {
+                res.HorizontalDiff = this.GetProjection("Hor", grabImage);
+                res.VerticalDiff = this.GetProjection("Ver", grabImage);
+            }
 
             // flag is the single verdict: it overrides every SetPassed call made inside the
             // checks.
@@ -280,7 +287,7 @@ namespace Inspection.Core
                     stringBuilder.Append(horizontalDetail);
                 }
 
-                if (type >= 1)
+                if (type >= 1 && this.HorizontalDiff != null && this.VerticalDiff != null)
                 {
                     stringBuilder.AppendLine("\r\n# DiffH");
                     for (int i = 0; i < this.HorizontalDiff.a(); i++)
