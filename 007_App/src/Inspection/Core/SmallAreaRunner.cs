@@ -52,6 +52,10 @@ namespace Inspection.Core
                     flag = false;
                 }
             }
+            else
+            {
+                flag = false;
+            }
 
             // Guarded because grabImage stays null when the device call above returned false.
             if (grabImage != null)
@@ -199,7 +203,7 @@ namespace Inspection.Core
                     stringBuilder.Append(detail);
                 }
 
-                if (type >= 1)
+                if (type >= 1 && this.Projection != null)
                 {
                     stringBuilder.AppendLine("\r\n# DiffHV");
                     for (int i = 0; i < this.Projection.a(); i++)
