@@ -494,6 +494,39 @@ namespace Inspection.Core
 		public ThresholdMapLoader(ThresholdMapLoader other)
 			: base(other)
 		{
+			bcTCdMaxRows = new List<ushort[]>(other.bcTCdMaxRows);
+			ptTCdMaxRows = new List<ushort[]>(other.ptTCdMaxRows);
+			prTCdMaxRows = new List<ushort[]>(other.prTCdMaxRows);
+			hfbcTCdMaxRows = new List<ushort[]>(other.hfbcTCdMaxRows);
+			bcRCdMaxRows = new List<ushort[]>(other.bcRCdMaxRows);
+			ptRCdMaxRows = new List<ushort[]>(other.ptRCdMaxRows);
+			prRCdMaxRows = new List<ushort[]>(other.prRCdMaxRows);
+			hfbcRCdMaxRows = new List<ushort[]>(other.hfbcRCdMaxRows);
+			bcTCsMaxRows = new List<ushort[]>(other.bcTCsMaxRows);
+			ptTCsMaxRows = new List<ushort[]>(other.ptTCsMaxRows);
+			prTCsMaxRows = new List<ushort[]>(other.prTCsMaxRows);
+			hfbcTCsMaxRows = new List<ushort[]>(other.hfbcTCsMaxRows);
+			bcRCsMaxRows = new List<ushort[]>(other.bcRCsMaxRows);
+			ptRCsMaxRows = new List<ushort[]>(other.ptRCsMaxRows);
+			prRCsMaxRows = new List<ushort[]>(other.prRCsMaxRows);
+			hfbcRCsMaxRows = new List<ushort[]>(other.hfbcRCsMaxRows);
+			bcTCdMinRows = new List<ushort[]>(other.bcTCdMinRows);
+			ptTCdMinRows = new List<ushort[]>(other.ptTCdMinRows);
+			prTCdMinRows = new List<ushort[]>(other.prTCdMinRows);
+			hfbcTCdMinRows = new List<ushort[]>(other.hfbcTCdMinRows);
+			bcRCdMinRows = new List<ushort[]>(other.bcRCdMinRows);
+			ptRCdMinRows = new List<ushort[]>(other.ptRCdMinRows);
+			prRCdMinRows = new List<ushort[]>(other.prRCdMinRows);
+			hfbcRCdMinRows = new List<ushort[]>(other.hfbcRCdMinRows);
+			bcTCsMinRows = new List<ushort[]>(other.bcTCsMinRows);
+			ptTCsMinRows = new List<ushort[]>(other.ptTCsMinRows);
+			prTCsMinRows = new List<ushort[]>(other.prTCsMinRows);
+			hfbcTCsMinRows = new List<ushort[]>(other.hfbcTCsMinRows);
+			bcRCsMinRows = new List<ushort[]>(other.bcRCsMinRows);
+			ptRCsMinRows = new List<ushort[]>(other.ptRCsMinRows);
+			prRCsMinRows = new List<ushort[]>(other.prRCsMinRows);
+			hfbcRCsMinRows = new List<ushort[]>(other.hfbcRCsMinRows);
+			sourceName = other.sourceName;
 		}
 
 		public bool LoadFile(string path, bool allowPlain = false)
@@ -542,7 +575,7 @@ namespace Inspection.Core
 							sourceName = stringBuilder.ToString();
 						}
 					}
-					using (FileStream stream2 = File.Open(path, FileMode.OpenOrCreate))
+					using (FileStream stream2 = File.OpenRead(path))
 					{
 						using (TripleDES tripleDES = TripleDES.Create())
 						{
@@ -808,97 +841,97 @@ namespace Inspection.Core
 		
 		private void ReadBcTCsMax()
 		{
-			ReadCsRows(BcTCdMinRows());
+			ReadCsRows(BcTCsMaxRows());
 		}
 
 		
 		private void ReadPtTCsMax()
 		{
-			ReadCsRows(PtTCdMinRows());
+			ReadCsRows(PtTCsMaxRows());
 		}
 
 		
 		private void ReadPrTCsMax()
 		{
-			ReadCsRows(PrTCdMinRows());
+			ReadCsRows(PrTCsMaxRows());
 		}
 
 		
 		private void ReadHfbcTCsMax()
 		{
-			ReadCsRows(HfbcTCdMinRows());
+			ReadCsRows(HfbcTCsMaxRows());
 		}
 
 		
 		private void ReadBcRCsMax()
 		{
-			ReadCsRows(BcRCdMinRows());
+			ReadCsRows(BcRCsMaxRows());
 		}
 
 		
 		private void ReadPtRCsMax()
 		{
-			ReadCsRows(PtRCdMinRows());
+			ReadCsRows(PtRCsMaxRows());
 		}
 
 		
 		private void ReadPrRCsMax()
 		{
-			ReadCsRows(PrRCdMinRows());
+			ReadCsRows(PrRCsMaxRows());
 		}
 
 		
 		private void ReadHfbcRCsMax()
 		{
-			ReadCsRows(HfbcRCdMinRows());
+			ReadCsRows(HfbcRCsMaxRows());
 		}
 
 		
 		private void ReadBcTCdMin()
 		{
-			ReadCdRows(BcTCsMaxRows());
+			ReadCdRows(BcTCdMinRows());
 		}
 
 		
 		private void ReadPtTCdMin()
 		{
-			ReadCdRows(PtTCsMaxRows());
+			ReadCdRows(PtTCdMinRows());
 		}
 
 		
 		private void ReadPrTCdMin()
 		{
-			ReadCdRows(PrTCsMaxRows());
+			ReadCdRows(PrTCdMinRows());
 		}
 
 		
 		private void ReadHfbcTCdMin()
 		{
-			ReadCdRows(HfbcTCsMaxRows());
+			ReadCdRows(HfbcTCdMinRows());
 		}
 
 		
 		private void ReadBcRCdMin()
 		{
-			ReadCdRows(BcRCsMaxRows());
+			ReadCdRows(BcRCdMinRows());
 		}
 
 		
 		private void ReadPtRCdMin()
 		{
-			ReadCdRows(PtRCsMaxRows());
+			ReadCdRows(PtRCdMinRows());
 		}
 
 		
 		private void ReadPrRCdMin()
 		{
-			ReadCdRows(PrRCsMaxRows());
+			ReadCdRows(PrRCdMinRows());
 		}
 
 		
 		private void ReadHfbcRCdMin()
 		{
-			ReadCdRows(HfbcRCsMaxRows());
+			ReadCdRows(HfbcRCdMinRows());
 		}
 
 		
