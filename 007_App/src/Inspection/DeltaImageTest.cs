@@ -50,12 +50,13 @@ namespace Inspection
             device.Commands().SendDeltaSettings(record);
 
             bool passed;
+            bool readOk;
             DeltaStatistics statistics;
             // The statistics struct is read from 4 bytes into the reply, past the header, and the
             // read size is the header plus the struct size.
-            BufferHelper.ToStruct<DeltaStatistics>(device.Commands().ReadReport(out passed, 4 + System.Runtime.InteropServices.Marshal.SizeOf(typeof(DeltaStatistics))), 4, out statistics);
-            // The read flag is discarded; only the checks below decide the result.
-            passed = true;
+            BufferHelper.ToStruct<DeltaStatistics>(device.Commands().ReadReport(out readOk, 4 + System.Runtime.InteropServices.Marshal.SizeOf(typeof(DeltaStatistics))), 4, out statistics);
+            // The read flag sets the starting result; the checks below can only turn it to a fail.
+            passed = readOk;
 
             // The test fails if any region's max or min is out of bounds or its process max is too
             // high, or if a process max above its lower band comes with a minimum count above its
