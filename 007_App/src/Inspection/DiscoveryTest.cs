@@ -103,6 +103,17 @@ namespace Inspection
         public DiscoveryTest(DiscoveryTest source) : 
             base(source)
         {
+            BlackCellDensityMax = (UInt16[])source.BlackCellDensityMax.Clone();
+            PenTipDensityMax = (UInt16[])source.PenTipDensityMax.Clone();
+            BlackCellSizeMax = (UInt16[])source.BlackCellSizeMax.Clone();
+            PenTipSizeMax = (UInt16[])source.PenTipSizeMax.Clone();
+
+            BlackCellDensityMin = (UInt16[])source.BlackCellDensityMin.Clone();
+            PenTipDensityMin = (UInt16[])source.PenTipDensityMin.Clone();
+            BlackCellSizeMin = (UInt16[])source.BlackCellSizeMin.Clone();
+            PenTipSizeMin = (UInt16[])source.PenTipSizeMin.Clone();
+
+            FileHash = source.FileHash;
         }
 
         public bool LoadThresholdFile(String dataFile, bool v2 = false)
@@ -131,7 +142,7 @@ namespace Inspection
                             FileHash = stringBuilder.ToString();
                         }
                     }
-                    using (var fs = File.Open(dataFile, FileMode.OpenOrCreate))
+                    using (var fs = File.OpenRead(dataFile))
                     {
                         using (var tripleDESAlg = TripleDES.Create())
                         {
