@@ -98,7 +98,7 @@ namespace Inspection
 				return new DiscoveryResult(device, this, passed: false, scan.A(), "Scan result and Thold size mismatch.");
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			bool bcCd = this.CheckRange(this.thresholds.BlackCellDensityMin, this.thresholds.Settings(), scan.a(), "BC/CD", stringBuilder);
+			bool bcCd = this.CheckRange(this.thresholds.BlackCellDensityMin, this.thresholds.BlackCellDensityMax, scan.a(), "BC/CD", stringBuilder);
 			bool ptCd = this.CheckRange(this.thresholds.PenTipDensityMin, this.thresholds.PenTipDensityMax, scan.B(), "PT/CD", stringBuilder);
 			bool bcCs = this.CheckRange(this.thresholds.BlackCellSizeMin, this.thresholds.BlackCellSizeMax, scan.b(), "BC/CS", stringBuilder);
 			bool ptCs = this.CheckRange(this.thresholds.PenTipSizeMin, this.thresholds.PenTipSizeMax, scan.C(), "PT/CS", stringBuilder);
