@@ -866,9 +866,9 @@ namespace Common
         public string WriteReport(string title, string path, ImageData image, int rounds, bool enableDeviceDimensionChecking = false)
         {
             string report = "";
-            // The dimension check is always turned off from here, and threshold is fixed at 1,
-            // whatever enableDeviceDimensionChecking is.
-            report += BuildReport(title, image, rounds, 1, false);
+            // Threshold is fixed at 1, and the dimension check follows
+            // enableDeviceDimensionChecking.
+            report += BuildReport(title, image, rounds, 1, enableDeviceDimensionChecking);
             report += ImageDumpReport.BuildCsvTable(device, image, "@@ Raw Image 1");
             // When a path is given the report goes to the file and an empty string is returned.
             // Otherwise the text is returned to the caller.
