@@ -145,9 +145,9 @@ namespace Inspection
                     for (int column = 0; column < this.GetImage().Columns(); column++)
                     {
                         float value = this.GetImage().GetValue(column, row);
-                        // Here the limits are inclusive, so a pixel equal to max or min is not
-                        // listed, although the range check above fails it.
-                        if (value > this.Limits.max)
+                        // Here the limits are exclusive, as in the range check above, so a pixel
+                        // equal to max or min is listed.
+                        if (value >= this.Limits.max)
                         {
                             string line = null;
                             line = "Pixel[" + row.ToString() + ", " + column.ToString()
@@ -156,7 +156,7 @@ namespace Inspection
                             text.AppendLine(line);
                         }
 
-                        if (value < this.Limits.min)
+                        if (value <= this.Limits.min)
                         {
                             string line = null;
                             line = "Pixel[" + row.ToString() + ", " + column.ToString()
