@@ -258,7 +258,7 @@ namespace Inspection
                         }
                     }
 
-                    using (FileStream fileStream2 = File.Open(path, FileMode.OpenOrCreate))
+                    using (FileStream fileStream2 = File.Open(path, FileMode.Open, FileAccess.Read))
                     {
                         using (TripleDES tripleDES = TripleDES.Create())
                         {
@@ -390,6 +390,7 @@ namespace Inspection
                     "HFBC/R/CS/Min,", ReadHfbcRCsMin
                 }
             };
+            ClearThresholds();
             this.lineReader = new StreamReader(this.dataStream);
             string text = this.lineReader.ReadLine();
             if (!text.StartsWith("# Pen Sync Test Threshold Map"))
@@ -411,6 +412,20 @@ namespace Inspection
             }
             this.lineReader.Dispose();
             return true;
+        }
+
+        private void ClearThresholds()
+        {
+            foreach (List<ushort[]> list in new[]
+            {
+                bcTCdMax, ptTCdMax, prTCdMax, hfbcTCdMax, bcRCdMax, ptRCdMax, prRCdMax, hfbcRCdMax,
+                bcTCdMin, ptTCdMin, prTCdMin, hfbcTCdMin, bcRCdMin, ptRCdMin, prRCdMin, hfbcRCdMin,
+                bcTCsMax, ptTCsMax, prTCsMax, hfbcTCsMax, bcRCsMax, ptRCsMax, prRCsMax, hfbcRCsMax,
+                bcTCsMin, ptTCsMin, prTCsMin, hfbcTCsMin, bcRCsMin, ptRCsMin, prRCsMin, hfbcRCsMin
+            })
+            {
+                list.Clear();
+            }
         }
 
         private void ReadCdBlock(List<ushort[]> target)
