@@ -52,6 +52,10 @@ namespace PenSync
             if (device.aN().A(((Calibration.SinglePoint.CdCsShortTest)settings).Info(), 0))
             {
                 byte[] response = device.aN().A(out var passed, 4 + (cdCount + csCount) * 2);
+                if (response == null)
+                {
+                    return null;
+                }
                 // Buffer.BlockCopy copies raw bytes, so each ushort takes the machine's byte
                 // order. The second copy keeps the leading cdCount values, which form the CD part
                 // of the reply.
