@@ -10,6 +10,16 @@ namespace Drawing
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                RefreshTimer?.Dispose();
+                TickTimer?.Dispose();
+                lock (GraphicLock)
+                {
+                    _BGfx?.Dispose();
+                    _BGfx = null;
+                }
+            }
             base.Dispose(disposing);
         }
 
