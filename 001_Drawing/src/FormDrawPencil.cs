@@ -139,12 +139,14 @@ namespace Drawing
                 // lock.
                 _BGfx?.Render(e.Graphics);
                 SizeF sizeF = new SizeF();
-                sizeF = e.Graphics.MeasureString(this.paintStatus, new Font("Arial", 14, FontStyle.Bold));
+                using (Font measureFont = new Font("Arial", 14, FontStyle.Bold))
+                    sizeF = e.Graphics.MeasureString(this.paintStatus, measureFont);
                 float x = (this.Width - sizeF.Width) / 2f;
                 // The status text is centred horizontally just below the top bar.
                 int y = _y1 + 2;
                 RectangleF drawRect = new RectangleF(new PointF(x, y), sizeF);
-                e.Graphics.DrawString(this.paintStatus, new Font("Arial", 14, FontStyle.Bold), Brushes.Yellow, drawRect, ValueStringFormat);
+                using (Font statusFont = new Font("Arial", 14, FontStyle.Bold))
+                    e.Graphics.DrawString(this.paintStatus, statusFont, Brushes.Yellow, drawRect, ValueStringFormat);
             }
 
         }
@@ -339,7 +341,7 @@ namespace Drawing
                                 // lock is re-entrant on the same thread, so taking GraphicLock
                                 // here works when called from RefreshTimer_Elapsed, which already
                                 // holds it.
-                                lock (GraphicLock) { _BGfx?.Graphics.FillPolygon(new SolidBrush(Color.Cyan), drawArea.AreaByPoints); }
+                                lock (GraphicLock) { _BGfx?.Graphics.FillPolygon(Brushes.Cyan, drawArea.AreaByPoints); }
                             }
                             catch
                             {
@@ -448,12 +450,13 @@ namespace Drawing
                 // The whole buffer is cleared first, so only the current bar is visible.
                 using (SolidBrush brush = new SolidBrush(Color.FromArgb(0, 0, 0)))
                     g.FillRectangle(brush, 0, 0, Width, Height);
-                g.FillRectangle(new SolidBrush(Color.Black), 0, 0, Width, Height);
-                g.FillPolygon(new SolidBrush(color), areaSlice.AreaByPoints);
+                g.FillRectangle(Brushes.Black, 0, 0, Width, Height);
+                using (SolidBrush areaBrush = new SolidBrush(color))
+                    g.FillPolygon(areaBrush, areaSlice.AreaByPoints);
                 // The first and last slices are drawn in a second colour to mark the ends of the
                 // current bar.
-                g.FillPolygon(new SolidBrush(Color.BurlyWood), areaSlice.Slices[0].AreaByPoints);
-                g.FillPolygon(new SolidBrush(Color.BurlyWood), areaSlice.Slices[areaSlice.Slices.Length - 1].AreaByPoints);
+                g.FillPolygon(Brushes.BurlyWood, areaSlice.Slices[0].AreaByPoints);
+                g.FillPolygon(Brushes.BurlyWood, areaSlice.Slices[areaSlice.Slices.Length - 1].AreaByPoints);
             }
         }//DrawPathAndBkgnd
 
@@ -534,6 +537,16 @@ namespace Drawing
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                RefreshTimer?.Dispose();
+                TickTimer?.Dispose();
+                lock (GraphicLock)
+                {
+                    _BGfx?.Dispose();
+                    _BGfx = null;
+                }
             }
             base.Dispose(disposing);
         }
