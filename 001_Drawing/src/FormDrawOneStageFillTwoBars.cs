@@ -214,7 +214,8 @@ namespace Drawing
                 SizeF measureString;
                 if (paintStatus != null)
                 {
-                    measureString = e.Graphics.MeasureString(paintStatus, new Font("Arial", 14, FontStyle.Bold));
+                    using (Font measureFont = new Font("Arial", 14, FontStyle.Bold))
+                        measureString = e.Graphics.MeasureString(paintStatus, measureFont);
                     float extraSpaceWidth = Width - measureString.Width;
                     float extraSpaceHeight = Height - measureString.Height;
                     float centerPositionWidth = extraSpaceWidth / 2;
@@ -222,7 +223,8 @@ namespace Drawing
 
                     RectangleF rectangle = new RectangleF
                         (new PointF(centerPositionWidth, centerPositionHeight), measureString);
-                    e.Graphics.DrawString(paintStatus, new Font("Arial", 14, FontStyle.Bold),
+                    using (Font statusFont = new Font("Arial", 14, FontStyle.Bold))
+                        e.Graphics.DrawString(paintStatus, statusFont,
                                                                 Brushes.Yellow, rectangle, ValueStringFormat);
                 }
             }
@@ -445,7 +447,7 @@ namespace Drawing
                         {
                             try
                             {
-                                gfx.FillPolygon(new SolidBrush(Color.Cyan), Areas[_stage * 2 + 1].Slices[a].AreaByPoints);
+                                gfx.FillPolygon(Brushes.Cyan, Areas[_stage * 2 + 1].Slices[a].AreaByPoints);
                             }
                             catch
                             {
@@ -462,7 +464,7 @@ namespace Drawing
                         {
                             try
                             {
-                                gfx.FillPolygon(new SolidBrush(Color.Cyan), Areas[_stage * 2].Slices[a].AreaByPoints);
+                                gfx.FillPolygon(Brushes.Cyan, Areas[_stage * 2].Slices[a].AreaByPoints);
                             }
                             catch
                             {
@@ -525,7 +527,8 @@ namespace Drawing
         {
             lock (GraphicLock)
             {
-                _BGfx?.Graphics.FillPolygon(new SolidBrush(color), areaSlice.AreaByPoints);
+                using (SolidBrush areaBrush = new SolidBrush(color))
+                    _BGfx?.Graphics.FillPolygon(areaBrush, areaSlice.AreaByPoints);
             }
         }
 
