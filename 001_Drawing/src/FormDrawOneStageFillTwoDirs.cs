@@ -380,7 +380,7 @@ namespace Drawing
                             {
                                 try
                                 {
-                                    g.FillPolygon(new SolidBrush(Color.Cyan), Areas[_stage * 2 + 1].Slices[j].AreaByPoints);
+                                    g.FillPolygon(Brushes.Cyan, Areas[_stage * 2 + 1].Slices[j].AreaByPoints);
                                 }
                                 catch
                                 {
@@ -396,7 +396,7 @@ namespace Drawing
                             {
                                 try
                                 {
-                                    g.FillPolygon(new SolidBrush(Color.Cyan), Areas[_stage * 2].Slices[j].AreaByPoints);
+                                    g.FillPolygon(Brushes.Cyan, Areas[_stage * 2].Slices[j].AreaByPoints);
                                 }
                                 catch
                                 {
@@ -465,11 +465,13 @@ namespace Drawing
             lock (GraphicLock)
             {
                 Graphics g = _BGfx?.Graphics;
-                g.FillPolygon(new SolidBrush(color), areaSlice.AreaByPoints);
+                using (SolidBrush areaBrush = new SolidBrush(color))
+                    g.FillPolygon(areaBrush, areaSlice.AreaByPoints);
                 Pen arrow = new Pen(Color.FromArgb(255, 0, 0, 255), 15);
                 arrow.StartCap = System.Drawing.Drawing2D.LineCap.RoundAnchor;
                 arrow.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
                 g.DrawLine(arrow, PositionAlgorithmHelper.GetCentroid(areaSlice.Slices[0].AreaByPoints, 4), PositionAlgorithmHelper.GetCentroid(areaSlice.Slices[areaSlice.Slices.Length - 1].AreaByPoints, 4));
+                arrow.Dispose();
             }
         }
         private void DrawBkgnd()
