@@ -39,7 +39,7 @@ namespace Drawing.WindowsUsb
 			};
 			
 			using (var buf = new InteropHelper.AutoIntPtr(Marshal.SizeOf(typeof(DevBroadcastDeviceinterface)))) {
-				Marshal.StructureToPtr(dbi, buf, true);
+				Marshal.StructureToPtr(dbi, buf, false);
 				notificationHandle = RegisterDeviceNotification(windowHandle, buf, 0);
 			}
 		}
