@@ -60,7 +60,7 @@ namespace Device
 				// soon as registration returns.
 				using (NativeBuffer ac = new NativeBuffer (Marshal.SizeOf (typeof (DeviceBroadcastHeader))))
 				{
-					Marshal.StructureToPtr (ab, ac, true);
+					Marshal.StructureToPtr (ab, ac, false);
 					// Flags of 0 means the recipient is a window handle, so aa must be a Form
 					// handle.
 					this.notificationHandle = RegisterDeviceNotification (aa, ac, 0);
