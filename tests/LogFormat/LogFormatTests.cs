@@ -34,6 +34,13 @@ namespace Tests.LogFormatTests
         }
 
         [Fact]
+        public void UpdateWifLineWithoutSeparatorAddsNothing()
+        {
+            LogPnl.ContentToPnl(">> Update Wif, Get Log FAIL", 1, "i", "d", "f", out int cnt, out string inf, out string data, out string dft);
+            Assert.Equal(("i", "d", "f", 1), (inf, data, dft, cnt));
+        }
+
+        [Fact]
         public void TitleCountsFieldsAndMarksNoItemRuns()
         {
             LogPnl.LogTitle("Log_20261218_101010", ">> CD Open, PASS", "", "fw 1.2", "wt0031", 0, 39, 0, 23, 0,

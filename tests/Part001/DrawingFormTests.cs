@@ -362,5 +362,19 @@ namespace Tests.Part001
             form = new FormNumberOfSupportFingersTest { CheckFingers = 7, TimeLimit = 2 };
             Assert.Equal("FAIL (Time is up.)", Show(form, new Track().Touch(Fingers(5, 0.4), Fingers(5, 0.6), 5), () => form.RetMsg));
         }
+
+        [Fact]
+        public void SupportFingers_MoreTouchesThanTheCountAtOncePass()
+        {
+            var from = new double[8][];
+            var to = new double[8][];
+            for (int i = 0; i < 8; i++)
+            {
+                from[i] = new[] { 0.1 + 0.08 * i, 0.4 };
+                to[i] = new[] { 0.1 + 0.08 * i, 0.6 };
+            }
+            var form = new FormNumberOfSupportFingersTest { CheckFingers = 7, TimeLimit = 2 };
+            Assert.Equal("PASS", Show(form, new Track().Touch(from, to, 5), () => form.RetMsg));
+        }
     }
 }

@@ -56,6 +56,13 @@ namespace Tests.Part006
         }
 
         [Fact]
+        public void ResultReportIsAnsweredWithType06()
+        {
+            byte[] report = new SYVOTIX_CellTest.ICTestResultEventReportCommand { EQPType = "E", ICUnit = "1", PanelID = "PANEL0001", Count = "000" }.GetCommandInByteArray();
+            Assert.Equal("P2106", System.Text.Encoding.UTF8.GetString(SYVOTIX_CellTest.GetAckInByteArray(report), 1, 5));
+        }
+
+        [Fact]
         public void FtpQueryShowsReadyOnlyWhenTheServerTakesTheLogin()
         {
             int ftp = Station.FreePort();
