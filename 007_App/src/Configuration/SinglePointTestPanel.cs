@@ -142,7 +142,7 @@ namespace Configuration {
         /// Min/Max 입력란 툴팁 설정
         /// </summary>
         private void SinglePointTestPanel_Load(object sender, EventArgs e) {
-            var toolTip = new ToolTip();
+            var toolTip = new ToolTip(this.components);
             toolTip.AutoPopDelay = 5000;
             toolTip.InitialDelay = 1000;
             toolTip.ReshowDelay = 500;
@@ -203,7 +203,8 @@ namespace Configuration {
                 }
             }
             catch {
-
+                min = 1;
+                max = -1;
             }
             // Both boxes of the pair are marked or cleared together, so fixing either box clears
             // the error on the other.
