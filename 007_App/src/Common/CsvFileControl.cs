@@ -56,6 +56,7 @@ namespace Common {
 				// empty string.
 				try { fullPath = System.IO.Path.GetFullPath(textBox.Text); } catch { fullPath = System.Windows.Forms.Application.StartupPath; }
 				dialog.Title = "Load File";
+				dialog.RestoreDirectory = true;
 				// If the text names a directory, the dialog opens there; otherwise it opens in the
 				// directory that would contain that file.
 				dialog.InitialDirectory = Directory.Exists(fullPath)
