@@ -49,7 +49,10 @@ namespace Firmware2
             if (_c.aN().A(0, nCD_Freq_CS.GetCsThreshold()))
             {
                 bool pass;
-                Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
+                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                if (raw == null)
+                    return new CsShortResult(_c, _d, this, false, bTest, dataCS);
+                Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 // The CS values start after the maxCD CD values; with maxCD = 3 they begin at byte
                 // 6 of data2.
                 Buffer.BlockCopy(data2, maxCD * sizeof(UInt16), dataCS, 0, dataCS.Length * sizeof(UInt16));
