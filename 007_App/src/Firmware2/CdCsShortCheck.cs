@@ -63,7 +63,10 @@ namespace Firmware2
                 bool pass;
                 // With maxCD = 4 and maxCS = 3, 4 + 14 = 18 bytes are read; the CD values come
                 // from bytes 4 to 11 and the CS values from bytes 12 to 17.
-                Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
+                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                if (raw == null)
+                    return new CdCsShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS);
+                Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 Buffer.BlockCopy(data2, 0, dataCD, 0, dataCD.Length * sizeof(UInt16));
                 // The CS part starts right after the CD part, at byte offset maxCD * 2 in data2.
                 Buffer.BlockCopy(data2, dataCD.Length * sizeof(UInt16), dataCS, 0, dataCS.Length * sizeof(UInt16));
