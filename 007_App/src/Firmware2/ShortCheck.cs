@@ -62,7 +62,10 @@ namespace Firmware2 {
                 bool pass;
                 // Skips the 4-byte header; data2 then holds maxCD CD values followed by maxCS CS
                 // values.
-                Buffer.BlockCopy(_c.aN().A(out pass, 4 + maxALL * sizeof(UInt16)), 4, data2, 0, data2.Length * sizeof(UInt16));
+                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                if (raw == null)
+                    return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS);
+                Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 Buffer.BlockCopy(data2, 0, dataCD, 0, dataCD.Length * sizeof(UInt16));
                 // The CS part begins at byte maxCD * 2; with maxCD = 10 that is byte 20.
                 Buffer.BlockCopy(data2, dataCD.Length * sizeof(UInt16), dataCS, 0, dataCS.Length * sizeof(UInt16));
