@@ -60,7 +60,10 @@ namespace Firmware2
                 bool _ret;
                 // Skips 4 bytes and copies (CDNum + CSNum)*2 bytes as ushorts; for example, 40 +
                 // 30 channels take bytes 4 to 143. A null buffer throws.
-                Buffer.BlockCopy(container.aN().A(out _ret, 4 + (CDNum + CSNum) * 2), 4, CDCSRes, 0, CDCSRes.Length * 2);
+                var raw = container.aN().A(out _ret, 4 + (CDNum + CSNum) * 2);
+                if (raw == null)
+                    return new CsShortTestResult(container, layout, this, false, channels, CSRes);
+                Buffer.BlockCopy(raw, 4, CDCSRes, 0, CDCSRes.Length * 2);
                 // The CS values start after the CD values, at byte CDRes.Length*2; with 40 CD
                 // channels that is byte 80, which is element 40.
                 Buffer.BlockCopy(CDCSRes, (CDRes.Length * 2), CSRes, 0, CSRes.Length * 2);
