@@ -70,7 +70,10 @@ namespace Firmware2
                 bool _ret;
                 // Skips 4 bytes of the buffer and copies (CDNum + CSNum)*2 bytes; for example, 40
                 // CD and 30 CS channels fill 70 ushorts from bytes 4 to 143. A null buffer throws.
-                Buffer.BlockCopy(container.aN().A(out _ret, 4 + (CDNum + CSNum) * 2), 4, CDCSRes, 0, CDCSRes.Length * 2);
+                var raw = container.aN().A(out _ret, 4 + (CDNum + CSNum) * 2);
+                if (raw == null)
+                    return new CdCsShortTestResult(container, layout, this, false, cdChannels, csChannels, CDRes, CSRes);
+                Buffer.BlockCopy(raw, 4, CDCSRes, 0, CDCSRes.Length * 2);
                 // The first CDNum values go to CD, and the values from byte CDRes.Length*2 onward
                 // go to CS; with 40 CD channels, CS starts at byte 80, which is element 40.
                 Buffer.BlockCopy(CDCSRes, 0, CDRes, 0, CDRes.Length * 2);
