@@ -125,7 +125,7 @@ namespace Device.Extended
 			public override string Summarize()
 			{
 				System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-				for (int row = 0; row < GetImage().GetHeight(); row++)
+				for (int row = 0; GetImage() != null && row < GetImage().GetHeight(); row++)
 				{
 					for (int col = 0; col < GetImage().GetWidth(); col++)
 					{
