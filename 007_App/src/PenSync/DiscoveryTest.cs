@@ -58,6 +58,9 @@ namespace PenSync {
         }
 
         public DiscoveryTest(DiscoveryTest discoveryTest) : base(discoveryTest) {
+            bcCdMax = (ushort[])discoveryTest.bcCdMax.Clone(); ptCdMax = (ushort[])discoveryTest.ptCdMax.Clone(); bcCsMax = (ushort[])discoveryTest.bcCsMax.Clone(); ptCsMax = (ushort[])discoveryTest.ptCsMax.Clone();
+            bcCdMin = (ushort[])discoveryTest.bcCdMin.Clone(); ptCdMin = (ushort[])discoveryTest.ptCdMin.Clone(); bcCsMin = (ushort[])discoveryTest.bcCsMin.Clone(); ptCsMin = (ushort[])discoveryTest.ptCsMin.Clone();
+            checksum = discoveryTest.checksum;
         }
 
         public bool LoadFile(string filter, bool state = false) {
@@ -87,7 +90,7 @@ namespace PenSync {
                             this.Checksum = builder.ToString();
                         }
                     }
-                    using (var fileStream = File.Open(filter, FileMode.OpenOrCreate))
+                    using (var fileStream = File.OpenRead(filter))
                     {
                         using (var aes = TripleDES.Create())
                         {
