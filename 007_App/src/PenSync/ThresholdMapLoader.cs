@@ -264,7 +264,7 @@ namespace PenSync
 							FileHash = hashText.ToString();
 						}
 					}
-					using (FileStream encryptedStream = File.Open(path, FileMode.OpenOrCreate))
+					using (FileStream encryptedStream = File.OpenRead(path))
 					{
 						using (TripleDES tripleDes = TripleDES.Create())
 						{
