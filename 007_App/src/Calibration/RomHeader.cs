@@ -62,9 +62,9 @@ namespace Calibration
 		{
 			return new string(new char[]
 			{
-				(char)(48 + (this.romVersion >> 8 & 255)),
+				(char)(48 + (this.romVersion >> 4 & 15)),
 				'.',
-				(char)(48 + (this.romVersion & 255))
+				(char)(48 + (this.romVersion & 15))
 			});
 		}
 
