@@ -128,16 +128,15 @@ namespace ChipConfig
 		}
 
 		/// <summary>
-		/// MajorRevision is a byte, so the shift by 8 always yields 0 and the first digit is always
-		/// '0'.
+		/// MajorRevision is a byte holding two digits, the high nibble before the dot.
 		/// </summary>
 		public string FormatRevision()
 		{
 			return new string(new char[3]
 			{
-				(char)(48 + ((MajorRevision >> 8) & 0xFF)),
+				(char)(48 + ((MajorRevision >> 4) & 0x0F)),
 				'.',
-				(char)(48 + (MajorRevision & 0xFF))
+				(char)(48 + (MajorRevision & 0x0F))
 			});
 		}
 
