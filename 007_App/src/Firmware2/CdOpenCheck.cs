@@ -73,9 +73,9 @@ namespace Firmware2
                         nData[i] = System.Convert.ToUInt16((bData[4 + (i * sizeof(UInt16))]) | (bData[4 + ((i * sizeof(UInt16)) + 1)] << 8));
                     }
 
-                    // Copies the first (end - start + 1) decoded values, counted from index 0 of
-                    // nData.
-                    Array.Copy(nData, data, (nEndCD - nStartCD + 1));
+                    // Copies the (end - start + 1) decoded values of the tested channels, from
+                    // index start of nData.
+                    Array.Copy(nData, nStartCD, data, 0, (nEndCD - nStartCD + 1));
 
                     // Chooses which edge band applies at which end. With e() = 2, start 0 and end
                     // 9, channels 0 and 1 use the D/d pair, channels 8 and 9 (i > 7) use C/c, and
@@ -204,10 +204,10 @@ namespace Firmware2
                 {
                     _c.AppendLine("## average");
 
-                    // Indexes resistances by channel number across the CD range returned by D().
+                    // resistances[0] holds the first channel of the CD range returned by D().
                     for (int i = ((ReportEntry.TestResult)this).D().O(); i <= ((ReportEntry.TestResult)this).D().o(); i++)
                     {
-                        _c.Append(resistances[i].ToString() + ", ");
+                        _c.Append(resistances[i - ((ReportEntry.TestResult)this).D().O()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -235,16 +235,16 @@ namespace Firmware2
                 {
                     if (channels[i].a == false)
                     {
-                        if (resistances[i] > limits.GetMax())
+                        if (resistances[i - g] > limits.GetMax())
                         {
                             // With b() = 500 and a reading of 620 on channel 3, this writes CD[3]
                             // = 620 (>500).
-                            _c.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i], limits.GetMax());
+                            _c.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i - g], limits.GetMax());
                             _c.AppendLine();
                         }
-                        if (resistances[i] < limits.GetMin())
+                        if (resistances[i - g] < limits.GetMin())
                         {
-                            _c.AppendFormat("CD[{0}] = {1} (<{2})", i, resistances[i], limits.GetMin());
+                            _c.AppendFormat("CD[{0}] = {1} (<{2})", i, resistances[i - g], limits.GetMin());
                             _c.AppendLine();
                         }
                     }
