@@ -71,7 +71,7 @@ namespace Firmware2
                         nData[i] = System.Convert.ToUInt16((bData[4 + (i * sizeof(UInt16))]) | (bData[4 + ((i * sizeof(UInt16))+1)] << 8));
                     }
 
-                    Array.Copy(nData, data, (nEndCS - nStartCS + 1));
+                    Array.Copy(nData, nStartCS, data, 0, (nEndCS - nStartCS + 1));
 
 
 
@@ -197,7 +197,7 @@ namespace Firmware2
 
                     for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
                     {
-                        _c.Append(resistances[i].ToString() + ", ");
+                        _c.Append(resistances[i - ((ReportEntry.TestResult)this).D().P()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -225,17 +225,17 @@ namespace Firmware2
                 {
                     if (channels[i].a == false)
                     {
-                        if (resistances[i] > limits.GetMax())
+                        if (resistances[i - g] > limits.GetMax())
                         {
-                            _c.AppendFormat("CS[{0}] = {1} (>{2})", i, resistances[i], limits.GetMax());
+                            _c.AppendFormat("CS[{0}] = {1} (>{2})", i, resistances[i - g], limits.GetMax());
                             _c.AppendLine();
                         }
 
-                        if (resistances[i] < limits.GetMin())
+                        if (resistances[i - g] < limits.GetMin())
                         {
                             // For example, B() = 100 and a reading of 40 on channel 5 give CS[5] =
                             // 40 (<100).
-                            _c.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i], limits.GetMin());
+                            _c.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i - g], limits.GetMin());
                             _c.AppendLine();
                         }
                     }
