@@ -66,7 +66,7 @@ namespace PenSync
 
                     // averages receives the first last - first + 1 decoded values, starting at
                     // index 0.
-                    Array.Copy(values, averages, last - first + 1);
+                    Array.Copy(values, first, averages, 0, last - first + 1);
                     
                     // R() decides which edge window applies at which end. When it is true, the low
                     // band uses Offset/Scale and the high band uses Baseline/Ceiling; when false,
@@ -199,7 +199,7 @@ namespace PenSync
                     stringBuilder.AppendLine("## average");
                     for (int i = ((ReportEntry.TestResult)this).D().O(); i <= ((ReportEntry.TestResult)this).D().o(); i++)
                     {
-                        stringBuilder.Append(averages[i] + ", ");
+                        stringBuilder.Append(averages[i - ((ReportEntry.TestResult)this).D().O()] + ", ");
                     }
                     stringBuilder.AppendLine();
                 }
@@ -225,15 +225,15 @@ namespace PenSync
                 {
                     if (!channelResults[i].a)
                     {
-                        if (averages[i] > thresholds.GetMax())
+                        if (averages[i - first] > thresholds.GetMax())
                         {
-                            stringBuilder.AppendFormat("CD[{0}] = {1} (>{2})", i, averages[i], thresholds.GetMax());
+                            stringBuilder.AppendFormat("CD[{0}] = {1} (>{2})", i, averages[i - first], thresholds.GetMax());
                             stringBuilder.AppendLine();
                         }
 
-                        if (averages[i] < thresholds.GetMin())
+                        if (averages[i - first] < thresholds.GetMin())
                         {
-                            stringBuilder.AppendFormat("CD[{0}] = {1} (<{2})", i, averages[i], thresholds.GetMin());
+                            stringBuilder.AppendFormat("CD[{0}] = {1} (<{2})", i, averages[i - first], thresholds.GetMin());
                             stringBuilder.AppendLine();
                         }
                     }
