@@ -66,7 +66,7 @@ namespace PenSync
 
                     // averages receives the first last - first + 1 decoded values, starting at
                     // index 0.
-                    Array.Copy(values, averages, last - first + 1);
+                    Array.Copy(values, first, averages, 0, last - first + 1);
                     
 
                     // q() decides which edge window applies at which end. When it is true, the low
@@ -200,7 +200,7 @@ namespace PenSync
                     stringBuilder.AppendLine("## average");
                     for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
                     {
-                        stringBuilder.Append(averages[i] + ", ");
+                        stringBuilder.Append(averages[i - ((ReportEntry.TestResult)this).D().P()] + ", ");
                     }
                     stringBuilder.AppendLine();
                 }
@@ -226,15 +226,15 @@ namespace PenSync
                 {
                     if (!channelResults[i].a)
                     {
-                        if (averages[i] > thresholds.GetMax())
+                        if (averages[i - first] > thresholds.GetMax())
                         {
-                            stringBuilder.AppendFormat("CS[{0}] = {1} (>{2})", i, averages[i], thresholds.GetMax());
+                            stringBuilder.AppendFormat("CS[{0}] = {1} (>{2})", i, averages[i - first], thresholds.GetMax());
                             stringBuilder.AppendLine();
                         }
 
-                        if (averages[i] < thresholds.GetMin())
+                        if (averages[i - first] < thresholds.GetMin())
                         {
-                            stringBuilder.AppendFormat("CS[{0}] = {1} (<{2})", i, averages[i], thresholds.GetMin());
+                            stringBuilder.AppendFormat("CS[{0}] = {1} (<{2})", i, averages[i - first], thresholds.GetMin());
                             stringBuilder.AppendLine();
                         }
                     }
