@@ -67,8 +67,7 @@ namespace Firmware2
             // Skips the 4-byte header and fills DeltaData from the bytes after it; the reply size
             // is 4 plus the struct's marshalled size.
             StructMarshaller.A<DeltaData>(_c.aN().A(out pass, 4 + Marshal.SizeOf(typeof(DeltaData))), 4, out result);
-            // The read flag is discarded, and only the comparisons below decide pass.
-            pass = true;
+            // pass starts as the read flag and is cleared by any failed comparison below.
 			// Each pair fails when an upper bound is exceeded or a lower bound is undercut; for
 			// example, eqg above GetUpperThreshold() fails.
 			if (result.eqg > nThreshold.GetUpperThreshold() || result.b < nThreshold.GetLowerThreshold())
