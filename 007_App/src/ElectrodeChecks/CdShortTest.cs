@@ -38,7 +38,10 @@ namespace ElectrodeChecks {
                 bool isRead;
                 // The reply holds a 4-byte header, then all CD values followed by all CS values;
                 // the CD values come first.
-                Buffer.BlockCopy(cmptdev.CreateLogger().Read(out isRead, 4 + (chdef.Cd_Count + chdef.Cs_Count) * 2), 4,
+                byte[] raw = cmptdev.CreateLogger().Read(out isRead, 4 + (chdef.Cd_Count + chdef.Cs_Count) * 2);
+                if (raw == null)
+                    return new CdShortResult(cmptdev, chdef, this, false, isOK, result_Cd);
+                Buffer.BlockCopy(raw, 4,
                     results, 0, results.Length * 2);
                 Buffer.BlockCopy(results, 0, result_Cd, 0, result_Cd.Length * 2);
 
