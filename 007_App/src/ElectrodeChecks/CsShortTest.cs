@@ -33,7 +33,10 @@ namespace ElectrodeChecks {
             // The CD threshold is sent as 0 and only the CS threshold is set.
             if (cmptdev.CreateLogger().TriggerMeasureAndWaitResult((ushort)0, para.CsThreshold)) {
                 bool isRead;
-                Buffer.BlockCopy(cmptdev.CreateLogger().Read(out isRead, 4 + (tx + rx) * 2), 4,
+                byte[] raw = cmptdev.CreateLogger().Read(out isRead, 4 + (tx + rx) * 2);
+                if (raw == null)
+                    return new CsShortResult(cmptdev, chdef, this, false, isOK, result_Cs);
+                Buffer.BlockCopy(raw, 4,
                     results, 0, results.Length * 2);
                 // CS values follow the CD values, so they start at byte offset tx * 2. Example: 20
                 // CD channels give a 40-byte offset.
