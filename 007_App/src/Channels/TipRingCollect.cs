@@ -23,13 +23,13 @@ namespace Channels
                 scan_result = device.ScanTipRing(64);
                 if (scan_result == null)
                 {
-                    // The third argument becomes Message, so this placeholder text is what gets
+                    // The third argument becomes Data, so this placeholder text is what gets
                     // written in place of scan data.
                     args.Result = new TipRingCollectResult(false, ">> TipRing Collect, FAIL: Scan Result is Null!", "This file should be deleted manually");
                     return;
                 }
-                // Raw text is passed third and so is stored as Message, the field BuildReport
-                // prints.
+                // Raw text is passed third and so is stored as Data; the verdict is Message, the
+                // field BuildReport prints.
                 args.Result = new TipRingCollectResult(true, ">> TipRing Collect, PASS", scan_result.GetRawText());
             }
             catch (Exception ex)
@@ -48,8 +48,8 @@ namespace Channels
             public TipRingCollectResult(bool result, string data, string message)
             {
                 this.Succeeded = result;
-                this.Data = data;
-                this.Message = message;
+                this.Data = message;
+                this.Message = data;
             }
             public string BuildReport(int level = 0)
             {
