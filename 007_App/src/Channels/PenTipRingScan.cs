@@ -29,8 +29,8 @@ namespace Channels
                     args.Result = new PenTipRingScanResult(false, "Scan Result is Null!", null);
                     return;
                 }
-                // The constructor's second parameter lands in Data and the third in Message, so
-                // the scan text becomes Message and is what BuildReport prints.
+                // The constructor's second parameter lands in Message and the third in Data, so
+                // the scan text becomes Data.
                 args.Result = new PenTipRingScanResult(true, "", scan_result.GetText());
             }
             catch (Exception ex)
@@ -56,14 +56,14 @@ namespace Channels
             public string Message { get; private set; }
             public string Data { get; private set; }
             /// <summary>
-            /// Parameter names do not match targets: "data" is stored as Data and "message" as
-            /// Message, and callers pass status text second and scan text third.
+            /// Callers pass status text second and scan text third; the status text is stored as
+            /// Message and the scan text as Data.
             /// </summary>
             public PenTipRingScanResult(bool result, string data, string message)
             {
                 this.Succeeded = result;
-                this.Data = data;
-                this.Message = message;
+                this.Data = message;
+                this.Message = data;
             }
             public string BuildReport(int level = 0)
             {
