@@ -409,9 +409,9 @@ namespace ChipConfig
             int ao = 8;
             int ap = ar - (ag + al + ao + am * ab);
             int aq = am - an + 1;
-            // Only these two conditions are checked. CsaReset can still exceed 513, and Inj can be
-            // out of range, so callers still need IsValid.
-            if (ap <= 0 || aq < 1) { return false; }
+            // Only these two conditions are checked. Inj can be out of range, so callers still
+            // need IsValid.
+            if (!CsaResetRange.Contains(ap) || aq < 1) { return false; }
             Init = ag;
             SetDelay(ah);
             SetHigh(ai);
@@ -435,7 +435,7 @@ namespace ChipConfig
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("MSTCON Clock = {0}MHz", GetClockHz() / 1000000.0);
             sb.AppendLine();
-            sb.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}, Burst polarity=0x{3}", NumBursts, NumEdges, global::Capture.EnumExtensions.GetDescription(GetFilterType()), BurstPolarity);
+            sb.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}, Burst polarity=0x{3:X}", NumBursts, NumEdges, global::Capture.EnumExtensions.GetDescription(GetFilterType()), (ushort)BurstPolarity);
             sb.AppendLine();
             sb.AppendLine("ADC Timing (Cycles):");
             // The format labels pass Low into the High slot and High into the Low slot, so these
@@ -814,7 +814,7 @@ namespace ChipConfig
             // therefore has to exist for i below the maximum.
             SetMaxSets((int)(maxhoppingset?.GetValue() ?? 4L));
             global::CheckFramework.ConfigNode hoppingnum = aa.FindNode("Touch Frontend", "Hopping", "HOPPING_NUM", true);
-            SetHoppingNum((int)hoppingnum.GetValue());
+            SetHoppingNum((int)(hoppingnum?.GetValue() ?? GetHoppingNum()));
             SetSets(new FrontendConfig[GetMaxSets()]);
             for (int i = 0; i < GetMaxSets(); i++)
             {
