@@ -436,8 +436,8 @@ namespace App.FlashImage
             // For example, inj 40 cycles and cdoe 8 cycles give a delay of 33.
             int cdoeDelay = injCycles - cdoeCycles + 1;
 
-            // Only the lower bounds are checked here. Upper limits are left to IsValid.
-            if (csaReset <= 0 || cdoeDelay < 1)
+            // The reset must fit CsaResetRange; the other upper limits are left to IsValid.
+            if (!CsaResetRange.Contains(csaReset) || cdoeDelay < 1)
                 return false;
 
             Init = init;
