@@ -627,7 +627,7 @@ namespace DeltaTest.Controls {
 			int cdoeDelayCycles = injCycles-outputCycles+1;
 			// Returns before any field is set, so a false result leaves the object as it was;
 			// IsValid still checks the full ranges afterwards.
-			if (csaResetCycles <= 0 || cdoeDelayCycles < 1) {
+			if (!CsaResetRange.Contains(csaResetCycles) || cdoeDelayCycles < 1) {
 				return false;
 			}
 			Init = initCycles;
