@@ -123,7 +123,7 @@ namespace DeviceAccess {
             // A header passes if b matches one of the listed values or its top nibble is 4, and
             // C's top byte is 0 or 0x31.
             uint actAttr = header.b & 0xff000000;
-            if ((header.b != 943011640) && (header.b != 808859448) && (header.b != 825636664) && (header.b != 825636664) && ((actAttr & 0xf0000000) != 0x40000000)) {
+            if ((header.b != 943011640) && (header.b != 808859448) && (header.b != 825636664) && (header.b != 1498825554) && ((actAttr & 0xf0000000) != 0x40000000)) {
                 return false;
             }
             switch ((header.C & 0xff000000)) {
