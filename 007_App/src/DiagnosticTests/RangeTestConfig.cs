@@ -115,7 +115,7 @@ namespace DiagnosticTests
 		}
 
 		/// <summary>
-		/// The frame count is not copied, so a copy starts with the default of 16.
+		/// The frame count is copied along with the other settings.
 		/// </summary>
 		public RangeTestConfig(RangeTestConfig other)
 			: base(other)
@@ -127,6 +127,7 @@ namespace DiagnosticTests
 			this.SetMinHigh(other.GetMinHigh());
 			this.SetMaxHigh(other.GetMaxHigh());
 			this.SetDumpImage(other.GetDumpImage());
+			this.SetFrameCount(other.GetConfigType());
 		}
 
 		/// <summary>
@@ -153,6 +154,14 @@ namespace DiagnosticTests
 					throw new Exception("Invalid Max number in " + this.GetName());
 				}
 				this.SetMaxValue(max);
+			}
+			if ((xmlNode = n.SelectSingleNode("NumFrames")) != null)
+			{
+				byte numFrames;
+				if (byte.TryParse(xmlNode.InnerText.Trim(), out numFrames))
+				{
+					this.SetFrameCount(numFrames);
+				}
 			}
 			if ((xmlNode = n.SelectSingleNode("Enable")) != null)
 			{
@@ -185,7 +194,7 @@ namespace DiagnosticTests
 			XmlElement xmlElement = ownerDocument.CreateElement(GetName());
 			n.AppendChild(xmlElement);
 			XmlElement xmlElement2 = ownerDocument.CreateElement("NumFrames");
-			// NumFrames is written but not read by Load, so a saved frame count is not restored.
+			// NumFrames is read back by Load.
 			xmlElement2.InnerText = this.GetConfigType().ToString();
 			xmlElement.AppendChild(xmlElement2);
 			xmlElement2 = ownerDocument.CreateElement("Enable");
