@@ -82,8 +82,7 @@ namespace Diagnostics
 		};
 
 		/// <summary>
-		/// A Clone shares this instance by reference; only the copy constructor makes an
-		/// independent copy.
+		/// Clone and the copy constructor both give the copy its own instance.
 		/// </summary>
 		public ScanTiming timing;
 
@@ -225,7 +224,9 @@ namespace Diagnostics
 		public virtual FrontendConfig Clone()
 		{
 			CreateEmpty();
-			return (FrontendConfig)MemberwiseClone();
+			FrontendConfig copy = (FrontendConfig)MemberwiseClone();
+			copy.timing = timing?.Clone();
+			return copy;
 		}
 
 		/// <summary>
