@@ -165,7 +165,7 @@ namespace DeltaTest.Controls {
 		/// </param>
 		public AcquisitionConfig(AcquisitionConfig source) {
 			// Builds a new BurstConfig, so changing the copy's waveform leaves the source
-			// untouched, unlike Clone.
+			// untouched, as with Clone.
 			burstConfig = new BurstConfig(source.burstConfig);
 			CsaCfb = source.CsaCfb;
 			ShGain = source.ShGain;
@@ -183,9 +183,11 @@ namespace DeltaTest.Controls {
 		/// </summary>
 		public virtual AcquisitionConfig Clone() {
 			this.CreateEmpty();
-			// MemberwiseClone copies the burstConfig reference, so the clone and this object share
-			// one BurstConfig and a waveform change through either shows in both.
-			return (AcquisitionConfig)MemberwiseClone();
+			// The clone gets its own BurstConfig, so a waveform change through either object
+			// does not show in the other.
+			AcquisitionConfig copy = (AcquisitionConfig)MemberwiseClone();
+			copy.burstConfig = burstConfig?.CloneSettings();
+			return copy;
 		}
 		/// <summary>
 		/// Create a configuration from a device register snapshot.
