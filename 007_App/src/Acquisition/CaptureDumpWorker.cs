@@ -29,6 +29,8 @@ namespace Acquisition
             #region capture sample images
             this.device.a(((DeviceConnection)this.device).aR().a(), 100, 5);
 
+            try
+            {
             // check if dut has capture image ok
             if (this.device.r() != ((DeviceConnection)this.device).aR().a())
                 throw new Exception("Unable to capture image");
@@ -82,9 +84,13 @@ namespace Acquisition
 
             }
 
-
-            ((DeviceConnection)this.device).@as();
-            ((DeviceConnection)this.device).A(100, 5);
+            }
+            finally
+            {
+                // Runs on every exit, including exceptions.
+                ((DeviceConnection)this.device).@as();
+                ((DeviceConnection)this.device).A(100, 5);
+            }
 
             #endregion
         }
