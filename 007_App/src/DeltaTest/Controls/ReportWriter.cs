@@ -56,8 +56,8 @@ namespace DeltaTest.Controls
         {
             string text = "";
 
-            // The size check is off here, so saving goes ahead whatever the frame size.
-            text += this.BuildImageReport(arg1, arg2, arg3, 1, false);
+            // The size check runs when arg4 is set.
+            text += this.BuildImageReport(arg1, arg2, arg3, 1, arg4);
             text += FrameFormatter.A(this.device, arg2, "@@ Raw Image 1");
 
             if (!string.IsNullOrEmpty(filePath))
