@@ -41,7 +41,7 @@ namespace Axis.Config
             {
                 byte[] res = m_pen.B((DeviceAddress)rx);
 
-                if ((res == null) || !Enumerable.SequenceEqual(res, first))
+                if ((res == null) || (first == null) || !Enumerable.SequenceEqual(res, first))
                 {
                     Log("ERROR!" + Environment.NewLine);
                     return;
@@ -58,6 +58,7 @@ namespace Axis.Config
                     if (n.CancellationPending)
                     {
                         Log("Cancelled!" + Environment.NewLine);
+                        p.Cancel = true;
                         return;
                     }
 
