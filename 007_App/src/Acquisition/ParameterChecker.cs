@@ -32,7 +32,7 @@ namespace Acquisition
 			}
 			ConfigNode watchdog = base.Config().FindNode("Watchdog", "ENABLE_WATCHDOG", true);
 			if (watchdog?.Value() == 0L) {
-				stringBuilder.AppendLine("Warning(" + watchdog + "): The watchdog counter is not enabled.");
+				stringBuilder.AppendLine("Warning(" + ((ParameterReading)watchdog).FullName() + "): The watchdog counter is not enabled.");
 				warnings++;
 			}
 			ConfigNode autoCal = base.Config().FindNode("Auto Calibration", "AUTOCAL_TMCST_AUTO", true);
