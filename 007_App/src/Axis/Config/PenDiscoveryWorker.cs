@@ -29,13 +29,13 @@ namespace Axis.Config
             private void SetReport(string n) => report = n;
 
             /// <summary>
-            /// The second argument is stored as the report and the third as the message.
+            /// The second argument is stored as the message and the third as the report.
             /// </summary>
             public DiscoveryScanResult(bool ok, string reportText, string messageText)
             {
                 SetSuccess(ok);
-                SetReport(reportText);
-                SetMessage(messageText);
+                SetMessage(reportText);
+                SetReport(messageText);
             }
 
             /// <summary>
