@@ -22,14 +22,14 @@ namespace Channels
             public string Detail { get; private set; }
 
             /// <summary>
-            /// Parameter order differs from property order: text goes to Detail and status goes to
-            /// Message.
+            /// Callers pass the status text second, so text goes to Message and status goes to
+            /// Detail.
             /// </summary>
             public ScanOutcome(bool isSuccess, string text, string status)
             {
                 this.Success = isSuccess;
-                this.Detail = text;
-                this.Message = status;
+                this.Detail = status;
+                this.Message = text;
             }
 
             public string BuildReport(int option = 0)
