@@ -24,12 +24,12 @@ namespace Channels
                 // The 3 is the second argument to BuildReport, passed next to base_level; the
                 // meaning of both is set inside Common.Devices.
                 String thresholds = generator.BuildReport(base_level, 3d);
-                // Thresholds go in as the third argument, so they end up in Message and not Data.
+                // Thresholds go in as the third argument, so they end up in Data.
                 args.Result = new ThresholdGenerationResult(true, ">> Generate Threshold, PASS", thresholds);
             }
             catch (Exception ex)
             {
-                // The exception text is passed second and so becomes Data; Message stays null.
+                // The exception text is passed second and so becomes Message; Data stays null.
                 args.Result = new ThresholdGenerationResult(false, ex.Message, null);
                 throw new Exception("Generate threshold Failed : " + ex.Message);
             }
@@ -42,8 +42,8 @@ namespace Channels
             public ThresholdGenerationResult(bool result, string data, string message)
             {
                 this.Succeeded = result;
-                this.Data = data;
-                this.Message = message;
+                this.Data = message;
+                this.Message = data;
             }
         }
     }
