@@ -22,8 +22,8 @@ namespace ConfigFiles
             public PenScanResult(bool success, string details, string errorMessage)
             {
                 this.Success = success;
-                this.Details = details;
-                this.ErrorMessage = errorMessage;
+                this.Details = errorMessage;
+                this.ErrorMessage = details;
             }
             public bool Success { get; private set; }
             public string ErrorMessage { get; private set; }
