@@ -46,13 +46,13 @@ namespace Tests.Part009
         /// A simulated panel (lines added to the good one), the window opened on it, only the
         /// setting (a TestConfig property) enabled and set up, then Run as the button runs it.
         /// </summary>
-        internal Run RunItem(string faults, string setting, Action<object> setup, Action<Form> window = null)
+        internal Run RunItem(string faults, string setting, Action<object> setup, Action<Form> window = null, string hid = "")
         {
             string devices = Path.Combine(dir, "dev" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(devices);
             File.WriteAllText(Path.Combine(devices, "panel.txt"), "cd 10\ncs 14\nshort 1000\nopen 500\nraw 1500\nnoise 2\n" + faults.Replace(';', '\n') + "\n");
-            File.WriteAllText(Path.Combine(devices, "p.hid"), "device=zalnoza\nusage=1\nvid=0x2575\npid=0xC300\nserial=p9" + faults.GetHashCode().ToString("X") +
-                "\nmodel=ZALNOZA7236\nfirmware=0x01020304\nboot_ms=0\ncharge_short=1\npanel=panel.txt\n");
+            File.WriteAllText(Path.Combine(devices, "p.hid"), "device=zalnoza\nusage=1\nvid=0x2575\npid=0xC300\nserial=p9" + (faults + hid).GetHashCode().ToString("X") +
+                "\nmodel=ZALNOZA7236\nfirmware=0x01020304\nboot_ms=0\ncharge_short=1\npanel=panel.txt\n" + hid);
             Environment.SetEnvironmentVariable("HIDSTUB_DEVICES", devices);
             using (Form form = MainWindowTests.Open())
             {
@@ -197,6 +197,18 @@ namespace Tests.Part009
             Assert.Contains("Scan result and Thold size mismatch.", run.Log);
             string errors = Path.Combine(Path.GetDirectoryName(Assembly.Load("SelsaTiaGui").Location), "MpTool_Error_Log.txt");
             Assert.Contains("TripleDES", File.ReadAllText(errors));
+        }
+
+        /// <summary>A controller that refuses the image tests (left in its boot loader): the item fails and the run goes on to its end.</summary>
+        [Theory]
+        [InlineData("PenStatusTest", "Single Point test")]
+        [InlineData("SinglePointTest", "Small Area Uniformity Check")]
+        [InlineData("FrameImageDataCheck", "Frame image data check")]
+        public void ItemFailsWhenTheControllerRefusesItsImage(string setting, string name)
+        {
+            Run run = RunItem("", setting, Setup, null, "bootloader=1\n");
+            Assert.Equal("FAIL " + name, run.Rows);
+            Assert.DoesNotContain(">> Exception", run.Log);
         }
 
         /// <summary>"Stop If any Fail" ends the sequence at the first failing item; without it every item runs.</summary>
