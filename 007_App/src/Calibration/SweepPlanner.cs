@@ -204,6 +204,11 @@ namespace Calibration
 			List<TimingWindow> list = new List<TimingWindow>();
 			FrontendSettings template = this.CreateSettings();
 			int csaReset = this.CsaResetLowBound;
+			// A step of zero or less would never advance, so no candidates are built for it.
+			if (this.BurstCyclesStep <= 0 || this.InjCyclesStep <= 0)
+			{
+				return list;
+			}
 			for (int burstCycles = this.BurstCyclesStart; burstCycles <= this.BurstCyclesEnd; burstCycles += this.BurstCyclesStep)
 			{
 				FrontendSettings settings = new FrontendSettings(template);
