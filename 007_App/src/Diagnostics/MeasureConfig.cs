@@ -132,6 +132,12 @@ namespace Diagnostics
             List<MeasureItem> r = new List<MeasureItem>();
             FrontendConfig etb = this.GetExecBase();
 
+            // A step of zero or less would never advance, so no items are built for it.
+            if (this.BurstCyclesStep <= 0 || this.InjCyclesStep <= 0)
+            {
+                return r;
+            }
+
             // Both steps must be positive or the loops never end; BurstCyclesEnd itself is
             // included when a step lands on it.
             for (int bc = this.BurstCyclesStart; bc <= this.BurstCyclesEnd; bc += this.BurstCyclesStep)
