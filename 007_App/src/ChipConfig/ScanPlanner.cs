@@ -209,7 +209,11 @@ namespace ChipConfig
 			List<ScanPoint> list = new List<ScanPoint>();
 			FrontendConfig template = CreateConfig();
 			int resetLowBound = CsaResetLowBound;
-			// A step of zero or less never reaches the end and loops forever.
+			// A step of zero or less would never reach the end, so no points are built for it.
+			if (BurstCyclesStep <= 0 || InjCyclesStep <= 0)
+			{
+				return list;
+			}
 			for (int i = BurstCyclesStart; i <= BurstCyclesEnd; i += BurstCyclesStep)
 			{
 				// One config per burst length is reused by every injection value inside; each
