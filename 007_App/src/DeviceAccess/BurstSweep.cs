@@ -131,7 +131,11 @@ namespace DeviceAccess
             int burstCycles, injCycles;
             int resetLowBound = CsaResetLowBound;
 
-            // Both steps must be positive, or these loops never end.
+            // Both steps must be positive, or these loops never end; no points are built otherwise.
+            if (BurstCyclesStep <= 0 || InjCyclesStep <= 0)
+            {
+                return points;
+            }
             for (burstCycles = BurstCyclesStart; burstCycles <= BurstCyclesEnd; burstCycles+= BurstCyclesStep)
             {
                 // One copy per burst value. The inner loop changes it and takes a snapshot right
