@@ -66,11 +66,11 @@ namespace Foundation
         {
 
             ConfigNode maxHopping = ram.Find("Touch Frontend", "Hopping", "MAX_HOPPING_SETS", true);
-            // A missing MAX_HOPPING_SETS node falls back to 4 sets; HOPPING_NUM has no such
-            // fallback and its node is dereferenced directly.
+            // A missing MAX_HOPPING_SETS node falls back to 4 sets; a missing HOPPING_NUM node
+            // keeps the current value.
             MaxHoppingSets((int)(maxHopping != null ? maxHopping.Value() : 4L));
             ConfigNode hopping = ram.Find("Touch Frontend", "Hopping", "HOPPING_NUM", true);
-            HoppingNum((int)hopping.Value());
+            HoppingNum((int)(hopping != null ? hopping.Value() : HoppingNum()));
 
             // The array is sized by the maximum, not by HoppingNum, so every slot up to
             // MaxHoppingSets is read and later saved, including sets not in use.
