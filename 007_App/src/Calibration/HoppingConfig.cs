@@ -41,7 +41,7 @@ namespace Calibration
             ValueSlot slot = context.FindValue("Touch Frontend", "Hopping", "MAX_HOPPING_SETS", true);
             SetMaxSets((int) (slot?.GetValue() ?? 4));
             slot = context.FindValue("Touch Frontend", "Hopping", "HOPPING_NUM", true);
-            SetHoppingNum((int) slot.GetValue());
+            SetHoppingNum((int) (slot?.GetValue() ?? GetHoppingNum()));
 
             // The array length equals the set count read just above, so the loop over GetMaxSets
             // in WriteTo stays in bounds.
