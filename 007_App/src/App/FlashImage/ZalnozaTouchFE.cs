@@ -352,7 +352,7 @@ namespace App.FlashImage
             // written back on save.
             SetMaxSets((int)(node?.b() ?? 4));
             node = store.a("Touch Frontend", "Hopping", "HOPPING_NUM", true);
-            SetHoppingNum((int)node.b());
+            SetHoppingNum((int)(node?.b() ?? GetHoppingNum()));
             // Sets are loaded with indices 0 through maxSets minus 1, and the array size fixes how
             // many are saved.
             SetHoppingSets(new HoppingSet[GetMaxSets()]);
