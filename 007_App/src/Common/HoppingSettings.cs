@@ -44,11 +44,11 @@ namespace Common
         protected void ReadConfig(ConfigStore store)
         {
             // The hopping count is read into the array size, which defaults to 4 when the node is
-            // missing. HOPPING_NUM has no such default.
+            // missing. A missing HOPPING_NUM keeps the current value.
             ConfigNode node = store.a("Touch Frontend", "Hopping", "MAX_HOPPING_SETS", true);
             this.SetMaxHoppingSets((int)(node == null ? 4L : node.b()));
             node = store.a("Touch Frontend", "Hopping", "HOPPING_NUM", true);
-            this.SetHoppingNum((int)node.b());
+            this.SetHoppingNum((int)(node == null ? this.GetHoppingNum() : node.b()));
             // The array length always equals the maximum set count, so WriteConfig writes back
             // every slot, not just the active ones.
             this.SetChannelSettings(new ChannelSettings[this.GetMaxHoppingSets()]);
