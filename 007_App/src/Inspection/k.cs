@@ -80,10 +80,10 @@ namespace Inspection {
                                                        (FaultLevel)17) { 
         } 
         /// <summary>
-        /// The copy constructor does not copy numFrames, so a copy always starts with the default
-        /// of 16 frames whatever the source held.
+        /// The copy constructor copies numFrames along with the limits.
         /// </summary>
         public MinMaxSettings(MinMaxSettings other) : base(other) { 
+            this.SetNumFrames(other.Settings());
             this.SetMin(other.GetMin());
             this.SetMax(other.GetMax());
             this.SetMinLimit(other.GetMinLimit());
@@ -100,6 +100,13 @@ namespace Inspection {
         /// </summary>
         public override void Load(XmlNode node) { 
             XmlNode child; 
+            if ((child = node.SelectSingleNode("NumFrames")) !=
+                    null) { 
+                byte frameCount; 
+                if (byte.TryParse(child.InnerText.Trim(), out frameCount)) {
+                    this.SetNumFrames(frameCount);
+                }
+            } 
             if ((child = node.SelectSingleNode("Min")) !=
                     null) { 
                 ushort minValue; 
@@ -145,8 +152,7 @@ namespace Inspection {
             } 
         } 
         /// <summary>
-        /// Save writes NumFrames, but Load never reads it back, so a saved frame count is not
-        /// restored from the file. MinLimit, MaxLimit, MinBound, MaxBound and Step are neither
+        /// Save writes NumFrames and Load reads it back. MinLimit, MaxLimit, MinBound, MaxBound and Step are neither
         /// saved nor loaded and stay at their defaults or copied values.
         /// </summary>
         public override void Save(XmlElement parent) { 
@@ -426,12 +432,13 @@ namespace Inspection {
                                                        (FaultLevel)16) { 
         } 
         /// <summary>
-        /// CopyFrom leaves out numFrames, so a copy keeps the default of 16 frames.
+        /// CopyFrom copies numFrames along with the other settings.
         /// </summary>
         public UniformitySettings(UniformitySettings other) : base(other) { 
             this.CopyFrom(other);
         } 
         public void CopyFrom(UniformitySettings other) { 
+            this.numFrames = other.numFrames;
             this.min = other.min;
             this.max = other.max;
             this.dumpImage = other.dumpImage;
@@ -441,6 +448,13 @@ namespace Inspection {
         } 
         public override void Load(XmlNode node) { 
             XmlNode child; 
+            if ((child = node.SelectSingleNode("NumFrames")) !=
+                    null) { 
+                byte frameCount; 
+                if (byte.TryParse(child.InnerText.Trim(), out frameCount)) {
+                    this.numFrames = frameCount;
+                }
+            } 
             if ((child = node.SelectSingleNode("Min")) !=
                     null) { 
                 ushort minValue; 
@@ -515,7 +529,7 @@ namespace Inspection {
             } 
         } 
         /// <summary>
-        /// NumFrames is written but never read back by Load.
+        /// NumFrames is written and read back by Load.
         /// </summary>
         public override void Save(XmlElement parent) { 
             XmlDocument doc = parent.OwnerDocument;
