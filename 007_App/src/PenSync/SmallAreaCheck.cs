@@ -49,6 +49,10 @@ namespace PenSync
                     ret = false;
                 }
             }
+            else
+            {
+                ret = false;
+            }
             //同时计算横向纵向
             if (p != null)
             {
