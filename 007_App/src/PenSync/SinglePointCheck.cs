@@ -78,6 +78,10 @@ namespace PenSync
                     result.SetPassed(false);
                 }                
             }
+            else
+            {
+                ret = false;
+            }
             result.Image = p;
             // The report images come from the same C.o calls the checks used, recomputed here
             // rather than reused.
