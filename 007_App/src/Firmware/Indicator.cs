@@ -8,7 +8,8 @@ namespace Firmware
     /// <summary>
     /// Numeric text box: the text is read in the input style (decimal, hex, or "0x" hex else
     /// decimal) and shown in that style with the format; with the range check on, text that does
-    /// not parse or falls outside Minimum..Maximum turns the box pink and keeps the last value.
+    /// not parse or falls outside Minimum..Maximum turns the box pink and keeps the last value
+    /// (a box given no range, Maximum 0 and Minimum 0 as the limit boxes' designers set, takes any number).
     /// The designers call it under two sets of names (a/A/B/k_/l_ and SetInputStyle/SetValue...).
     /// </summary>
     public class Indicator : TextBox
@@ -80,7 +81,7 @@ namespace Firmware
         protected override void OnTextChanged(EventArgs e)
         {
             long v;
-            bool ok = TryParse(Text, out v) && (!rangeCheck || (v >= Minimum && v <= Maximum));
+            bool ok = TryParse(Text, out v) && (!rangeCheck || Maximum <= Minimum || (v >= Minimum && v <= Maximum));
             if (ok) value = v;
             BackColor = ok ? SystemColors.Window : Color.Pink;
             base.OnTextChanged(e);
