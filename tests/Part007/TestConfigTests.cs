@@ -64,5 +64,17 @@ namespace Tests.Part007
                 Assert.True(MainWindowTests.Get<Button>(form, "RunButton").Enabled);
             }
         }
+
+        /// <summary>A limit box that its designer gives no range (Maximum and Minimum 0) takes the value typed into it.</summary>
+        [Fact]
+        public void TypedLimitReachesItsSetting()
+        {
+            using (Form form = MainWindowTests.Open())
+            {
+                object strip = Strip(form, "AddressMap");
+                MainWindowTests.Get<TextBox>(strip, "ntbSPTestExpan").Text = "5";
+                Assert.Equal(5, (int)strip.GetType().GetProperty("Expan").GetValue(strip));
+            }
+        }
     }
 }
