@@ -548,8 +548,8 @@ namespace App.Sweep
             // the reset is 640 - (2 + 101 + 8 + 400) = 129 cycles.
             int csaResetCycles = lineCycles - (initCycles + edgeCycles + csaInitCycles + injCycles * numEdges);
             int cdoeDelayCycles = injCycles - startupCycles;
-            // Only the lower limits are checked here. Upper limits are left to IsValid.
-            if (csaResetCycles > 0 && cdoeDelayCycles >= 1)
+            // The reset must fit CsaResetRange; the other upper limits are left to IsValid.
+            if (TimingConfig.CsaResetRange.Contains(csaResetCycles) && cdoeDelayCycles >= 1)
             {
                 this.Init = initCycles;
                 this.SetDelay(delayCycles);
