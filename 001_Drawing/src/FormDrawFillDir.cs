@@ -381,8 +381,7 @@ namespace Drawing
                                     preDrawCnt = k;
                                     try
                                     {
-                                        using (SolidBrush cyanBrush = new SolidBrush(Color.Cyan))
-                                            graphics.FillPolygon(cyanBrush, Areas[_stage].Slices[k].AreaByPoints);
+                                        graphics.FillPolygon(Brushes.Cyan, Areas[_stage].Slices[k].AreaByPoints);
                                     }catch(Exception) { }
                                 }
                             }
@@ -538,8 +537,7 @@ namespace Drawing
                     g.FillRectangle(myBrush, 0, 0, this.Width, this.Height);
                 }
 
-                using (SolidBrush blackBrush = new SolidBrush(Color.Black))
-                    g.FillRectangle(blackBrush, new Rectangle(0, 0, this.Width, this.Height));
+                g.FillRectangle(Brushes.Black, new Rectangle(0, 0, this.Width, this.Height));
                 using (SolidBrush areaBrush = new SolidBrush(color))
                     g.FillPolygon(areaBrush, areaSlice.AreaByPoints);
 

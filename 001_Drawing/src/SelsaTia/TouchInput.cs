@@ -89,13 +89,8 @@ namespace Drawing.SelsaTia
         /// </summary>
         public void Merge (TouchReport report)
         {
-            int i = 0;
-            // i stops at the first slot not yet set by the parser.
-            for (; i < this.Points.Length; i++)
-            {
-                if (i >= this.NumPointsSet)
-                    break;
-            }
+            // i starts at the first slot not yet set by the parser.
+            int i = Math.Min(this.NumPointsSet, this.Points.Length);
 
             for (int j = 0; j < report.Points.Length && i < this.Points.Length && i < this.NumTouches; j++)
             {
