@@ -43,7 +43,7 @@ namespace PenSync
         /// <summary>
         /// The image mode is 0x10 + top, so 0x10 to 0x13. The reply has a 4-byte header followed by
         /// the raw bytes of a DeltaResult, which StructMarshaller reads from offset 4. The result
-        /// is built as passed before the final A(100, 5) call on the link.
+        /// passes only when the read succeeds whole; it is built before the final A(100, 5) call.
         /// </summary>
         public override TestOutcome A(DeviceLink link, IControlHost host)
         {
@@ -54,10 +54,14 @@ namespace PenSync
             cs.A((ImageMode)(0x10 + _top));
             cs.aN().A(_settings);
             byte[] response = cs.aN().A(out var received, 4 + Marshal.SizeOf(typeof(DeltaResult)));
-            DeltaResult deltaResult;
-            StructMarshaller.A<DeltaResult>(response, 4, out deltaResult);
+            bool passed = received && response != null && response.Length >= 4 + Marshal.SizeOf(typeof(DeltaResult));
+            DeltaResult deltaResult = default(DeltaResult);
+            if (passed)
+            {
+                StructMarshaller.A<DeltaResult>(response, 4, out deltaResult);
+            }
             stopwatch.Stop();
-            DeltaImageResult result = new DeltaImageResult(cs, this, true, deltaResult);
+            DeltaImageResult result = new DeltaImageResult(cs, this, passed, deltaResult);
             ((DeviceLink)cs).A(100, 5);
             return result;
         }
