@@ -67,7 +67,10 @@ namespace PenSync
             ScanDevice cs = mpService as ScanDevice;
             try
             {
-                cs.A(mpService.at().a(), 100, 5);
+                if (!cs.A(mpService.at().a(), 100, 5))
+                {
+                    return new SyncResult(cs, this, false, null, "Set device to Sensing mode fail");
+                }
             }
             catch
             {
@@ -76,7 +79,10 @@ namespace PenSync
 
             try
             {
-                cs.A(mpService.at().f(), 100, 5);
+                if (!cs.A(mpService.at().f(), 100, 5))
+                {
+                    return new SyncResult(cs, this, false, null, "Set device to Measurement mode fail");
+                }
             }
             catch
             {
@@ -116,6 +122,10 @@ namespace PenSync
 
             // Only blocks 0 to 3 feed the CD groups. The six-scan loop always leaves at least four
             // blocks in the list.
+            bcTxCd.Clear(); bcRxCd.Clear(); ptTxCd.Clear(); ptRxCd.Clear();
+            prTxCd.Clear(); prRxCd.Clear(); hfbcTxCd.Clear(); hfbcRxCd.Clear();
+            bcTxCs.Clear(); bcRxCs.Clear(); ptTxCs.Clear(); ptRxCs.Clear();
+            prTxCs.Clear(); prRxCs.Clear(); hfbcTxCs.Clear(); hfbcRxCs.Clear();
             for (int i = 0; i < 4; i++)
             {
                 bcTxCd.Add(list[i].a(false));
