@@ -39,7 +39,7 @@ namespace PenSync
             bool ret = true;
             result = new SmallAreaCheck.SmallAreaResult(device, this, p, false);
             // settings.a() is the byte passed to aN().B; on a false return there is no frame and
-            // the check is skipped.
+            // the test fails.
             if (device.aN().B((byte)settings.a()))
             {
                 p = device.az().A(device.P(), device.p(), device.O(), device.o());
@@ -64,7 +64,7 @@ namespace PenSync
             result.Image = p;
             // Recomputed rather than reused from CheckLocalSums, from the frame after the call
             // above.
-            result.DiffImage = this.SelectDiffImage("HV", p);
+            result.DiffImage = p != null ? this.SelectDiffImage("HV", p) : null;
 
             result.SetPassed(ret);
             return result;
@@ -232,7 +232,7 @@ namespace PenSync
                     sb.Append(Details);
                 }                
 
-                if (level >= 1 )
+                if (level >= 1 && this.DiffImage != null)
                 {
                     sb.AppendLine("\r\n# DiffHV");
 
