@@ -353,6 +353,7 @@ namespace PenSync
 		}
 		private void ReadCdBlock(List<ushort[]> target)
 		{
+			target.Clear();
 			for (int row = 0; row < CdRowCount; row++)
 			{
 				target.Add(RowParser.A(mapReader.ReadLine()));
@@ -360,6 +361,7 @@ namespace PenSync
 		}
 		private void ReadCsBlock(List<ushort[]> target)
 		{
+			target.Clear();
 			for (int row = 0; row < CsRowCount; row++)
 			{
 				target.Add(RowParser.A(mapReader.ReadLine()));
