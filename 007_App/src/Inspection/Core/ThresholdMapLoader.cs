@@ -763,6 +763,7 @@ namespace Inspection.Core
 
 		private void ReadCdRows(List<ushort[]> rows)
 		{
+			rows.Clear();
 			for (int i = 0; i < 4; i++)
 			{
 				rows.Add(RowParser.A(mapReader.ReadLine()));
@@ -771,6 +772,7 @@ namespace Inspection.Core
 
 		private void ReadCsRows(List<ushort[]> rows)
 		{
+			rows.Clear();
 			for (int i = 0; i < 6; i++)
 			{
 				rows.Add(RowParser.A(mapReader.ReadLine()));
