@@ -657,6 +657,7 @@ namespace Device.Extended
 
 		private void ReadCdRows(List<ushort[]> rows)
 		{
+			rows.Clear();
 			for (int i = 0; i < CdRowCount; i++)
 			{
 				rows.Add(NumberListParser.Parse(thresholdReader.ReadLine()));
@@ -665,6 +666,7 @@ namespace Device.Extended
 
 		private void ReadCsRows(List<ushort[]> rows)
 		{
+			rows.Clear();
 			for (int i = 0; i < CsRowCount; i++)
 			{
 				rows.Add(NumberListParser.Parse(thresholdReader.ReadLine()));
