@@ -332,12 +332,14 @@ internal class PenSyncThresholdTest : global::ConfigFiles.SyncTestBase {
         }
 
         private void ReadCdRows(global::System.Collections.Generic.List<global::System.UInt16[]> rows) {
+            rows.Clear();
             for (int i = 0; i < CdRowCount; i++) {
                 rows.Add(global::App.Sweep.RowParser.A(reader.ReadLine()));
             }
         }
 
         private void ReadCsRows(global::System.Collections.Generic.List<global::System.UInt16[]> rows) {
+            rows.Clear();
             for (int i = 0; i < CsRowCount; i++) {
                 rows.Add(global::App.Sweep.RowParser.A(reader.ReadLine()));
             }
