@@ -40,14 +40,18 @@ namespace Adapters {
             //-------------------- initialize --------------------
             var cmpt_dev = mpdev as DeviceContext;
             try {
-                // The device is put in Sensing mode and then Measurement mode; a throw from either
+                // The device is put in Sensing mode and then Measurement mode; a refusal or throw from either
                 // Write ends the test with a failed result and no scan data.
-                cmpt_dev.Write(cmpt_dev.DevInfo.Sensing, 100, 5);
+                if (!cmpt_dev.Write(cmpt_dev.DevInfo.Sensing, 100, 5)) {
+                    return new SyncResult(cmpt_dev, this, false, null, "Set device to Sensing mode fail");
+                }
             } catch {
                 return new SyncResult(cmpt_dev, this, false, null, "Set device to Sensing mode fail");
             }
             try {
-                cmpt_dev.Write(cmpt_dev.DevInfo.Measurement, 100, 5);
+                if (!cmpt_dev.Write(cmpt_dev.DevInfo.Measurement, 100, 5)) {
+                    return new SyncResult(cmpt_dev, this, false, null, "Set device to Measurement mode fail");
+                }
             } catch {
                 return new SyncResult(cmpt_dev, this, false, null, "Set device to Measurement mode fail");
             }
