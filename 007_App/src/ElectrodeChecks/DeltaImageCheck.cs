@@ -39,8 +39,8 @@ namespace ElectrodeChecks {
             BufferHelper.ToStructure<ImageStatistics>(dev.CreateLogger().Read(out isOK, 4 + Marshal.SizeOf(typeof(ImageStatistics))),
                 4, out log);
             sw.Stop();
-            // The read status is ignored; the result is always constructed as a pass.
-            DeltaImageResult result = new DeltaImageResult(dev, this, true, log);
+            // A failed read fails the check.
+            DeltaImageResult result = new DeltaImageResult(dev, this, isOK, log);
             // Written after the result is built, so a throw here loses the result.
             dev.Write(100, 5);
             return result;
