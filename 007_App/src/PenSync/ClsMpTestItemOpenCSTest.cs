@@ -64,7 +64,7 @@ namespace PenSync
                         values[i] = Convert.ToUInt16(response[4 + i * 2] | (response[4 + i * 2 + 1] << 8));
                     }
 
-                    // averages receives the first last - first + 1 decoded values, starting at
+                    // averages receives the decoded values of channels first to last, starting at
                     // index 0.
                     Array.Copy(values, first, averages, 0, last - first + 1);
                     
