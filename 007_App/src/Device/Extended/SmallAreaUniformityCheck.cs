@@ -43,7 +43,7 @@ namespace Device.Extended
 				image.ApplyOrientation(device.GetMirrorX(), device.GetMirrorY(), device.GetTranspose());
 			}
 			result.image = image;
-			result.DiffImage = GetProfile("HV", image);
+			result.DiffImage = image != null ? GetProfile("HV", image) : null;
 			// A failed capture marks the result as failed.
 			result.SetPassed(passed);
 			return result;
@@ -179,7 +179,7 @@ namespace Device.Extended
 				{
 					stringBuilder.Append(FailureText);
 				}
-				if (t >= 1)
+				if (t >= 1 && DiffImage != null)
 				{
 					stringBuilder.AppendLine("\r\n# DiffHV");
 					for (int i = 0; i < DiffImage.GetHeight(); i++)
