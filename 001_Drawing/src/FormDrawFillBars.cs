@@ -281,8 +281,8 @@ namespace Drawing
             // non-zero width never becomes zero. For example, 100 * 1080 / 4096 = 26.4, which
             // becomes 27. TpWidth and TpHeight must be set to non-zero values before the form
             // loads. This must run before SetCoordinate, which reads the scaled values.
-            DwPathHei = (int)Math.Ceiling(((float)DwPathHei * (float)this.Height / TpHeight));
-            DwPathWid = (int)Math.Ceiling(((float)DwPathWid * (float)this.Width / TpWidth));
+            DwPathHei = (int)Math.Ceiling((DwPathHei * (float)this.Height / TpHeight));
+            DwPathWid = (int)Math.Ceiling((DwPathWid * (float)this.Width / TpWidth));
 
             // Coordinates, then areas, then the first draw: each step reads what the previous one
             // set.

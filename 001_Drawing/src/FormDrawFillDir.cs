@@ -139,8 +139,8 @@ namespace Drawing
             // Converts the band width from panel units to form pixels, so it must run before
             // SetCoordinate. Example: DwPathHei 100 on a TpHeight of 1000 with a 1080-pixel form
             // gives ceil(108.0) = 108.
-            DwPathHei = (int)Math.Ceiling((float)DwPathHei * (float)this.Height / (float)TpHeight);
-            DwPathWid = (int)Math.Ceiling((float)DwPathWid * (float)this.Width / (float)TpWidth);
+            DwPathHei = (int)Math.Ceiling(DwPathHei * (float)this.Height / TpHeight);
+            DwPathWid = (int)Math.Ceiling(DwPathWid * (float)this.Width / TpWidth);
 
             SetCoordinate();
             SetDrawArea();

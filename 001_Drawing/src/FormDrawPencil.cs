@@ -155,7 +155,7 @@ namespace Drawing
         {
             // 27 is Escape. It closes the form with the cancelled result unless a result was
             // already set.
-            if ((int)e.KeyChar == 27)
+            if (e.KeyChar == 27)
             {
                 ReturnMsg();
             }
@@ -493,16 +493,16 @@ namespace Drawing
             #region 上AreaPart01
             // Bars are built in trace order: top, right, bottom, left. Each spans the full frame,
             // so neighbouring bars overlap at the corners.
-            float xx0 = (float)_x0, yy0 = (float)_y0;
-            float wWidth = (float)(_x3 - _x0), wHeight = (float)(_y1 - _y0);
+            float xx0 = _x0, yy0 = _y0;
+            float wWidth = _x3 - _x0, wHeight = _y1 - _y0;
             RectangleF rc0 = new RectangleF(xx0, yy0, wWidth, wHeight);
 
             Areas[0] = new RectangleWithSlices(rc0, RectangleWithSlices.BarDirection.Horizontal, SliceSizeOfBar);
             #endregion 上AreaPart01
 
             #region 右AreaPart02
-            xx0 = (float)_x2; yy0 = (float)_y0;
-            wWidth = (float)(_x3 - _x2); wHeight = (float)(_y3 - _y0);
+            xx0 = _x2; yy0 = _y0;
+            wWidth = _x3 - _x2; wHeight = _y3 - _y0;
             rc0 = new RectangleF(xx0, yy0, wWidth, wHeight);
             // Vertical bars scale the slice size by height/width in integer math, multiplying
             // first: SliceSizeOfBar 40 with _y3 1075 and _x3 1915 gives 43000/1915 = 22.
@@ -510,17 +510,17 @@ namespace Drawing
             #endregion 右
 
             #region 下Area3part03
-            xx0 = (float)_x0; yy0 = (float)_y2;
-            wWidth = (float)(_x3 - _x0); wHeight = (float)(_y3 - _y2);
+            xx0 = _x0; yy0 = _y2;
+            wWidth = _x3 - _x0; wHeight = _y3 - _y2;
             rc0 = new RectangleF(xx0, yy0, wWidth, wHeight);
             Areas[2] = new RectangleWithSlices(rc0, RectangleWithSlices.BarDirection.Horizontal, SliceSizeOfBar);
             #endregion 下
 
             #region 左Area410
-            xx0 = (float)_x0;
-            yy0 = (float)_y0;
-            wWidth = (float)(_x1 - _x0);
-            wHeight = (float)(_y3 - _y0);
+            xx0 = _x0;
+            yy0 = _y0;
+            wWidth = _x1 - _x0;
+            wHeight = _y3 - _y0;
             rc0 = new RectangleF(xx0, yy0, wWidth, wHeight);
             Areas[3] = new RectangleWithSlices(rc0, RectangleWithSlices.BarDirection.Vertical, SliceSizeOfBar * height / width);
             #endregion 左

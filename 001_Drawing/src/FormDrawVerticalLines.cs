@@ -136,14 +136,14 @@ namespace Drawing
             // Panel units are scaled to form pixels and rounded up. For example, FingerIntervalW
             // 100 on a TpWidth of 1280 drawn on a 1920-wide form gives ceil(150.0) = 150 px.
             // Heights scale the same way against TpHeight.
-            _intervalOfEachFingerW = (int)Math.Ceiling((float)FingerIntervalW * (float)this.Width/TpWidth);
-            _middleSpaceW          = (int)Math.Ceiling((float)MiddleSpaceW * (float)this.Width/TpWidth);
-            _testPathW             = (int)Math.Ceiling((float)PathW * (float)this.Width/TpWidth);
+            _intervalOfEachFingerW = (int)Math.Ceiling(FingerIntervalW * (float)this.Width/TpWidth);
+            _middleSpaceW          = (int)Math.Ceiling(MiddleSpaceW * (float)this.Width/TpWidth);
+            _testPathW             = (int)Math.Ceiling(PathW * (float)this.Width/TpWidth);
             // Start and end zones are exactly as wide as a path, so each zone covers its bar's
             // full width.
             _testStartEndAreaW     = _testPathW;
-            _testStartEndAreaH     = (int)Math.Ceiling((float)StartEndAreaH * (float)this.Height/TpHeight);
-            _testPathH             = (int)Math.Ceiling((float)PathH * (float)this.Height/TpHeight);
+            _testStartEndAreaH     = (int)Math.Ceiling(StartEndAreaH * (float)this.Height/TpHeight);
+            _testPathH             = (int)Math.Ceiling(PathH * (float)this.Height/TpHeight);
 
             // Layout must be built before the histories below, because each history receives the
             // _startAreas and _endAreas arrays that SetArea creates.
@@ -463,7 +463,7 @@ namespace Drawing
             // 
             // lblFillStatus
             // 
-            this.lblFillStatus.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblFillStatus.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.lblFillStatus.ForeColor = System.Drawing.Color.Yellow;
             this.lblFillStatus.Location = new System.Drawing.Point(0, 0);
             this.lblFillStatus.Name = "lblFillStatus";
@@ -484,7 +484,7 @@ namespace Drawing
             this.BackColor = System.Drawing.Color.Black;
             this.ClientSize = new System.Drawing.Size(782, 496);
             this.Controls.Add(this.lblFillStatus);
-            this.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "FormDrawVerticalLines";
             this.Text = "FormDrawVerticalLines";

@@ -59,7 +59,7 @@ namespace Drawing
 
             // Strip width is the area width over the count, e.g. 300 wide in 3 slices gives 100
             // each.
-            float width = (float)this.Area.Width / (float)this.Slices.Length;
+            float width = (float)this.Area.Width / Slices.Length;
             float height = (float)this.Area.Height;
 
             for (int i = 0; i < this.Slices.Length; i++)
@@ -83,7 +83,7 @@ namespace Drawing
             float width = (float)this.Area.Width;
             // Strip height is the area height over the count, each strip padded by one pixel like
             // the X case.
-            float height = (float)this.Area.Height / (float)this.Slices.Length;
+            float height = (float)this.Area.Height / Slices.Length;
 
             for (int i = 0; i < this.Slices.Length; i++)
             {

@@ -28,11 +28,11 @@ namespace ID2456FirmwareUpdateTool
         /// <summary>
         /// Wait of 10,000 ms after launching the tool, before the first result check.
         /// </summary>
-        private const int FLASH_DELAY_TIME = (int)1000 * 10;
+        private const int FLASH_DELAY_TIME = 1000 * 10;
         /// <summary>
         /// 20,000 ms divided by 1000 in Update_OldFW gives 20 one-second checks.
         /// </summary>
-        private const int FLASH_CHECK_TIME = (int)1000 * 20;
+        private const int FLASH_CHECK_TIME = 1000 * 20;
 
         /// <summary>
         /// The form's TransparencyKey. It is near-white (254,255,254) rather than pure white, so

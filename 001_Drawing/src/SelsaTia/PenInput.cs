@@ -132,15 +132,15 @@ namespace Drawing.SelsaTia
 
             uint x = 0, y = 0, z = 0;
             Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, 
-                (ushort) Hid.HID_USAGE_PAGE.GENERIC, target_device.PenColNode, (ushort) Hid.HID_USAGE_X, ref x, 
+                (ushort) Hid.HID_USAGE_PAGE.GENERIC, target_device.PenColNode, Hid.HID_USAGE_X, ref x, 
                 target_device.PreparsedData, input_raw_data, (uint)report_size);
 
             Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, 
-                (ushort) Hid.HID_USAGE_PAGE.GENERIC, target_device.PenColNode, (ushort) Hid.HID_USAGE_Y, ref y, 
+                (ushort) Hid.HID_USAGE_PAGE.GENERIC, target_device.PenColNode, Hid.HID_USAGE_Y, ref y, 
                 target_device.PreparsedData, input_raw_data, (uint)report_size);
 
             Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, 
-                (ushort) Hid.HID_USAGE_PAGE.Digitizer, target_device.PenColNode, (ushort) Hid.HID_USAGE_DIGITIZER_TIP_PRESSURE, ref z, 
+                (ushort) Hid.HID_USAGE_PAGE.Digitizer, target_device.PenColNode, Hid.HID_USAGE_DIGITIZER_TIP_PRESSURE, ref z, 
                 target_device.PreparsedData, input_raw_data, (uint)report_size);
 
             // Get X/Y tilt value
@@ -151,10 +151,10 @@ namespace Drawing.SelsaTia
             if (target_device.SupportTiltAngle)
             {
                 Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, 
-                    (ushort) Hid.HID_USAGE_PAGE.Digitizer, target_device.PenColNode, (ushort) Hid.HID_USAGE_DIGITIZER_X_TILT, ref tilt_x, 
+                    (ushort) Hid.HID_USAGE_PAGE.Digitizer, target_device.PenColNode, Hid.HID_USAGE_DIGITIZER_X_TILT, ref tilt_x, 
                     target_device.PreparsedData, input_raw_data, (uint)report_size);
                 Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, 
-                    (ushort) Hid.HID_USAGE_PAGE.Digitizer, target_device.PenColNode, (ushort) Hid.HID_USAGE_DIGITIZER_Y_TILT, ref tilt_y, 
+                    (ushort) Hid.HID_USAGE_PAGE.Digitizer, target_device.PenColNode, Hid.HID_USAGE_DIGITIZER_Y_TILT, ref tilt_y, 
                     target_device.PreparsedData, input_raw_data, (uint)report_size);
             }
 
@@ -170,10 +170,10 @@ namespace Drawing.SelsaTia
 
             report.SupportTilt = target_device.SupportTiltAngle;
             // Tilt in the input report spans 0 to 18000 with 9000 as midpoint, convert it to -90' to 90'
-            report.TiltX = (float) Math.Round (((((float) tilt_x / 18000f) - 0.5f) * 180f), 2);
+            report.TiltX = (float) Math.Round ((((tilt_x / 18000f) - 0.5f) * 180f), 2);
             // Same mapping as X: a raw tilt of 4500 becomes (0.25 - 0.5) * 180 = -45.00 degrees,
             // and 0 gives -90.
-            report.TiltY = (float) Math.Round (((((float) tilt_y / 18000f) - 0.5f) * 180f), 2);
+            report.TiltY = (float) Math.Round ((((tilt_y / 18000f) - 0.5f) * 180f), 2);
 
             return report;
         }

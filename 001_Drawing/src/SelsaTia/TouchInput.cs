@@ -34,7 +34,7 @@ namespace Drawing.SelsaTia
             Logical = new Point (_x, _y);
             // Normalized is the raw value divided by the logical span. For example, x = 2048 with
             // a scale of 4096 gives 0.5. A zero scale would give infinity or NaN here.
-            Normalized = new PointF ((float) _x / (float) _x_scale, (float) _y / (float) _y_scale);
+            Normalized = new PointF (_x / (float) _x_scale, _y / (float) _y_scale);
         }
     }
 
@@ -152,10 +152,10 @@ namespace Drawing.SelsaTia
             uint nContactCount = 0;
             
             Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, (ushort) Hid.HID_USAGE_PAGE.Digitizer,
-                target_device.TouchScreenColNode, (ushort) Hid.HID_USAGE_DIGITIZER_SCANTIME, ref nScanScan, 
+                target_device.TouchScreenColNode, Hid.HID_USAGE_DIGITIZER_SCANTIME, ref nScanScan, 
                 target_device.PreparsedData, input_raw_data, (uint) report_size);
             Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, (ushort) Hid.HID_USAGE_PAGE.Digitizer,
-                target_device.TouchScreenColNode, (ushort) Hid.HID_USAGE_DIGITIZER_CONTACTCOUNT, 
+                target_device.TouchScreenColNode, Hid.HID_USAGE_DIGITIZER_CONTACTCOUNT, 
                 ref nContactCount, target_device.PreparsedData, input_raw_data, (uint) report_size);
           
             TouchReport report = new TouchReport ((int) nContactCount, target_device.NumMaxTouches);
@@ -179,7 +179,7 @@ namespace Drawing.SelsaTia
                     // of v.
                     for (int j = 0; j < x; j++) 
                     {
-                        if (v [j] == (ushort)Hid.HID_USAGE_DIGITIZER_TIP_SWITCH) 
+                        if (v [j] == Hid.HID_USAGE_DIGITIZER_TIP_SWITCH) 
                         {
                             isTouchOn = true;
                         }
@@ -189,13 +189,13 @@ namespace Drawing.SelsaTia
 
                 uint usage_z = 0;
                 Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, (ushort) Hid.HID_USAGE_PAGE.GENERIC,
-                        target_device.TouchLinkColNode [i], (ushort) Hid.HID_USAGE_X, ref usage_x,
+                        target_device.TouchLinkColNode [i], Hid.HID_USAGE_X, ref usage_x,
                         target_device.PreparsedData, input_raw_data, (uint) report_size);
                 Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, (ushort) Hid.HID_USAGE_PAGE.GENERIC,
-                        target_device.TouchLinkColNode [i], (ushort) Hid.HID_USAGE_Y, ref usage_y,
+                        target_device.TouchLinkColNode [i], Hid.HID_USAGE_Y, ref usage_y,
                         target_device.PreparsedData, input_raw_data, (uint) report_size);
                 Hid.HidP_GetUsageValue (Hid.HIDP_REPORT_TYPE.HidP_Input, (ushort) Hid.HID_USAGE_PAGE.Digitizer,
-                        target_device.TouchLinkColNode [i], (ushort) Hid.HID_USAGE_DIGITIZER_CONTACTID, ref usage_z,
+                        target_device.TouchLinkColNode [i], Hid.HID_USAGE_DIGITIZER_CONTACTID, ref usage_z,
                         target_device.PreparsedData, input_raw_data, (uint) report_size); 
 
                 // The logical span per link collection is narrowed to 16 bits. Convert.ToUInt16
@@ -205,7 +205,7 @@ namespace Drawing.SelsaTia
 
                 report.Points [i] = new TouchPoint 
                    ((int) usage_z, (int) usage_x, (int) usage_y, 
-                    (uint) (isTouchOn ? 1 : 0), (uint) usage_x_scale, (uint) usage_y_scale);
+                    (uint) (isTouchOn ? 1 : 0), usage_x_scale, usage_y_scale);
             }
 
             // When one report can hold every contact, the report is complete on its own and any

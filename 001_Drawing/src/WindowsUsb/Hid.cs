@@ -21,8 +21,8 @@ namespace Drawing.WindowsUsb {
 
 		// Older spelling of UsagePage, used by the report parsers.
 		public enum HID_USAGE_PAGE : ushort {
-			GENERIC = (ushort)UsagePage.Desktop,
-			Digitizer = (ushort)UsagePage.Digitizer,
+			GENERIC = UsagePage.Desktop,
+			Digitizer = UsagePage.Digitizer,
 		}
 
 		public enum DesktopUsage : ushort {

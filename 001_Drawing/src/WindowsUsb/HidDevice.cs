@@ -240,7 +240,7 @@ namespace Drawing.WindowsUsb {
 				{
 					int intptr_size = _caps.NumberLinkCollectionNodes * Marshal.SizeOf(typeof(Hid.HIDP_LINK_COLLECTION_NODE));
 					using (var buf = new InteropHelper.AutoIntPtr(intptr_size)) {
-						uint link_col_count = (uint)_caps.NumberLinkCollectionNodes;
+						uint link_col_count = _caps.NumberLinkCollectionNodes;
 						Hid.HidP_GetLinkCollectionNodes(buf, ref link_col_count, _preparsed_data);
 						_link_col_nodes = new Hid.HIDP_LINK_COLLECTION_NODE[_caps.NumberLinkCollectionNodes];
 						InteropHelper.Interop.IntPtrToStructArray(_link_col_nodes, buf);
@@ -284,7 +284,7 @@ namespace Drawing.WindowsUsb {
 				{
 					int intptr_size = _caps.NumberFeatureValueCaps * Marshal.SizeOf(typeof(Hid.HIDP_VALUE_CAPS));
 					using (var buf = new InteropHelper.AutoIntPtr(intptr_size)) {
-						ushort value_cap_count_out = (ushort)_caps.NumberFeatureValueCaps;
+						ushort value_cap_count_out = _caps.NumberFeatureValueCaps;
 						Hid.HidP_GetValueCaps(Hid.HIDP_REPORT_TYPE.HidP_Feature, buf, ref value_cap_count_out, _preparsed_data);
 						// Unlike the input tables, this array is sized by the count the call
 						// actually returned.
@@ -313,7 +313,7 @@ namespace Drawing.WindowsUsb {
 				return false;
 			}
 			foreach (var val_caps in FeatureValueCaps) {
-				if (val_caps.ReportID == (byte)id) {
+				if (val_caps.ReportID == id) {
 					return true;
 				}
 			}

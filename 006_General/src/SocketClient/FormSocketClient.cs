@@ -737,9 +737,9 @@ namespace SocketClient {
             try {
                 var aryData = Encoding.UTF8.GetBytes(strMsg);
                 var lstByte = new List<byte>();
-                lstByte.Add((byte)2);
+                lstByte.Add(2);
                 lstByte.AddRange(aryData);
-                lstByte.Add((byte)3);
+                lstByte.Add(3);
                 var txData = lstByte.ToArray();
                 skt?.Send(txData);
             }

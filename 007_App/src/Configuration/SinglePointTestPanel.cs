@@ -18,102 +18,102 @@ namespace Configuration {
         /// </summary>
         public int InnerHMax {
             get { return (int)ntbDataDiffTstInnerHMax.B(); }
-            set { ntbDataDiffTstInnerHMax.B((long)value); }
+            set { ntbDataDiffTstInnerHMax.B(value); }
         }
 
         public int InnerHMin {
             get { return (int)ntbDataDiffTstInnerHMin.B(); }
-            set { ntbDataDiffTstInnerHMin.B((long)value); }
+            set { ntbDataDiffTstInnerHMin.B(value); }
         }
 
         public int TopHMax {
             get { return (int)ntbDataDiffTstTopHMax.B(); }
-            set { ntbDataDiffTstTopHMax.B((long)value); }
+            set { ntbDataDiffTstTopHMax.B(value); }
         }
 
         public int TopHMin {
             get { return (int)ntbDataDiffTstTopHMin.B(); }
-            set { ntbDataDiffTstTopHMin.B((long)value); }
+            set { ntbDataDiffTstTopHMin.B(value); }
         }
 
         public int BottomHMax {
             get { return (int)ntbDataDiffTstBottomHMax.B(); }
-            set { ntbDataDiffTstBottomHMax.B((long)value); }
+            set { ntbDataDiffTstBottomHMax.B(value); }
         }
 
         public int BottomHMin {
             get { return (int)ntbDataDiffTstBottomHMin.B(); }
-            set { ntbDataDiffTstBottomHMin.B((long)value); }
+            set { ntbDataDiffTstBottomHMin.B(value); }
         }
 
         public int LeftHMax {
             get { return (int)ntbDataDiffTstLeftHMax.B(); }
-            set { ntbDataDiffTstLeftHMax.B((long)value); }
+            set { ntbDataDiffTstLeftHMax.B(value); }
         }
 
         public int LeftHMin {
             get { return (int)ntbDataDiffTstLeftHMin.B(); }
-            set { ntbDataDiffTstLeftHMin.B((long)value); }
+            set { ntbDataDiffTstLeftHMin.B(value); }
         }
 
         public int RightHMax {
             get { return (int)ntbDataDiffTstRightHMax.B(); }
-            set { ntbDataDiffTstRightHMax.B((long)value); }
+            set { ntbDataDiffTstRightHMax.B(value); }
         }
 
         public int RightHMin {
             get { return (int)ntbDataDiffTstRightHMin.B(); }
-            set { ntbDataDiffTstRightHMin.B((long)value); }
+            set { ntbDataDiffTstRightHMin.B(value); }
         }
 
         public int InnerVMax {
             get { return (int)ntbDataDiffTstInnerVMax.B(); }
-            set { ntbDataDiffTstInnerVMax.B((long)value); }
+            set { ntbDataDiffTstInnerVMax.B(value); }
         }
 
         public int InnerVMin {
             get { return (int)ntbDataDiffTstInnerVMin.B(); }
-            set { ntbDataDiffTstInnerVMin.B((long)value); }
+            set { ntbDataDiffTstInnerVMin.B(value); }
         }
 
         public int TopVMax {
             get { return (int)ntbDataDiffTstTopVMax.B(); }
-            set { ntbDataDiffTstTopVMax.B((long)value); }
+            set { ntbDataDiffTstTopVMax.B(value); }
         }
 
         public int TopVMin {
             get { return (int)ntbDataDiffTstTopVMin.B(); }
-            set { ntbDataDiffTstTopVMin.B((long)value); }
+            set { ntbDataDiffTstTopVMin.B(value); }
         }
 
         public int BottomVMax {
             get { return (int)ntbDataDiffTstBottomVMax.B(); }
-            set { ntbDataDiffTstBottomVMax.B((long)value); }
+            set { ntbDataDiffTstBottomVMax.B(value); }
         }
 
         public int BottomVMin {
             get { return (int)ntbDataDiffTstBottomVMin.B(); }
-            set { ntbDataDiffTstBottomVMin.B((long)value); }
+            set { ntbDataDiffTstBottomVMin.B(value); }
         }
 
         public int LeftVMax {
             get { return (int)ntbDataDiffTstLeftVMax.B(); }
-            set { ntbDataDiffTstLeftVMax.B((long)value); }
+            set { ntbDataDiffTstLeftVMax.B(value); }
         }
 
         public int LeftVMin {
             get { return (int)ntbDataDiffTstLeftVMin.B(); }
-            set { ntbDataDiffTstLeftVMin.B((long)value); }
+            set { ntbDataDiffTstLeftVMin.B(value); }
         }
 
         public int RightVMax {
             get { return (int)ntbDataDiffTstRightVMax.B(); }
-            set { ntbDataDiffTstRightVMax.B((long)value); }
+            set { ntbDataDiffTstRightVMax.B(value); }
         }
 
         public int RightVMin {
             get { return (int)ntbDataDiffTstRightVMin.B(); }
-            set { ntbDataDiffTstRightVMin.B((long)value); }
+            set { ntbDataDiffTstRightVMin.B(value); }
         }
 
         /// <summary>
@@ -121,12 +121,12 @@ namespace Configuration {
         /// </summary>
         public int SampleNum {
             get { return (int)ntbSampleNum.B(); }
-            set { ntbSampleNum.B((long)value); }
+            set { ntbSampleNum.B(value); }
         }
 
         public int EdgeNum {
             get { return (int)ntbDataDiffTstEdgeNum.B(); }
-            set { ntbDataDiffTstEdgeNum.B((long)value); }
+            set { ntbDataDiffTstEdgeNum.B(value); }
         }
 
         public Boolean NoCornerChecked {

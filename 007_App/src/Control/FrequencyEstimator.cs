@@ -46,7 +46,7 @@ namespace Control
             {
                 long previous = this.timestamps[this.index - 1];
                 // The comparison is done in seconds, so ticksPerSecond must be greater than zero.
-                if ((double)(tickCount - previous) / (double)this.ticksPerSecond > this.maxGap)
+                if ((tickCount - previous) / (double)this.ticksPerSecond > this.maxGap)
                 {
                     this.Reset();
                     // Returns 0 rather than -1 to report that a gap broke the stream. The sample
@@ -60,7 +60,7 @@ namespace Control
             if (this.index >= 32)
             {
                 long first = this.timestamps[0];
-                double elapsed = (double)(tickCount - first) / (double)this.ticksPerSecond;
+                double elapsed = (tickCount - first) / (double)this.ticksPerSecond;
                 if (elapsed > 0.5)
                 {
                     // The window locks to the number of samples that first covered more than 0.5
@@ -72,7 +72,7 @@ namespace Control
                 {
                     // N timestamps span N - 1 intervals. For example, 61 samples over 0.6 s give
                     // 60 / 0.6 = 100.0 reports per second.
-                    double rate = (double)(this.windowSize - 1) / elapsed;
+                    double rate = (this.windowSize - 1) / elapsed;
                     this.index = 0;
                     return System.Math.Round(rate, 1);
                 }

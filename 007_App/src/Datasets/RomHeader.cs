@@ -72,10 +72,10 @@ namespace Datasets
                 '.',
                 '\0'
             };
-            array[0] = (char)((uint)c + (this.version >> 28 & 15U));
-            array[2] = (char)((uint)c2 + (this.version >> 24 & 15U));
-            array[4] = (char)((uint)c3 + (this.version >> 20 & 15U));
-            array[6] = (char)((uint)c4 + (this.version >> 16 & 15U));
+            array[0] = (char)(c + (this.version >> 28 & 15U));
+            array[2] = (char)(c2 + (this.version >> 24 & 15U));
+            array[4] = (char)(c3 + (this.version >> 20 & 15U));
+            array[6] = (char)(c4 + (this.version >> 16 & 15U));
             int i = array.Length;
             // When the low two nibbles are both zero the last ".x.y" is dropped, for example
             // 0x1200xxxx gives "1.2".
@@ -167,7 +167,7 @@ namespace Datasets
         public string GetPartitionText()
         {
             // Stored partition numbers start at 0 and are shown starting at 1.
-            return "partition " + (int)(this.partition + 1);
+            return "partition " + (this.partition + 1);
         }
     }
 }

@@ -205,9 +205,9 @@ namespace Firmware2
                     _c.AppendLine("## average");
 
                     // resistances[0] holds the first channel of the CD range returned by D().
-                    for (int i = ((ReportEntry.TestResult)this).D().O(); i <= ((ReportEntry.TestResult)this).D().o(); i++)
+                    for (int i = this.D().O(); i <= this.D().o(); i++)
                     {
-                        _c.Append(resistances[i - ((ReportEntry.TestResult)this).D().O()].ToString() + ", ");
+                        _c.Append(resistances[i - this.D().O()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -229,8 +229,8 @@ namespace Firmware2
 
                 // Lists only the failed channels and compares them with the middle-band limits B
                 // and b; a failed channel adds one line for each bound it breaks.
-                int g = ((ReportEntry.TestResult)this).D().O();
-                int o = ((ReportEntry.TestResult)this).D().o();
+                int g = this.D().O();
+                int o = this.D().o();
                 for (int i = g; i <= o; i++)
                 {
                     if (channels[i].a == false)

@@ -195,9 +195,9 @@ namespace Firmware2
                 {
                     _c.AppendLine("## average");
 
-                    for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
+                    for (int i = this.D().P(); i <= this.D().p(); i++)
                     {
-                        _c.Append(resistances[i - ((ReportEntry.TestResult)this).D().P()].ToString() + ", ");
+                        _c.Append(resistances[i - this.D().P()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -219,8 +219,8 @@ namespace Firmware2
                 
                 // Only channels marked as failed are listed, and only against the middle bounds
                 // B() and b(), with one line for each bound exceeded.
-                int g = ((ReportEntry.TestResult)this).D().P();
-                int o = ((ReportEntry.TestResult)this).D().p();
+                int g = this.D().P();
+                int o = this.D().p();
                 for (int i = g; i <= o; i++)
                 {
                     if (channels[i].a == false)

@@ -95,7 +95,7 @@ namespace Firmware2
                 _c.AppendLine("## Cs Short");
                 // The status row covers D().P() to D().p(), while the readings below use
                 // SecondIndex to SecondCount from the stored layout.
-                for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
+                for (int i = this.D().P(); i <= this.D().p(); i++)
                 {
                     if (channels[i].A == true && channels[i].a == true)
                         _c.Append("Pass, ");

@@ -47,7 +47,7 @@ namespace Firmware2
             _c.a(_c.aO().f(),100,5);
 
             // The packet kind is 0x10 plus the mode, so mode 2 gives 0x12.
-            _c.A((PacketKind)((byte)0x10 + nMode));
+            _c.A((PacketKind)(0x10 + nMode));
 
             PacketShort p = new PacketShort();
             // The packet fields carry the same thresholds that Execute compares against below.
@@ -87,7 +87,7 @@ namespace Firmware2
 
 			t.Stop ();
             DeltaResult _d = new DeltaResult (_c, this, pass, result);
-            ((DeviceLink)_c).A (100, 5);
+            _c.A (100, 5);
             return _d;
 
         }

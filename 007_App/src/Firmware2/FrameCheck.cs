@@ -111,7 +111,7 @@ namespace Firmware2 {
             public FrameResult(Acquisition _c, FrameCheck _f, bool _b, FrameImage image, string sMsg)
                 : base(_f.A(), _c, _b, TestKinds.a, false, sMsg)
             {
-                A((DeviceLink)_c);
+                A(_c);
                 settings = _f.nFrame;
                 SetImage(image);
             }
@@ -136,10 +136,10 @@ namespace Firmware2 {
             public override string GetFailureDetails()
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                int gX = ((ReportEntry.TestResult)this).D().O();
-                int gY = ((ReportEntry.TestResult)this).D().o();
-                int eX = ((ReportEntry.TestResult)this).D().P();
-                int eY = ((ReportEntry.TestResult)this).D().p();
+                int gX = this.D().O();
+                int gY = this.D().o();
+                int eX = this.D().P();
+                int eY = this.D().p();
                 // Scans every pixel row by row; a pixel at or above settings.Max or at or below fhn adds a line
                 // written as Pixel[y, x] = value(limit).
                 for (int y = 0; Image() != null && y < Image().a(); ++y)

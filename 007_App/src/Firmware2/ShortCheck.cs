@@ -144,7 +144,7 @@ namespace Firmware2 {
                 }
                 _c.AppendLine("");
                 _c.AppendLine("## Cs Short");
-                for (int i = ((ReportEntry.TestResult)this).D().P(); i <= ((ReportEntry.TestResult)this).D().p(); i++)
+                for (int i = this.D().P(); i <= this.D().p(); i++)
                 {
                     if (csChannels[i].A == true && csChannels[i].a == true)
                         _c.Append("Pass, ");

@@ -141,7 +141,7 @@ namespace App.Monitor
             copy.CsShortTest = new CsShortSettings(this.CsShortTest);
             copy.CdCsShortTest = new CdCsShortTestConfig(this.CdCsShortTest);
             // The cast selects the constructor overload that takes a FrameSettings.
-            copy.FrameImageDataCheck = new FrameImageDataCheckConfig((FrameSettings)this.FrameImageDataCheck);
+            copy.FrameImageDataCheck = new FrameImageDataCheckConfig(FrameImageDataCheck);
             copy.E2EDataCheckCs = new E2EDataCheckCsConfig(this.E2EDataCheckCs, 0);
             copy.LtlDataCheckCd = new LineCheckSpecification(this.LtlDataCheckCd, 1);
             copy.LtlDataCheckCs = new LineCheckSpecification(this.LtlDataCheckCs, 0);
@@ -206,7 +206,7 @@ namespace App.Monitor
             this.LtlDataCheckCs.SaveXml(root);
             this.PenStatusTest.SaveXml(root);
             this.SinglePointTest.SaveXml(root);
-            ((CipherSettings)this.DiscoveryTest).SaveXml(root);
+            DiscoveryTest.SaveXml(root);
             this.SyncTest.SaveXml(root);
         }
 
@@ -298,7 +298,7 @@ namespace App.Monitor
                             this.LtlDataCheckCs.LoadXml(child);
                             break;
                         case "DiscoveryTest":
-                            ((CipherSettings)this.DiscoveryTest).LoadXml(child);
+                            DiscoveryTest.LoadXml(child);
                             break;
                         case "SyncTest":
                             this.SyncTest.LoadXml(child);
@@ -349,7 +349,7 @@ namespace App.Monitor
                         // The view is cast straight to ReportEntry, so any other type throws
                         // InvalidCastException here.
                         if (view != null)
-                            report.Add((ReportEntry)view);
+                            report.Add(view);
                     }
                 }
             }

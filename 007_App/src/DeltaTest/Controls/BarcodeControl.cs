@@ -41,7 +41,7 @@ namespace DeltaTest.Controls
 
         public void SetInputCharCount(int value)
         {
-            this.ntbInputChars.setNumeric((long) value);
+            this.ntbInputChars.setNumeric(value);
         }
 
         public bool GetBarcodeEnabled() => 

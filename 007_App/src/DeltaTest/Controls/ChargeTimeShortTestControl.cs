@@ -51,7 +51,7 @@ namespace DeltaTest.Controls
 
         public void SetCdThreshold(int value)
         {
-            this.ntbCDTHOLD.setNumeric((long) value);
+            this.ntbCDTHOLD.setNumeric(value);
         }
 
         public int GetCsThreshold() => 
@@ -59,7 +59,7 @@ namespace DeltaTest.Controls
 
         public void SetCsThreshold(int value)
         {
-            this.ntbCSTHOLD.setNumeric((long) value);
+            this.ntbCSTHOLD.setNumeric(value);
         }
 
         /// <summary>

@@ -54,97 +54,97 @@ namespace DeltaTest.Controls
         public int Frames
         {
             get { return (int)this.framesBox.B(); }
-            set { this.framesBox.B((long)value); }
+            set { this.framesBox.B(value); }
         }
 
         public int DeltaLfMax
         {
             get { return (int)this.deltaLfMaxBox.B(); }
-            set { this.deltaLfMaxBox.B((long)value); }
+            set { this.deltaLfMaxBox.B(value); }
         }
 
         public int DeltaLfMin
         {
             get { return (int)this.deltaLfMinBox.B(); }
-            set { this.deltaLfMinBox.B((long)value); }
+            set { this.deltaLfMinBox.B(value); }
         }
 
         public int DeltaInMax
         {
             get { return (int)this.deltaInMaxBox.B(); }
-            set { this.deltaInMaxBox.B((long)value); }
+            set { this.deltaInMaxBox.B(value); }
         }
 
         public int DeltaInMin
         {
             get { return (int)this.deltaInMinBox.B(); }
-            set { this.deltaInMinBox.B((long)value); }
+            set { this.deltaInMinBox.B(value); }
         }
 
         public int DeltaRtMax
         {
             get { return (int)this.deltaRtMaxBox.B(); }
-            set { this.deltaRtMaxBox.B((long)value); }
+            set { this.deltaRtMaxBox.B(value); }
         }
 
         public int DeltaRtMin
         {
             get { return (int)this.deltaRtMinBox.B(); }
-            set { this.deltaRtMinBox.B((long)value); }
+            set { this.deltaRtMinBox.B(value); }
         }
 
         public int Th1LeftEdge
         {
             get { return (int)this.th1LeftEdgeBox.B(); }
-            set { this.th1LeftEdgeBox.B((long)value); }
+            set { this.th1LeftEdgeBox.B(value); }
         }
 
         public int Th1Inner
         {
             get { return (int)this.th1InnerBox.B(); }
-            set { this.th1InnerBox.B((long)value); }
+            set { this.th1InnerBox.B(value); }
         }
 
         public int Th1RightEdge
         {
             get { return (int)this.th1RightEdgeBox.B(); }
-            set { this.th1RightEdgeBox.B((long)value); }
+            set { this.th1RightEdgeBox.B(value); }
         }
 
         public int Th2LeftEdge
         {
             get { return (int)this.th2LeftEdgeBox.B(); }
-            set { this.th2LeftEdgeBox.B((long)value); }
+            set { this.th2LeftEdgeBox.B(value); }
         }
 
         public int Th2Inner
         {
             get { return (int)this.th2InnerBox.B(); }
-            set { this.th2InnerBox.B((long)value); }
+            set { this.th2InnerBox.B(value); }
         }
 
         public int Th2RightEdge
         {
             get { return (int)this.th2RightEdgeBox.B(); }
-            set { this.th2RightEdgeBox.B((long)value); }
+            set { this.th2RightEdgeBox.B(value); }
         }
 
         public int LeftEdgeMinCount
         {
             get { return (int)this.leftEdgeMinCountBox.B(); }
-            set { this.leftEdgeMinCountBox.B((long)value); }
+            set { this.leftEdgeMinCountBox.B(value); }
         }
 
         public int InnerMinCount
         {
             get { return (int)this.innerMinCountBox.B(); }
-            set { this.innerMinCountBox.B((long)value); }
+            set { this.innerMinCountBox.B(value); }
         }
 
         public int RightEdgeMinCount
         {
             get { return (int)this.rightEdgeMinCountBox.B(); }
-            set { this.rightEdgeMinCountBox.B((long)value); }
+            set { this.rightEdgeMinCountBox.B(value); }
         }
 
         /// <summary>
@@ -331,8 +331,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseFrames
             // 
-            this.framesBox.k_ = ((long)(4096));
-            this.framesBox.l_ = ((long)(1));
+            this.framesBox.k_ = 4096;
+            this.framesBox.l_ = 1;
             this.framesBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.framesBox.a(global::Firmware.Indicator.cv.a);
             this.framesBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -364,8 +364,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeTh1
             // 
-            this.th1LeftEdgeBox.k_ = ((long)(4095));
-            this.th1LeftEdgeBox.l_ = ((long)(1));
+            this.th1LeftEdgeBox.k_ = 4095;
+            this.th1LeftEdgeBox.l_ = 1;
             this.th1LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.th1LeftEdgeBox.a(global::Firmware.Indicator.cv.a);
             this.th1LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -386,8 +386,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseInnerTh1
             // 
-            this.th1InnerBox.k_ = ((long)(4095));
-            this.th1InnerBox.l_ = ((long)(1));
+            this.th1InnerBox.k_ = 4095;
+            this.th1InnerBox.l_ = 1;
             this.th1InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.th1InnerBox.a(global::Firmware.Indicator.cv.a);
             this.th1InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -408,8 +408,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseREdgeTh1
             // 
-            this.th1RightEdgeBox.k_ = ((long)(4095));
-            this.th1RightEdgeBox.l_ = ((long)(1));
+            this.th1RightEdgeBox.k_ = 4095;
+            this.th1RightEdgeBox.l_ = 1;
             this.th1RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.th1RightEdgeBox.a(global::Firmware.Indicator.cv.a);
             this.th1RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -441,8 +441,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeTh2
             // 
-            this.th2LeftEdgeBox.k_ = ((long)(4095));
-            this.th2LeftEdgeBox.l_ = ((long)(1));
+            this.th2LeftEdgeBox.k_ = 4095;
+            this.th2LeftEdgeBox.l_ = 1;
             this.th2LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.th2LeftEdgeBox.a(global::Firmware.Indicator.cv.a);
             this.th2LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -463,8 +463,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseInnerTh2
             // 
-            this.th2InnerBox.k_ = ((long)(4095));
-            this.th2InnerBox.l_ = ((long)(1));
+            this.th2InnerBox.k_ = 4095;
+            this.th2InnerBox.l_ = 1;
             this.th2InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.th2InnerBox.a(global::Firmware.Indicator.cv.a);
             this.th2InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -485,8 +485,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseREdgeTh2
             // 
-            this.th2RightEdgeBox.k_ = ((long)(4095));
-            this.th2RightEdgeBox.l_ = ((long)(1));
+            this.th2RightEdgeBox.k_ = 4095;
+            this.th2RightEdgeBox.l_ = 1;
             this.th2RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.th2RightEdgeBox.a(global::Firmware.Indicator.cv.a);
             this.th2RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -518,8 +518,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeMinCount
             // 
-            this.leftEdgeMinCountBox.k_ = ((long)(4095));
-            this.leftEdgeMinCountBox.l_ = ((long)(1));
+            this.leftEdgeMinCountBox.k_ = 4095;
+            this.leftEdgeMinCountBox.l_ = 1;
             this.leftEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.leftEdgeMinCountBox.a(global::Firmware.Indicator.cv.a);
             this.leftEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -540,8 +540,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseInnerMinCount
             // 
-            this.innerMinCountBox.k_ = ((long)(4095));
-            this.innerMinCountBox.l_ = ((long)(1));
+            this.innerMinCountBox.k_ = 4095;
+            this.innerMinCountBox.l_ = 1;
             this.innerMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.innerMinCountBox.a(global::Firmware.Indicator.cv.a);
             this.innerMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -562,8 +562,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseREdgeMinCount
             // 
-            this.rightEdgeMinCountBox.k_ = ((long)(4095));
-            this.rightEdgeMinCountBox.l_ = ((long)(1));
+            this.rightEdgeMinCountBox.k_ = 4095;
+            this.rightEdgeMinCountBox.l_ = 1;
             this.rightEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.rightEdgeMinCountBox.a(global::Firmware.Indicator.cv.a);
             this.rightEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -595,8 +595,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaLfMin
             // 
-            this.deltaLfMinBox.k_ = ((long)(2047));
-            this.deltaLfMinBox.l_ = ((long)(-2047));
+            this.deltaLfMinBox.k_ = 2047;
+            this.deltaLfMinBox.l_ = -2047;
             this.deltaLfMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.deltaLfMinBox.a(global::Firmware.Indicator.cv.a);
             this.deltaLfMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -617,8 +617,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaLfMax
             // 
-            this.deltaLfMaxBox.k_ = ((long)(4095));
-            this.deltaLfMaxBox.l_ = ((long)(1));
+            this.deltaLfMaxBox.k_ = 4095;
+            this.deltaLfMaxBox.l_ = 1;
             this.deltaLfMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.deltaLfMaxBox.a(global::Firmware.Indicator.cv.a);
             this.deltaLfMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -650,8 +650,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaInMin
             // 
-            this.deltaInMinBox.k_ = ((long)(2047));
-            this.deltaInMinBox.l_ = ((long)(-2047));
+            this.deltaInMinBox.k_ = 2047;
+            this.deltaInMinBox.l_ = -2047;
             this.deltaInMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.deltaInMinBox.a(global::Firmware.Indicator.cv.a);
             this.deltaInMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -672,8 +672,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaInMax
             // 
-            this.deltaInMaxBox.k_ = ((long)(4095));
-            this.deltaInMaxBox.l_ = ((long)(1));
+            this.deltaInMaxBox.k_ = 4095;
+            this.deltaInMaxBox.l_ = 1;
             this.deltaInMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.deltaInMaxBox.a(global::Firmware.Indicator.cv.a);
             this.deltaInMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -705,8 +705,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaRtMin
             // 
-            this.deltaRtMinBox.k_ = ((long)(2047));
-            this.deltaRtMinBox.l_ = ((long)(-2047));
+            this.deltaRtMinBox.k_ = 2047;
+            this.deltaRtMinBox.l_ = -2047;
             this.deltaRtMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.deltaRtMinBox.a(global::Firmware.Indicator.cv.a);
             this.deltaRtMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
@@ -727,8 +727,8 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaRtMax
             // 
-            this.deltaRtMaxBox.k_ = ((long)(4095));
-            this.deltaRtMaxBox.l_ = ((long)(1));
+            this.deltaRtMaxBox.k_ = 4095;
+            this.deltaRtMaxBox.l_ = 1;
             this.deltaRtMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.deltaRtMaxBox.a(global::Firmware.Indicator.cv.a);
             this.deltaRtMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);

@@ -66,7 +66,7 @@ namespace DeltaTest.Controls
 
         public void SetDumpFrames(int value)
         {
-            this.ntbDmpFrames.setNumeric((long) value);
+            this.ntbDmpFrames.setNumeric(value);
         }
 
         public bool GetDumpImageEnabled() => 
