@@ -38,7 +38,7 @@ namespace C
         /// </summary>
         public void A(bool mirrorX, bool mirrorY, bool swap)
         {
-            int w = this.A(), h = this.a();
+            int w = this.Width(), h = this.Height();
             float[,] turned = new float[swap ? w : h, swap ? h : w];
             for (int y = 0; y < h; y++)
             {
@@ -60,10 +60,10 @@ namespace C
         public string i()
         {
             StringBuilder text = new StringBuilder();
-            for (int y = 0; y < this.a(); y++)
+            for (int y = 0; y < this.Height(); y++)
             {
-                for (int x = 0; x < this.A(); x++)
-                    text.Append(this.A(x, y)).Append(',');
+                for (int x = 0; x < this.Width(); x++)
+                    text.Append(this.GetValue(x, y)).Append(',');
                 text.AppendLine();
             }
             return text.ToString();
@@ -92,23 +92,23 @@ namespace C
         {
             if (img == null)
                 return null;
-            FrameImage map = new FrameImage(img.A(), img.a());
-            for (int y = 0; y < img.a(); y++)
+            FrameImage map = new FrameImage(img.Width(), img.Height());
+            for (int y = 0; y < img.Height(); y++)
             {
-                for (int x = 0; x < img.A(); x++)
+                for (int x = 0; x < img.Width(); x++)
                 {
                     float sum = 0;
                     int n = 0;
                     for (int k = 0; k < dx.Length; k++)
                     {
                         int nx = x + dx[k], ny = y + dy[k];
-                        if (nx >= 0 && ny >= 0 && nx < img.A() && ny < img.a())
+                        if (nx >= 0 && ny >= 0 && nx < img.Width() && ny < img.Height())
                         {
-                            sum += img.A(nx, ny);
+                            sum += img.GetValue(nx, ny);
                             n++;
                         }
                     }
-                    map.A(x, y, n == 0 ? 0 : img.A(x, y) - sum / n);
+                    map.SetValue(x, y, n == 0 ? 0 : img.GetValue(x, y) - sum / n);
                 }
             }
             return map;
@@ -140,7 +140,7 @@ namespace C
             {
                 for (int x = area.Left; x < area.Right; x++)
                 {
-                    float v = map.A(x, y);
+                    float v = map.GetValue(x, y);
                     if (v > upper || v < lower)
                     {
                         error += "[" + x + "," + y + "]=" + v + " ";
@@ -167,26 +167,26 @@ namespace C
 
         public int[] A()
         {
-            int[] profile = new int[this.image.A()];
+            int[] profile = new int[this.image.Width()];
             for (int x = 0; x < profile.Length; x++)
             {
                 float sum = 0;
-                for (int y = 0; y < this.image.a(); y++)
-                    sum += this.image.A(x, y);
-                profile[x] = (int)(sum / this.image.a());
+                for (int y = 0; y < this.image.Height(); y++)
+                    sum += this.image.GetValue(x, y);
+                profile[x] = (int)(sum / this.image.Height());
             }
             return profile;
         }
 
         public int[] a()
         {
-            int[] profile = new int[this.image.a()];
+            int[] profile = new int[this.image.Height()];
             for (int y = 0; y < profile.Length; y++)
             {
                 float sum = 0;
-                for (int x = 0; x < this.image.A(); x++)
-                    sum += this.image.A(x, y);
-                profile[y] = (int)(sum / this.image.A());
+                for (int x = 0; x < this.image.Width(); x++)
+                    sum += this.image.GetValue(x, y);
+                profile[y] = (int)(sum / this.image.Width());
             }
             return profile;
         }

@@ -260,7 +260,7 @@ namespace ChannelProfiles
 						frame.A( device.p(), device.Q(), device.q() );
 
 						// The most recent frame is also published to a shared application object.
-						SelsaTiaGui.Program.b().fkk = frame;
+						SelsaTiaGui.Program.GetMainForm().fkk = frame;
 					}
 					catch
 					{

@@ -510,7 +510,7 @@ namespace Checks
                             }
                             else
                             {
-                                reopened = DeviceLink.A(state.A(), handle, SelsaTiaGui.Program.b().aH(), null, false, "", "");
+                                reopened = DeviceLink.A(state.A(), handle, SelsaTiaGui.Program.GetMainForm().aH(), null, false, "", "");
                             }
 
                             // A reopen that does not return an lc keeps the previous link, and

@@ -17,8 +17,8 @@ namespace Common {
 
 		public OpenDeviceForm() {
 			InitializeComponent();
-			Icon = global::SelsaTiaGui.Program.A();
-			this.Font = global::SelsaTiaGui.Program.a();
+			Icon = global::SelsaTiaGui.Program.LoadAppIcon();
+			this.Font = global::SelsaTiaGui.Program.CreateDialogFont();
 			this.SelectedDevice = null;
 
 			// Registration needs the window handle, so reading Handle here creates it before the

@@ -5,7 +5,7 @@ namespace ConfigFiles
     /// Implementers must supply every member of the three inherited interfaces as well as those
     /// below.
     /// </summary>
-    public interface IControlHost  : global::Flash.d, global::Flash.IDeviceChannel, global::Flash.IDeviceLink
+    public interface IControlHost  : global::Flash.IDeviceHost, global::Flash.IDeviceChannel, global::Flash.IDeviceLink
     {
         global::App.Merging.DeviceLink OpenLink(byte code, bool waitForResponse);
 

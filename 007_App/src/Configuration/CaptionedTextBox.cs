@@ -30,18 +30,18 @@ namespace Configuration
 
         public bool GetChecked() { return Checked; }
         public bool getChecked() { return Checked; }
-        public bool b() { return Checked; }
+        public bool IsChecked() { return Checked; }
         public void SetChecked(bool value) { Checked = value; }
         public void setChecked(bool value) { Checked = value; }
-        public void a(bool value) { Checked = value; }
+        public void ApplyChecked(bool value) { Checked = value; }
         public void SetCaption(string text) { ItemText = text; }
         public void setLabelText(string text) { ItemText = text; }
-        public void A(string text) { ItemText = text; }
+        public void ApplyItemText(string text) { ItemText = text; }
         public void SetReadOnly(bool value) { ReadOnly = value; }
-        public void setReadyToSend(bool value) { ReadOnly = value; }
-        public void A(bool value) { ReadOnly = value; }
+        public void setReadOnly(bool value) { ReadOnly = value; }
+        public void ApplyReadOnly(bool value) { ReadOnly = value; }
         public void SetLogMode(LogMode mode) { State = mode; }
         public void setLogMode(LogMode mode) { State = mode; }
-        public void A(LogMode mode) { State = mode; }
+        public void ApplyLogMode(LogMode mode) { State = mode; }
     }
 }

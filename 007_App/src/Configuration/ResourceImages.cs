@@ -14,7 +14,7 @@ namespace Configuration
         }
 
         /// <summary>The "FrontendconfigSize" button's picture.</summary>
-        internal static Image B()
+        internal static Image ConfigSizeImage()
         {
             return Load("ConfigSize.png");
         }

@@ -144,15 +144,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstInnerHMin
             // 
-            this.ntbDataDiffTstInnerHMin.k_ = 0L;
-            this.ntbDataDiffTstInnerHMin.l_ = 0L;
+            this.ntbDataDiffTstInnerHMin.MaxValue = 0L;
+            this.ntbDataDiffTstInnerHMin.MinValue = 0L;
             this.ntbDataDiffTstInnerHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerHMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstInnerHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstInnerHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerHMin.A("X4");
-            this.ntbDataDiffTstInnerHMin.a(true);
-            this.ntbDataDiffTstInnerHMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstInnerHMin.A(true);
+            this.ntbDataDiffTstInnerHMin.UseFormat("X4");
+            this.ntbDataDiffTstInnerHMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstInnerHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstInnerHMin.EnableAutoFormat(true);
             this.ntbDataDiffTstInnerHMin.Location = new System.Drawing.Point(32, 14);
             this.ntbDataDiffTstInnerHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerHMin.Name = "ntbDataDiffTstInnerHMin";
@@ -162,20 +162,20 @@ namespace Configuration {
             this.ntbDataDiffTstInnerHMin.Tag = "XC";
             this.ntbDataDiffTstInnerHMin.Text = "-20";
             this.ntbDataDiffTstInnerHMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstInnerHMin.B(-20L);
+            this.ntbDataDiffTstInnerHMin.ShowValue(-20L);
             this.ntbDataDiffTstInnerHMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstInnerHMax
             // 
-            this.ntbDataDiffTstInnerHMax.k_ = 0L;
-            this.ntbDataDiffTstInnerHMax.l_ = 0L;
+            this.ntbDataDiffTstInnerHMax.MaxValue = 0L;
+            this.ntbDataDiffTstInnerHMax.MinValue = 0L;
             this.ntbDataDiffTstInnerHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerHMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstInnerHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstInnerHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerHMax.A("X4");
-            this.ntbDataDiffTstInnerHMax.a(true);
-            this.ntbDataDiffTstInnerHMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstInnerHMax.A(true);
+            this.ntbDataDiffTstInnerHMax.UseFormat("X4");
+            this.ntbDataDiffTstInnerHMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstInnerHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstInnerHMax.EnableAutoFormat(true);
             this.ntbDataDiffTstInnerHMax.Location = new System.Drawing.Point(76, 14);
             this.ntbDataDiffTstInnerHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerHMax.Name = "ntbDataDiffTstInnerHMax";
@@ -185,7 +185,7 @@ namespace Configuration {
             this.ntbDataDiffTstInnerHMax.Tag = "XC";
             this.ntbDataDiffTstInnerHMax.Text = "20";
             this.ntbDataDiffTstInnerHMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstInnerHMax.B(20L);
+            this.ntbDataDiffTstInnerHMax.ShowValue(20L);
             this.ntbDataDiffTstInnerHMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstTopH
@@ -201,15 +201,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstTopHMin
             // 
-            this.ntbDataDiffTstTopHMin.k_ = 0L;
-            this.ntbDataDiffTstTopHMin.l_ = 0L;
+            this.ntbDataDiffTstTopHMin.MaxValue = 0L;
+            this.ntbDataDiffTstTopHMin.MinValue = 0L;
             this.ntbDataDiffTstTopHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopHMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstTopHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstTopHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopHMin.A("X4");
-            this.ntbDataDiffTstTopHMin.a(true);
-            this.ntbDataDiffTstTopHMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstTopHMin.A(true);
+            this.ntbDataDiffTstTopHMin.UseFormat("X4");
+            this.ntbDataDiffTstTopHMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstTopHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstTopHMin.EnableAutoFormat(true);
             this.ntbDataDiffTstTopHMin.Location = new System.Drawing.Point(156, 14);
             this.ntbDataDiffTstTopHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopHMin.Name = "ntbDataDiffTstTopHMin";
@@ -219,20 +219,20 @@ namespace Configuration {
             this.ntbDataDiffTstTopHMin.Tag = "XC";
             this.ntbDataDiffTstTopHMin.Text = "-20";
             this.ntbDataDiffTstTopHMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstTopHMin.B(-20L);
+            this.ntbDataDiffTstTopHMin.ShowValue(-20L);
             this.ntbDataDiffTstTopHMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstTopHMax
             // 
-            this.ntbDataDiffTstTopHMax.k_ = 0L;
-            this.ntbDataDiffTstTopHMax.l_ = 0L;
+            this.ntbDataDiffTstTopHMax.MaxValue = 0L;
+            this.ntbDataDiffTstTopHMax.MinValue = 0L;
             this.ntbDataDiffTstTopHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopHMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstTopHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstTopHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopHMax.A("X4");
-            this.ntbDataDiffTstTopHMax.a(true);
-            this.ntbDataDiffTstTopHMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstTopHMax.A(true);
+            this.ntbDataDiffTstTopHMax.UseFormat("X4");
+            this.ntbDataDiffTstTopHMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstTopHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstTopHMax.EnableAutoFormat(true);
             this.ntbDataDiffTstTopHMax.Location = new System.Drawing.Point(200, 14);
             this.ntbDataDiffTstTopHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopHMax.Name = "ntbDataDiffTstTopHMax";
@@ -242,7 +242,7 @@ namespace Configuration {
             this.ntbDataDiffTstTopHMax.Tag = "XC";
             this.ntbDataDiffTstTopHMax.Text = "20";
             this.ntbDataDiffTstTopHMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstTopHMax.B(20L);
+            this.ntbDataDiffTstTopHMax.ShowValue(20L);
             this.ntbDataDiffTstTopHMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstBottomH
@@ -258,15 +258,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstBottomHMin
             // 
-            this.ntbDataDiffTstBottomHMin.k_ = 0L;
-            this.ntbDataDiffTstBottomHMin.l_ = 0L;
+            this.ntbDataDiffTstBottomHMin.MaxValue = 0L;
+            this.ntbDataDiffTstBottomHMin.MinValue = 0L;
             this.ntbDataDiffTstBottomHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomHMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstBottomHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstBottomHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomHMin.A("X4");
-            this.ntbDataDiffTstBottomHMin.a(true);
-            this.ntbDataDiffTstBottomHMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstBottomHMin.A(true);
+            this.ntbDataDiffTstBottomHMin.UseFormat("X4");
+            this.ntbDataDiffTstBottomHMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstBottomHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstBottomHMin.EnableAutoFormat(true);
             this.ntbDataDiffTstBottomHMin.Location = new System.Drawing.Point(281, 14);
             this.ntbDataDiffTstBottomHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomHMin.Name = "ntbDataDiffTstBottomHMin";
@@ -276,20 +276,20 @@ namespace Configuration {
             this.ntbDataDiffTstBottomHMin.Tag = "XC";
             this.ntbDataDiffTstBottomHMin.Text = "-20";
             this.ntbDataDiffTstBottomHMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstBottomHMin.B(-20L);
+            this.ntbDataDiffTstBottomHMin.ShowValue(-20L);
             this.ntbDataDiffTstBottomHMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstBottomHMax
             // 
-            this.ntbDataDiffTstBottomHMax.k_ = 0L;
-            this.ntbDataDiffTstBottomHMax.l_ = 0L;
+            this.ntbDataDiffTstBottomHMax.MaxValue = 0L;
+            this.ntbDataDiffTstBottomHMax.MinValue = 0L;
             this.ntbDataDiffTstBottomHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomHMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstBottomHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstBottomHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomHMax.A("X4");
-            this.ntbDataDiffTstBottomHMax.a(true);
-            this.ntbDataDiffTstBottomHMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstBottomHMax.A(true);
+            this.ntbDataDiffTstBottomHMax.UseFormat("X4");
+            this.ntbDataDiffTstBottomHMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstBottomHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstBottomHMax.EnableAutoFormat(true);
             this.ntbDataDiffTstBottomHMax.Location = new System.Drawing.Point(325, 14);
             this.ntbDataDiffTstBottomHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomHMax.Name = "ntbDataDiffTstBottomHMax";
@@ -299,7 +299,7 @@ namespace Configuration {
             this.ntbDataDiffTstBottomHMax.Tag = "XC";
             this.ntbDataDiffTstBottomHMax.Text = "20";
             this.ntbDataDiffTstBottomHMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstBottomHMax.B(20L);
+            this.ntbDataDiffTstBottomHMax.ShowValue(20L);
             this.ntbDataDiffTstBottomHMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstLeftH
@@ -315,15 +315,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstLeftHMin
             // 
-            this.ntbDataDiffTstLeftHMin.k_ = 0L;
-            this.ntbDataDiffTstLeftHMin.l_ = 0L;
+            this.ntbDataDiffTstLeftHMin.MaxValue = 0L;
+            this.ntbDataDiffTstLeftHMin.MinValue = 0L;
             this.ntbDataDiffTstLeftHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftHMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstLeftHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstLeftHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftHMin.A("X4");
-            this.ntbDataDiffTstLeftHMin.a(true);
-            this.ntbDataDiffTstLeftHMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstLeftHMin.A(true);
+            this.ntbDataDiffTstLeftHMin.UseFormat("X4");
+            this.ntbDataDiffTstLeftHMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstLeftHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstLeftHMin.EnableAutoFormat(true);
             this.ntbDataDiffTstLeftHMin.Location = new System.Drawing.Point(397, 14);
             this.ntbDataDiffTstLeftHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftHMin.Name = "ntbDataDiffTstLeftHMin";
@@ -333,20 +333,20 @@ namespace Configuration {
             this.ntbDataDiffTstLeftHMin.Tag = "XC";
             this.ntbDataDiffTstLeftHMin.Text = "-20";
             this.ntbDataDiffTstLeftHMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstLeftHMin.B(-20L);
+            this.ntbDataDiffTstLeftHMin.ShowValue(-20L);
             this.ntbDataDiffTstLeftHMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstLeftHMax
             // 
-            this.ntbDataDiffTstLeftHMax.k_ = 0L;
-            this.ntbDataDiffTstLeftHMax.l_ = 0L;
+            this.ntbDataDiffTstLeftHMax.MaxValue = 0L;
+            this.ntbDataDiffTstLeftHMax.MinValue = 0L;
             this.ntbDataDiffTstLeftHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftHMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstLeftHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstLeftHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftHMax.A("X4");
-            this.ntbDataDiffTstLeftHMax.a(true);
-            this.ntbDataDiffTstLeftHMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstLeftHMax.A(true);
+            this.ntbDataDiffTstLeftHMax.UseFormat("X4");
+            this.ntbDataDiffTstLeftHMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstLeftHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstLeftHMax.EnableAutoFormat(true);
             this.ntbDataDiffTstLeftHMax.Location = new System.Drawing.Point(441, 14);
             this.ntbDataDiffTstLeftHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftHMax.Name = "ntbDataDiffTstLeftHMax";
@@ -356,7 +356,7 @@ namespace Configuration {
             this.ntbDataDiffTstLeftHMax.Tag = "XC";
             this.ntbDataDiffTstLeftHMax.Text = "20";
             this.ntbDataDiffTstLeftHMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstLeftHMax.B(20L);
+            this.ntbDataDiffTstLeftHMax.ShowValue(20L);
             this.ntbDataDiffTstLeftHMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstRightH
@@ -372,15 +372,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstRightHMin
             // 
-            this.ntbDataDiffTstRightHMin.k_ = 0L;
-            this.ntbDataDiffTstRightHMin.l_ = 0L;
+            this.ntbDataDiffTstRightHMin.MaxValue = 0L;
+            this.ntbDataDiffTstRightHMin.MinValue = 0L;
             this.ntbDataDiffTstRightHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightHMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstRightHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstRightHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightHMin.A("X4");
-            this.ntbDataDiffTstRightHMin.a(true);
-            this.ntbDataDiffTstRightHMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstRightHMin.A(true);
+            this.ntbDataDiffTstRightHMin.UseFormat("X4");
+            this.ntbDataDiffTstRightHMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstRightHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstRightHMin.EnableAutoFormat(true);
             this.ntbDataDiffTstRightHMin.Location = new System.Drawing.Point(513, 14);
             this.ntbDataDiffTstRightHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightHMin.Name = "ntbDataDiffTstRightHMin";
@@ -390,20 +390,20 @@ namespace Configuration {
             this.ntbDataDiffTstRightHMin.Tag = "XC";
             this.ntbDataDiffTstRightHMin.Text = "-20";
             this.ntbDataDiffTstRightHMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstRightHMin.B(-20L);
+            this.ntbDataDiffTstRightHMin.ShowValue(-20L);
             this.ntbDataDiffTstRightHMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstRightHMax
             // 
-            this.ntbDataDiffTstRightHMax.k_ = 0L;
-            this.ntbDataDiffTstRightHMax.l_ = 0L;
+            this.ntbDataDiffTstRightHMax.MaxValue = 0L;
+            this.ntbDataDiffTstRightHMax.MinValue = 0L;
             this.ntbDataDiffTstRightHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightHMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstRightHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstRightHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightHMax.A("X4");
-            this.ntbDataDiffTstRightHMax.a(true);
-            this.ntbDataDiffTstRightHMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstRightHMax.A(true);
+            this.ntbDataDiffTstRightHMax.UseFormat("X4");
+            this.ntbDataDiffTstRightHMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstRightHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstRightHMax.EnableAutoFormat(true);
             this.ntbDataDiffTstRightHMax.Location = new System.Drawing.Point(557, 14);
             this.ntbDataDiffTstRightHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightHMax.Name = "ntbDataDiffTstRightHMax";
@@ -413,7 +413,7 @@ namespace Configuration {
             this.ntbDataDiffTstRightHMax.Tag = "XC";
             this.ntbDataDiffTstRightHMax.Text = "20";
             this.ntbDataDiffTstRightHMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstRightHMax.B(20L);
+            this.ntbDataDiffTstRightHMax.ShowValue(20L);
             this.ntbDataDiffTstRightHMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstInnerV
@@ -429,15 +429,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstInnerVMin
             // 
-            this.ntbDataDiffTstInnerVMin.k_ = 0L;
-            this.ntbDataDiffTstInnerVMin.l_ = 0L;
+            this.ntbDataDiffTstInnerVMin.MaxValue = 0L;
+            this.ntbDataDiffTstInnerVMin.MinValue = 0L;
             this.ntbDataDiffTstInnerVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerVMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstInnerVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstInnerVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerVMin.A("X4");
-            this.ntbDataDiffTstInnerVMin.a(true);
-            this.ntbDataDiffTstInnerVMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstInnerVMin.A(true);
+            this.ntbDataDiffTstInnerVMin.UseFormat("X4");
+            this.ntbDataDiffTstInnerVMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstInnerVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstInnerVMin.EnableAutoFormat(true);
             this.ntbDataDiffTstInnerVMin.Location = new System.Drawing.Point(32, 56);
             this.ntbDataDiffTstInnerVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerVMin.Name = "ntbDataDiffTstInnerVMin";
@@ -447,20 +447,20 @@ namespace Configuration {
             this.ntbDataDiffTstInnerVMin.Tag = "XC";
             this.ntbDataDiffTstInnerVMin.Text = "-20";
             this.ntbDataDiffTstInnerVMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstInnerVMin.B(-20L);
+            this.ntbDataDiffTstInnerVMin.ShowValue(-20L);
             this.ntbDataDiffTstInnerVMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstInnerVMax
             // 
-            this.ntbDataDiffTstInnerVMax.k_ = 0L;
-            this.ntbDataDiffTstInnerVMax.l_ = 0L;
+            this.ntbDataDiffTstInnerVMax.MaxValue = 0L;
+            this.ntbDataDiffTstInnerVMax.MinValue = 0L;
             this.ntbDataDiffTstInnerVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerVMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstInnerVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstInnerVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerVMax.A("X4");
-            this.ntbDataDiffTstInnerVMax.a(true);
-            this.ntbDataDiffTstInnerVMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstInnerVMax.A(true);
+            this.ntbDataDiffTstInnerVMax.UseFormat("X4");
+            this.ntbDataDiffTstInnerVMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstInnerVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstInnerVMax.EnableAutoFormat(true);
             this.ntbDataDiffTstInnerVMax.Location = new System.Drawing.Point(76, 56);
             this.ntbDataDiffTstInnerVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerVMax.Name = "ntbDataDiffTstInnerVMax";
@@ -470,7 +470,7 @@ namespace Configuration {
             this.ntbDataDiffTstInnerVMax.Tag = "XC";
             this.ntbDataDiffTstInnerVMax.Text = "20";
             this.ntbDataDiffTstInnerVMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstInnerVMax.B(20L);
+            this.ntbDataDiffTstInnerVMax.ShowValue(20L);
             this.ntbDataDiffTstInnerVMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstTopV
@@ -486,15 +486,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstTopVMin
             // 
-            this.ntbDataDiffTstTopVMin.k_ = 0L;
-            this.ntbDataDiffTstTopVMin.l_ = 0L;
+            this.ntbDataDiffTstTopVMin.MaxValue = 0L;
+            this.ntbDataDiffTstTopVMin.MinValue = 0L;
             this.ntbDataDiffTstTopVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopVMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstTopVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstTopVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopVMin.A("X4");
-            this.ntbDataDiffTstTopVMin.a(true);
-            this.ntbDataDiffTstTopVMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstTopVMin.A(true);
+            this.ntbDataDiffTstTopVMin.UseFormat("X4");
+            this.ntbDataDiffTstTopVMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstTopVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstTopVMin.EnableAutoFormat(true);
             this.ntbDataDiffTstTopVMin.Location = new System.Drawing.Point(156, 56);
             this.ntbDataDiffTstTopVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopVMin.Name = "ntbDataDiffTstTopVMin";
@@ -504,20 +504,20 @@ namespace Configuration {
             this.ntbDataDiffTstTopVMin.Tag = "XC";
             this.ntbDataDiffTstTopVMin.Text = "-20";
             this.ntbDataDiffTstTopVMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstTopVMin.B(-20L);
+            this.ntbDataDiffTstTopVMin.ShowValue(-20L);
             this.ntbDataDiffTstTopVMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstTopVMax
             // 
-            this.ntbDataDiffTstTopVMax.k_ = 0L;
-            this.ntbDataDiffTstTopVMax.l_ = 0L;
+            this.ntbDataDiffTstTopVMax.MaxValue = 0L;
+            this.ntbDataDiffTstTopVMax.MinValue = 0L;
             this.ntbDataDiffTstTopVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopVMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstTopVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstTopVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopVMax.A("X4");
-            this.ntbDataDiffTstTopVMax.a(true);
-            this.ntbDataDiffTstTopVMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstTopVMax.A(true);
+            this.ntbDataDiffTstTopVMax.UseFormat("X4");
+            this.ntbDataDiffTstTopVMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstTopVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstTopVMax.EnableAutoFormat(true);
             this.ntbDataDiffTstTopVMax.Location = new System.Drawing.Point(200, 56);
             this.ntbDataDiffTstTopVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopVMax.Name = "ntbDataDiffTstTopVMax";
@@ -527,7 +527,7 @@ namespace Configuration {
             this.ntbDataDiffTstTopVMax.Tag = "XC";
             this.ntbDataDiffTstTopVMax.Text = "20";
             this.ntbDataDiffTstTopVMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstTopVMax.B(20L);
+            this.ntbDataDiffTstTopVMax.ShowValue(20L);
             this.ntbDataDiffTstTopVMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstBottomV
@@ -543,15 +543,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstBottomVMin
             // 
-            this.ntbDataDiffTstBottomVMin.k_ = 0L;
-            this.ntbDataDiffTstBottomVMin.l_ = 0L;
+            this.ntbDataDiffTstBottomVMin.MaxValue = 0L;
+            this.ntbDataDiffTstBottomVMin.MinValue = 0L;
             this.ntbDataDiffTstBottomVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomVMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstBottomVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstBottomVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomVMin.A("X4");
-            this.ntbDataDiffTstBottomVMin.a(true);
-            this.ntbDataDiffTstBottomVMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstBottomVMin.A(true);
+            this.ntbDataDiffTstBottomVMin.UseFormat("X4");
+            this.ntbDataDiffTstBottomVMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstBottomVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstBottomVMin.EnableAutoFormat(true);
             this.ntbDataDiffTstBottomVMin.Location = new System.Drawing.Point(281, 56);
             this.ntbDataDiffTstBottomVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomVMin.Name = "ntbDataDiffTstBottomVMin";
@@ -561,20 +561,20 @@ namespace Configuration {
             this.ntbDataDiffTstBottomVMin.Tag = "XC";
             this.ntbDataDiffTstBottomVMin.Text = "-20";
             this.ntbDataDiffTstBottomVMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstBottomVMin.B(-20L);
+            this.ntbDataDiffTstBottomVMin.ShowValue(-20L);
             this.ntbDataDiffTstBottomVMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstBottomVMax
             // 
-            this.ntbDataDiffTstBottomVMax.k_ = 0L;
-            this.ntbDataDiffTstBottomVMax.l_ = 0L;
+            this.ntbDataDiffTstBottomVMax.MaxValue = 0L;
+            this.ntbDataDiffTstBottomVMax.MinValue = 0L;
             this.ntbDataDiffTstBottomVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomVMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstBottomVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstBottomVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomVMax.A("X4");
-            this.ntbDataDiffTstBottomVMax.a(true);
-            this.ntbDataDiffTstBottomVMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstBottomVMax.A(true);
+            this.ntbDataDiffTstBottomVMax.UseFormat("X4");
+            this.ntbDataDiffTstBottomVMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstBottomVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstBottomVMax.EnableAutoFormat(true);
             this.ntbDataDiffTstBottomVMax.Location = new System.Drawing.Point(325, 56);
             this.ntbDataDiffTstBottomVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomVMax.Name = "ntbDataDiffTstBottomVMax";
@@ -584,7 +584,7 @@ namespace Configuration {
             this.ntbDataDiffTstBottomVMax.Tag = "XC";
             this.ntbDataDiffTstBottomVMax.Text = "20";
             this.ntbDataDiffTstBottomVMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstBottomVMax.B(20L);
+            this.ntbDataDiffTstBottomVMax.ShowValue(20L);
             this.ntbDataDiffTstBottomVMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstLeftV
@@ -600,15 +600,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstLeftVMin
             // 
-            this.ntbDataDiffTstLeftVMin.k_ = 0L;
-            this.ntbDataDiffTstLeftVMin.l_ = 0L;
+            this.ntbDataDiffTstLeftVMin.MaxValue = 0L;
+            this.ntbDataDiffTstLeftVMin.MinValue = 0L;
             this.ntbDataDiffTstLeftVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftVMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstLeftVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstLeftVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftVMin.A("X4");
-            this.ntbDataDiffTstLeftVMin.a(true);
-            this.ntbDataDiffTstLeftVMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstLeftVMin.A(true);
+            this.ntbDataDiffTstLeftVMin.UseFormat("X4");
+            this.ntbDataDiffTstLeftVMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstLeftVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstLeftVMin.EnableAutoFormat(true);
             this.ntbDataDiffTstLeftVMin.Location = new System.Drawing.Point(397, 56);
             this.ntbDataDiffTstLeftVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftVMin.Name = "ntbDataDiffTstLeftVMin";
@@ -618,20 +618,20 @@ namespace Configuration {
             this.ntbDataDiffTstLeftVMin.Tag = "XC";
             this.ntbDataDiffTstLeftVMin.Text = "-20";
             this.ntbDataDiffTstLeftVMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstLeftVMin.B(-20L);
+            this.ntbDataDiffTstLeftVMin.ShowValue(-20L);
             this.ntbDataDiffTstLeftVMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstLeftVMax
             // 
-            this.ntbDataDiffTstLeftVMax.k_ = 0L;
-            this.ntbDataDiffTstLeftVMax.l_ = 0L;
+            this.ntbDataDiffTstLeftVMax.MaxValue = 0L;
+            this.ntbDataDiffTstLeftVMax.MinValue = 0L;
             this.ntbDataDiffTstLeftVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftVMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstLeftVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstLeftVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftVMax.A("X4");
-            this.ntbDataDiffTstLeftVMax.a(true);
-            this.ntbDataDiffTstLeftVMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstLeftVMax.A(true);
+            this.ntbDataDiffTstLeftVMax.UseFormat("X4");
+            this.ntbDataDiffTstLeftVMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstLeftVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstLeftVMax.EnableAutoFormat(true);
             this.ntbDataDiffTstLeftVMax.Location = new System.Drawing.Point(441, 56);
             this.ntbDataDiffTstLeftVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftVMax.Name = "ntbDataDiffTstLeftVMax";
@@ -641,7 +641,7 @@ namespace Configuration {
             this.ntbDataDiffTstLeftVMax.Tag = "XC";
             this.ntbDataDiffTstLeftVMax.Text = "20";
             this.ntbDataDiffTstLeftVMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstLeftVMax.B(20L);
+            this.ntbDataDiffTstLeftVMax.ShowValue(20L);
             this.ntbDataDiffTstLeftVMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // lbDataDiffTstRightV
@@ -657,15 +657,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstRightVMin
             // 
-            this.ntbDataDiffTstRightVMin.k_ = 0L;
-            this.ntbDataDiffTstRightVMin.l_ = 0L;
+            this.ntbDataDiffTstRightVMin.MaxValue = 0L;
+            this.ntbDataDiffTstRightVMin.MinValue = 0L;
             this.ntbDataDiffTstRightVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightVMin.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstRightVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstRightVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightVMin.A("X4");
-            this.ntbDataDiffTstRightVMin.a(true);
-            this.ntbDataDiffTstRightVMin.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstRightVMin.A(true);
+            this.ntbDataDiffTstRightVMin.UseFormat("X4");
+            this.ntbDataDiffTstRightVMin.EnableRangeCheck(true);
+            this.ntbDataDiffTstRightVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstRightVMin.EnableAutoFormat(true);
             this.ntbDataDiffTstRightVMin.Location = new System.Drawing.Point(513, 56);
             this.ntbDataDiffTstRightVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightVMin.Name = "ntbDataDiffTstRightVMin";
@@ -675,20 +675,20 @@ namespace Configuration {
             this.ntbDataDiffTstRightVMin.Tag = "XC";
             this.ntbDataDiffTstRightVMin.Text = "-20";
             this.ntbDataDiffTstRightVMin.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstRightVMin.B(-20L);
+            this.ntbDataDiffTstRightVMin.ShowValue(-20L);
             this.ntbDataDiffTstRightVMin.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // ntbDataDiffTstRightVMax
             // 
-            this.ntbDataDiffTstRightVMax.k_ = 0L;
-            this.ntbDataDiffTstRightVMax.l_ = 0L;
+            this.ntbDataDiffTstRightVMax.MaxValue = 0L;
+            this.ntbDataDiffTstRightVMax.MinValue = 0L;
             this.ntbDataDiffTstRightVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightVMax.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstRightVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstRightVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightVMax.A("X4");
-            this.ntbDataDiffTstRightVMax.a(true);
-            this.ntbDataDiffTstRightVMax.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstRightVMax.A(true);
+            this.ntbDataDiffTstRightVMax.UseFormat("X4");
+            this.ntbDataDiffTstRightVMax.EnableRangeCheck(true);
+            this.ntbDataDiffTstRightVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstRightVMax.EnableAutoFormat(true);
             this.ntbDataDiffTstRightVMax.Location = new System.Drawing.Point(557, 56);
             this.ntbDataDiffTstRightVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightVMax.Name = "ntbDataDiffTstRightVMax";
@@ -698,7 +698,7 @@ namespace Configuration {
             this.ntbDataDiffTstRightVMax.Tag = "XC";
             this.ntbDataDiffTstRightVMax.Text = "20";
             this.ntbDataDiffTstRightVMax.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstRightVMax.B(20L);
+            this.ntbDataDiffTstRightVMax.ShowValue(20L);
             this.ntbDataDiffTstRightVMax.TextChanged += new System.EventHandler(this.DataDiff_TextChanged);
             // 
             // tableLayoutPanel2
@@ -783,15 +783,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstEdgeNum
             // 
-            this.ntbDataDiffTstEdgeNum.k_ = 64L;
-            this.ntbDataDiffTstEdgeNum.l_ = 1L;
+            this.ntbDataDiffTstEdgeNum.MaxValue = 64L;
+            this.ntbDataDiffTstEdgeNum.MinValue = 1L;
             this.ntbDataDiffTstEdgeNum.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstEdgeNum.a(Firmware.Indicator.cv.a);
+            this.ntbDataDiffTstEdgeNum.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbDataDiffTstEdgeNum.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstEdgeNum.A("X4");
-            this.ntbDataDiffTstEdgeNum.a(true);
-            this.ntbDataDiffTstEdgeNum.A(Firmware.Indicator.cv.b);
-            this.ntbDataDiffTstEdgeNum.A(true);
+            this.ntbDataDiffTstEdgeNum.UseFormat("X4");
+            this.ntbDataDiffTstEdgeNum.EnableRangeCheck(true);
+            this.ntbDataDiffTstEdgeNum.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbDataDiffTstEdgeNum.EnableAutoFormat(true);
             this.ntbDataDiffTstEdgeNum.Location = new System.Drawing.Point(168, 11);
             this.ntbDataDiffTstEdgeNum.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstEdgeNum.Name = "ntbDataDiffTstEdgeNum";
@@ -801,19 +801,19 @@ namespace Configuration {
             this.ntbDataDiffTstEdgeNum.Tag = "XC";
             this.ntbDataDiffTstEdgeNum.Text = "4";
             this.ntbDataDiffTstEdgeNum.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbDataDiffTstEdgeNum.B(4L);
+            this.ntbDataDiffTstEdgeNum.ShowValue(4L);
             // 
             // ntbSampleNum
             // 
-            this.ntbSampleNum.k_ = 64L;
-            this.ntbSampleNum.l_ = 1L;
+            this.ntbSampleNum.MaxValue = 64L;
+            this.ntbSampleNum.MinValue = 1L;
             this.ntbSampleNum.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSampleNum.a(Firmware.Indicator.cv.a);
+            this.ntbSampleNum.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbSampleNum.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSampleNum.A("X4");
-            this.ntbSampleNum.a(true);
-            this.ntbSampleNum.A(Firmware.Indicator.cv.b);
-            this.ntbSampleNum.A(true);
+            this.ntbSampleNum.UseFormat("X4");
+            this.ntbSampleNum.EnableRangeCheck(true);
+            this.ntbSampleNum.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbSampleNum.EnableAutoFormat(true);
             this.ntbSampleNum.Location = new System.Drawing.Point(68, 11);
             this.ntbSampleNum.Margin = new System.Windows.Forms.Padding(2);
             this.ntbSampleNum.Name = "ntbSampleNum";
@@ -823,7 +823,7 @@ namespace Configuration {
             this.ntbSampleNum.Tag = "XC";
             this.ntbSampleNum.Text = "4";
             this.ntbSampleNum.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbSampleNum.B(4L);
+            this.ntbSampleNum.ShowValue(4L);
             // 
             // edtErrMsg
             // 
@@ -850,16 +850,16 @@ namespace Configuration {
             // 
             this.uctisSinglePointTst.BackColor = System.Drawing.SystemColors.Control;
             this.uctisSinglePointTst.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.uctisSinglePointTst.a(false);
+            this.uctisSinglePointTst.ApplyChecked(false);
             this.uctisSinglePointTst.Dock = System.Windows.Forms.DockStyle.Fill;
             this.uctisSinglePointTst.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.uctisSinglePointTst.A("Single Point Test");
+            this.uctisSinglePointTst.ApplyItemText("Single Point Test");
             this.uctisSinglePointTst.Location = new System.Drawing.Point(0, 0);
             this.uctisSinglePointTst.Margin = new System.Windows.Forms.Padding(0);
             this.uctisSinglePointTst.Name = "uctisSinglePointTst";
-            this.uctisSinglePointTst.A(false);
+            this.uctisSinglePointTst.ApplyReadOnly(false);
             this.uctisSinglePointTst.Size = new System.Drawing.Size(120, 127);
-            this.uctisSinglePointTst.A(LogMode.A);
+            this.uctisSinglePointTst.ApplyLogMode(LogMode.A);
             this.uctisSinglePointTst.TabIndex = 61;
             // 
             // UserControlSinglePointTestV2

@@ -17,116 +17,116 @@ namespace Configuration {
         /// so values outside the int range wrap instead of throwing.
         /// </summary>
         public int InnerHMax {
-            get { return (int)ntbDataDiffTstInnerHMax.B(); }
-            set { ntbDataDiffTstInnerHMax.B(value); }
+            get { return (int)ntbDataDiffTstInnerHMax.ReadValue(); }
+            set { ntbDataDiffTstInnerHMax.ShowValue(value); }
         }
 
         public int InnerHMin {
-            get { return (int)ntbDataDiffTstInnerHMin.B(); }
-            set { ntbDataDiffTstInnerHMin.B(value); }
+            get { return (int)ntbDataDiffTstInnerHMin.ReadValue(); }
+            set { ntbDataDiffTstInnerHMin.ShowValue(value); }
         }
 
         public int TopHMax {
-            get { return (int)ntbDataDiffTstTopHMax.B(); }
-            set { ntbDataDiffTstTopHMax.B(value); }
+            get { return (int)ntbDataDiffTstTopHMax.ReadValue(); }
+            set { ntbDataDiffTstTopHMax.ShowValue(value); }
         }
 
         public int TopHMin {
-            get { return (int)ntbDataDiffTstTopHMin.B(); }
-            set { ntbDataDiffTstTopHMin.B(value); }
+            get { return (int)ntbDataDiffTstTopHMin.ReadValue(); }
+            set { ntbDataDiffTstTopHMin.ShowValue(value); }
         }
 
         public int BottomHMax {
-            get { return (int)ntbDataDiffTstBottomHMax.B(); }
-            set { ntbDataDiffTstBottomHMax.B(value); }
+            get { return (int)ntbDataDiffTstBottomHMax.ReadValue(); }
+            set { ntbDataDiffTstBottomHMax.ShowValue(value); }
         }
 
         public int BottomHMin {
-            get { return (int)ntbDataDiffTstBottomHMin.B(); }
-            set { ntbDataDiffTstBottomHMin.B(value); }
+            get { return (int)ntbDataDiffTstBottomHMin.ReadValue(); }
+            set { ntbDataDiffTstBottomHMin.ShowValue(value); }
         }
 
         public int LeftHMax {
-            get { return (int)ntbDataDiffTstLeftHMax.B(); }
-            set { ntbDataDiffTstLeftHMax.B(value); }
+            get { return (int)ntbDataDiffTstLeftHMax.ReadValue(); }
+            set { ntbDataDiffTstLeftHMax.ShowValue(value); }
         }
 
         public int LeftHMin {
-            get { return (int)ntbDataDiffTstLeftHMin.B(); }
-            set { ntbDataDiffTstLeftHMin.B(value); }
+            get { return (int)ntbDataDiffTstLeftHMin.ReadValue(); }
+            set { ntbDataDiffTstLeftHMin.ShowValue(value); }
         }
 
         public int RightHMax {
-            get { return (int)ntbDataDiffTstRightHMax.B(); }
-            set { ntbDataDiffTstRightHMax.B(value); }
+            get { return (int)ntbDataDiffTstRightHMax.ReadValue(); }
+            set { ntbDataDiffTstRightHMax.ShowValue(value); }
         }
 
         public int RightHMin {
-            get { return (int)ntbDataDiffTstRightHMin.B(); }
-            set { ntbDataDiffTstRightHMin.B(value); }
+            get { return (int)ntbDataDiffTstRightHMin.ReadValue(); }
+            set { ntbDataDiffTstRightHMin.ShowValue(value); }
         }
 
         public int InnerVMax {
-            get { return (int)ntbDataDiffTstInnerVMax.B(); }
-            set { ntbDataDiffTstInnerVMax.B(value); }
+            get { return (int)ntbDataDiffTstInnerVMax.ReadValue(); }
+            set { ntbDataDiffTstInnerVMax.ShowValue(value); }
         }
 
         public int InnerVMin {
-            get { return (int)ntbDataDiffTstInnerVMin.B(); }
-            set { ntbDataDiffTstInnerVMin.B(value); }
+            get { return (int)ntbDataDiffTstInnerVMin.ReadValue(); }
+            set { ntbDataDiffTstInnerVMin.ShowValue(value); }
         }
 
         public int TopVMax {
-            get { return (int)ntbDataDiffTstTopVMax.B(); }
-            set { ntbDataDiffTstTopVMax.B(value); }
+            get { return (int)ntbDataDiffTstTopVMax.ReadValue(); }
+            set { ntbDataDiffTstTopVMax.ShowValue(value); }
         }
 
         public int TopVMin {
-            get { return (int)ntbDataDiffTstTopVMin.B(); }
-            set { ntbDataDiffTstTopVMin.B(value); }
+            get { return (int)ntbDataDiffTstTopVMin.ReadValue(); }
+            set { ntbDataDiffTstTopVMin.ShowValue(value); }
         }
 
         public int BottomVMax {
-            get { return (int)ntbDataDiffTstBottomVMax.B(); }
-            set { ntbDataDiffTstBottomVMax.B(value); }
+            get { return (int)ntbDataDiffTstBottomVMax.ReadValue(); }
+            set { ntbDataDiffTstBottomVMax.ShowValue(value); }
         }
 
         public int BottomVMin {
-            get { return (int)ntbDataDiffTstBottomVMin.B(); }
-            set { ntbDataDiffTstBottomVMin.B(value); }
+            get { return (int)ntbDataDiffTstBottomVMin.ReadValue(); }
+            set { ntbDataDiffTstBottomVMin.ShowValue(value); }
         }
 
         public int LeftVMax {
-            get { return (int)ntbDataDiffTstLeftVMax.B(); }
-            set { ntbDataDiffTstLeftVMax.B(value); }
+            get { return (int)ntbDataDiffTstLeftVMax.ReadValue(); }
+            set { ntbDataDiffTstLeftVMax.ShowValue(value); }
         }
 
         public int LeftVMin {
-            get { return (int)ntbDataDiffTstLeftVMin.B(); }
-            set { ntbDataDiffTstLeftVMin.B(value); }
+            get { return (int)ntbDataDiffTstLeftVMin.ReadValue(); }
+            set { ntbDataDiffTstLeftVMin.ShowValue(value); }
         }
 
         public int RightVMax {
-            get { return (int)ntbDataDiffTstRightVMax.B(); }
-            set { ntbDataDiffTstRightVMax.B(value); }
+            get { return (int)ntbDataDiffTstRightVMax.ReadValue(); }
+            set { ntbDataDiffTstRightVMax.ShowValue(value); }
         }
 
         public int RightVMin {
-            get { return (int)ntbDataDiffTstRightVMin.B(); }
-            set { ntbDataDiffTstRightVMin.B(value); }
+            get { return (int)ntbDataDiffTstRightVMin.ReadValue(); }
+            set { ntbDataDiffTstRightVMin.ShowValue(value); }
         }
 
         /// <summary>
         /// Unlike the Min/Max boxes, this box has no TextChanged validation attached.
         /// </summary>
         public int SampleNum {
-            get { return (int)ntbSampleNum.B(); }
-            set { ntbSampleNum.B(value); }
+            get { return (int)ntbSampleNum.ReadValue(); }
+            set { ntbSampleNum.ShowValue(value); }
         }
 
         public int EdgeNum {
-            get { return (int)ntbDataDiffTstEdgeNum.B(); }
-            set { ntbDataDiffTstEdgeNum.B(value); }
+            get { return (int)ntbDataDiffTstEdgeNum.ReadValue(); }
+            set { ntbDataDiffTstEdgeNum.ShowValue(value); }
         }
 
         public Boolean NoCornerChecked {
@@ -228,10 +228,10 @@ namespace Configuration {
 
         public Boolean SinglePointEnabled {
             get {
-                return uctisSinglePointTst.b();
+                return uctisSinglePointTst.IsChecked();
             }
             set {
-                uctisSinglePointTst.a(value);
+                uctisSinglePointTst.ApplyChecked(value);
             }
         }
 

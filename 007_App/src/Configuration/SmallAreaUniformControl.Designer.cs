@@ -22,23 +22,23 @@ namespace Configuration {
         private CaptionedTextBox uctisSmallAreaUniformChk;
 
         public int SampleNum {
-            get => (int)this.ntbSampleNum.B();
-            set => this.ntbSampleNum.B((long)value);
+            get => (int)this.ntbSampleNum.ReadValue();
+            set => this.ntbSampleNum.ShowValue((long)value);
         }
 
         public int Th1 {
-            get => (int)this.ntbSPTestTH1.B();
-            set => this.ntbSPTestTH1.B((long)value);
+            get => (int)this.ntbSPTestTH1.ReadValue();
+            set => this.ntbSPTestTH1.ShowValue((long)value);
         }
 
         public int Th2 {
-            get => (int)this.ntbSPTestTH2.B();
-            set => this.ntbSPTestTH2.B((long)value);
+            get => (int)this.ntbSPTestTH2.ReadValue();
+            set => this.ntbSPTestTH2.ShowValue((long)value);
         }
 
         public int Expan {
-            get => (int)this.ntbSPTestExpan.B();
-            set => this.ntbSPTestExpan.B((long)value);
+            get => (int)this.ntbSPTestExpan.ReadValue();
+            set => this.ntbSPTestExpan.ShowValue((long)value);
         }
 
         public SmallAreaUniformControl()
@@ -47,9 +47,9 @@ namespace Configuration {
         }
 
         public bool SmallAreaChecked {
-            get => this.uctisSmallAreaUniformChk.b();
+            get => this.uctisSmallAreaUniformChk.IsChecked();
             set {
-                this.uctisSmallAreaUniformChk.a(value);
+                this.uctisSmallAreaUniformChk.ApplyChecked(value);
             }
         }
 
@@ -188,15 +188,15 @@ namespace Configuration {
             // 
             // ntbSampleNum
             // 
-            this.ntbSampleNum.k_ = 64;
-            this.ntbSampleNum.l_ = 1;
+            this.ntbSampleNum.MaxValue = 64;
+            this.ntbSampleNum.MinValue = 1;
             this.ntbSampleNum.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSampleNum.a(Firmware.Indicator.cv.a);
+            this.ntbSampleNum.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbSampleNum.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSampleNum.A("X4");
-            this.ntbSampleNum.a(true);
-            this.ntbSampleNum.A(Firmware.Indicator.cv.b);
-            this.ntbSampleNum.A(true);
+            this.ntbSampleNum.UseFormat("X4");
+            this.ntbSampleNum.EnableRangeCheck(true);
+            this.ntbSampleNum.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbSampleNum.EnableAutoFormat(true);
             this.ntbSampleNum.Location = new System.Drawing.Point(375, 14);
             this.ntbSampleNum.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSampleNum.Name = "ntbSampleNum";
@@ -206,19 +206,19 @@ namespace Configuration {
             this.ntbSampleNum.Tag = "XC";
             this.ntbSampleNum.Text = "4";
             this.ntbSampleNum.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbSampleNum.B(4);
+            this.ntbSampleNum.ShowValue(4);
             // 
             // ntbSPTestExpan
             // 
-            this.ntbSPTestExpan.k_ = 0;
-            this.ntbSPTestExpan.l_ = 0;
+            this.ntbSPTestExpan.MaxValue = 0;
+            this.ntbSPTestExpan.MinValue = 0;
             this.ntbSPTestExpan.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSPTestExpan.a(Firmware.Indicator.cv.a);
+            this.ntbSPTestExpan.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbSPTestExpan.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSPTestExpan.A("X4");
-            this.ntbSPTestExpan.a(true);
-            this.ntbSPTestExpan.A(Firmware.Indicator.cv.b);
-            this.ntbSPTestExpan.A(true);
+            this.ntbSPTestExpan.UseFormat("X4");
+            this.ntbSPTestExpan.EnableRangeCheck(true);
+            this.ntbSPTestExpan.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbSPTestExpan.EnableAutoFormat(true);
             this.ntbSPTestExpan.Location = new System.Drawing.Point(265, 14);
             this.ntbSPTestExpan.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSPTestExpan.Name = "ntbSPTestExpan";
@@ -228,19 +228,19 @@ namespace Configuration {
             this.ntbSPTestExpan.Tag = "XC";
             this.ntbSPTestExpan.Text = "3";
             this.ntbSPTestExpan.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbSPTestExpan.B(3);
+            this.ntbSPTestExpan.ShowValue(3);
             // 
             // ntbSPTestTH1
             // 
-            this.ntbSPTestTH1.k_ = 4096;
-            this.ntbSPTestTH1.l_ = 0;
+            this.ntbSPTestTH1.MaxValue = 4096;
+            this.ntbSPTestTH1.MinValue = 0;
             this.ntbSPTestTH1.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSPTestTH1.a(Firmware.Indicator.cv.a);
+            this.ntbSPTestTH1.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbSPTestTH1.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSPTestTH1.A("X4");
-            this.ntbSPTestTH1.a(true);
-            this.ntbSPTestTH1.A(Firmware.Indicator.cv.b);
-            this.ntbSPTestTH1.A(true);
+            this.ntbSPTestTH1.UseFormat("X4");
+            this.ntbSPTestTH1.EnableRangeCheck(true);
+            this.ntbSPTestTH1.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbSPTestTH1.EnableAutoFormat(true);
             this.ntbSPTestTH1.Location = new System.Drawing.Point(70, 14);
             this.ntbSPTestTH1.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSPTestTH1.Name = "ntbSPTestTH1";
@@ -250,19 +250,19 @@ namespace Configuration {
             this.ntbSPTestTH1.Tag = "XC";
             this.ntbSPTestTH1.Text = "50";
             this.ntbSPTestTH1.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbSPTestTH1.B(50);
+            this.ntbSPTestTH1.ShowValue(50);
             // 
             // ntbSPTestTH2
             // 
-            this.ntbSPTestTH2.k_ = 4096;
-            this.ntbSPTestTH2.l_ = 0;
+            this.ntbSPTestTH2.MaxValue = 4096;
+            this.ntbSPTestTH2.MinValue = 0;
             this.ntbSPTestTH2.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSPTestTH2.a(Firmware.Indicator.cv.a);
+            this.ntbSPTestTH2.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
             this.ntbSPTestTH2.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSPTestTH2.A("X4");
-            this.ntbSPTestTH2.a(true);
-            this.ntbSPTestTH2.A(Firmware.Indicator.cv.b);
-            this.ntbSPTestTH2.A(true);
+            this.ntbSPTestTH2.UseFormat("X4");
+            this.ntbSPTestTH2.EnableRangeCheck(true);
+            this.ntbSPTestTH2.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
+            this.ntbSPTestTH2.EnableAutoFormat(true);
             this.ntbSPTestTH2.Location = new System.Drawing.Point(182, 14);
             this.ntbSPTestTH2.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSPTestTH2.Name = "ntbSPTestTH2";
@@ -272,7 +272,7 @@ namespace Configuration {
             this.ntbSPTestTH2.Tag = "XC";
             this.ntbSPTestTH2.Text = "250";
             this.ntbSPTestTH2.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.ntbSPTestTH2.B(250);
+            this.ntbSPTestTH2.ShowValue(250);
             // 
             // tableLayoutPanel2
             // 
@@ -295,16 +295,16 @@ namespace Configuration {
             // 
             this.uctisSmallAreaUniformChk.BackColor = System.Drawing.SystemColors.Control;
             this.uctisSmallAreaUniformChk.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.uctisSmallAreaUniformChk.a(false);
+            this.uctisSmallAreaUniformChk.ApplyChecked(false);
             this.uctisSmallAreaUniformChk.Dock = System.Windows.Forms.DockStyle.Fill;
             this.uctisSmallAreaUniformChk.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.uctisSmallAreaUniformChk.A("Small Area Uniformity Check");
+            this.uctisSmallAreaUniformChk.ApplyItemText("Small Area Uniformity Check");
             this.uctisSmallAreaUniformChk.Location = new System.Drawing.Point(0, 0);
             this.uctisSmallAreaUniformChk.Margin = new System.Windows.Forms.Padding(0);
             this.uctisSmallAreaUniformChk.Name = "uctisSmallAreaUniformChk";
-            this.uctisSmallAreaUniformChk.A(false);
+            this.uctisSmallAreaUniformChk.ApplyReadOnly(false);
             this.uctisSmallAreaUniformChk.Size = new System.Drawing.Size(120, 49);
-            this.uctisSmallAreaUniformChk.A(LogMode.A);
+            this.uctisSmallAreaUniformChk.ApplyLogMode(LogMode.A);
             this.uctisSmallAreaUniformChk.TabIndex = 59;
             // 
             // ErrorProvider

@@ -33,11 +33,11 @@ namespace Configuration
                 // Any value other than "Sync", including null, shows the Discovery caption.
                 if (_testMode == "Sync")
                 {
-                    this.uctisTst.A("Sync Test");
+                    this.uctisTst.ApplyItemText("Sync Test");
                 }
                 else
                 {
-                    this.uctisTst.A("Discovery Test");
+                    this.uctisTst.ApplyItemText("Discovery Test");
                 }
                 this.Invalidate();
             }
@@ -144,9 +144,9 @@ namespace Configuration
         }
 
         public bool TestItemChecked {
-            get => this.uctisTst.b();
+            get => this.uctisTst.IsChecked();
             set {
-                this.uctisTst.a(value);
+                this.uctisTst.ApplyChecked(value);
             }
         }
 
@@ -179,11 +179,11 @@ namespace Configuration
         /// swallowed.
         /// </summary>
         private void UpdateErrorStatus() {
-            if (Program.b() == null) {
+            if (Program.GetMainForm() == null) {
                 return;
             }
             try {
-                MainForm mainForm = Program.b();
+                MainForm mainForm = Program.GetMainForm();
 
                 bool blnIsError = this.TestItemChecked;
                 // This is an error only when the test item is checked and the path box is pink, so
@@ -317,16 +317,16 @@ namespace Configuration
 
             this.uctisTst.BackColor = SystemColors.Control;
             this.uctisTst.BorderStyle = BorderStyle.FixedSingle;
-            this.uctisTst.a(false);
+            this.uctisTst.ApplyChecked(false);
             this.uctisTst.Dock = DockStyle.Fill;
             this.uctisTst.Font = new Font("Tahoma", 8.25F);
-            this.uctisTst.A("Test Item");
+            this.uctisTst.ApplyItemText("Test Item");
             this.uctisTst.Location = new System.Drawing.Point(0, 0);
             this.uctisTst.Margin = new Padding(0);
             this.uctisTst.Name = "uctisTst";
-            this.uctisTst.A(false);
+            this.uctisTst.ApplyReadOnly(false);
             this.uctisTst.Size = new System.Drawing.Size(120, 34);
-            this.uctisTst.A(LogMode.A);
+            this.uctisTst.ApplyLogMode(LogMode.A);
             this.uctisTst.TabIndex = 0;
             this.uctisTst.BackColorChanged += new EventHandler(this.uctisTst_BackColorChanged);
 

@@ -4,20 +4,20 @@ using System.Windows.Forms;
 namespace Firmware
 {
     /// <summary>
-    /// Label panel: A(text) shows a text in font f_ and colour b; with E set the panel is filled
-    /// with colour a, and with D above zero it gets a border of colour B.
+    /// Label panel: ShowText shows a text in TextFont and TextColor; with FillEnabled set the panel
+    /// is filled with FillColor, and with BorderWidth above zero it gets a border of BorderColor.
     /// </summary>
     public class ChannelView : Label
     {
-        public Color a { get; set; }
-        public Color b { get => ForeColor; set => ForeColor = value; }
-        public Color B { get; set; }
-        public bool E { get; set; }
+        public Color FillColor { get; set; }
+        public Color TextColor { get => ForeColor; set => ForeColor = value; }
+        public Color BorderColor { get; set; }
+        public bool FillEnabled { get; set; }
         public bool e { get; set; }
-        public Font f_ { get => Font; set => Font = value; }
-        public int D { get; set; }
+        public Font TextFont { get => Font; set => Font = value; }
+        public int BorderWidth { get; set; }
 
-        public void A(string text)
+        public void ShowText(string text)
         {
             Text = text;
             Invalidate();
@@ -25,14 +25,14 @@ namespace Firmware
 
         protected override void OnPaint(PaintEventArgs pe)
         {
-            if (E)
+            if (FillEnabled)
             {
-                using (SolidBrush brush = new SolidBrush(a))
+                using (SolidBrush brush = new SolidBrush(FillColor))
                     pe.Graphics.FillRectangle(brush, ClientRectangle);
             }
             base.OnPaint(pe);
-            if (D > 0 && !B.IsEmpty)
-                new BorderPainter(this, pe, B, D);
+            if (BorderWidth > 0 && !BorderColor.IsEmpty)
+                new BorderPainter(this, pe, BorderColor, BorderWidth);
         }
     }
 }

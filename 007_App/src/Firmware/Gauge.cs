@@ -4,31 +4,32 @@ using System.Windows.Forms;
 namespace Firmware
 {
     /// <summary>
-    /// Progress bar: value E between d and D, drawn in i_ (h once it reaches c percent) on B with
-    /// border C; A(text) writes a caption over it in hpq and H.
+    /// Progress bar: Value between Minimum and Maximum, drawn in BarColor (HighBarColor once it
+    /// reaches HighPercent) on TrackColor with border BorderColor; ShowText writes a caption over
+    /// it in CaptionFont and CaptionColor.
     /// </summary>
     public class Gauge : System.Windows.Forms.Control
     {
         public Color h_ { get; set; }
-        public Color i_ { get; set; }
-        public Color B { get; set; }
-        public Color C { get; set; }
-        public Color H { get; set; }
-        public Color h { get; set; }
+        public Color BarColor { get; set; }
+        public Color TrackColor { get; set; }
+        public Color BorderColor { get; set; }
+        public Color CaptionColor { get; set; }
+        public Color HighBarColor { get; set; }
         public Color I { get; set; }
         public bool k { get; set; }
-        public Font hpq { get; set; }
-        public int c { get; set; }
-        public int D { get; set; }
-        public int d { get; set; }
-        public int E { get; set; }
+        public Font CaptionFont { get; set; }
+        public int HighPercent { get; set; }
+        public int Maximum { get; set; }
+        public int Minimum { get; set; }
+        public int Value { get; set; }
 
         public Gauge()
         {
             SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
         }
 
-        public void A(string text)
+        public void ShowText(string text)
         {
             Text = text;
             Invalidate();
@@ -37,17 +38,17 @@ namespace Firmware
         protected override void OnPaint(PaintEventArgs pe)
         {
             Graphics g = pe.Graphics;
-            using (SolidBrush back = new SolidBrush(B))
+            using (SolidBrush back = new SolidBrush(TrackColor))
                 g.FillRectangle(back, ClientRectangle);
-            int span = D - d;
-            int percent = span > 0 ? (E - d) * 100 / span : 0;
+            int span = Maximum - Minimum;
+            int percent = span > 0 ? (Value - Minimum) * 100 / span : 0;
             Rectangle bar = new Rectangle(0, 0, Width * percent / 100, Height);
-            using (SolidBrush fill = new SolidBrush(percent >= c ? h : i_))
+            using (SolidBrush fill = new SolidBrush(percent >= HighPercent ? HighBarColor : BarColor))
                 g.FillRectangle(fill, bar);
-            using (Pen border = new Pen(C))
+            using (Pen border = new Pen(BorderColor))
                 g.DrawRectangle(border, 0, 0, Width - 1, Height - 1);
             if (!string.IsNullOrEmpty(Text))
-                TextRenderer.DrawText(g, Text, hpq ?? Font, ClientRectangle, H, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(g, Text, CaptionFont ?? Font, ClientRectangle, CaptionColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
         }
     }
 }

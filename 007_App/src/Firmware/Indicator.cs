@@ -10,12 +10,12 @@ namespace Firmware
     /// decimal) and shown in that style with the format; with the range check on, text that does
     /// not parse or falls outside Minimum..Maximum turns the box pink and keeps the last value
     /// (a box given no range, Maximum 0 and Minimum 0 as the limit boxes' designers set, takes any number).
-    /// The designers call it under two sets of names (a/A/B/k_/l_ and SetInputStyle/SetValue...).
+    /// The designers call it under two sets of names (ReadValue/ShowValue/MaxValue/MinValue... and SetInputStyle/SetValue...).
     /// </summary>
     public class Indicator : TextBox
     {
         public enum NumberStyle { Decimal, Hexadecimal, Auto }
-        public enum cv { a = NumberStyle.Decimal, b = NumberStyle.Hexadecimal, A = NumberStyle.Auto }
+        public enum NumberMode { Decimal = NumberStyle.Decimal, Hexadecimal = NumberStyle.Hexadecimal, Auto = NumberStyle.Auto }
         public enum NumberFormat { Decimal = NumberStyle.Decimal, Hex = NumberStyle.Hexadecimal }
 
         private NumberStyle inputStyle = NumberStyle.Decimal;
@@ -27,35 +27,35 @@ namespace Firmware
 
         public long Maximum { get; set; } = long.MaxValue;
         public long Minimum { get; set; } = long.MinValue;
-        public long k_ { get => Maximum; set => Maximum = value; }
-        public long l_ { get => Minimum; set => Minimum = value; }
+        public long MaxValue { get => Maximum; set => Maximum = value; }
+        public long MinValue { get => Minimum; set => Minimum = value; }
         public long C_MAX_VALUE { get => Maximum; set => Maximum = value; }
         public long C_MIN_VALUE { get => Minimum; set => Minimum = value; }
 
         public void SetInputStyle(NumberStyle style) { inputStyle = style; }
-        public void a(cv style) { inputStyle = (NumberStyle)style; }
+        public void SetInputStyle(NumberMode style) { inputStyle = (NumberStyle)style; }
         public void SetDisplayStyle(NumberStyle style) { displayStyle = style; }
-        public void A(cv style) { displayStyle = (NumberStyle)style; }
+        public void SetDisplayStyle(NumberMode style) { displayStyle = (NumberStyle)style; }
         public void setDisplayFormat(NumberFormat style) { inputStyle = (NumberStyle)style; }
         public void setDefaultFormat(NumberFormat style) { displayStyle = (NumberStyle)style; }
         public void SetFormat(string f) { format = f; }
         public void setFormatString(string f) { format = f; }
         public void setLimitEnabled(bool on) { rangeCheck = on; }
-        public void setIsRspVerRcvd(bool on) { autoFormat = on; }
-        public void A(string f) { format = f; }
+        public void setAutoFormatEnabled(bool on) { autoFormat = on; }
+        public void UseFormat(string f) { format = f; }
         public void SetRangeCheck(bool on) { rangeCheck = on; }
-        public void a(bool on) { rangeCheck = on; }
+        public void EnableRangeCheck(bool on) { rangeCheck = on; }
         public void SetAutoFormat(bool on) { autoFormat = on; }
-        public void A(bool on) { autoFormat = on; }
+        public void EnableAutoFormat(bool on) { autoFormat = on; }
 
         public long GetValue() { return value; }
-        public long B() { return value; }
+        public long ReadValue() { return value; }
         public long getNumeric() { return value; }
-        public void SetValue(long v) { B(v); }
-        public void setNumeric(long v) { B(v); }
+        public void SetValue(long v) { ShowValue(v); }
+        public void setNumeric(long v) { ShowValue(v); }
 
         /// <summary>Sets the value and shows it in the input style.</summary>
-        public void B(long v)
+        public void ShowValue(long v)
         {
             value = v;
             Text = inputStyle == NumberStyle.Decimal ? v.ToString()
@@ -89,7 +89,7 @@ namespace Firmware
 
         protected override void OnLeave(EventArgs e)
         {
-            if (autoFormat && BackColor != Color.Pink) B(value);
+            if (autoFormat && BackColor != Color.Pink) ShowValue(value);
             base.OnLeave(e);
         }
     }

@@ -6,15 +6,15 @@ namespace Firmware
     /// <summary>Button framed by a rounded border of colour F (corner radius H) over a tint e.</summary>
     public class IniButton : Button
     {
-        public Color e { get; set; }
-        public Color F { get; set; }
-        public int H { get; set; }
+        public Color TintColor { get; set; }
+        public Color BorderColor { get; set; }
+        public int CornerRadius { get; set; }
 
         protected override void OnPaint(PaintEventArgs pevent)
         {
             base.OnPaint(pevent);
-            using (SolidBrush tint = new SolidBrush(e))
-                new BorderPainter(this, pevent, F, 2, 1, H, tint);
+            using (SolidBrush tint = new SolidBrush(TintColor))
+                new BorderPainter(this, pevent, BorderColor, 2, 1, CornerRadius, tint);
         }
     }
 }

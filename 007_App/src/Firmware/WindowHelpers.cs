@@ -8,39 +8,39 @@ namespace Firmware
 {
     static class ComboBoxWidth
     {
-        internal static int MeasureDropDownWidth(ComboBox s, string str = "")
+        internal static int MeasureDropDownWidth(ComboBox comboBox, string text = "")
         {
-            int LEN = 0;
+            int maxWidth = 0;
             //ドロップダウンリストの要素Stringから最長の長さを取得する
 
-            if (s.Items.Count < 1) return s.Width;
+            if (comboBox.Items.Count < 1) return comboBox.Width;
 
 
             // A given string replaces the item scan, but an empty list still returns the control
             // width.
-            if (str != "")
+            if (text != "")
             {
-                LEN = TextRenderer.MeasureText(str, s.Font).Width;
+                maxWidth = TextRenderer.MeasureText(text, comboBox.Font).Width;
             }
             else
             {
-                foreach (var item in s.Items)
+                foreach (var item in comboBox.Items)
                 {
                     // GetItemText applies DisplayMember, so the width matches the shown text.
-                    int l = TextRenderer.MeasureText(s.GetItemText(item), s.Font).Width;
-                    if (l > LEN) LEN = l;
+                    int itemWidth = TextRenderer.MeasureText(comboBox.GetItemText(item), comboBox.Font).Width;
+                    if (itemWidth > maxWidth) maxWidth = itemWidth;
                 }
             }
-            return LEN;
+            return maxWidth;
         }
-        internal static void SetDropDownWidth(ComboBox CB, string str = "")
+        internal static void SetDropDownWidth(ComboBox comboBox, string text = "")
         {
             //最長の長さからドロップダウンリストの幅(px)を決定
 
-            int LEN = MeasureDropDownWidth(CB, str);
+            int width = MeasureDropDownWidth(comboBox, text);
 
             //ドロップダウンリストの幅を等しくする
-            CB.DropDownWidth = LEN;
+            comboBox.DropDownWidth = width;
         }
     }
     public static class WindowMover
@@ -62,15 +62,15 @@ namespace Firmware
             // the title appears.
             new Thread(() =>
             {
-                IntPtr consoleHandle;
+                IntPtr windowHandle;
                 do
                 {
-                    consoleHandle = FindWindow(IntPtr.Zero, title);
-                } while (consoleHandle == IntPtr.Zero);
+                    windowHandle = FindWindow(IntPtr.Zero, title);
+                } while (windowHandle == IntPtr.Zero);
 
                 System.Drawing.Rectangle rect;
 
-                GetWindowRect(consoleHandle, out rect);
+                GetWindowRect(windowHandle, out rect);
 
                 // The RECT fills X, Y, Width and Height with left, top, right and bottom, so
                 // subtracting gives the size: 100,50,500,350 gives 400x300.
@@ -82,7 +82,7 @@ namespace Firmware
                     x -= w / 2;
                     y -= h / 2;
                 }
-                MoveWindow(consoleHandle, x, y, w, h, true);
+                MoveWindow(windowHandle, x, y, w, h, true);
 
             }).Start();
         }

@@ -35,7 +35,7 @@ namespace Firmware2
         {
             Acquisition _c = test as Acquisition;
 
-            _d = _c.A();
+            _d = _c.Layout();
 
             int startCS = _d.SecondIndex;
             int endCS = _d.SecondCount;
@@ -58,12 +58,12 @@ namespace Firmware2
             for (int i = 0; i < maxCS; i++)
                 bTestCS[i].A = false;
 
-            if (_c.aN().A(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCsThreshold()))
+            if (_c.TestCommands().RunShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCsThreshold()))
             {
                 bool pass;
                 // With maxCD = 4 and maxCS = 3, 4 + 14 = 18 bytes are read; the CD values come
                 // from bytes 4 to 11 and the CS values from bytes 12 to 17.
-                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
                     return new CdCsShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
@@ -131,7 +131,7 @@ namespace Firmware2
                 _c.AppendLine("");
                 _c.AppendLine("## Cs Short");
                 // The CS status row uses the range from D() rather than the stored layout.
-                for (int i = this.D().P(); i <= this.D().p(); i++)
+                for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
                 {
                     if (csChannels[i].A == true && csChannels[i].a == true)
                         _c.Append("Pass, ");

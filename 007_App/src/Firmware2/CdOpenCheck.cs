@@ -1,8 +1,8 @@
 /*
  * Runs the open-circuit check on the CD lines. It sends a command built from the CdOpenLimits
- * values and reads back one 16-bit value per CD channel. Each channel from O() to o() passes when
+ * values and reads back one 16-bit value per CD channel. Each channel from CdStart() to CdEnd() passes when
  * its value lies inside the band chosen by its position: the near-edge channels at each end have
- * their own limit pairs, and _c.R() decides which end gets which pair. When the limits enable it,
+ * their own limit pairs, and _c.SwapXY() decides which end gets which pair. When the limits enable it,
  * a frame image is also captured. CdOpenResult keeps the verdicts, readings, limits and image, and
  * turns them back into report and failure text.
  */
@@ -39,9 +39,9 @@ namespace Firmware2
         {
             Acquisition _c = test as Acquisition;
 
-            int nStartCD = _c.O();
-            int nEndCD = _c.o();
-            int nCDMax = _c.g();
+            int nStartCD = _c.CdStart();
+            int nEndCD = _c.CdEnd();
+            int nCDMax = _c.CdCount();
 
             // Sized to the full channel count so array indices equal channel numbers; only
             // channels from start to end are marked as tested.
@@ -55,12 +55,12 @@ namespace Firmware2
             ushort[] data = new ushort[nEndCD - nStartCD + 1];
             // If the command is refused or no data comes back, control falls through to the final
             // return, which reports a fail with no image.
-            if (_c.aN().a(nCD_Open.GetOptions(), nCD_Open.GetMin(), nCD_Open.GetMax()))
+            if (_c.TestCommands().RunCdOpenTest(nCD_Open.GetOptions(), nCD_Open.GetMin(), nCD_Open.GetMax()))
             {
                 bool pass;
                 // The reply is a 4-byte header followed by one UInt16 per channel, so 4 + 2 *
                 // nCDMax bytes are requested.
-                byte[] bData = _c.aN().A(out pass, 4 + nCDMax * sizeof(UInt16));
+                byte[] bData = _c.TestCommands().ReadAnswer(out pass, 4 + nCDMax * sizeof(UInt16));
                 if (bData != null)
                 {
                     // The flag filled in by the read is overwritten here, so from now on pass
@@ -81,7 +81,7 @@ namespace Firmware2
                     // 9, channels 0 and 1 use the D/d pair, channels 8 and 9 (i > 7) use C/c, and
                     // channels 2 to 7 use the middle B/b pair. A channel passes when lower <=
                     // value <= upper.
-                    if (_c.R())
+                    if (_c.SwapXY())
                     {
                         for (int i = nStartCD; i <= nEndCD; i++)
                         {
@@ -134,12 +134,12 @@ namespace Firmware2
                     // check.
                     if (nCD_Open.GetDumpImage())
                     {
-                        FrameCapture b = _c.BA();
+                        FrameCapture b = _c.FrameCapture();
                         if (b != null)
-                            image = b.A(_c.P(), _c.p(), _c.O(), _c.o());
+                            image = b.ReadImage(_c.CsStart(), _c.CsEnd(), _c.CdStart(), _c.CdEnd());
 
                         if (image != null)
-                            image.A(_c.Q(), _c.q(), _c.R());
+                            image.A(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
                     }
 
                     return new CdOpenResult(_c, this, pass, bTest, data, image);
@@ -205,9 +205,9 @@ namespace Firmware2
                     _c.AppendLine("## average");
 
                     // resistances[0] holds the first channel of the CD range returned by D().
-                    for (int i = this.D().O(); i <= this.D().o(); i++)
+                    for (int i = this.D().CdStart(); i <= this.D().CdEnd(); i++)
                     {
-                        _c.Append(resistances[i - this.D().O()].ToString() + ", ");
+                        _c.Append(resistances[i - this.D().CdStart()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -229,8 +229,8 @@ namespace Firmware2
 
                 // Lists only the failed channels and compares them with the middle-band limits B
                 // and b; a failed channel adds one line for each bound it breaks.
-                int g = this.D().O();
-                int o = this.D().o();
+                int g = this.D().CdStart();
+                int o = this.D().CdEnd();
                 for (int i = g; i <= o; i++)
                 {
                     if (channels[i].a == false)

@@ -34,7 +34,7 @@ namespace Firmware2
 
             // The layout is stored in a field and handed to the result so that the report uses the
             // same channel ranges.
-            _d = _c.A();
+            _d = _c.Layout();
 
 
             int startCD = _d.Marker;
@@ -53,12 +53,12 @@ namespace Firmware2
             for (int i = 0; i < maxCD; i++)
                 bTest[i].A = false;
 
-            if (_c.aN().A(((CdCsShortTestConfig)nCD_Freq_band).GetOptions(), 0)) 
+            if (_c.TestCommands().RunShortTest(((CdCsShortTestConfig)nCD_Freq_band).GetOptions(), 0)) 
             {
                 bool pass;
                 // Skips the 4-byte header and copies all maxALL values; the CD values are the
                 // first maxCD of them.
-                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
                     return new CdShortResult(_c, _d, this, false, bTest, data);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));

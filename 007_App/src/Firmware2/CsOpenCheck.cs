@@ -1,8 +1,8 @@
 /*
  * Runs the open-circuit check on the CS lines. It sends the command with the CsOpenLimits values,
- * reads one 16-bit value per CS channel, and judges every channel from P() to p() against a lower
+ * reads one 16-bit value per CS channel, and judges every channel from CsStart() to CsEnd() against a lower
  * and an upper bound picked by the channel's position. The orientation of the two edge bands
- * follows _c.q(). An optional frame image is captured when the limits enable it. CsOpenResult
+ * follows _c.MirrorY(). An optional frame image is captured when the limits enable it. CsOpenResult
  * stores the verdicts, readings, limits and image for the report and the failure text.
  */
 using System;
@@ -37,28 +37,28 @@ namespace Firmware2
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
             Acquisition _c = test as Acquisition;
-            int nStartCS = _c.P();
-            int nEndCS = _c.p();
-            int nCSMax = _c.H();
+            int nStartCS = _c.CsStart();
+            int nEndCS = _c.CsEnd();
+            int nCSMax = _c.CsCount();
 
-            // Indexed by absolute channel number, so it spans all H() channels even though only
-            // P() to p() are tested.
+            // Indexed by absolute channel number, so it spans all CsCount() channels even though only
+            // CsStart() to CsEnd() are tested.
             Sensor[] bTest = new Sensor[nCSMax];
             for (int i = nStartCS; i <= nEndCS; i++)
                 bTest[i].A = true;
 
             UInt16[] nData = new UInt16[nCSMax];
-            // Sized for the tested range only; P() = 0 and p() = 15 give 16 entries.
+            // Sized for the tested range only; CsStart() = 0 and CsEnd() = 15 give 16 entries.
             UInt16[] data = new UInt16[nEndCS - nStartCS + 1];
 
             // A false reply skips the read and goes to the failing return at the end, with no
             // image.
-            if (_c.aN().A(nCS_Open.GetOptions(), nCS_Open.GetMin(), nCS_Open.GetMax()))
+            if (_c.TestCommands().RunCsOpenTest(nCS_Open.GetOptions(), nCS_Open.GetMin(), nCS_Open.GetMax()))
             {
                 bool pass;
                 // Requests 4 header bytes plus two bytes per CS channel; for 20 channels that is
                 // 44 bytes.
-                byte[] bData = _c.aN().A(out pass, 4 + nCSMax * sizeof(UInt16));
+                byte[] bData = _c.TestCommands().ReadAnswer(out pass, 4 + nCSMax * sizeof(UInt16));
                 if (bData != null)
                 {
                     // Resets the flag set by the read, so only the limit checks below can fail the
@@ -75,11 +75,11 @@ namespace Firmware2
 
 
 
-                    // The edge width is e() at each side. With P() = 0, p() = 15 and e() = 3,
+                    // The edge width is e() at each side. With CsStart() = 0, CsEnd() = 15 and e() = 3,
                     // channels 0 to 2 fall in the first band, channels 13 to 15 in the second (i >
-                    // 12), and channels 3 to 12 in the middle band B/b. When q() is true the first
+                    // 12), and channels 3 to 12 in the middle band B/b. When MirrorY() is true the first
                     // band is D/d and the second is C/c.
-                    if (_c.q())
+                    if (_c.MirrorY())
                     {
                         for (int i = nStartCS; i <= nEndCS; i++)
                         {
@@ -102,7 +102,7 @@ namespace Firmware2
                     }
                     else
                     {
-                        // With q() false the ends swap: the low edge uses C/c and the high edge
+                        // With MirrorY() false the ends swap: the low edge uses C/c and the high edge
                         // uses D/d, while the middle stays on B/b.
                         for (int i = nStartCS; i <= nEndCS; i++)
                         {
@@ -129,12 +129,12 @@ namespace Firmware2
                     // Image capture is optional, and a missing image never changes pass.
                     if (nCS_Open.GetDumpImage())
                     {
-                        FrameCapture b = _c.BA();
+                        FrameCapture b = _c.FrameCapture();
                         if (b != null)
-                            image = b.A(_c.P(), _c.p(), _c.O(), _c.o());
+                            image = b.ReadImage(_c.CsStart(), _c.CsEnd(), _c.CdStart(), _c.CdEnd());
 
                         if (image != null)
-                            image.A(_c.Q(), _c.q(), _c.R());
+                            image.A(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
                     }
 
                     return new CsOpenResult(_c, this, pass, bTest, data, image);
@@ -195,9 +195,9 @@ namespace Firmware2
                 {
                     _c.AppendLine("## average");
 
-                    for (int i = this.D().P(); i <= this.D().p(); i++)
+                    for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
                     {
-                        _c.Append(resistances[i - this.D().P()].ToString() + ", ");
+                        _c.Append(resistances[i - this.D().CsStart()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -219,8 +219,8 @@ namespace Firmware2
                 
                 // Only channels marked as failed are listed, and only against the middle bounds
                 // B() and b(), with one line for each bound exceeded.
-                int g = this.D().P();
-                int o = this.D().p();
+                int g = this.D().CsStart();
+                int o = this.D().CsEnd();
                 for (int i = g; i <= o; i++)
                 {
                     if (channels[i].a == false)

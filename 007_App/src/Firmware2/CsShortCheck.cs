@@ -29,7 +29,7 @@ namespace Firmware2
         {
             Acquisition _c = test as Acquisition;
 
-            _d = _c.A();
+            _d = _c.Layout();
 
             int startCS = _d.SecondIndex;
             // SecondCount is used as the inclusive last CS channel.
@@ -46,10 +46,10 @@ namespace Firmware2
                 bTest[i].A = false;
 
             // Passes 0 as the first argument and the CS threshold as the second.
-            if (_c.aN().A(0, nCD_Freq_CS.GetCsThreshold()))
+            if (_c.TestCommands().RunShortTest(0, nCD_Freq_CS.GetCsThreshold()))
             {
                 bool pass;
-                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
                     return new CsShortResult(_c, _d, this, false, bTest, dataCS);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
@@ -93,9 +93,9 @@ namespace Firmware2
                 _c.AppendLine(this.c() ? "Pass" : "Fail");
                 _c.AppendLine("## Status");
                 _c.AppendLine("## Cs Short");
-                // The status row covers D().P() to D().p(), while the readings below use
+                // The status row covers D().CsStart() to D().CsEnd(), while the readings below use
                 // SecondIndex to SecondCount from the stored layout.
-                for (int i = this.D().P(); i <= this.D().p(); i++)
+                for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
                 {
                     if (channels[i].A == true && channels[i].a == true)
                         _c.Append("Pass, ");

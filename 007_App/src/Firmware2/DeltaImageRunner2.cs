@@ -44,10 +44,10 @@ namespace Firmware2
             Stopwatch t = new Stopwatch();
 			t.Restart();
 
-            _c.a(_c.aO().f(),100,5);
+            _c.SwitchMode(_c.PenModes().MeasurementMode(),100,5);
 
             // The packet kind is 0x10 plus the mode, so mode 2 gives 0x12.
-            _c.A((PacketKind)(0x10 + nMode));
+            _c.SetReportKind((PacketKind)(0x10 + nMode));
 
             PacketShort p = new PacketShort();
             // The packet fields carry the same thresholds that Execute compares against below.
@@ -61,12 +61,12 @@ namespace Firmware2
             p.Target5 = nThreshold.GetLowerRange();
             p.Target6 = nThreshold.GetFourthStep();
             p.Target7 = nThreshold.GetFifthStep();
-            _c.aN().A(p);
+            _c.TestCommands().RunDeltaTest(p);
             bool pass;
             DeltaData result;
             // Skips the 4-byte header and fills DeltaData from the bytes after it; the reply size
             // is 4 plus the struct's marshalled size.
-            StructMarshaller.A<DeltaData>(_c.aN().A(out pass, 4 + Marshal.SizeOf(typeof(DeltaData))), 4, out result);
+            StructMarshaller.A<DeltaData>(_c.TestCommands().ReadAnswer(out pass, 4 + Marshal.SizeOf(typeof(DeltaData))), 4, out result);
             // pass starts as the read flag and is cleared by any failed comparison below.
 			// Each pair fails when an upper bound is exceeded or a lower bound is undercut; for
 			// example, eqg above GetUpperThreshold() fails.
@@ -87,7 +87,7 @@ namespace Firmware2
 
 			t.Stop ();
             DeltaResult _d = new DeltaResult (_c, this, pass, result);
-            _c.A (100, 5);
+            _c.RestorePreviousMode (100, 5);
             return _d;
 
         }

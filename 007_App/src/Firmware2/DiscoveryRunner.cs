@@ -25,13 +25,13 @@ namespace Firmware2
         public override IMapView.TestOutcome Execute(DeviceLink link, IControlHost host)
         {
             Acquisition device = link as Acquisition;
-            if (!device.A(device.at().a(), 100, 5))
+            if (!device.EnterMode(device.Modes().SensingMode(), 100, 5))
                 return new DiscoveryResult(device, this, false, "Set device to Sensing mode fail");
-            if (!device.A(device.at().f(), 100, 5))
+            if (!device.EnterMode(device.Modes().MeasurementMode(), 100, 5))
                 return new DiscoveryResult(device, this, false, "Set device to Measurement mode fail");
 
             // One scan from line 0: group 0 / 2 are the CD BC / PT values, group 8 / 10 the CS ones.
-            ushort[][] scan = device.aN().C(0x40, 0, 0, thold.BcCsMin.Length);
+            ushort[][] scan = device.TestCommands().RunPenScan(0x40, 0, 0, thold.BcCsMin.Length);
             if (scan == null)
                 return new DiscoveryResult(device, this, false, "Scan result is Null");
             if (thold.BcCdMin.Length > scan[0].Length)

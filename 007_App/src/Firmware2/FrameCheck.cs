@@ -33,9 +33,9 @@ namespace Firmware2 {
             Acquisition _c = test as Acquisition;
             try
             {
-                RecordLayout _d = _c.A();
+                RecordLayout _d = _c.Layout();
                 // fhm selects the channel; FrameResult.Channel() returns the same value.
-                FrameImage image = _c.A(nFrame.NumFrames, _d);
+                FrameImage image = _c.CaptureImage(nFrame.NumFrames, _d);
                 FrameImage.FrameStatistics dd = image.j();
                 bool bRetValue = true;
                 string sMsg = String.Empty;
@@ -136,17 +136,17 @@ namespace Firmware2 {
             public override string GetFailureDetails()
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                int gX = this.D().O();
-                int gY = this.D().o();
-                int eX = this.D().P();
-                int eY = this.D().p();
+                int gX = this.D().CdStart();
+                int gY = this.D().CdEnd();
+                int eX = this.D().CsStart();
+                int eY = this.D().CsEnd();
                 // Scans every pixel row by row; a pixel at or above settings.Max or at or below fhn adds a line
                 // written as Pixel[y, x] = value(limit).
-                for (int y = 0; Image() != null && y < Image().a(); ++y)
+                for (int y = 0; Image() != null && y < Image().Height(); ++y)
                 {
-                    for (int x = 0; x < Image().A(); ++x)
+                    for (int x = 0; x < Image().Width(); ++x)
                     {
-                        float gray = Image().A(x, y);
+                        float gray = Image().GetValue(x, y);
                         if (gray >= settings.Max)
                         {
                             string sTemp = null;

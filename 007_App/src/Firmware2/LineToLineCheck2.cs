@@ -1,5 +1,5 @@
 /*
- * Runs one line check on one captured frame. A frame is grabbed only when targetItem.aN().B(...)
+ * Runs one line check on one captured frame. A frame is grabbed only when targetItem.TestCommands().RunImageTest(...)
  * returns true for the value taken from spec.NumFrames. The frame is wrapped in an ImageProfile, and one
  * per-line profile is chosen from it. hist.A turns that profile into an array of differences, and
  * each difference is tested against spec.Diff, either alone or together with the next one. Failing
@@ -47,9 +47,9 @@ namespace Firmware2
 
             // If this call returns false, no frame is grabbed and the method falls through to the
             // acquisition-failure result, whose image is null.
-            if (targetItem.aN().B((byte)spec.NumFrames))
+            if (targetItem.TestCommands().RunImageTest((byte)spec.NumFrames))
             {
-                grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
+                grabImage = targetItem.FrameCapture().ReadImage(targetItem.CsStart(), targetItem.CsEnd(), targetItem.CdStart(), targetItem.CdEnd());
 
                 ImageProfile hist = new ImageProfile(grabImage);
 
@@ -128,7 +128,7 @@ namespace Firmware2
                 // the offending entries.
                 result1 += String.Format("Diff(max, min) = ({0}, {1})", maxDiff, minDiff);
 
-                grabImage.A(targetItem.Q(), targetItem.q(), targetItem.R());
+                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
                 LineToLineResult lresult;
                 if (retVal == false)
                 {

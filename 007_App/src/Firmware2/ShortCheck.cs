@@ -33,7 +33,7 @@ namespace Firmware2 {
         {
             Acquisition _c = test as Acquisition;
 
-            _d = _c.A();
+            _d = _c.Layout();
 
             int startCS = _d.SecondIndex;
             int endCS = _d.SecondCount;
@@ -57,12 +57,12 @@ namespace Firmware2 {
                 bTestCS[i].A = false;
 
             // Uses the B form of the command, not the A form used by the other short checks.
-            if (_c.aN().B(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCdThreshold(), nFreq_CD_CS.GetCsThreshold()))
+            if (_c.TestCommands().RunChargeTimeShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCdThreshold(), nFreq_CD_CS.GetCsThreshold()))
             {
                 bool pass;
                 // Skips the 4-byte header; data2 then holds maxCD CD values followed by maxCS CS
                 // values.
-                var raw = _c.aN().A(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
                     return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
@@ -91,7 +91,7 @@ namespace Firmware2 {
             {
                 // A false answer from b(0xA5) selects the not-supported message, and a true answer
                 // selects the general failure message; both results carry pass = false.
-                if (!_c.aN().b(0xA5))
+                if (!_c.TestCommands().HasTest(0xA5))
                     return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Not Support Charge Time Short Test");
                 else
                     return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Fail to do Short Test");
@@ -131,8 +131,8 @@ namespace Firmware2 {
                 _c.AppendLine(this.c() ? "Pass" : "Fail");
                 _c.AppendLine("## Status");
                 _c.AppendLine("## Cd Short");
-                // The CD row covers Marker to Offset, and the CS row below covers D().P() to
-                // D().p().
+                // The CD row covers Marker to Offset, and the CS row below covers D().CsStart()
+                // to D().CsEnd().
                 for (int i = range.Marker; i <= range.Offset; i++)
                 {
                     if (cdChannels[i].A == true && cdChannels[i].a == true)
@@ -144,7 +144,7 @@ namespace Firmware2 {
                 }
                 _c.AppendLine("");
                 _c.AppendLine("## Cs Short");
-                for (int i = this.D().P(); i <= this.D().p(); i++)
+                for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
                 {
                     if (csChannels[i].A == true && csChannels[i].a == true)
                         _c.Append("Pass, ");

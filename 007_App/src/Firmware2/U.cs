@@ -29,15 +29,15 @@ namespace Firmware2
         public override IMapView.TestOutcome Execute(DeviceLink link, IControlHost host)
         {
             Acquisition device = link as Acquisition;
-            if (!device.A(device.at().a(), 100, 5))
+            if (!device.EnterMode(device.Modes().SensingMode(), 100, 5))
                 return new DiscoveryRunner.DiscoveryResult(device, this, false, "Set device to Sensing mode fail");
-            if (!device.A(device.at().f(), 100, 5))
+            if (!device.EnterMode(device.Modes().MeasurementMode(), 100, 5))
                 return new DiscoveryRunner.DiscoveryResult(device, this, false, "Set device to Measurement mode fail");
 
             List<ushort[][]> blocks = new List<ushort[][]>();
             for (int mode = 0; mode < 6; mode++)
             {
-                ushort[][] block = device.aN().C(0x40, 14 * mode, 14 * mode, 14);
+                ushort[][] block = device.TestCommands().RunPenScan(0x40, 14 * mode, 14 * mode, 14);
                 if (block == null)
                     return new DiscoveryRunner.DiscoveryResult(device, this, false, "Scan result is Null");
                 blocks.Add(block);

@@ -6,7 +6,7 @@ namespace Flash
         /// On false, state still carries a value, because C# requires an out parameter to be
         /// assigned before return.
         /// </summary>
-        bool QueryState(out global::Firmware.Q state);
+        bool QueryState(out global::Firmware.DeviceState state);
         byte[] ReadPacket(int length);
         bool Close();
     }
@@ -22,7 +22,7 @@ namespace Flash
         /// The default of value is compiled into each call site, so changing it needs callers
         /// rebuilt.
         /// </summary>
-        uint ReadWord(uint address, int count, uint value = 0u);
+        uint ReadFlashChecksum(uint address, int count, uint value = 0u);
         bool SetEnabled(bool enabled);
         bool Erase(uint address, int length);
         bool WriteBytes(byte[] data, int offset, int count);

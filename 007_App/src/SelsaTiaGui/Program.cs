@@ -11,7 +11,7 @@ namespace SelsaTiaGui
         internal static App.Monitor.MainForm MainForm;
 
         /// <summary>USB location the device picker locks to; null leaves every location open.</summary>
-        internal static string D;
+        internal static string LockedUsbLocation;
 
         /// <summary>Milliseconds to wait after a device is opened ("Con. Delay").</summary>
         internal static int OpenDelay;
@@ -28,19 +28,19 @@ namespace SelsaTiaGui
             Application.Run(MainForm);
         }
 
-        internal static App.Monitor.MainForm b()
+        internal static App.Monitor.MainForm GetMainForm()
         {
             return MainForm;
         }
 
         /// <summary>The program icon.</summary>
-        internal static Icon A()
+        internal static Icon LoadAppIcon()
         {
             return new Icon(typeof(Program).Assembly.GetManifestResourceStream("SelsaTiaGui.Resources.App.ico"));
         }
 
         /// <summary>The dialogs' font.</summary>
-        internal static Font a()
+        internal static Font CreateDialogFont()
         {
             return new Font("Tahoma", 8.25f);
         }

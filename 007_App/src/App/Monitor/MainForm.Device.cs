@@ -23,16 +23,16 @@ namespace App.Monitor
 		private void StartDeviceMonitor()
 		{
 			this.Machine = new StateMachine();
-			this.Machine.b();
+			this.Machine.Rescan();
 			this.Track = new Timeline();
-			this.Track.A(this.Handle);
+			this.Track.Register(this.Handle);
 			this.FillDeviceList();
 		}
 
 		private void StopDeviceMonitor()
 		{
 			if (this.Track != null)
-				this.Track.A();
+				this.Track.Unregister();
 			if (this.Link != null)
 				this.Link.Close();
 		}
@@ -43,9 +43,9 @@ namespace App.Monitor
 		private void FillDeviceList()
 		{
 			this.SearchBox.Items.Clear();
-			foreach (UsbDeviceInfo device in this.Machine.A())
+			foreach (UsbDeviceInfo device in this.Machine.Devices())
 			{
-				if (device.i())
+				if (device.IsController())
 					this.SearchBox.Items.Add(device);
 			}
 		}
@@ -78,13 +78,13 @@ namespace App.Monitor
 				this.OnCopyData(ref m);
 			int eventType = m.Msg == WmDeviceChange ? m.WParam.ToInt32() : 0;
 			Timeline.DeviceEventData data = new Timeline.DeviceEventData();
-			if (this.Machine != null && (eventType == DeviceArrival || eventType == DeviceRemoveComplete) && Timeline.A(m.LParam, data))
+			if (this.Machine != null && (eventType == DeviceArrival || eventType == DeviceRemoveComplete) && Timeline.TryReadMessage(m.LParam, data))
 			{
 				if (eventType == DeviceArrival)
 				{
-					this.Machine.b(data.adg);
+					this.Machine.AddArrived(data.DevicePath);
 				}
-				else if (this.Machine.C(data.adg) && this.Wire != null && string.Equals(this.Wire.Info.Path, data.adg, StringComparison.OrdinalIgnoreCase))
+				else if (this.Machine.Remove(data.DevicePath) && this.Wire != null && string.Equals(this.Wire.Info.Path, data.DevicePath, StringComparison.OrdinalIgnoreCase))
 				{
 					this.Link = null;
 					this.Wire = null;
@@ -93,7 +93,7 @@ namespace App.Monitor
 				}
 				this.FillDeviceList();
 				if (eventType == DeviceArrival)
-					this.AutorunOnArrival(data.adg);
+					this.AutorunOnArrival(data.DevicePath);
 			}
 			base.WndProc(ref m);
 		}

@@ -27,7 +27,7 @@ namespace App.Monitor
 		public MainForm()
 		{
 			this.InitializeComponent();
-			this.Icon = Program.A();
+			this.Icon = Program.LoadAppIcon();
 			this.StatusText = "";
 			// No run yet: the counters start from zero, in the format a run writes.
 			this.RateLabel.Text = "0.0% (0)\r\n0.0% (0)\r\n0";
@@ -71,9 +71,9 @@ namespace App.Monitor
 			this.ChannelOne.Name = "lpSetting";
 			this.ChannelOne.Dock = DockStyle.Left;
 			this.ChannelOne.AutoSize = true;
-			this.ChannelOne.f_ = new Font("Tahoma", 10f, FontStyle.Bold | FontStyle.Underline);
-			this.ChannelOne.b = Color.FromArgb(64, 64, 64);
-			this.ChannelOne.A("SETTING");
+			this.ChannelOne.TextFont = new Font("Tahoma", 10f, FontStyle.Bold | FontStyle.Underline);
+			this.ChannelOne.TextColor = Color.FromArgb(64, 64, 64);
+			this.ChannelOne.ShowText("SETTING");
 			this.ChannelOne.Cursor = Cursors.Hand;
 			this.ChannelOne.Click += new EventHandler(this.OnSettingLabelClick);
 			this.Splitter.Panel1.Controls.Add(this.ChannelOne);
@@ -110,10 +110,10 @@ namespace App.Monitor
 		internal void SetStatus(string text, Color color, bool error)
 		{
 			this.StatusText = text;
-			this.ChannelTen.a = color;
-			this.ChannelTen.E = error;
-			this.ChannelTen.b = error ? Color.White : color;
-			this.ChannelTen.A(text);
+			this.ChannelTen.FillColor = color;
+			this.ChannelTen.FillEnabled = error;
+			this.ChannelTen.TextColor = error ? Color.White : color;
+			this.ChannelTen.ShowText(text);
 			if (!error && this.ErrorCount == 0)
 				this.RunButton.Enabled = true;
 		}
@@ -182,7 +182,7 @@ namespace App.Monitor
 			this.ValueFormat.LockDevice = s.LockDevice;
 			this.ValueFormat.Vid = s.CusVid;
 			this.ValueFormat.Pid = s.CusPid;
-			this.IndicatorBottom.B(s.GpioBitmap);
+			this.IndicatorBottom.ShowValue(s.GpioBitmap);
 			this.DebugOption.Checked = s.TcpEnable;
 
 			this.CurrentBatch.SetBarcodeEnabled(s.BarcodeTi);
@@ -478,7 +478,7 @@ namespace App.Monitor
 		/// <summary>Shows the accepted bitmap again as "0x" and two hex digits.</summary>
 		private void OnGpioBitmapValidated(object sender, EventArgs e)
 		{
-			this.IndicatorBottom.B(this.IndicatorBottom.GetValue());
+			this.IndicatorBottom.ShowValue(this.IndicatorBottom.GetValue());
 		}
 
 		/// <summary>"Disable" turns the log path, its browser and the file-name options off.</summary>

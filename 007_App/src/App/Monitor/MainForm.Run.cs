@@ -74,7 +74,7 @@ namespace App.Monitor
 			try
 			{
 				passed = this.RunStationSteps(true, report);
-				device.A(device.aO().f(), 100, 5);
+				device.EnterMode(device.PenModes().MeasurementMode(), 100, 5);
 				foreach (ReportEntry entry in this.CalibrationState.BuildReport())
 				{
 					if (!passed && this.EnableOption.Checked)
@@ -102,7 +102,7 @@ namespace App.Monitor
 					if (this.EnableOption.Checked)
 						break;
 				}
-				device.A(100, 5);
+				device.RestorePreviousMode(100, 5);
 				if (passed || !this.EnableOption.Checked)
 					passed &= this.RunStationSteps(false, report);
 			}
@@ -287,7 +287,7 @@ namespace App.Monitor
 			Acquisition device = this.Link as Acquisition;
 			string result = pnl.JudgeTestResultOfPNL(this.SerialNumber ?? "");
 			LogPnl.LogTitle(name, log, this.SerialNumber ?? "", this.Link == null ? "" : this.Link.FirmwareVersion(), this.CalibrationState.TpModel,
-				device == null ? 0 : device.P(), device == null ? 0 : device.p(), device == null ? 0 : device.O(), device == null ? 0 : device.o(),
+				device == null ? 0 : device.CsStart(), device == null ? 0 : device.CsEnd(), device == null ? 0 : device.CdStart(), device == null ? 0 : device.CdEnd(),
 				defects, inf, data, dft, out inf, out data, out dft, result);
 			File.WriteAllText(Path.Combine(folder, name + ".pnl"), inf + data + dft);
 		}

@@ -172,8 +172,8 @@ namespace App.Monitor
 		/// <summary>One raw frame of the device, taken in its measurement mode; null when it fails.</summary>
 		private static FrameImage CaptureRaw(Acquisition device)
 		{
-			FrameImage image = device.A(device.aO().f(), 100, 5) ? device.A(1, device.A()) : null;
-			device.A(100, 5);
+			FrameImage image = device.EnterMode(device.PenModes().MeasurementMode(), 100, 5) ? device.CaptureImage(1, device.Layout()) : null;
+			device.RestorePreviousMode(100, 5);
 			return image;
 		}
 
@@ -194,7 +194,7 @@ namespace App.Monitor
 			if (this.ImageView != null)
 				this.ImageView.Close();
 			PictureBox box = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.StretchImage, Image = ToBitmap(image) };
-			Form view = new Form { Text = "Raw Image", TopMost = this.BatchQueue.GetTopMost(), ClientSize = new Size(image.A() * 16, image.a() * 16) };
+			Form view = new Form { Text = "Raw Image", TopMost = this.BatchQueue.GetTopMost(), ClientSize = new Size(image.Width() * 16, image.Height() * 16) };
 			view.Controls.Add(box);
 			if (this.BatchQueue.GetAutoArrange())
 			{
@@ -223,12 +223,12 @@ namespace App.Monitor
 		{
 			FrameImage.FrameStatistics range = image.j();
 			float span = Math.Max(range.A() - range.a(), 1);
-			Bitmap bitmap = new Bitmap(image.A(), image.a());
-			for (int y = 0; y < image.a(); y++)
+			Bitmap bitmap = new Bitmap(image.Width(), image.Height());
+			for (int y = 0; y < image.Height(); y++)
 			{
-				for (int x = 0; x < image.A(); x++)
+				for (int x = 0; x < image.Width(); x++)
 				{
-					int level = (int)((image.A(x, y) - range.a()) * 255 / span);
+					int level = (int)((image.GetValue(x, y) - range.a()) * 255 / span);
 					bitmap.SetPixel(x, y, Color.FromArgb(level, level, level));
 				}
 			}

@@ -219,8 +219,8 @@ namespace App.Test
                                 frame = capture.A(firstRow, lastRow, firstColumn, lastColumn);
                             }
                             frame.A(device.Q(), device.q(), device.R());
-                            // The latest frame is also published to Program.b().foi.
-                            Program.b().foi = frame;
+                            // The latest frame is also published to Program.GetMainForm().foi.
+                            Program.GetMainForm().foi = frame;
                         }
                         catch
                         {

@@ -111,7 +111,7 @@ namespace DeltaTest.Controls
             this.ntbInputChars.Dock = DockStyle.Fill;
             this.ntbInputChars.Font = new Font("Tahoma", 8.25f);
             this.ntbInputChars.setFormatString("X4");
-            this.ntbInputChars.setIsRspVerRcvd(true);
+            this.ntbInputChars.setAutoFormatEnabled(true);
             this.ntbInputChars.setDisplayFormat(Indicator.NumberFormat.Decimal);
             this.ntbInputChars.setLimitEnabled(true);
             this.ntbInputChars.Location = new System.Drawing.Point(60, 7);
@@ -141,7 +141,7 @@ namespace DeltaTest.Controls
             this.uctisBarcode.Location = new System.Drawing.Point(0, 0);
             this.uctisBarcode.Margin = new Padding(0);
             this.uctisBarcode.Name = "uctisBarcode";
-            this.uctisBarcode.setReadyToSend(false);
+            this.uctisBarcode.setReadOnly(false);
             this.uctisBarcode.Size = new Size(120, 0x23);
             this.uctisBarcode.setLogMode(LogMode.None);
             this.uctisBarcode.TabIndex = 0x18;

@@ -185,7 +185,7 @@ namespace DeltaTest.Controls
             this.ntbCSTHOLD.Dock = DockStyle.Fill;
             this.ntbCSTHOLD.Font = new Font("Tahoma", 8.25f);
             this.ntbCSTHOLD.setFormatString("X4");
-            this.ntbCSTHOLD.setIsRspVerRcvd(true);
+            this.ntbCSTHOLD.setAutoFormatEnabled(true);
             this.ntbCSTHOLD.setDisplayFormat(Indicator.NumberFormat.Decimal);
             this.ntbCSTHOLD.setLimitEnabled(true);
             this.ntbCSTHOLD.Location = new System.Drawing.Point(0xc6, 6);
@@ -204,7 +204,7 @@ namespace DeltaTest.Controls
             this.ntbCDTHOLD.Dock = DockStyle.Fill;
             this.ntbCDTHOLD.Font = new Font("Tahoma", 8.25f);
             this.ntbCDTHOLD.setFormatString("X4");
-            this.ntbCDTHOLD.setIsRspVerRcvd(true);
+            this.ntbCDTHOLD.setAutoFormatEnabled(true);
             this.ntbCDTHOLD.setDisplayFormat(Indicator.NumberFormat.Decimal);
             this.ntbCDTHOLD.setLimitEnabled(true);
             this.ntbCDTHOLD.Location = new System.Drawing.Point(0x4c, 6);
@@ -234,7 +234,7 @@ namespace DeltaTest.Controls
             this.uctisShortTst.Location = new System.Drawing.Point(0, 0);
             this.uctisShortTst.Margin = new Padding(0);
             this.uctisShortTst.Name = "uctisShortTst";
-            this.uctisShortTst.setReadyToSend(false);
+            this.uctisShortTst.setReadOnly(false);
             this.uctisShortTst.Size = new Size(120, 0x22);
             this.uctisShortTst.setLogMode(LogMode.None);
             this.uctisShortTst.TabIndex = 0;

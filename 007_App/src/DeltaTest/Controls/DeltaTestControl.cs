@@ -53,98 +53,98 @@ namespace DeltaTest.Controls
 
         public int Frames
         {
-            get { return (int)this.framesBox.B(); }
-            set { this.framesBox.B(value); }
+            get { return (int)this.framesBox.ReadValue(); }
+            set { this.framesBox.ShowValue(value); }
         }
 
         public int DeltaLfMax
         {
-            get { return (int)this.deltaLfMaxBox.B(); }
-            set { this.deltaLfMaxBox.B(value); }
+            get { return (int)this.deltaLfMaxBox.ReadValue(); }
+            set { this.deltaLfMaxBox.ShowValue(value); }
         }
 
         public int DeltaLfMin
         {
-            get { return (int)this.deltaLfMinBox.B(); }
-            set { this.deltaLfMinBox.B(value); }
+            get { return (int)this.deltaLfMinBox.ReadValue(); }
+            set { this.deltaLfMinBox.ShowValue(value); }
         }
 
         public int DeltaInMax
         {
-            get { return (int)this.deltaInMaxBox.B(); }
-            set { this.deltaInMaxBox.B(value); }
+            get { return (int)this.deltaInMaxBox.ReadValue(); }
+            set { this.deltaInMaxBox.ShowValue(value); }
         }
 
         public int DeltaInMin
         {
-            get { return (int)this.deltaInMinBox.B(); }
-            set { this.deltaInMinBox.B(value); }
+            get { return (int)this.deltaInMinBox.ReadValue(); }
+            set { this.deltaInMinBox.ShowValue(value); }
         }
 
         public int DeltaRtMax
         {
-            get { return (int)this.deltaRtMaxBox.B(); }
-            set { this.deltaRtMaxBox.B(value); }
+            get { return (int)this.deltaRtMaxBox.ReadValue(); }
+            set { this.deltaRtMaxBox.ShowValue(value); }
         }
 
         public int DeltaRtMin
         {
-            get { return (int)this.deltaRtMinBox.B(); }
-            set { this.deltaRtMinBox.B(value); }
+            get { return (int)this.deltaRtMinBox.ReadValue(); }
+            set { this.deltaRtMinBox.ShowValue(value); }
         }
 
         public int Th1LeftEdge
         {
-            get { return (int)this.th1LeftEdgeBox.B(); }
-            set { this.th1LeftEdgeBox.B(value); }
+            get { return (int)this.th1LeftEdgeBox.ReadValue(); }
+            set { this.th1LeftEdgeBox.ShowValue(value); }
         }
 
         public int Th1Inner
         {
-            get { return (int)this.th1InnerBox.B(); }
-            set { this.th1InnerBox.B(value); }
+            get { return (int)this.th1InnerBox.ReadValue(); }
+            set { this.th1InnerBox.ShowValue(value); }
         }
 
         public int Th1RightEdge
         {
-            get { return (int)this.th1RightEdgeBox.B(); }
-            set { this.th1RightEdgeBox.B(value); }
+            get { return (int)this.th1RightEdgeBox.ReadValue(); }
+            set { this.th1RightEdgeBox.ShowValue(value); }
         }
 
         public int Th2LeftEdge
         {
-            get { return (int)this.th2LeftEdgeBox.B(); }
-            set { this.th2LeftEdgeBox.B(value); }
+            get { return (int)this.th2LeftEdgeBox.ReadValue(); }
+            set { this.th2LeftEdgeBox.ShowValue(value); }
         }
 
         public int Th2Inner
         {
-            get { return (int)this.th2InnerBox.B(); }
-            set { this.th2InnerBox.B(value); }
+            get { return (int)this.th2InnerBox.ReadValue(); }
+            set { this.th2InnerBox.ShowValue(value); }
         }
 
         public int Th2RightEdge
         {
-            get { return (int)this.th2RightEdgeBox.B(); }
-            set { this.th2RightEdgeBox.B(value); }
+            get { return (int)this.th2RightEdgeBox.ReadValue(); }
+            set { this.th2RightEdgeBox.ShowValue(value); }
         }
 
         public int LeftEdgeMinCount
         {
-            get { return (int)this.leftEdgeMinCountBox.B(); }
-            set { this.leftEdgeMinCountBox.B(value); }
+            get { return (int)this.leftEdgeMinCountBox.ReadValue(); }
+            set { this.leftEdgeMinCountBox.ShowValue(value); }
         }
 
         public int InnerMinCount
         {
-            get { return (int)this.innerMinCountBox.B(); }
-            set { this.innerMinCountBox.B(value); }
+            get { return (int)this.innerMinCountBox.ReadValue(); }
+            set { this.innerMinCountBox.ShowValue(value); }
         }
 
         public int RightEdgeMinCount
         {
-            get { return (int)this.rightEdgeMinCountBox.B(); }
-            set { this.rightEdgeMinCountBox.B(value); }
+            get { return (int)this.rightEdgeMinCountBox.ReadValue(); }
+            set { this.rightEdgeMinCountBox.ShowValue(value); }
         }
 
         /// <summary>
@@ -219,8 +219,8 @@ namespace DeltaTest.Controls
 
         public bool DeltaTestChecked
         {
-            get { return this.deltaTestCheck.b(); }
-            set { this.deltaTestCheck.a(value); }
+            get { return this.deltaTestCheck.IsChecked(); }
+            set { this.deltaTestCheck.ApplyChecked(value); }
         }
 
         public global::Configuration.CaptionedTextBox DeltaTestItem
@@ -331,15 +331,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseFrames
             // 
-            this.framesBox.k_ = 4096;
-            this.framesBox.l_ = 1;
+            this.framesBox.MaxValue = 4096;
+            this.framesBox.MinValue = 1;
             this.framesBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.framesBox.a(global::Firmware.Indicator.cv.a);
+            this.framesBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.framesBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.framesBox.A("X4");
-            this.framesBox.a(true);
-            this.framesBox.A(global::Firmware.Indicator.cv.b);
-            this.framesBox.A(true);
+            this.framesBox.UseFormat("X4");
+            this.framesBox.EnableRangeCheck(true);
+            this.framesBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.framesBox.EnableAutoFormat(true);
             this.framesBox.Location = new System.Drawing.Point(71, 9);
             this.framesBox.Margin = new System.Windows.Forms.Padding(2);
             this.framesBox.Name = "ntbNseFrames";
@@ -349,7 +349,7 @@ namespace DeltaTest.Controls
             this.framesBox.Tag = "XC";
             this.framesBox.Text = "128";
             this.framesBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.framesBox.B(128);
+            this.framesBox.ShowValue(128);
             // 
             // lbNseTH1
             // 
@@ -364,15 +364,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeTh1
             // 
-            this.th1LeftEdgeBox.k_ = 4095;
-            this.th1LeftEdgeBox.l_ = 1;
+            this.th1LeftEdgeBox.MaxValue = 4095;
+            this.th1LeftEdgeBox.MinValue = 1;
             this.th1LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th1LeftEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th1LeftEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.th1LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th1LeftEdgeBox.A("X4");
-            this.th1LeftEdgeBox.a(true);
-            this.th1LeftEdgeBox.A(global::Firmware.Indicator.cv.b);
-            this.th1LeftEdgeBox.A(true);
+            this.th1LeftEdgeBox.UseFormat("X4");
+            this.th1LeftEdgeBox.EnableRangeCheck(true);
+            this.th1LeftEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.th1LeftEdgeBox.EnableAutoFormat(true);
             this.th1LeftEdgeBox.Location = new System.Drawing.Point(71, 50);
             this.th1LeftEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th1LeftEdgeBox.Name = "ntbNseLEdgeTh1";
@@ -382,19 +382,19 @@ namespace DeltaTest.Controls
             this.th1LeftEdgeBox.Tag = "XC";
             this.th1LeftEdgeBox.Text = "40";
             this.th1LeftEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.th1LeftEdgeBox.B(40);
+            this.th1LeftEdgeBox.ShowValue(40);
             // 
             // ntbNseInnerTh1
             // 
-            this.th1InnerBox.k_ = 4095;
-            this.th1InnerBox.l_ = 1;
+            this.th1InnerBox.MaxValue = 4095;
+            this.th1InnerBox.MinValue = 1;
             this.th1InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th1InnerBox.a(global::Firmware.Indicator.cv.a);
+            this.th1InnerBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.th1InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th1InnerBox.A("X4");
-            this.th1InnerBox.a(true);
-            this.th1InnerBox.A(global::Firmware.Indicator.cv.b);
-            this.th1InnerBox.A(true);
+            this.th1InnerBox.UseFormat("X4");
+            this.th1InnerBox.EnableRangeCheck(true);
+            this.th1InnerBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.th1InnerBox.EnableAutoFormat(true);
             this.th1InnerBox.Location = new System.Drawing.Point(108, 50);
             this.th1InnerBox.Margin = new System.Windows.Forms.Padding(2);
             this.th1InnerBox.Name = "ntbNseInnerTh1";
@@ -404,19 +404,19 @@ namespace DeltaTest.Controls
             this.th1InnerBox.Tag = "XC";
             this.th1InnerBox.Text = "40";
             this.th1InnerBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.th1InnerBox.B(40);
+            this.th1InnerBox.ShowValue(40);
             // 
             // ntbNseREdgeTh1
             // 
-            this.th1RightEdgeBox.k_ = 4095;
-            this.th1RightEdgeBox.l_ = 1;
+            this.th1RightEdgeBox.MaxValue = 4095;
+            this.th1RightEdgeBox.MinValue = 1;
             this.th1RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th1RightEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th1RightEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.th1RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th1RightEdgeBox.A("X4");
-            this.th1RightEdgeBox.a(true);
-            this.th1RightEdgeBox.A(global::Firmware.Indicator.cv.b);
-            this.th1RightEdgeBox.A(true);
+            this.th1RightEdgeBox.UseFormat("X4");
+            this.th1RightEdgeBox.EnableRangeCheck(true);
+            this.th1RightEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.th1RightEdgeBox.EnableAutoFormat(true);
             this.th1RightEdgeBox.Location = new System.Drawing.Point(152, 50);
             this.th1RightEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th1RightEdgeBox.Name = "ntbNseREdgeTh1";
@@ -426,7 +426,7 @@ namespace DeltaTest.Controls
             this.th1RightEdgeBox.Tag = "XC";
             this.th1RightEdgeBox.Text = "40";
             this.th1RightEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.th1RightEdgeBox.B(40);
+            this.th1RightEdgeBox.ShowValue(40);
             // 
             // lbNseTH2
             // 
@@ -441,15 +441,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeTh2
             // 
-            this.th2LeftEdgeBox.k_ = 4095;
-            this.th2LeftEdgeBox.l_ = 1;
+            this.th2LeftEdgeBox.MaxValue = 4095;
+            this.th2LeftEdgeBox.MinValue = 1;
             this.th2LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th2LeftEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th2LeftEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.th2LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th2LeftEdgeBox.A("X4");
-            this.th2LeftEdgeBox.a(true);
-            this.th2LeftEdgeBox.A(global::Firmware.Indicator.cv.b);
-            this.th2LeftEdgeBox.A(true);
+            this.th2LeftEdgeBox.UseFormat("X4");
+            this.th2LeftEdgeBox.EnableRangeCheck(true);
+            this.th2LeftEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.th2LeftEdgeBox.EnableAutoFormat(true);
             this.th2LeftEdgeBox.Location = new System.Drawing.Point(258, 50);
             this.th2LeftEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th2LeftEdgeBox.Name = "ntbNseLEdgeTh2";
@@ -459,19 +459,19 @@ namespace DeltaTest.Controls
             this.th2LeftEdgeBox.Tag = "XC";
             this.th2LeftEdgeBox.Text = "40";
             this.th2LeftEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.th2LeftEdgeBox.B(40);
+            this.th2LeftEdgeBox.ShowValue(40);
             // 
             // ntbNseInnerTh2
             // 
-            this.th2InnerBox.k_ = 4095;
-            this.th2InnerBox.l_ = 1;
+            this.th2InnerBox.MaxValue = 4095;
+            this.th2InnerBox.MinValue = 1;
             this.th2InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th2InnerBox.a(global::Firmware.Indicator.cv.a);
+            this.th2InnerBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.th2InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th2InnerBox.A("X4");
-            this.th2InnerBox.a(true);
-            this.th2InnerBox.A(global::Firmware.Indicator.cv.b);
-            this.th2InnerBox.A(true);
+            this.th2InnerBox.UseFormat("X4");
+            this.th2InnerBox.EnableRangeCheck(true);
+            this.th2InnerBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.th2InnerBox.EnableAutoFormat(true);
             this.th2InnerBox.Location = new System.Drawing.Point(301, 50);
             this.th2InnerBox.Margin = new System.Windows.Forms.Padding(2);
             this.th2InnerBox.Name = "ntbNseInnerTh2";
@@ -481,19 +481,19 @@ namespace DeltaTest.Controls
             this.th2InnerBox.Tag = "XC";
             this.th2InnerBox.Text = "40";
             this.th2InnerBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.th2InnerBox.B(40);
+            this.th2InnerBox.ShowValue(40);
             // 
             // ntbNseREdgeTh2
             // 
-            this.th2RightEdgeBox.k_ = 4095;
-            this.th2RightEdgeBox.l_ = 1;
+            this.th2RightEdgeBox.MaxValue = 4095;
+            this.th2RightEdgeBox.MinValue = 1;
             this.th2RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th2RightEdgeBox.a(global::Firmware.Indicator.cv.a);
+            this.th2RightEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.th2RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th2RightEdgeBox.A("X4");
-            this.th2RightEdgeBox.a(true);
-            this.th2RightEdgeBox.A(global::Firmware.Indicator.cv.b);
-            this.th2RightEdgeBox.A(true);
+            this.th2RightEdgeBox.UseFormat("X4");
+            this.th2RightEdgeBox.EnableRangeCheck(true);
+            this.th2RightEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.th2RightEdgeBox.EnableAutoFormat(true);
             this.th2RightEdgeBox.Location = new System.Drawing.Point(338, 50);
             this.th2RightEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th2RightEdgeBox.Name = "ntbNseREdgeTh2";
@@ -503,7 +503,7 @@ namespace DeltaTest.Controls
             this.th2RightEdgeBox.Tag = "XC";
             this.th2RightEdgeBox.Text = "40";
             this.th2RightEdgeBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.th2RightEdgeBox.B(40);
+            this.th2RightEdgeBox.ShowValue(40);
             // 
             // lbNseMinCnt
             // 
@@ -518,15 +518,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeMinCount
             // 
-            this.leftEdgeMinCountBox.k_ = 4095;
-            this.leftEdgeMinCountBox.l_ = 1;
+            this.leftEdgeMinCountBox.MaxValue = 4095;
+            this.leftEdgeMinCountBox.MinValue = 1;
             this.leftEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.leftEdgeMinCountBox.a(global::Firmware.Indicator.cv.a);
+            this.leftEdgeMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.leftEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.leftEdgeMinCountBox.A("X4");
-            this.leftEdgeMinCountBox.a(true);
-            this.leftEdgeMinCountBox.A(global::Firmware.Indicator.cv.b);
-            this.leftEdgeMinCountBox.A(true);
+            this.leftEdgeMinCountBox.UseFormat("X4");
+            this.leftEdgeMinCountBox.EnableRangeCheck(true);
+            this.leftEdgeMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.leftEdgeMinCountBox.EnableAutoFormat(true);
             this.leftEdgeMinCountBox.Location = new System.Drawing.Point(459, 50);
             this.leftEdgeMinCountBox.Margin = new System.Windows.Forms.Padding(2);
             this.leftEdgeMinCountBox.Name = "ntbNseLEdgeMinCount";
@@ -536,19 +536,19 @@ namespace DeltaTest.Controls
             this.leftEdgeMinCountBox.Tag = "XC";
             this.leftEdgeMinCountBox.Text = "40";
             this.leftEdgeMinCountBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.leftEdgeMinCountBox.B(40);
+            this.leftEdgeMinCountBox.ShowValue(40);
             // 
             // ntbNseInnerMinCount
             // 
-            this.innerMinCountBox.k_ = 4095;
-            this.innerMinCountBox.l_ = 1;
+            this.innerMinCountBox.MaxValue = 4095;
+            this.innerMinCountBox.MinValue = 1;
             this.innerMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.innerMinCountBox.a(global::Firmware.Indicator.cv.a);
+            this.innerMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.innerMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.innerMinCountBox.A("X4");
-            this.innerMinCountBox.a(true);
-            this.innerMinCountBox.A(global::Firmware.Indicator.cv.b);
-            this.innerMinCountBox.A(true);
+            this.innerMinCountBox.UseFormat("X4");
+            this.innerMinCountBox.EnableRangeCheck(true);
+            this.innerMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.innerMinCountBox.EnableAutoFormat(true);
             this.innerMinCountBox.Location = new System.Drawing.Point(496, 50);
             this.innerMinCountBox.Margin = new System.Windows.Forms.Padding(2);
             this.innerMinCountBox.Name = "ntbNseInnerMinCount";
@@ -558,19 +558,19 @@ namespace DeltaTest.Controls
             this.innerMinCountBox.Tag = "XC";
             this.innerMinCountBox.Text = "40";
             this.innerMinCountBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.innerMinCountBox.B(40);
+            this.innerMinCountBox.ShowValue(40);
             // 
             // ntbNseREdgeMinCount
             // 
-            this.rightEdgeMinCountBox.k_ = 4095;
-            this.rightEdgeMinCountBox.l_ = 1;
+            this.rightEdgeMinCountBox.MaxValue = 4095;
+            this.rightEdgeMinCountBox.MinValue = 1;
             this.rightEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.rightEdgeMinCountBox.a(global::Firmware.Indicator.cv.a);
+            this.rightEdgeMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.rightEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.rightEdgeMinCountBox.A("X4");
-            this.rightEdgeMinCountBox.a(true);
-            this.rightEdgeMinCountBox.A(global::Firmware.Indicator.cv.b);
-            this.rightEdgeMinCountBox.A(true);
+            this.rightEdgeMinCountBox.UseFormat("X4");
+            this.rightEdgeMinCountBox.EnableRangeCheck(true);
+            this.rightEdgeMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.rightEdgeMinCountBox.EnableAutoFormat(true);
             this.rightEdgeMinCountBox.Location = new System.Drawing.Point(533, 50);
             this.rightEdgeMinCountBox.Margin = new System.Windows.Forms.Padding(2);
             this.rightEdgeMinCountBox.Name = "ntbNseREdgeMinCount";
@@ -580,7 +580,7 @@ namespace DeltaTest.Controls
             this.rightEdgeMinCountBox.Tag = "XC";
             this.rightEdgeMinCountBox.Text = "40";
             this.rightEdgeMinCountBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.rightEdgeMinCountBox.B(40);
+            this.rightEdgeMinCountBox.ShowValue(40);
             // 
             // lbNseDeltaLf
             // 
@@ -595,15 +595,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaLfMin
             // 
-            this.deltaLfMinBox.k_ = 2047;
-            this.deltaLfMinBox.l_ = -2047;
+            this.deltaLfMinBox.MaxValue = 2047;
+            this.deltaLfMinBox.MinValue = -2047;
             this.deltaLfMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaLfMinBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaLfMinBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.deltaLfMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaLfMinBox.A("X4");
-            this.deltaLfMinBox.a(true);
-            this.deltaLfMinBox.A(global::Firmware.Indicator.cv.b);
-            this.deltaLfMinBox.A(true);
+            this.deltaLfMinBox.UseFormat("X4");
+            this.deltaLfMinBox.EnableRangeCheck(true);
+            this.deltaLfMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.deltaLfMinBox.EnableAutoFormat(true);
             this.deltaLfMinBox.Location = new System.Drawing.Point(152, 9);
             this.deltaLfMinBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaLfMinBox.Name = "ntbNseDeltaLfMin";
@@ -613,19 +613,19 @@ namespace DeltaTest.Controls
             this.deltaLfMinBox.Tag = "XC";
             this.deltaLfMinBox.Text = "-60";
             this.deltaLfMinBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.deltaLfMinBox.B(-60);
+            this.deltaLfMinBox.ShowValue(-60);
             // 
             // ntbNseDeltaLfMax
             // 
-            this.deltaLfMaxBox.k_ = 4095;
-            this.deltaLfMaxBox.l_ = 1;
+            this.deltaLfMaxBox.MaxValue = 4095;
+            this.deltaLfMaxBox.MinValue = 1;
             this.deltaLfMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaLfMaxBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaLfMaxBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.deltaLfMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaLfMaxBox.A("X4");
-            this.deltaLfMaxBox.a(true);
-            this.deltaLfMaxBox.A(global::Firmware.Indicator.cv.b);
-            this.deltaLfMaxBox.A(true);
+            this.deltaLfMaxBox.UseFormat("X4");
+            this.deltaLfMaxBox.EnableRangeCheck(true);
+            this.deltaLfMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.deltaLfMaxBox.EnableAutoFormat(true);
             this.deltaLfMaxBox.Location = new System.Drawing.Point(189, 9);
             this.deltaLfMaxBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaLfMaxBox.Name = "ntbNseDeltaLfMax";
@@ -635,7 +635,7 @@ namespace DeltaTest.Controls
             this.deltaLfMaxBox.Tag = "XC";
             this.deltaLfMaxBox.Text = "60";
             this.deltaLfMaxBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.deltaLfMaxBox.B(60);
+            this.deltaLfMaxBox.ShowValue(60);
             // 
             // lbNseDeltaIn
             // 
@@ -650,15 +650,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaInMin
             // 
-            this.deltaInMinBox.k_ = 2047;
-            this.deltaInMinBox.l_ = -2047;
+            this.deltaInMinBox.MaxValue = 2047;
+            this.deltaInMinBox.MinValue = -2047;
             this.deltaInMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaInMinBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaInMinBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.deltaInMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaInMinBox.A("X4");
-            this.deltaInMinBox.a(true);
-            this.deltaInMinBox.A(global::Firmware.Indicator.cv.b);
-            this.deltaInMinBox.A(true);
+            this.deltaInMinBox.UseFormat("X4");
+            this.deltaInMinBox.EnableRangeCheck(true);
+            this.deltaInMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.deltaInMinBox.EnableAutoFormat(true);
             this.deltaInMinBox.Location = new System.Drawing.Point(301, 9);
             this.deltaInMinBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaInMinBox.Name = "ntbNseDeltaInMin";
@@ -668,19 +668,19 @@ namespace DeltaTest.Controls
             this.deltaInMinBox.Tag = "XC";
             this.deltaInMinBox.Text = "-50";
             this.deltaInMinBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.deltaInMinBox.B(-50);
+            this.deltaInMinBox.ShowValue(-50);
             // 
             // ntbNseDeltaInMax
             // 
-            this.deltaInMaxBox.k_ = 4095;
-            this.deltaInMaxBox.l_ = 1;
+            this.deltaInMaxBox.MaxValue = 4095;
+            this.deltaInMaxBox.MinValue = 1;
             this.deltaInMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaInMaxBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaInMaxBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.deltaInMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaInMaxBox.A("X4");
-            this.deltaInMaxBox.a(true);
-            this.deltaInMaxBox.A(global::Firmware.Indicator.cv.b);
-            this.deltaInMaxBox.A(true);
+            this.deltaInMaxBox.UseFormat("X4");
+            this.deltaInMaxBox.EnableRangeCheck(true);
+            this.deltaInMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.deltaInMaxBox.EnableAutoFormat(true);
             this.deltaInMaxBox.Location = new System.Drawing.Point(338, 9);
             this.deltaInMaxBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaInMaxBox.Name = "ntbNseDeltaInMax";
@@ -690,7 +690,7 @@ namespace DeltaTest.Controls
             this.deltaInMaxBox.Tag = "XC";
             this.deltaInMaxBox.Text = "50";
             this.deltaInMaxBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.deltaInMaxBox.B(50);
+            this.deltaInMaxBox.ShowValue(50);
             // 
             // lbNseDeltaRt
             // 
@@ -705,15 +705,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaRtMin
             // 
-            this.deltaRtMinBox.k_ = 2047;
-            this.deltaRtMinBox.l_ = -2047;
+            this.deltaRtMinBox.MaxValue = 2047;
+            this.deltaRtMinBox.MinValue = -2047;
             this.deltaRtMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaRtMinBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaRtMinBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.deltaRtMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaRtMinBox.A("X4");
-            this.deltaRtMinBox.a(true);
-            this.deltaRtMinBox.A(global::Firmware.Indicator.cv.b);
-            this.deltaRtMinBox.A(true);
+            this.deltaRtMinBox.UseFormat("X4");
+            this.deltaRtMinBox.EnableRangeCheck(true);
+            this.deltaRtMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.deltaRtMinBox.EnableAutoFormat(true);
             this.deltaRtMinBox.Location = new System.Drawing.Point(459, 9);
             this.deltaRtMinBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaRtMinBox.Name = "ntbNseDeltaRtMin";
@@ -723,19 +723,19 @@ namespace DeltaTest.Controls
             this.deltaRtMinBox.Tag = "XC";
             this.deltaRtMinBox.Text = "-60";
             this.deltaRtMinBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.deltaRtMinBox.B(-60);
+            this.deltaRtMinBox.ShowValue(-60);
             // 
             // ntbNseDeltaRtMax
             // 
-            this.deltaRtMaxBox.k_ = 4095;
-            this.deltaRtMaxBox.l_ = 1;
+            this.deltaRtMaxBox.MaxValue = 4095;
+            this.deltaRtMaxBox.MinValue = 1;
             this.deltaRtMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaRtMaxBox.a(global::Firmware.Indicator.cv.a);
+            this.deltaRtMaxBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
             this.deltaRtMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaRtMaxBox.A("X4");
-            this.deltaRtMaxBox.a(true);
-            this.deltaRtMaxBox.A(global::Firmware.Indicator.cv.b);
-            this.deltaRtMaxBox.A(true);
+            this.deltaRtMaxBox.UseFormat("X4");
+            this.deltaRtMaxBox.EnableRangeCheck(true);
+            this.deltaRtMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
+            this.deltaRtMaxBox.EnableAutoFormat(true);
             this.deltaRtMaxBox.Location = new System.Drawing.Point(496, 9);
             this.deltaRtMaxBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaRtMaxBox.Name = "ntbNseDeltaRtMax";
@@ -745,7 +745,7 @@ namespace DeltaTest.Controls
             this.deltaRtMaxBox.Tag = "XC";
             this.deltaRtMaxBox.Text = "60";
             this.deltaRtMaxBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.deltaRtMaxBox.B(60);
+            this.deltaRtMaxBox.ShowValue(60);
             // 
             // errorProvider
             // 
@@ -772,16 +772,16 @@ namespace DeltaTest.Controls
             // 
             this.deltaTestCheck.BackColor = System.Drawing.SystemColors.Control;
             this.deltaTestCheck.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.deltaTestCheck.a(false);
+            this.deltaTestCheck.ApplyChecked(false);
             this.deltaTestCheck.Dock = System.Windows.Forms.DockStyle.Fill;
             this.deltaTestCheck.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaTestCheck.A("Delta Test");
+            this.deltaTestCheck.ApplyItemText("Delta Test");
             this.deltaTestCheck.Location = new System.Drawing.Point(0, 0);
             this.deltaTestCheck.Margin = new System.Windows.Forms.Padding(0);
             this.deltaTestCheck.Name = "uctisImgNoiseChk";
-            this.deltaTestCheck.A(false);
+            this.deltaTestCheck.ApplyReadOnly(false);
             this.deltaTestCheck.Size = new System.Drawing.Size(120, 81);
-            this.deltaTestCheck.A(global::Configuration.LogMode.A);
+            this.deltaTestCheck.ApplyLogMode(global::Configuration.LogMode.A);
             this.deltaTestCheck.TabIndex = 0;
             // 
             // UserControlDeltaTest

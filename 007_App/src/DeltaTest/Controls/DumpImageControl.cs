@@ -132,7 +132,7 @@ namespace DeltaTest.Controls
             this.ntbDmpFrames.Dock = DockStyle.Fill;
             this.ntbDmpFrames.Font = new Font("Tahoma", 8.25f);
             this.ntbDmpFrames.setFormatString("X4");
-            this.ntbDmpFrames.setIsRspVerRcvd(true);
+            this.ntbDmpFrames.setAutoFormatEnabled(true);
             this.ntbDmpFrames.setDisplayFormat(Indicator.NumberFormat.Decimal);
             this.ntbDmpFrames.setLimitEnabled(true);
             this.ntbDmpFrames.Location = new System.Drawing.Point(0x4f, 6);
@@ -210,7 +210,7 @@ namespace DeltaTest.Controls
             this.uctisDmpImgData.Location = new System.Drawing.Point(0, 0);
             this.uctisDmpImgData.Margin = new Padding(0);
             this.uctisDmpImgData.Name = "uctisDmpImgData";
-            this.uctisDmpImgData.setReadyToSend(false);
+            this.uctisDmpImgData.setReadOnly(false);
             this.uctisDmpImgData.Size = new Size(120, 0x23);
             this.uctisDmpImgData.setLogMode(LogMode.None);
             this.uctisDmpImgData.TabIndex = 0x19;

@@ -73,16 +73,16 @@ namespace DeltaTest.Controls
 			this.lockVid = lockVid;
 			this.lockPid = lockPid;
 			this.lockEnabled = lockEnabled;
-			base.Icon = SelsaTiaGui.Program.A();
+			base.Icon = SelsaTiaGui.Program.LoadAppIcon();
 			this.Font = SystemFonts.MessageBoxFont;
 			this.SelectedDevice = null;
 			this.listViewOpenDevice.ContextMenu = new ContextMenu();
 			this.listViewOpenDevice.HideSelection = false;
 			this.listViewOpenDevice.ContextMenu.MenuItems.Add("Copy Row", this.CopyRowMenuItem_Click);
 			// Reading Handle creates the window handle before the form is shown;
-			// deviceNotifier.A() is called again when the form closes.
-			this.deviceNotifier.A(this.Handle);
-			this.deviceMonitor.b();
+			// deviceNotifier.Unregister() is called when the form closes.
+			this.deviceNotifier.Register(this.Handle);
+			this.deviceMonitor.Rescan();
 			this.RefreshDeviceList();
 			base.FormClosing += this.LockedForm_FormClosing;
 		}
@@ -90,11 +90,11 @@ namespace DeltaTest.Controls
 		public OpenDeviceForm()
 		{
 			this.InitializeComponent();
-			base.Icon = SelsaTiaGui.Program.A();
+			base.Icon = SelsaTiaGui.Program.LoadAppIcon();
 			this.Font = SystemFonts.MessageBoxFont;
 			this.SelectedDevice = null;
-			this.deviceNotifier.A(this.Handle);
-			this.deviceMonitor.b();
+			this.deviceNotifier.Register(this.Handle);
+			this.deviceMonitor.Rescan();
 			this.RefreshDeviceList();
 			base.FormClosing += this.FormOpenDevice_FormClosing;
 		}
@@ -107,32 +107,32 @@ namespace DeltaTest.Controls
 		{
 			this.listViewOpenDevice.SuspendLayout();
 			this.listViewOpenDevice.Items.Clear();
-			// Holds the B() values of rows from the first pass; the second pass skips any device
+			// Holds the UsbPort() values of rows from the first pass; the second pass skips any device
 			// with a matching value so it is not listed twice.
 			List<uint> list = new List<uint>();
 			this.devices.Clear();
-			foreach (UsbDeviceInfo w in this.deviceMonitor.A())
+			foreach (UsbDeviceInfo w in this.deviceMonitor.Devices())
 			{
-				if (w.I())
+				if (w.IsBridge())
 				{
-					ListViewItem listViewItem = this.listViewOpenDevice.Items.Add(w.G());
-					listViewItem.SubItems.Add(w.f());
-					listViewItem.SubItems.Add("0x" + w.d().ToString("X4"));
-					listViewItem.SubItems.Add("0x" + w.E().ToString("X4"));
-					listViewItem.SubItems.Add(w.g());
+					ListViewItem listViewItem = this.listViewOpenDevice.Items.Add(w.ProductName());
+					listViewItem.SubItems.Add(w.Manufacturer());
+					listViewItem.SubItems.Add("0x" + w.VendorId().ToString("X4"));
+					listViewItem.SubItems.Add("0x" + w.ProductId().ToString("X4"));
+					listViewItem.SubItems.Add(w.Location());
 					listViewItem.SubItems.Add("ZALNOZA bridge");
-					list.Add(w.B());
+					list.Add(w.UsbPort());
 					this.devices.Add(w);
 				}
 			}
-			foreach (UsbDeviceInfo w2 in this.deviceMonitor.A())
+			foreach (UsbDeviceInfo w2 in this.deviceMonitor.Devices())
 			{
-				if (w2.i())
+				if (w2.IsController())
 				{
 					bool flag = false;
 					foreach (uint num2 in list)
 					{
-						if (w2.B() == num2)
+						if (w2.UsbPort() == num2)
 						{
 							flag = true;
 							break;
@@ -140,25 +140,25 @@ namespace DeltaTest.Controls
 					}
 					if (!flag)
 					{
-						ListViewItem listViewItem2 = this.listViewOpenDevice.Items.Add(w2.G());
-						listViewItem2.SubItems.Add(w2.f());
-						listViewItem2.SubItems.Add("0x" + w2.d().ToString("X4"));
-						listViewItem2.SubItems.Add("0x" + w2.E().ToString("X4"));
-						listViewItem2.SubItems.Add(w2.g());
-						if (w2.i())
+						ListViewItem listViewItem2 = this.listViewOpenDevice.Items.Add(w2.ProductName());
+						listViewItem2.SubItems.Add(w2.Manufacturer());
+						listViewItem2.SubItems.Add("0x" + w2.VendorId().ToString("X4"));
+						listViewItem2.SubItems.Add("0x" + w2.ProductId().ToString("X4"));
+						listViewItem2.SubItems.Add(w2.Location());
+						if (w2.IsController())
 						{
-							// With the lock off and Program.D null, every row from this pass is
+							// With the lock off and Program.LockedUsbLocation null, every row from this pass is
 							// labelled as the target.
-							if (SelsaTiaGui.Program.D != null || this.lockEnabled)
+							if (SelsaTiaGui.Program.LockedUsbLocation != null || this.lockEnabled)
 							{
 								string text = "";
 								if (this.lockEnabled)
 								{
-									if (this.lockVid != "0x" + w2.d().ToString("X4"))
+									if (this.lockVid != "0x" + w2.VendorId().ToString("X4"))
 									{
 										text = text + "lock by USB VID: " + this.lockVid;
 									}
-									if (this.lockPid != "0x" + w2.E().ToString("X4"))
+									if (this.lockPid != "0x" + w2.ProductId().ToString("X4"))
 									{
 										if (text == "")
 										{
@@ -170,17 +170,17 @@ namespace DeltaTest.Controls
 										}
 									}
 								}
-								// Program.D is compared with g(), the same text shown in the
+								// Program.LockedUsbLocation is compared with Location(), the same text shown in the
 								// Location Info column.
-								if (SelsaTiaGui.Program.D != null && SelsaTiaGui.Program.D != w2.g())
+								if (SelsaTiaGui.Program.LockedUsbLocation != null && SelsaTiaGui.Program.LockedUsbLocation != w2.Location())
 								{
 									if (text == "")
 									{
-										text = text + "lock by USB Location Info:" + SelsaTiaGui.Program.D;
+										text = text + "lock by USB Location Info:" + SelsaTiaGui.Program.LockedUsbLocation;
 									}
 									else
 									{
-										text = text + ", lock by USB Location Info:" + SelsaTiaGui.Program.D;
+										text = text + ", lock by USB Location Info:" + SelsaTiaGui.Program.LockedUsbLocation;
 									}
 								}
 								if (text == "")
@@ -220,9 +220,9 @@ namespace DeltaTest.Controls
 				if (eventType == 32768)
 				{
 					Timeline.DeviceEventData arrivedData = new Timeline.DeviceEventData();
-					Timeline.A(m.LParam, arrivedData);
-					UsbDeviceInfo w = this.deviceMonitor.b(arrivedData.adg);
-					if (w.i() || w.I())
+					Timeline.TryReadMessage(m.LParam, arrivedData);
+					UsbDeviceInfo w = this.deviceMonitor.AddArrived(arrivedData.DevicePath);
+					if (w.IsController() || w.IsBridge())
 					{
 						this.RefreshDeviceList();
 					}
@@ -230,8 +230,8 @@ namespace DeltaTest.Controls
 				else if (eventType == 32772)
 				{
 					Timeline.DeviceEventData removedData = new Timeline.DeviceEventData();
-					Timeline.A(m.LParam, removedData);
-					if (this.deviceMonitor.C(removedData.adg))
+					Timeline.TryReadMessage(m.LParam, removedData);
+					if (this.deviceMonitor.Remove(removedData.DevicePath))
 					{
 						this.RefreshDeviceList();
 					}
@@ -426,12 +426,12 @@ namespace DeltaTest.Controls
 
 		private void LockedForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			this.deviceNotifier.A();
+			this.deviceNotifier.Unregister();
 		}
 
 		private void FormOpenDevice_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			this.deviceNotifier.A();
+			this.deviceNotifier.Unregister();
 		}
 	}
 }

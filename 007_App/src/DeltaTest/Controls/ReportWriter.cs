@@ -31,12 +31,12 @@ namespace DeltaTest.Controls
         public string BuildImageReport(string arg1, FrameImage arg2, int arg3, int arg4 = 1, bool arg5 = false)
         {
             string text = "";
-            // With arg5 set, the frame must measure p() - P() + 1 by o() - O() + 1; for example,
-            // P() = 0 and p() = 15 require A() to be 16. On a mismatch, a warning replaces the
+            // With arg5 set, the frame must measure CsEnd() - CsStart() + 1 by CdEnd() - CdStart() + 1; for
+            // example, CsStart() = 0 and CsEnd() = 15 require Width() to be 16. On a mismatch, a warning replaces the
             // formatted section.
             if (arg5)
             {
-                if (arg2.A() != this.device.p() - this.device.P() + 1 || arg2.a() != this.device.o() - this.device.O() + 1)
+                if (arg2.Width() != this.device.CsEnd() - this.device.CsStart() + 1 || arg2.Height() != this.device.CdEnd() - this.device.CdStart() + 1)
                 {
                     text += "Setting of device's dimension isn't matched with input image !\r\n\r\n";
                 }

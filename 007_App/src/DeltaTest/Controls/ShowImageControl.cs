@@ -58,12 +58,12 @@ namespace DeltaTest.Controls
         /// </summary>
         public bool GetShowImage()
         {
-            return showImageTextBox.b();
+            return showImageTextBox.IsChecked();
         }
 
         public void SetShowImage(bool value)
         {
-            showImageTextBox.a(value);
+            showImageTextBox.ApplyChecked(value);
         }
 
         /// <summary>
@@ -155,16 +155,16 @@ namespace DeltaTest.Controls
 
             this.showImageTextBox.BackColor = SystemColors.Control;
             this.showImageTextBox.BorderStyle = BorderStyle.FixedSingle;
-            this.showImageTextBox.a(false);
+            this.showImageTextBox.ApplyChecked(false);
             this.showImageTextBox.Dock = DockStyle.Fill;
             this.showImageTextBox.Font = new Font("Tahoma", 8.25f);
-            this.showImageTextBox.A("Show Image");
+            this.showImageTextBox.ApplyItemText("Show Image");
             this.showImageTextBox.Location = new Point(0, 0);
             this.showImageTextBox.Margin = new Padding(0);
             this.showImageTextBox.Name = "uctisShowImg";
-            this.showImageTextBox.A(false);
+            this.showImageTextBox.ApplyReadOnly(false);
             this.showImageTextBox.Size = new Size(120, 35);
-            this.showImageTextBox.A(global::Configuration.LogMode.A);
+            this.showImageTextBox.ApplyLogMode(global::Configuration.LogMode.A);
             this.showImageTextBox.TabIndex = 3;
 
             this.mainLayoutPanel.AutoSize = true;

@@ -4,7 +4,7 @@ namespace DeltaTest.Controls
 {
     /// <summary>
     /// "Lock VID/PID" strip of the Options page: a lock check box and the VID and PID text boxes
-    /// (A(bool) sets the lock, a(text) the VID, A(text) the PID).
+    /// (SetLockDevice sets the lock, SetVid the VID, SetPid the PID).
     /// </summary>
     public class ValueFormatter : UserControl
     {
@@ -32,9 +32,9 @@ namespace DeltaTest.Controls
         public string Vid { get => vidBox.Text; set => vidBox.Text = value; }
         public string Pid { get => pidBox.Text; set => pidBox.Text = value; }
 
-        public void A(bool value) { LockDevice = value; }
-        public void a(string text) { Vid = text; }
-        public void A(string text) { Pid = text; }
+        public void SetLockDevice(bool value) { LockDevice = value; }
+        public void SetVid(string text) { Vid = text; }
+        public void SetPid(string text) { Pid = text; }
     }
 
     /// <summary>Read position of the window's data; it carries no members until a caller needs one.</summary>

@@ -163,9 +163,9 @@ namespace K
 			return this.Write((byte)BridgeCommand.PowerOnReset, BitConverter.GetBytes((ushort)lowTime));
 		}
 
-		public DeviceLink OpenLink(byte code, bool waitForResponse)
+		public DeviceLink OpenLink(byte address, bool waitForResponse)
 		{
-			Acquisition link = new Acquisition(this, code);
+			Acquisition link = new Acquisition(this, address);
 			// Waiting gives a controller that is still booting up to 5 tries.
 			for (int attempt = waitForResponse ? 5 : 1; attempt > 0; attempt--)
 			{
@@ -312,7 +312,7 @@ namespace K
 		/// <summary>
 		/// Checksum of count bytes of flash from address, seeded with value.
 		/// </summary>
-		public uint ReadWord(uint address, int count, uint value = 0u)
+		public uint ReadFlashChecksum(uint address, int count, uint value = 0u)
 		{
 			byte[] arguments = new byte[8];
 			BitConverter.GetBytes(address).CopyTo(arguments, 0);
@@ -384,7 +384,7 @@ namespace K
 
 		public string GetDescription()
 		{
-			return this.info.G() + " @ " + this.info.g();
+			return this.info.ProductName() + " @ " + this.info.Location();
 		}
 
 		/// <summary>
@@ -406,16 +406,16 @@ namespace K
 		/// <summary>
 		/// The controller's state (READ_DEVICE_STATUS 0x04); None when it does not answer.
 		/// </summary>
-		public bool QueryState(out Q state)
+		public bool QueryState(out DeviceState state)
 		{
-			state = Q.None;
+			state = DeviceState.None;
 			byte[] status;
 			if (!this.Write((byte)DeviceLink.Command.ReadDeviceStatus, new byte[] { 0x04, 0x01 }) || (status = this.Read(1)) == null)
 			{
 				return false;
 			}
-			state = (Q)status[0];
-			return state != Q.None;
+			state = (DeviceState)status[0];
+			return state != DeviceState.None;
 		}
 
 		/// <summary>

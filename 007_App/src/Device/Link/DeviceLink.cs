@@ -48,7 +48,7 @@ namespace App.Merging
 
 		private readonly byte address;
 
-		private Q restoreMode = Q.Sensing;
+		private DeviceState restoreMode = DeviceState.Sensing;
 
 		protected byte[] info = new byte[InfoLength];
 
@@ -93,12 +93,12 @@ namespace App.Merging
 		/// </summary>
 		public bool Refresh()
 		{
-			Q state;
+			DeviceState state;
 			if (!this.host.QueryState(out state))
 			{
 				return false;
 			}
-			this.InBootloader = state == Q.FlashProgram;
+			this.InBootloader = state == DeviceState.FlashProgram;
 			if (this.InBootloader)
 			{
 				Array.Clear(this.info, 0, this.info.Length);
@@ -124,17 +124,17 @@ namespace App.Merging
 			{
 				return false;
 			}
-			this.restoreMode = Q.Sensing;
+			this.restoreMode = DeviceState.Sensing;
 			if (timeout <= 0)
 			{
 				return true;
 			}
-			Q state;
+			DeviceState state;
 			do
 			{
 				Thread.Sleep(10);
 				timeout -= 10;
-				if (this.host.QueryState(out state) && state != Q.Initializing)
+				if (this.host.QueryState(out state) && state != DeviceState.Initializing)
 				{
 					return this.Refresh();
 				}
@@ -180,9 +180,9 @@ namespace App.Merging
 		/// Switches the controller to mode (see Switch); the mode it left is what A(timeout,
 		/// interval) goes back to.
 		/// </summary>
-		public bool A(Q mode, int timeout, int interval)
+		public bool EnterMode(DeviceState mode, int timeout, int interval)
 		{
-			Q current;
+			DeviceState current;
 			if (this.host.QueryState(out current))
 			{
 				this.restoreMode = current;
@@ -193,10 +193,10 @@ namespace App.Merging
 		/// <summary>
 		/// Goes back to the mode the last switch left (sensing when none).
 		/// </summary>
-		public bool A(int timeout, int interval)
+		public bool RestorePreviousMode(int timeout, int interval)
 		{
-			Q mode = this.restoreMode;
-			this.restoreMode = Q.Sensing;
+			DeviceState mode = this.restoreMode;
+			this.restoreMode = DeviceState.Sensing;
 			return this.Switch(mode, timeout, interval);
 		}
 
@@ -204,9 +204,9 @@ namespace App.Merging
 		/// Sends the mode request again every interval ms until the status reports the mode or
 		/// timeout ms pass (one try at least).
 		/// </summary>
-		private bool Switch(Q mode, int timeout, int interval)
+		private bool Switch(DeviceState mode, int timeout, int interval)
 		{
-			Q current;
+			DeviceState current;
 			do
 			{
 				this.host.Write((byte)Command.SetDeviceMode, new byte[] { (byte)mode });
@@ -221,7 +221,7 @@ namespace App.Merging
 			return false;
 		}
 
-		public DeviceModes at()
+		public DeviceModes Modes()
 		{
 			return new DeviceModes();
 		}

@@ -10,17 +10,17 @@ namespace App.Merging
 		/// <summary>
 		/// Measurement: the controller stops reporting touches and runs test commands.
 		/// </summary>
-		public Q f()
+		public DeviceState MeasurementMode()
 		{
-			return Q.Measurement;
+			return DeviceState.Measurement;
 		}
 
 		/// <summary>
 		/// Sensing: normal touch reporting, the state after power-on.
 		/// </summary>
-		public Q a()
+		public DeviceState SensingMode()
 		{
-			return Q.Sensing;
+			return DeviceState.Sensing;
 		}
 	}
 }

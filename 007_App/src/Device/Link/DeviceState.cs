@@ -4,7 +4,7 @@ namespace Firmware
 	/// Operating state of a touch controller, as its status report gives it and a mode switch
 	/// asks for it (the byte on the wire).
 	/// </summary>
-	public enum Q : byte
+	public enum DeviceState : byte
 	{
 		Initializing = 0x00,
 		Sensing = 0x01,
@@ -24,7 +24,7 @@ namespace Flash
 	/// Marker of a device host (ConfigFiles.IControlHost derives from it); no member is named by
 	/// its callers.
 	/// </summary>
-	public interface d
+	public interface IDeviceHost
 	{
 	}
 }

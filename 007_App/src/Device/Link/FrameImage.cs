@@ -16,7 +16,7 @@ namespace C
 		/// <summary>
 		/// Width (columns).
 		/// </summary>
-		public int A()
+		public int Width()
 		{
 			return this.values.GetLength(1);
 		}
@@ -24,17 +24,17 @@ namespace C
 		/// <summary>
 		/// Height (rows).
 		/// </summary>
-		public int a()
+		public int Height()
 		{
 			return this.values.GetLength(0);
 		}
 
-		public float A(int x, int y)
+		public float GetValue(int x, int y)
 		{
 			return this.values[y, x];
 		}
 
-		public void A(int x, int y, float value)
+		public void SetValue(int x, int y, float value)
 		{
 			this.values[y, x] = value;
 		}

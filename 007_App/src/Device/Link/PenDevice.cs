@@ -27,7 +27,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// CD channel count.
 		/// </summary>
-		public int g()
+		public int CdCount()
 		{
 			return this.info[6];
 		}
@@ -35,7 +35,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// CS channel count.
 		/// </summary>
-		public int H()
+		public int CsCount()
 		{
 			return this.info[7];
 		}
@@ -43,12 +43,12 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// First and last CD channel of the panel.
 		/// </summary>
-		public int O()
+		public int CdStart()
 		{
 			return this.info[8];
 		}
 
-		public int o()
+		public int CdEnd()
 		{
 			return this.info[9];
 		}
@@ -56,12 +56,12 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// First and last CS channel of the panel.
 		/// </summary>
-		public int P()
+		public int CsStart()
 		{
 			return this.info[10];
 		}
 
-		public int p()
+		public int CsEnd()
 		{
 			return this.info[11];
 		}
@@ -69,17 +69,17 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// Orientation: mirror X, mirror Y, swap X / Y.
 		/// </summary>
-		public bool Q()
+		public bool MirrorX()
 		{
 			return (this.info[12] & 0x01) != 0;
 		}
 
-		public bool q()
+		public bool MirrorY()
 		{
 			return (this.info[12] & 0x02) != 0;
 		}
 
-		public bool R()
+		public bool SwapXY()
 		{
 			return (this.info[12] & 0x04) != 0;
 		}
@@ -88,48 +88,48 @@ namespace App.ParameterLinks
 		/// Channel counts (FirstIndex CD, FirstCount CS) and the tested ranges (Marker..Offset CD,
 		/// SecondIndex..SecondCount CS).
 		/// </summary>
-		internal RecordLayout A()
+		internal RecordLayout Layout()
 		{
 			RecordLayout layout = new RecordLayout();
-			layout.FirstIndex = (ushort)this.g();
-			layout.FirstCount = (ushort)this.H();
-			layout.Marker = (ushort)this.O();
-			layout.Offset = (ushort)this.o();
-			layout.SecondIndex = (ushort)this.P();
-			layout.SecondCount = (ushort)this.p();
-			layout.HasPrimary = this.Q();
-			layout.HasSecondary = this.q();
-			layout.HasTertiary = this.R();
+			layout.FirstIndex = (ushort)this.CdCount();
+			layout.FirstCount = (ushort)this.CsCount();
+			layout.Marker = (ushort)this.CdStart();
+			layout.Offset = (ushort)this.CdEnd();
+			layout.SecondIndex = (ushort)this.CsStart();
+			layout.SecondCount = (ushort)this.CsEnd();
+			layout.HasPrimary = this.MirrorX();
+			layout.HasSecondary = this.MirrorY();
+			layout.HasTertiary = this.SwapXY();
 			return layout;
 		}
 
-		public TestCommands aN()
+		public TestCommands TestCommands()
 		{
 			return this.commands;
 		}
 
-		public FrameCapture BA()
+		public FrameCapture FrameCapture()
 		{
 			return this.capture;
 		}
 
-		public DeviceModes aO()
+		public DeviceModes PenModes()
 		{
-			return this.at();
+			return this.Modes();
 		}
 
 		/// <summary>
 		/// Mode switch at the pen level: the same switch as the link's.
 		/// </summary>
-		public bool a(Q mode, int timeout, int interval)
+		public bool SwitchMode(DeviceState mode, int timeout, int interval)
 		{
-			return base.A(mode, timeout, interval);
+			return base.EnterMode(mode, timeout, interval);
 		}
 
 		/// <summary>
 		/// Selects which data the controller's reports carry.
 		/// </summary>
-		internal bool A(DeviceAccess.PacketKind kind)
+		internal bool SetReportKind(DeviceAccess.PacketKind kind)
 		{
 			return this.Send(Command.SetReportKind, (byte)kind);
 		}
@@ -138,13 +138,13 @@ namespace App.ParameterLinks
 		/// The raw image of the layout's ranges, averaged over frames frames; null when the
 		/// controller refuses the capture.
 		/// </summary>
-		internal FrameImage A(int frames, RecordLayout layout)
+		internal FrameImage CaptureImage(int frames, RecordLayout layout)
 		{
-			if (!this.commands.B((byte)frames))
+			if (!this.commands.RunImageTest((byte)frames))
 			{
 				return null;
 			}
-			return this.capture.A(layout.SecondIndex, layout.SecondCount, layout.Marker, layout.Offset);
+			return this.capture.ReadImage(layout.SecondIndex, layout.SecondCount, layout.Marker, layout.Offset);
 		}
 	}
 
@@ -219,7 +219,7 @@ namespace App.ParameterLinks
 		/// CD / CS short test: every channel's value must reach its threshold (0: that side is not
 		/// judged).
 		/// </summary>
-		public bool A(int cdThreshold, int csThreshold)
+		public bool RunShortTest(int cdThreshold, int csThreshold)
 		{
 			return this.Run(ShortTest, Words(cdThreshold, csThreshold));
 		}
@@ -227,7 +227,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// CD open test over frames frames, with the band [lower, upper].
 		/// </summary>
-		public bool a(int frames, int lower, int upper)
+		public bool RunCdOpenTest(int frames, int lower, int upper)
 		{
 			byte[] band = Words(lower, upper);
 			return this.Run(CdOpenTest, (byte)frames, band[0], band[1], band[2], band[3]);
@@ -236,7 +236,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// CS open test over frames frames, with the band [lower, upper].
 		/// </summary>
-		public bool A(int frames, int lower, int upper)
+		public bool RunCsOpenTest(int frames, int lower, int upper)
 		{
 			byte[] band = Words(lower, upper);
 			return this.Run(CsOpenTest, (byte)frames, band[0], band[1], band[2], band[3]);
@@ -245,7 +245,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// Charge-time short test of the selected channels (255: all) of CD and CS.
 		/// </summary>
-		public bool B(int channel, int cdThreshold, int csThreshold)
+		public bool RunChargeTimeShortTest(int channel, int cdThreshold, int csThreshold)
 		{
 			byte[] thresholds = Words(cdThreshold, csThreshold);
 			return this.Run(ChargeTimeShortTest, (byte)channel, thresholds[0], thresholds[1], thresholds[2], thresholds[3]);
@@ -254,7 +254,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// Whether the firmware has the test (READ_DEVICE_STATUS 0x05).
 		/// </summary>
-		public bool b(int test)
+		public bool HasTest(int test)
 		{
 			byte[] answer;
 			return this.link.Host.Write((byte)DeviceLink.Command.ReadDeviceStatus, new byte[] { 0x05, (byte)test })
@@ -264,7 +264,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// Captures the raw image averaged over frames frames.
 		/// </summary>
-		public bool B(byte frames)
+		public bool RunImageTest(byte frames)
 		{
 			return this.Run(ImageTest, frames);
 		}
@@ -272,7 +272,7 @@ namespace App.ParameterLinks
 		/// <summary>
 		/// Delta (noise) test with its thresholds as the packet lays them out.
 		/// </summary>
-		public bool A<T>(T packet) where T : struct
+		public bool RunDeltaTest<T>(T packet) where T : struct
 		{
 			byte[] bytes = new byte[Marshal.SizeOf(typeof(T))];
 			GCHandle pin = GCHandle.Alloc(bytes, GCHandleType.Pinned);
@@ -291,12 +291,12 @@ namespace App.ParameterLinks
 		/// Pen scan of the given kind: count values per group (16 groups: 8 of CD lines from
 		/// startCd, 8 of CS lines from startCs); null when refused or the read fails.
 		/// </summary>
-		public ushort[][] C(byte kind, int startCd, int startCs, int count)
+		public ushort[][] RunPenScan(byte kind, int startCd, int startCs, int count)
 		{
 			byte[] start = Words(startCd, startCs);
 			bool pass;
 			byte[] answer;
-			if (!this.Run(PenScan, kind, start[0], start[1], start[2], start[3], (byte)count) || (answer = this.A(out pass, 4 + 32 * count)) == null)
+			if (!this.Run(PenScan, kind, start[0], start[1], start[2], start[3], (byte)count) || (answer = this.ReadAnswer(out pass, 4 + 32 * count)) == null)
 			{
 				return null;
 			}
@@ -313,7 +313,7 @@ namespace App.ParameterLinks
 		/// The first length bytes of the last test's answer (header included); pass is its result
 		/// byte. Null when the read fails.
 		/// </summary>
-		public byte[] A(out bool pass, int length)
+		public byte[] ReadAnswer(out bool pass, int length)
 		{
 			byte[] answer = this.link.Host.ReadPacket(length);
 			pass = answer != null && answer.Length > 0 && answer[0] == 0;
@@ -338,12 +338,12 @@ namespace App.ParameterLinks
 		/// cdStart..cdEnd, from the last image test (the answer holds every node, CD-major).
 		/// Null when the last test was not an image or the read fails.
 		/// </summary>
-		internal FrameImage A(int csStart, int csEnd, int cdStart, int cdEnd)
+		internal FrameImage ReadImage(int csStart, int csEnd, int cdStart, int cdEnd)
 		{
-			int cdCount = this.device.g();
-			int csCount = this.device.H();
+			int cdCount = this.device.CdCount();
+			int csCount = this.device.CsCount();
 			bool pass;
-			byte[] answer = this.device.aN().A(out pass, 4 + cdCount * csCount * 2);
+			byte[] answer = this.device.TestCommands().ReadAnswer(out pass, 4 + cdCount * csCount * 2);
 			if (answer == null || answer[1] != TestCommands.ImageTest || csEnd >= csCount || cdEnd >= cdCount)
 			{
 				return null;
@@ -354,7 +354,7 @@ namespace App.ParameterLinks
 				for (int cs = csStart; cs <= csEnd; cs++)
 				{
 					int at = 4 + (cd * csCount + cs) * 2;
-					image.A(cs - csStart, cd - cdStart, (ushort)(answer[at] | answer[at + 1] << 8));
+					image.SetValue(cs - csStart, cd - cdStart, (ushort)(answer[at] | answer[at + 1] << 8));
 				}
 			}
 			return image;

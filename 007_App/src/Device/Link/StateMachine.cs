@@ -16,7 +16,7 @@ namespace Firmware
 		/// <summary>
 		/// The interfaces found by the last scan, with arrivals added and removals taken out since.
 		/// </summary>
-		public List<UsbDeviceInfo> A()
+		public List<UsbDeviceInfo> Devices()
 		{
 			return this.devices;
 		}
@@ -24,7 +24,7 @@ namespace Firmware
 		/// <summary>
 		/// Scans the HID class again.
 		/// </summary>
-		public void b()
+		public void Rescan()
 		{
 			this.devices.Clear();
 			foreach (string[] entry in SetupApi.ListHidInterfaces())
@@ -36,7 +36,7 @@ namespace Firmware
 		/// <summary>
 		/// An arrival: the interface at path, added to the list unless it is there already.
 		/// </summary>
-		public UsbDeviceInfo b(string path)
+		public UsbDeviceInfo AddArrived(string path)
 		{
 			foreach (UsbDeviceInfo known in this.devices)
 			{
@@ -61,7 +61,7 @@ namespace Firmware
 		/// <summary>
 		/// A removal: true when the list held the interface at path (it is taken out).
 		/// </summary>
-		public bool C(string path)
+		public bool Remove(string path)
 		{
 			return this.devices.RemoveAll(w => string.Equals(w.Path, path, StringComparison.OrdinalIgnoreCase)) > 0;
 		}

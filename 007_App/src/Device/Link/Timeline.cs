@@ -25,7 +25,7 @@ namespace Firmware
 		/// Registers window for arrivals and removals of HID interfaces; false when it is
 		/// registered already.
 		/// </summary>
-		public bool A(IntPtr window)
+		public bool Register(IntPtr window)
 		{
 			if (this.notificationHandle != IntPtr.Zero)
 			{
@@ -55,7 +55,7 @@ namespace Firmware
 		/// <summary>
 		/// Stops the notices; a second call does nothing.
 		/// </summary>
-		public void A()
+		public void Unregister()
 		{
 			if (this.notificationHandle != IntPtr.Zero)
 			{
@@ -68,7 +68,7 @@ namespace Firmware
 		/// Reads the interface class and path from a notice's LParam; false (data unchanged) for
 		/// any other broadcast kind.
 		/// </summary>
-		public static bool A(IntPtr broadcast, DeviceEventData data)
+		public static bool TryReadMessage(IntPtr broadcast, DeviceEventData data)
 		{
 			if (Marshal.ReadInt32(broadcast, 4) != DeviceInterfaceType)
 			{
@@ -79,16 +79,16 @@ namespace Firmware
 			Marshal.Copy(broadcast, bytes, 0, size);
 			byte[] guid = new byte[16];
 			Array.Copy(bytes, 12, guid, 0, 16);
-			data.adf = new Guid(guid);
-			data.adg = Encoding.Unicode.GetString(bytes, 28, size - 28).TrimEnd('\0');
+			data.InterfaceGuid = new Guid(guid);
+			data.DevicePath = Encoding.Unicode.GetString(bytes, 28, size - 28).TrimEnd('\0');
 			return true;
 		}
 
 		public class DeviceEventData
 		{
-			public Guid adf;
+			public Guid InterfaceGuid;
 
-			public string adg;
+			public string DevicePath;
 		}
 	}
 }

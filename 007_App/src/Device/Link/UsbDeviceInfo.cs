@@ -105,7 +105,7 @@ namespace f
 		/// <summary>
 		/// A USB-HID to I2C bridge.
 		/// </summary>
-		public bool I()
+		public bool IsBridge()
 		{
 			return this.usagePage == VendorUsagePage && this.usage == BridgeUsage;
 		}
@@ -113,7 +113,7 @@ namespace f
 		/// <summary>
 		/// A ZALNOZA touch controller interface.
 		/// </summary>
-		public bool i()
+		public bool IsController()
 		{
 			return this.usagePage == VendorUsagePage && this.usage == DeviceUsage;
 		}
@@ -121,30 +121,30 @@ namespace f
 		/// <summary>
 		/// Device name: the product string.
 		/// </summary>
-		public string G()
+		public string ProductName()
 		{
 			return this.product;
 		}
 
-		public string f()
+		public string Manufacturer()
 		{
 			return this.manufacturer;
 		}
 
-		public ushort d()
+		public ushort VendorId()
 		{
 			return this.vid;
 		}
 
-		public ushort E()
+		public ushort ProductId()
 		{
 			return this.pid;
 		}
 
 		/// <summary>
-		/// Location info text, as the Location Info column shows it and Program.D locks it.
+		/// Location info text, as the Location Info column shows it and Program.LockedUsbLocation locks it.
 		/// </summary>
-		public string g()
+		public string Location()
 		{
 			return this.location;
 		}
@@ -153,7 +153,7 @@ namespace f
 		/// The USB port the interface hangs on (hub number high, port number low), so a bridge and
 		/// a controller on the same port compare equal.
 		/// </summary>
-		public uint B()
+		public uint UsbPort()
 		{
 			Match port = Regex.Match(this.location, @"Port_#(\d+)", RegexOptions.IgnoreCase);
 			Match hub = Regex.Match(this.location, @"Hub_#(\d+)", RegexOptions.IgnoreCase);

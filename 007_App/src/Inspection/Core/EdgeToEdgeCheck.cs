@@ -41,9 +41,9 @@ namespace Inspection.Core
             Acquisition targetItem = (arg1 as Acquisition);
             FrameImage grabImage = null;
 
-            if (targetItem.aN().B((byte)spec.NumFrames))
+            if (targetItem.TestCommands().RunImageTest((byte)spec.NumFrames))
             {
-                grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
+                grabImage = targetItem.FrameCapture().ReadImage(targetItem.CsStart(), targetItem.CsEnd(), targetItem.CdStart(), targetItem.CdEnd());
 
                 ImageProfile hist = new ImageProfile(grabImage);
 
@@ -118,7 +118,7 @@ namespace Inspection.Core
                     retVal = false;
                 }
 
-                grabImage.A(targetItem.Q(), targetItem.q(), targetItem.R());
+                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
                 return new EdgeToEdgeResult(targetItem, this, retVal, grabImage, result, _type);
             }
 

@@ -46,11 +46,11 @@ namespace Inspection.Core
             // starts failed with a null image.
             res = new SinglePointResult(targetItem, this, grabImage, false);
 
-            if (targetItem.aN().B((byte)specVal.Offset))
+            if (targetItem.TestCommands().RunImageTest((byte)specVal.Offset))
             {
-                grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
+                grabImage = targetItem.FrameCapture().ReadImage(targetItem.CsStart(), targetItem.CsEnd(), targetItem.CdStart(), targetItem.CdEnd());
 
-                grabImage.A(targetItem.Q(), targetItem.q(), targetItem.R());
+                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
 
                 // Both checks always run, even if the first fails, so the log lists every failing
                 // region from both maps.
@@ -99,28 +99,28 @@ namespace Inspection.Core
         {
             bool flag2 = true;
             string error = "";
-            // In the rectangles below, lHImg.A() serves as the width and lHImg.a() as the height.
+            // In the rectangles below, lHImg.Width() serves as the width and lHImg.Height() as the height.
             FrameImage lHImg = o.A(img);
 
             // The interior starts at (1,1) and is two smaller in each direction. On a 10x8 map it
             // covers columns 1..8 and rows 1..6, leaving the outer ring to the tests below.
-            if (!o.A(lHImg, res.spec.UpperLimit1, res.spec.LowerLimit1, new Rectangle(1, 1, lHImg.A() - 2, lHImg.a() - 2), ref error))
+            if (!o.A(lHImg, res.spec.UpperLimit1, res.spec.LowerLimit1, new Rectangle(1, 1, lHImg.Width() - 2, lHImg.Height() - 2), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "HorIn " + error;
             }
 
-            // The top row (y = 0) and bottom row (y = a() - 1) leave out the two corner columns,
+            // The top row (y = 0) and bottom row (y = Height() - 1) leave out the two corner columns,
             // which only the side tests can reach.
-            if (!o.A(lHImg, res.spec.UpperLimit2, res.spec.LowerLimit2, new Rectangle(1, 0, lHImg.A() - 2, 1), ref error))
+            if (!o.A(lHImg, res.spec.UpperLimit2, res.spec.LowerLimit2, new Rectangle(1, 0, lHImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "HorTop " + error;
             }
 
-            if (!o.A(lHImg, res.spec.UpperLimit3, res.spec.LowerLimit3, new Rectangle(1, lHImg.a() - 1, lHImg.A() - 2, 1), ref error))
+            if (!o.A(lHImg, res.spec.UpperLimit3, res.spec.LowerLimit3, new Rectangle(1, lHImg.Height() - 1, lHImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -128,18 +128,18 @@ namespace Inspection.Core
             }
 
             // flag is the IsInverted value. When true, the side columns start at y = 1 with height
-            // a() - 2, so no region tests the four corners. When false, they span the full height,
+            // Height() - 2, so no region tests the four corners. When false, they span the full height,
             // so the corners fall under the left and right limits.
             if (flag)
             {
-                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 1, 1, lHImg.a() - 2), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 1, 1, lHImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
-                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.A() - 1, 1, 1, lHImg.a() - 2), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 1, 1, lHImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -148,14 +148,14 @@ namespace Inspection.Core
             }
             else
             {
-                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 0, 1, lHImg.a()), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 0, 1, lHImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
-                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.A() - 1, 0, 1, lHImg.a()), ref error))
+                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 0, 1, lHImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -171,21 +171,21 @@ namespace Inspection.Core
             string error = "";
             FrameImage lVImg = o.a(img);
 
-            if (!o.A(lVImg, res.spec.UpperLimit6, res.spec.LowerLimit6, new Rectangle(1, 1, lVImg.A() - 2, lVImg.a() - 2), ref error))
+            if (!o.A(lVImg, res.spec.UpperLimit6, res.spec.LowerLimit6, new Rectangle(1, 1, lVImg.Width() - 2, lVImg.Height() - 2), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "VerIn " + error;
             }
 
-            if (!o.A(lVImg, res.spec.UpperLimit7, res.spec.LowerLimit7, new Rectangle(1, 0, lVImg.A() - 2, 1), ref error))
+            if (!o.A(lVImg, res.spec.UpperLimit7, res.spec.LowerLimit7, new Rectangle(1, 0, lVImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "VerTop " + error;
             }
 
-            if (!o.A(lVImg, res.spec.UpperLimit8, res.spec.LowerLimit8, new Rectangle(1, lVImg.a() - 1, lVImg.A() - 2, 1), ref error))
+            if (!o.A(lVImg, res.spec.UpperLimit8, res.spec.LowerLimit8, new Rectangle(1, lVImg.Height() - 1, lVImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -194,14 +194,14 @@ namespace Inspection.Core
 
             if (flag)
             {
-                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 1, 1, lVImg.a() - 2), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 1, 1, lVImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
-                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.A() - 1, 1, 1, lVImg.a() - 2), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 1, 1, lVImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -210,14 +210,14 @@ namespace Inspection.Core
             }
             else
             {
-                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 0, 1, lVImg.a()), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 0, 1, lVImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
-                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.A() - 1, 0, 1, lVImg.a()), ref error))
+                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 0, 1, lVImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -290,23 +290,23 @@ namespace Inspection.Core
                 if (type >= 1 && this.HorizontalDiff != null && this.VerticalDiff != null)
                 {
                     stringBuilder.AppendLine("\r\n# DiffH");
-                    for (int i = 0; i < this.HorizontalDiff.a(); i++)
+                    for (int i = 0; i < this.HorizontalDiff.Height(); i++)
                     {
-                        for (int j = 0; j < this.HorizontalDiff.A(); j++)
+                        for (int j = 0; j < this.HorizontalDiff.Width(); j++)
                         {
-                            // A(j, i) takes the column first: the inner loop runs over A() and the
-                            // outer loop over a().
-                            stringBuilder.Append(this.HorizontalDiff.A(j, i).ToString() + ",");
+                            // GetValue(j, i) takes the column first: the inner loop runs over Width()
+                            // and the outer loop over Height().
+                            stringBuilder.Append(this.HorizontalDiff.GetValue(j, i).ToString() + ",");
                         }
                         stringBuilder.AppendLine();
                     }
 
                     stringBuilder.AppendLine("\r\n# DiffV");
-                    for (int i = 0; i < this.VerticalDiff.a(); i++)
+                    for (int i = 0; i < this.VerticalDiff.Height(); i++)
                     {
-                        for (int j = 0; j < this.VerticalDiff.A(); j++)
+                        for (int j = 0; j < this.VerticalDiff.Width(); j++)
                         {
-                            stringBuilder.Append(this.VerticalDiff.A(j, i).ToString() + ",");
+                            stringBuilder.Append(this.VerticalDiff.GetValue(j, i).ToString() + ",");
                         }
                         stringBuilder.AppendLine();
                     }

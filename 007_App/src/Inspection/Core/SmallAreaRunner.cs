@@ -42,9 +42,9 @@ namespace Inspection.Core
 
             res = new SmallAreaUniformityResult(targetItem, this, grabImage, false);
 
-            if (targetItem.aN().B((byte)specVal.Spacing))
+            if (targetItem.TestCommands().RunImageTest((byte)specVal.Spacing))
             {
-                grabImage = targetItem.BA().A(targetItem.P(), targetItem.p(), targetItem.O(), targetItem.o());
+                grabImage = targetItem.FrameCapture().ReadImage(targetItem.CsStart(), targetItem.CsEnd(), targetItem.CdStart(), targetItem.CdEnd());
 
                 if (!this.CheckUniformity(grabImage))
                 {
@@ -60,7 +60,7 @@ namespace Inspection.Core
             // Guarded because grabImage stays null when the device call above returned false.
             if (grabImage != null)
             {
-                grabImage.A(targetItem.Q(), targetItem.q(), targetItem.R());
+                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
             }
 
             res.Image = grabImage;
@@ -103,13 +103,13 @@ namespace Inspection.Core
             int rect_size = specVal.UniformTolerance * 2 + 1;
             int skipline = specVal.UniformTolerance;
 
-            for (int j = 0; j < diff.a(); j++)
+            for (int j = 0; j < diff.Height(); j++)
             {
-                for (int i = 0; i < diff.A(); i++)
+                for (int i = 0; i < diff.Width(); i++)
                 {
-                    if (diff.A(i, j) > specVal.MinArea)
+                    if (diff.GetValue(i, j) > specVal.MinArea)
                     {
-                        string log = "[" + i.ToString() + "," + j.ToString() + "]=" + diff.A(i, j).ToString() + ", ";
+                        string log = "[" + i.ToString() + "," + j.ToString() + "]=" + diff.GetValue(i, j).ToString() + ", ";
                         float sum = 0;
 
                         if(skipline<0){skipline=0;}
@@ -119,16 +119,16 @@ namespace Inspection.Core
                         // spans 5 rows whenever the map has at least that many.
                         if (j-skipline < 0)
                         { ys = 0; }
-                        else if (j+skipline > diff.a()-1)
-                        { ys = diff.a()-rect_size; }
+                        else if (j+skipline > diff.Height()-1)
+                        { ys = diff.Height()-rect_size; }
                         else
                         { ys = j - skipline; }
 
                         int xs;
                         if (i-skipline < 0)
                         { xs = 0; }
-                        else if (i + skipline > diff.A() - 1)
-                        { xs = diff.A()-rect_size; }
+                        else if (i + skipline > diff.Width() - 1)
+                        { xs = diff.Width()-rect_size; }
                         else
                         { xs = i - skipline; }
 
@@ -138,9 +138,9 @@ namespace Inspection.Core
                             {
                                 // Only values above MinArea count, the centre included. With
                                 // MinArea 3, a window holding 5, 4 and 2 sums to 9.
-                                if (diff.A(x, y) > specVal.MinArea)
+                                if (diff.GetValue(x, y) > specVal.MinArea)
                                 {
-                                    sum += diff.A(x,y);
+                                    sum += diff.GetValue(x,y);
                                 }
                             }
                         }
@@ -206,11 +206,11 @@ namespace Inspection.Core
                 if (type >= 1 && this.Projection != null)
                 {
                     stringBuilder.AppendLine("\r\n# DiffHV");
-                    for (int i = 0; i < this.Projection.a(); i++)
+                    for (int i = 0; i < this.Projection.Height(); i++)
                     {
-                        for (int j = 0; j < this.Projection.A(); j++)
+                        for (int j = 0; j < this.Projection.Width(); j++)
                         {
-                            stringBuilder.Append(this.Projection.A(j, i).ToString() + ",");
+                            stringBuilder.Append(this.Projection.GetValue(j, i).ToString() + ",");
                         }
                         stringBuilder.AppendLine();
                     }
