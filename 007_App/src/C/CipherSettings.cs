@@ -6,9 +6,9 @@ namespace C
     /// <summary>
     /// Settings of one test of the sequence: its name, whether it is a test (else a parameter
     /// set) and whether it is enabled. LoadXml / SaveXml read and write the test's own XML through
-    /// the reader / writer the subclass overrides (ReadXmlNode / ReadXmlElement, or ReadNode /
-    /// ReadElement, or A(XmlNode) / A(XmlElement)); CreateReport builds the test that runs it
-    /// (also overridden as CreateRunner or A()).
+    /// the reader / writer the subclass overrides (ReadXmlNode / WriteXmlElement, or ReadNode /
+    /// WriteElement, or ReadXml / WriteXml); CreateReport builds the test that runs it
+    /// (also overridden as CreateRunner or CreateTest).
     /// </summary>
     internal abstract class CipherSettings
     {
@@ -16,8 +16,8 @@ namespace C
         /// Key and IV of the encrypted threshold maps (*.csvs). Their values are not in this tree:
         /// these are placeholders, so such maps do not decrypt here.
         /// </summary>
-        public static readonly byte[] csl = new byte[24];
-        public static readonly byte[] csm = new byte[8];
+        public static readonly byte[] Key = new byte[24];
+        public static readonly byte[] IV = new byte[8];
 
         private string name;
         private readonly bool isTest;
@@ -42,17 +42,17 @@ namespace C
         public void SetEnabled(bool value) { enabled = value; }
 
         public void LoadXml(XmlNode node) { this.ReadXmlNode(node); }
-        public void SaveXml(XmlElement parent) { this.ReadXmlElement(parent); }
+        public void SaveXml(XmlElement parent) { this.WriteXmlElement(parent); }
 
         public virtual void ReadXmlNode(XmlNode node) { this.ReadNode(node); }
-        public virtual void ReadNode(XmlNode node) { this.A(node); }
-        public virtual void A(XmlNode node) { }
-        public virtual void ReadXmlElement(XmlElement parent) { this.ReadElement(parent); }
-        public virtual void ReadElement(XmlElement parent) { this.A(parent); }
-        public virtual void A(XmlElement parent) { }
+        public virtual void ReadNode(XmlNode node) { this.ReadXml(node); }
+        public virtual void ReadXml(XmlNode node) { }
+        public virtual void WriteXmlElement(XmlElement parent) { this.WriteElement(parent); }
+        public virtual void WriteElement(XmlElement parent) { this.WriteXml(parent); }
+        public virtual void WriteXml(XmlElement parent) { }
 
         public virtual IMapView CreateReport() { return this.CreateRunner(); }
-        public virtual IMapView CreateRunner() { return this.A(); }
-        public virtual IMapView A() { return null; }
+        public virtual IMapView CreateRunner() { return this.CreateTest(); }
+        public virtual IMapView CreateTest() { return null; }
     }
 }

@@ -7,7 +7,7 @@ namespace C
     internal static class FrameFormatter
     {
         /// <summary>"@@ name index", the number of frames it holds and, with withDevice, the device's identity.</summary>
-        public static string A(DeviceLink device, string name, int index, int frames, bool withDevice)
+        public static string FormatHeader(DeviceLink device, string name, int index, int frames, bool withDevice)
         {
             StringBuilder text = new StringBuilder();
             text.Append("@@ " + name + " " + index + "\r\n");
@@ -19,9 +19,9 @@ namespace C
         }
 
         /// <summary>The title line, then one line per image row, values separated by commas.</summary>
-        public static string A(DeviceLink device, FrameImage image, string title)
+        public static string FormatImage(DeviceLink device, FrameImage image, string title)
         {
-            return title + "\r\n" + image.i() + "\r\n";
+            return title + "\r\n" + image.ToText() + "\r\n";
         }
     }
 }

@@ -21,12 +21,12 @@ namespace C
                 this.max = max;
             }
 
-            public float a()
+            public float Min()
             {
                 return this.min;
             }
 
-            public float A()
+            public float Max()
             {
                 return this.max;
             }
@@ -36,7 +36,7 @@ namespace C
         /// Puts the image the way the panel is seen: mirror X (columns), mirror Y (rows), then swap
         /// X / Y (transpose).
         /// </summary>
-        public void A(bool mirrorX, bool mirrorY, bool swap)
+        public void ApplyOrientation(bool mirrorX, bool mirrorY, bool swap)
         {
             int w = this.Width(), h = this.Height();
             float[,] turned = new float[swap ? w : h, swap ? h : w];
@@ -57,7 +57,7 @@ namespace C
         /// <summary>
         /// The image as text: one line per row, values separated by commas.
         /// </summary>
-        public string i()
+        public string ToText()
         {
             StringBuilder text = new StringBuilder();
             for (int y = 0; y < this.Height(); y++)
@@ -69,7 +69,7 @@ namespace C
             return text.ToString();
         }
 
-        public FrameStatistics j()
+        public FrameStatistics GetStatistics()
         {
             float min = float.MaxValue, max = float.MinValue;
             foreach (float v in this.values)
@@ -86,7 +86,7 @@ namespace C
     /// horizontal neighbours, a the same vertically, B less the mean of its four neighbours; and a
     /// range check of a map's area. No image (a capture that failed) gives no map.
     /// </summary>
-    internal static class o
+    internal static class DifferenceMaps
     {
         private static FrameImage Diff(FrameImage img, int[] dx, int[] dy)
         {
@@ -114,17 +114,17 @@ namespace C
             return map;
         }
 
-        public static FrameImage A(FrameImage img)
+        public static FrameImage HorizontalDifference(FrameImage img)
         {
             return Diff(img, new[] { -1, 1 }, new[] { 0, 0 });
         }
 
-        public static FrameImage a(FrameImage img)
+        public static FrameImage VerticalDifference(FrameImage img)
         {
             return Diff(img, new[] { 0, 0 }, new[] { -1, 1 });
         }
 
-        public static FrameImage B(FrameImage img)
+        public static FrameImage NeighbourDifference(FrameImage img)
         {
             return Diff(img, new[] { -1, 1, 0, 0 }, new[] { 0, 0, -1, 1 });
         }
@@ -133,7 +133,7 @@ namespace C
         /// True when every value of the area lies in [lower, upper]; each one outside adds
         /// "[x,y]=value " to error.
         /// </summary>
-        public static bool A(FrameImage map, int upper, int lower, System.Drawing.Rectangle area, ref string error)
+        public static bool AreaInRange(FrameImage map, int upper, int lower, System.Drawing.Rectangle area, ref string error)
         {
             bool pass = true;
             for (int y = area.Top; y < area.Bottom; y++)
@@ -153,7 +153,7 @@ namespace C
     }
 
     /// <summary>
-    /// Line profiles of an image: A() the mean of each column (one per CS line), a() the mean of
+    /// Line profiles of an image: ColumnMeans() the mean of each column (one per CS line), RowMeans() the mean of
     /// each row (one per CD line), and the differences between neighbouring lines of a profile.
     /// </summary>
     internal class ImageProfile
@@ -165,7 +165,7 @@ namespace C
             this.image = image;
         }
 
-        public int[] A()
+        public int[] ColumnMeans()
         {
             int[] profile = new int[this.image.Width()];
             for (int x = 0; x < profile.Length; x++)
@@ -178,7 +178,7 @@ namespace C
             return profile;
         }
 
-        public int[] a()
+        public int[] RowMeans()
         {
             int[] profile = new int[this.image.Height()];
             for (int y = 0; y < profile.Length; y++)
@@ -194,7 +194,7 @@ namespace C
         /// <summary>
         /// |line[i + 1] - line[i]| from line ignoreStart up to the last line less ignoreEnd.
         /// </summary>
-        public int[] A(int[] line, int ignoreStart, int ignoreEnd)
+        public int[] LineDifferences(int[] line, int ignoreStart, int ignoreEnd)
         {
             int count = line.Length - ignoreStart - ignoreEnd - 1;
             int[] diff = new int[count < 0 ? 0 : count];

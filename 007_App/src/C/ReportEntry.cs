@@ -29,8 +29,8 @@ namespace C
                 this.message = message;
             }
 
-            public string c() { return name; }
-            public Acquisition D() { return device; }
+            public string TestName() { return name; }
+            public Acquisition GetDevice() { return device; }
             protected void SetDevice(DeviceLink device) { this.device = device as Acquisition; }
             public TestKinds Kind() { return kind; }
         }
@@ -44,8 +44,8 @@ namespace C
     /// <summary>What a test looks at: a = image tests, A = channel tests.</summary>
     internal enum TestKinds
     {
-        A,
-        a,
+        General,
+        Image,
     }
 
     /// <summary>Marks a result that carries a captured image (each result names its image members itself).</summary>

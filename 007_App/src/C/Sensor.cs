@@ -1,11 +1,11 @@
 namespace C
 {
     /// <summary>
-    /// One channel's state in a test: A whether it was tested, a whether it passed.
+    /// One channel's state in a test: whether it was tested and whether it passed.
     /// </summary>
     internal partial struct Sensor
     {
-        public bool A;
-        public bool a;
+        public bool Tested;
+        public bool Passed;
     }
 }

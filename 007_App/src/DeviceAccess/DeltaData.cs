@@ -10,23 +10,23 @@ namespace DeviceAccess
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     internal struct DeltaData
     {
-        public short eqg;
-        public short b;
-        public short eqi;
-        public short c;
-        public short eqh;
-        public short C;
-        public short D;
-        public short E;
-        public short d;
-        public short eqo;
-        public short eqq;
-        public short eqp;
+        public short DeltaMaxLeft;
+        public short DeltaMinLeft;
+        public short DeltaMaxInner;
+        public short DeltaMinInner;
+        public short DeltaMaxRight;
+        public short DeltaMinRight;
+        public short ProcessedMaxLeft;
+        public short ProcessedMaxInner;
+        public short ProcessedMaxRight;
+        public short MinCountLeft;
+        public short MinCountInner;
+        public short MinCountRight;
 
         public override string ToString()
         {
             return string.Format("Delta(L/In/R): ({0}, {1}), ({2}, {3}), ({4}, {5}); Proc Max(L/In/R): ({6}, {7}, {8}); MinCnt(L/In/R): ({9}, {10}, {11})",
-                eqg, b, eqi, c, eqh, C, D, E, d, eqo, eqq, eqp);
+                DeltaMaxLeft, DeltaMinLeft, DeltaMaxInner, DeltaMinInner, DeltaMaxRight, DeltaMinRight, ProcessedMaxLeft, ProcessedMaxInner, ProcessedMaxRight, MinCountLeft, MinCountInner, MinCountRight);
         }
     }
 

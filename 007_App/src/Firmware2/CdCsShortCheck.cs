@@ -54,9 +54,9 @@ namespace Firmware2
             // Everything starts as untested, so channels outside Marker to Offset and SecondIndex
             // to SecondCount show as Not Test Channel.
             for (int i = 0; i < maxCD; i++)
-                bTestCD[i].A = false;
+                bTestCD[i].Tested = false;
             for (int i = 0; i < maxCS; i++)
-                bTestCS[i].A = false;
+                bTestCS[i].Tested = false;
 
             if (_c.TestCommands().RunShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCsThreshold()))
             {
@@ -73,15 +73,15 @@ namespace Firmware2
 
                 for (int i = startCD; i <= endCD; i++)
                 {
-                    bTestCD[i].A = true;
+                    bTestCD[i].Tested = true;
                     // A CD channel passes when dataCD[i] >= GetOptions(); with a threshold of 300,
                     // a reading of 300 passes and 299 fails.
-                    bTestCD[i].a = dataCD[i] >= nFreq_CD_CS.GetOptions();
+                    bTestCD[i].Passed = dataCD[i] >= nFreq_CD_CS.GetOptions();
                 }
                 for (int i = startCS; i <= endCS; i++)
                 {
-                    bTestCS[i].A = true;
-                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
+                    bTestCS[i].Tested = true;
+                    bTestCS[i].Passed = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
                 }
 
                 // pass is the read's flag, not a roll-up of the channel verdicts.
@@ -100,7 +100,7 @@ namespace Firmware2
             public Sensor[] csChannels;
 
             public CdCsShortResult(Acquisition _c, RecordLayout _p, CdCsShortCheck ff, bool _b, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS)
-                : base(ff.A(), _c, _b, TestKinds.A, false, "")
+                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
             {
                 range = _p;
                 limits = ff.nFreq_CD_CS;
@@ -114,16 +114,16 @@ namespace Firmware2
             {
                 System.Text.StringBuilder _c = new System.Text.StringBuilder();
 
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                _c.AppendLine(this.c() ? "Pass" : "Fail");
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
                 _c.AppendLine("## Status");
                 _c.AppendLine("## Cd Short");
                 // The CD status row follows Marker to Offset from the stored layout.
                 for (int i = range.Marker; i <= range.Offset; i++)
                 {
-                    if (cdChannels[i].A == true && cdChannels[i].a == true)
+                    if (cdChannels[i].Tested == true && cdChannels[i].Passed == true)
                         _c.Append("Pass, ");
-                    else if (cdChannels[i].A == true && cdChannels[i].a == false)
+                    else if (cdChannels[i].Tested == true && cdChannels[i].Passed == false)
                         _c.Append("Fail, ");
                     else
                         _c.Append("Not Test Channel, ");
@@ -131,11 +131,11 @@ namespace Firmware2
                 _c.AppendLine("");
                 _c.AppendLine("## Cs Short");
                 // The CS status row uses the range from D() rather than the stored layout.
-                for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
+                for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
-                    if (csChannels[i].A == true && csChannels[i].a == true)
+                    if (csChannels[i].Tested == true && csChannels[i].Passed == true)
                         _c.Append("Pass, ");
-                    else if (csChannels[i].A == true && csChannels[i].a == false)
+                    else if (csChannels[i].Tested == true && csChannels[i].Passed == false)
                         _c.Append("Fail, ");
                     else
                         _c.Append("Not Test Channel, ");

@@ -125,7 +125,7 @@ namespace Firmware2
             public Sensor[] cdChannels;
             public Sensor[] csChannels;
 
-            public CdCsShortTestResult(PenDevice container, RecordLayout local_layout, CdCsShortTest _test, bool _ret, Sensor[] _cdChannels, Sensor[] _csChannels, ushort[] _CDResult, ushort[] _CSResult) : base(_test.A(), container, _ret, TestKinds.A, false, "")
+            public CdCsShortTestResult(PenDevice container, RecordLayout local_layout, CdCsShortTest _test, bool _ret, Sensor[] _cdChannels, Sensor[] _csChannels, ushort[] _CDResult, ushort[] _CSResult) : base(_test.A(), container, _ret, TestKinds.General, false, "")
             {
                 layout = local_layout;
                 shortCheck = _test.shortCheck;

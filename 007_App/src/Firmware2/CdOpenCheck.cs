@@ -47,7 +47,7 @@ namespace Firmware2
             // channels from start to end are marked as tested.
             Sensor[] bTest = new Sensor[nCDMax];
             for (int i = nStartCD; i <= nEndCD; i++)
-                bTest[i].A = true;
+                bTest[i].Tested = true;
 
             ushort[] nData = new ushort[nCDMax];
             // Holds end - start + 1 values for the result; for example, start 2 and end 9 give 8
@@ -87,20 +87,20 @@ namespace Firmware2
                         {
                             if (i < (nStartCD + nCD_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.GetMin3()) && !(nData[i] > nCD_Open.GetMax3());
+                                bTest[i].Passed = (nData[i] >= nCD_Open.GetMin3()) && !(nData[i] > nCD_Open.GetMax3());
                             }
                             else if (i > nEndCD - nCD_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.GetMin2()) && !(nData[i] > nCD_Open.GetMax2());
+                                bTest[i].Passed = (nData[i] >= nCD_Open.GetMin2()) && !(nData[i] > nCD_Open.GetMax2());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.GetMin()) && !(nData[i] > nCD_Open.GetMax());
+                                bTest[i].Passed = (nData[i] >= nCD_Open.GetMin()) && !(nData[i] > nCD_Open.GetMax());
                             }
 
                             // One out-of-band channel fails the whole check, but the loop keeps
                             // going so that every channel gets a verdict.
-                            if (bTest[i].a == false)
+                            if (bTest[i].Passed == false)
                                 pass = false;
                         }
                     }
@@ -112,18 +112,18 @@ namespace Firmware2
                         {
                             if (i < (nStartCD + nCD_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.GetMin2()) && !(nData[i] > nCD_Open.GetMax2());
+                                bTest[i].Passed = (nData[i] >= nCD_Open.GetMin2()) && !(nData[i] > nCD_Open.GetMax2());
                             }
                             else if (i > nEndCD - nCD_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.GetMin3()) && !(nData[i] > nCD_Open.GetMax3());
+                                bTest[i].Passed = (nData[i] >= nCD_Open.GetMin3()) && !(nData[i] > nCD_Open.GetMax3());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCD_Open.GetMin()) && !(nData[i] > nCD_Open.GetMax());
+                                bTest[i].Passed = (nData[i] >= nCD_Open.GetMin()) && !(nData[i] > nCD_Open.GetMax());
                             }
 
-                            if (bTest[i].a == false)
+                            if (bTest[i].Passed == false)
                                 pass = false;
                         }
                     }
@@ -139,7 +139,7 @@ namespace Firmware2
                             image = b.ReadImage(_c.CsStart(), _c.CsEnd(), _c.CdStart(), _c.CdEnd());
 
                         if (image != null)
-                            image.A(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
+                            image.ApplyOrientation(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
                     }
 
                     return new CdOpenResult(_c, this, pass, bTest, data, image);
@@ -180,7 +180,7 @@ namespace Firmware2
 
 
             public CdOpenResult(Acquisition _c, CdOpenCheck ff, bool _b, Sensor[] _p, ushort[] data, FrameImage image)
-                : base(ff.A(), _c, _b, TestKinds.a, false, "")
+                : base(ff.GetName(), _c, _b, TestKinds.Image, false, "")
             {
                 // Built from the check's limits so the report can show the thresholds that were
                 // used.
@@ -196,18 +196,18 @@ namespace Firmware2
             public override string ToReport(int _v)
             {
                 System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                _c.AppendLine(base.c() ? "Pass" : "Fail");
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                _c.AppendLine(base.Passed() ? "Pass" : "Fail");
 
 
                 if (_v >= 1)
                 {
                     _c.AppendLine("## average");
 
-                    // resistances[0] holds the first channel of the CD range returned by D().
-                    for (int i = this.D().CdStart(); i <= this.D().CdEnd(); i++)
+                    // resistances[0] holds the first channel of the CD range returned by GetDevice().
+                    for (int i = this.GetDevice().CdStart(); i <= this.GetDevice().CdEnd(); i++)
                     {
-                        _c.Append(resistances[i - this.D().CdStart()].ToString() + ", ");
+                        _c.Append(resistances[i - this.GetDevice().CdStart()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -216,7 +216,7 @@ namespace Firmware2
                 if (_v >= 2 && Image() != null)
                 {
                     _c.AppendLine("## image");
-                    _c.Append(Image().i());
+                    _c.Append(Image().ToText());
                 }
 
                 _c.AppendLine("");
@@ -229,11 +229,11 @@ namespace Firmware2
 
                 // Lists only the failed channels and compares them with the middle-band limits B
                 // and b; a failed channel adds one line for each bound it breaks.
-                int g = this.D().CdStart();
-                int o = this.D().CdEnd();
+                int g = this.GetDevice().CdStart();
+                int o = this.GetDevice().CdEnd();
                 for (int i = g; i <= o; i++)
                 {
-                    if (channels[i].a == false)
+                    if (channels[i].Passed == false)
                     {
                         if (resistances[i - g] > limits.GetMax())
                         {

@@ -51,7 +51,7 @@ namespace Firmware2
             // Channels the loop below never reaches stay untested and are reported as Not Test
             // Channel.
             for (int i = 0; i < maxCD; i++)
-                bTest[i].A = false;
+                bTest[i].Tested = false;
 
             if (_c.TestCommands().RunShortTest(((CdCsShortTestConfig)nCD_Freq_band).GetOptions(), 0)) 
             {
@@ -65,9 +65,9 @@ namespace Firmware2
                 Buffer.BlockCopy(data2, 0, data, 0, data.Length * sizeof(UInt16));
                 for (int i = startCD; i <= endCD; i++)
                 {
-                    bTest[i].A = true;
+                    bTest[i].Tested = true;
                     // Only a lower bound applies, so a reading equal to the threshold passes.
-                    bTest[i].a = data[i] >= ((CdCsShortTestConfig)nCD_Freq_band).GetOptions();
+                    bTest[i].Passed = data[i] >= ((CdCsShortTestConfig)nCD_Freq_band).GetOptions();
                 }
 
                 return new CdShortResult(_c, _d, this, pass, bTest, data);
@@ -83,7 +83,7 @@ namespace Firmware2
             public Sensor[] channels;
 
             public CdShortResult(Acquisition _c, RecordLayout _p, CdShortCheck ff, bool _b, Sensor[] bTest, ushort[] data)
-                : base(ff.A(), _c, _b, TestKinds.A, false, "")
+                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
             {
                 range = _p;
                 limits = ff.nCD_Freq_band;
@@ -94,16 +94,16 @@ namespace Firmware2
             public override string ToReport(int _v)
             {
                 System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                _c.AppendLine(this.c() ? "Pass" : "Fail");
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
                 _c.AppendLine("## Status");
                 _c.AppendLine("## Cd Short");
                 // Writes one status word per channel from Marker to Offset, in channel order.
                 for (int i = range.Marker; i <= range.Offset; i++)
                 {
-                    if (channels[i].A == true && channels[i].a == true)
+                    if (channels[i].Tested == true && channels[i].Passed == true)
                         _c.Append("Pass, ");
-                    else if (channels[i].A == true && channels[i].a == false)
+                    else if (channels[i].Tested == true && channels[i].Passed == false)
                         _c.Append("Fail, ");
                     else
                         _c.Append("Not Test Channel, ");

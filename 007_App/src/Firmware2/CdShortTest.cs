@@ -104,7 +104,7 @@ namespace Firmware2
             /// </summary>
             public Sensor[] channels;
 
-            public CdShortTestResult(PenDevice container, RecordLayout local_layout, CdShortTest _test, bool _ret, Sensor[] _channels, ushort[] _RsResult) : base(_test.A(), container, _ret, TestKinds.A, false, "")
+            public CdShortTestResult(PenDevice container, RecordLayout local_layout, CdShortTest _test, bool _ret, Sensor[] _channels, ushort[] _RsResult) : base(_test.A(), container, _ret, TestKinds.General, false, "")
             {
                 layout = local_layout;
                 shortCheck = _test.Short_tRes;

@@ -45,7 +45,7 @@ namespace Firmware2
             // CsStart() to CsEnd() are tested.
             Sensor[] bTest = new Sensor[nCSMax];
             for (int i = nStartCS; i <= nEndCS; i++)
-                bTest[i].A = true;
+                bTest[i].Tested = true;
 
             UInt16[] nData = new UInt16[nCSMax];
             // Sized for the tested range only; CsStart() = 0 and CsEnd() = 15 give 16 entries.
@@ -85,18 +85,18 @@ namespace Firmware2
                         {
                             if (i < (nStartCS + nCS_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.GetMin3()) && !(nData[i] > nCS_Open.GetMax3());
+                                bTest[i].Passed = (nData[i] >= nCS_Open.GetMin3()) && !(nData[i] > nCS_Open.GetMax3());
                             }
                             else if (i > nEndCS - nCS_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.GetMin2()) && !(nData[i] > nCS_Open.GetMax2());
+                                bTest[i].Passed = (nData[i] >= nCS_Open.GetMin2()) && !(nData[i] > nCS_Open.GetMax2());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.GetMin()) && !(nData[i] > nCS_Open.GetMax());
+                                bTest[i].Passed = (nData[i] >= nCS_Open.GetMin()) && !(nData[i] > nCS_Open.GetMax());
                             }
 
-                            if (bTest[i].a == false)
+                            if (bTest[i].Passed == false)
                                 pass = false;
                         }
                     }
@@ -108,19 +108,19 @@ namespace Firmware2
                         {
                             if (i < (nStartCS + nCS_Open.GetCount()))
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.GetMin2()) && !(nData[i] > nCS_Open.GetMax2());
+                                bTest[i].Passed = (nData[i] >= nCS_Open.GetMin2()) && !(nData[i] > nCS_Open.GetMax2());
                             }
                             else if (i > nEndCS - nCS_Open.GetCount())
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.GetMin3()) && !(nData[i] > nCS_Open.GetMax3());
+                                bTest[i].Passed = (nData[i] >= nCS_Open.GetMin3()) && !(nData[i] > nCS_Open.GetMax3());
                             }
                             else
                             {
-                                bTest[i].a = (nData[i] >= nCS_Open.GetMin()) && !(nData[i] > nCS_Open.GetMax());
+                                bTest[i].Passed = (nData[i] >= nCS_Open.GetMin()) && !(nData[i] > nCS_Open.GetMax());
                             }
 
                             // Any failing channel clears pass, but every channel is still judged.
-                            if (bTest[i].a == false)
+                            if (bTest[i].Passed == false)
                                 pass = false;
                         }
                     }
@@ -134,7 +134,7 @@ namespace Firmware2
                             image = b.ReadImage(_c.CsStart(), _c.CsEnd(), _c.CdStart(), _c.CdEnd());
 
                         if (image != null)
-                            image.A(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
+                            image.ApplyOrientation(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
                     }
 
                     return new CsOpenResult(_c, this, pass, bTest, data, image);
@@ -171,7 +171,7 @@ namespace Firmware2
 
 
             public CsOpenResult(Acquisition _c, CsOpenCheck ff, bool _b, Sensor[] _p, ushort[] data, FrameImage image)
-                : base(ff.A(), _c, _b, TestKinds.a, false, "")
+                : base(ff.GetName(), _c, _b, TestKinds.Image, false, "")
             {
                 // Keeps the limits from the check so the report and the failure text can show the
                 // thresholds.
@@ -187,17 +187,17 @@ namespace Firmware2
             public override string ToReport(int _v)
             {
                 System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                _c.AppendLine(base.c() ? "Pass" : "Fail");
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                _c.AppendLine(base.Passed() ? "Pass" : "Fail");
 
 
                 if (_v >= 1)
                 {
                     _c.AppendLine("## average");
 
-                    for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
+                    for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                     {
-                        _c.Append(resistances[i - this.D().CsStart()].ToString() + ", ");
+                        _c.Append(resistances[i - this.GetDevice().CsStart()].ToString() + ", ");
                     }
                     _c.AppendLine("");
 
@@ -206,7 +206,7 @@ namespace Firmware2
                 if (_v >= 2 && Image() != null)
                 {
                     _c.AppendLine("## image");
-                    _c.Append(Image().i());
+                    _c.Append(Image().ToText());
                 }
 
                 _c.AppendLine("");
@@ -219,11 +219,11 @@ namespace Firmware2
                 
                 // Only channels marked as failed are listed, and only against the middle bounds
                 // B() and b(), with one line for each bound exceeded.
-                int g = this.D().CsStart();
-                int o = this.D().CsEnd();
+                int g = this.GetDevice().CsStart();
+                int o = this.GetDevice().CsEnd();
                 for (int i = g; i <= o; i++)
                 {
-                    if (channels[i].a == false)
+                    if (channels[i].Passed == false)
                     {
                         if (resistances[i - g] > limits.GetMax())
                         {

@@ -43,7 +43,7 @@ namespace Firmware2
             Sensor[] bTest = new Sensor[maxCS];
 
             for (int i = 0; i < maxCS; i++)
-                bTest[i].A = false;
+                bTest[i].Tested = false;
 
             // Passes 0 as the first argument and the CS threshold as the second.
             if (_c.TestCommands().RunShortTest(0, nCD_Freq_CS.GetCsThreshold()))
@@ -59,10 +59,10 @@ namespace Firmware2
 
                 for (int i = startCS; i <= endCS; i++)
                 {
-                    bTest[i].A = true;
+                    bTest[i].Tested = true;
                     // The test is >=, so a reading equal to the threshold passes; there is no
                     // upper limit.
-                    bTest[i].a = dataCS[i] >= nCD_Freq_CS.GetCsThreshold();
+                    bTest[i].Passed = dataCS[i] >= nCD_Freq_CS.GetCsThreshold();
                 }
 
                 return new CsShortResult(_c, _d, this, pass, bTest, dataCS);
@@ -78,7 +78,7 @@ namespace Firmware2
             public Sensor[] channels;
 
             public CsShortResult(Acquisition _c, RecordLayout _p, CsShortCheck ff, bool _b, Sensor[] bTest, ushort[] data)
-                : base(ff.A(), _c, _b, TestKinds.A, false, "")
+                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
             {
                 range = _p;
                 settings = ff.nCD_Freq_CS;
@@ -89,17 +89,17 @@ namespace Firmware2
             public override string ToReport(int _v)
             {
                 System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                _c.AppendLine(this.c() ? "Pass" : "Fail");
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
                 _c.AppendLine("## Status");
                 _c.AppendLine("## Cs Short");
-                // The status row covers D().CsStart() to D().CsEnd(), while the readings below use
+                // The status row covers GetDevice().CsStart() to GetDevice().CsEnd(), while the readings below use
                 // SecondIndex to SecondCount from the stored layout.
-                for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
+                for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
-                    if (channels[i].A == true && channels[i].a == true)
+                    if (channels[i].Tested == true && channels[i].Passed == true)
                         _c.Append("Pass, ");
-                    else if (channels[i].A == true && channels[i].a == false)
+                    else if (channels[i].Tested == true && channels[i].Passed == false)
                         _c.Append("Fail, ");
                     else
                         _c.Append("Not Test Channel, ");

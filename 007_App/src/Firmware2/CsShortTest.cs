@@ -100,7 +100,7 @@ namespace Firmware2
 
             public Sensor[] channels;
 
-            public CsShortTestResult(PenDevice container, RecordLayout local_layout, CsShortTest _test, bool _ret, Sensor[] _channels, ushort[] _RsResult) : base(_test.A(), container, _ret, TestKinds.A, false, "")
+            public CsShortTestResult(PenDevice container, RecordLayout local_layout, CsShortTest _test, bool _ret, Sensor[] _channels, ushort[] _RsResult) : base(_test.A(), container, _ret, TestKinds.General, false, "")
             {
                 layout = local_layout;
                 shortCheck = _test.Short_tRes;

@@ -70,19 +70,19 @@ namespace Firmware2
             // pass starts as the read flag and is cleared by any failed comparison below.
 			// Each pair fails when an upper bound is exceeded or a lower bound is undercut; for
 			// example, eqg above GetUpperThreshold() fails.
-			if (result.eqg > nThreshold.GetUpperThreshold() || result.b < nThreshold.GetLowerThreshold())
+			if (result.DeltaMaxLeft > nThreshold.GetUpperThreshold() || result.DeltaMinLeft < nThreshold.GetLowerThreshold())
                 pass = false;
-            if (result.eqi > nThreshold.GetUpperSlope() || result.c < nThreshold.GetLowerSlope())
+            if (result.DeltaMaxInner > nThreshold.GetUpperSlope() || result.DeltaMinInner < nThreshold.GetLowerSlope())
                 pass = false;
-            if (result.eqh > nThreshold.GetUpperRange() || result.C < nThreshold.GetLowerRange())
+            if (result.DeltaMaxRight > nThreshold.GetUpperRange() || result.DeltaMinRight < nThreshold.GetLowerRange())
                 pass = false;
-            if (result.D > nThreshold.GetFirstStep() || result.d > nThreshold.GetThirdStep() || result.E  > nThreshold.GetSecondStep())
+            if (result.ProcessedMaxLeft > nThreshold.GetFirstStep() || result.ProcessedMaxRight > nThreshold.GetThirdStep() || result.ProcessedMaxInner  > nThreshold.GetSecondStep())
                 pass = false;
 			// A group fails only when its value and its count both exceed their limits at the same
 			// time.
-			if (((result.D > nThreshold.GetFourthStep()) && (result.eqo   > nThreshold.GetFirstMargin())) ||
-				((result.d > nThreshold.GetSixthStep()) && (result.eqp > nThreshold.GetThirdMargin())) ||
-				((result.E > nThreshold.GetFifthStep()) && (result.eqq > nThreshold.GetSecondMargin())) )
+			if (((result.ProcessedMaxLeft > nThreshold.GetFourthStep()) && (result.MinCountLeft   > nThreshold.GetFirstMargin())) ||
+				((result.ProcessedMaxRight > nThreshold.GetSixthStep()) && (result.MinCountRight > nThreshold.GetThirdMargin())) ||
+				((result.ProcessedMaxInner > nThreshold.GetFifthStep()) && (result.MinCountInner > nThreshold.GetSecondMargin())) )
                 pass = false;
 
 			t.Stop ();
@@ -98,7 +98,7 @@ namespace Firmware2
             public DeltaImageCheck2 limits;
 
             public DeltaResult(Acquisition _c, DeltaImageRunner2 _f, bool b, DeltaData _d)
-                : base(_f.A(), _c, b, TestKinds.A, false, "")
+                : base(_f.GetName(), _c, b, TestKinds.General, false, "")
             {
                 nData = _d;
                 limits = _f.nThreshold;
@@ -112,9 +112,9 @@ namespace Firmware2
                 else
                 {
 					return "" + string.Format(" Delta(L/In/R): ({0}, {1}), ({2}, {3}), ({4}, {5})",
-							nData.eqg, nData.b, nData.eqi, nData.c, nData.eqh, nData.C) +
-						   string.Format("; Proc Max(L/In/R): ({0}, {1}, {2})", nData.D, nData.E, nData.d) +
-						   string.Format("; MinCnt(L/In/R): ({0}, {1}, {2})", nData.eqo, nData.eqq, nData.eqp);
+							nData.DeltaMaxLeft, nData.DeltaMinLeft, nData.DeltaMaxInner, nData.DeltaMinInner, nData.DeltaMaxRight, nData.DeltaMinRight) +
+						   string.Format("; Proc Max(L/In/R): ({0}, {1}, {2})", nData.ProcessedMaxLeft, nData.ProcessedMaxInner, nData.ProcessedMaxRight) +
+						   string.Format("; MinCnt(L/In/R): ({0}, {1}, {2})", nData.MinCountLeft, nData.MinCountInner, nData.MinCountRight);
                 }
 
             }

@@ -68,13 +68,13 @@ namespace Firmware2
         public class DiscoveryResult : IMapView.TestOutcome
         {
             public DiscoveryResult(Acquisition device, IMapView test, bool passed, string message)
-                : base(test.A(), device, passed, TestKinds.A, false, message)
+                : base(test.GetName(), device, passed, TestKinds.General, false, message)
             {
             }
 
             public override string Format(int level)
             {
-                return "# " + ((ReportEntry.TestResult)this).c() + "\r\n" + (this.c() ? "Pass" : "Fail") + "\r\n" + this.e() + "\r\n";
+                return "# " + ((ReportEntry.TestResult)this).TestName() + "\r\n" + (this.Passed() ? "Pass" : "Fail") + "\r\n" + this.Message() + "\r\n";
             }
         }
     }

@@ -36,32 +36,32 @@ namespace Firmware2 {
                 RecordLayout _d = _c.Layout();
                 // fhm selects the channel; FrameResult.Channel() returns the same value.
                 FrameImage image = _c.CaptureImage(nFrame.NumFrames, _d);
-                FrameImage.FrameStatistics dd = image.j();
+                FrameImage.FrameStatistics dd = image.GetStatistics();
                 bool bRetValue = true;
                 string sMsg = String.Empty;
-                // Range test: pass needs a() above fhn and A() below a, both strictly, so a value
+                // Range test: pass needs Min() above nFrame.Min and Max() below nFrame.Max, both strictly, so a value
                 // equal to a limit fails.
                 if (nFrame.RangeCheck)
                 {
                     // The separator is added only when the uniformity text will follow.
-                    sMsg = sMsg + string.Format("Value: {0} ~ {1}", dd.a(), dd.A()) + (nFrame.UniformityCheck ? ", " : "" );
+                    sMsg = sMsg + string.Format("Value: {0} ~ {1}", dd.Min(), dd.Max()) + (nFrame.UniformityCheck ? ", " : "" );
                     // This assignment sets the starting verdict, and the uniformity test below can
                     // only lower it.
-                    bRetValue = dd.A() < nFrame.Max && dd.a() > nFrame.Min;
+                    bRetValue = dd.Max() < nFrame.Max && dd.Min() > nFrame.Min;
                 }
                 if (nFrame.UniformityCheck)
                 {
-                    // Guards the division below; a zero A() fails the check with its own message.
-                    if (dd.A() == 0)
+                    // Guards the division below; a zero Max() fails the check with its own message.
+                    if (dd.Max() == 0)
                     {
                         sMsg += "Uniformity Max Value Error";
                         bRetValue = false;
                     }
                     else
                     {
-                        // Ratio of a() to A() in percent: 180 and 200 give 90.0%, which fails when
-                        // fhq is above 90.
-                        float fUniformity = (100.0f * dd.a() / dd.A());
+                        // Ratio of Min() to Max() in percent: 180 and 200 give 90.0%, which fails when
+                        // nFrame.UniformityCriteria is above 90.
+                        float fUniformity = (100.0f * dd.Min() / dd.Max());
                         sMsg = sMsg + "Uniformity: " + fUniformity.ToString("F1") + "%";
                         if (fUniformity < nFrame.UniformityCriteria)
                             bRetValue = false;
@@ -109,9 +109,9 @@ namespace Firmware2 {
             }
 
             public FrameResult(Acquisition _c, FrameCheck _f, bool _b, FrameImage image, string sMsg)
-                : base(_f.A(), _c, _b, TestKinds.a, false, sMsg)
+                : base(_f.GetName(), _c, _b, TestKinds.Image, false, sMsg)
             {
-                A(_c);
+                AssignDevice(_c);
                 settings = _f.nFrame;
                 SetImage(image);
             }
@@ -119,15 +119,15 @@ namespace Firmware2 {
             public override string ToReport(int _v)
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                sb.AppendLine("# " + ((ReportEntry.TestResult)this).c());
+                sb.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
                 // The check's message is printed after the verdict, for example Pass (Value: 10 ~
                 // 200).
-                sb.AppendLine((this.c() ? "Pass" : "Fail") + " (" + this.e() + ")");
+                sb.AppendLine((this.Passed() ? "Pass" : "Fail") + " (" + this.Message() + ")");
                 // The image text is added when fho is set and an image exists, whatever the detail level.
                 if (this.ShowImage() && this.Image() != null)
                 {
                     sb.AppendLine("## image");
-                    sb.Append(this.Image().i());
+                    sb.Append(this.Image().ToText());
                 }
                 sb.AppendLine("");
                 return sb.ToString() ;
@@ -136,10 +136,10 @@ namespace Firmware2 {
             public override string GetFailureDetails()
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                int gX = this.D().CdStart();
-                int gY = this.D().CdEnd();
-                int eX = this.D().CsStart();
-                int eY = this.D().CsEnd();
+                int gX = this.GetDevice().CdStart();
+                int gY = this.GetDevice().CdEnd();
+                int eX = this.GetDevice().CsStart();
+                int eY = this.GetDevice().CsEnd();
                 // Scans every pixel row by row; a pixel at or above settings.Max or at or below fhn adds a line
                 // written as Pixel[y, x] = value(limit).
                 for (int y = 0; Image() != null && y < Image().Height(); ++y)

@@ -187,7 +187,7 @@ namespace Firmware2
         public override void ReadXmlNode(XmlNode n)
         {
         }
-        public override void ReadXmlElement(XmlElement n)
+        public override void WriteXmlElement(XmlElement n)
         {
         }
     }

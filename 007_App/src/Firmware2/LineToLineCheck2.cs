@@ -25,7 +25,7 @@ namespace Firmware2
     class LineToLineCheck2 : IMapView
     {
         /// <summary>
-        /// Picks the profile: 0 uses hist.A() and labels entries CS, 1 uses hist.a() and labels
+        /// Picks the profile: 0 uses hist.ColumnMeans() and labels entries CS, 1 uses hist.RowMeans() and labels
         /// them CD. Any other value makes Evaluate fail after the frame is grabbed but before any
         /// difference is computed.
         /// </summary>
@@ -64,12 +64,12 @@ namespace Firmware2
                 string name;
                 if (_type == 0)
                 {
-                    lineSum = hist.A();
+                    lineSum = hist.ColumnMeans();
                     name = "CS";
                 }
                 else if (_type == 1)
                 {
-                    lineSum = hist.a();
+                    lineSum = hist.RowMeans();
                     name = "CD";
                 }
                 else
@@ -79,7 +79,7 @@ namespace Firmware2
 
                 // diffResults is indexed from zero, but each label adds spec.IgnoreStart to the index, so
                 // with spec.IgnoreStart = 2 the first entry is printed as CS2 or CD2.
-                int[] diffResults = hist.A(lineSum, this.spec.IgnoreStart, this.spec.IgnoreEnd);
+                int[] diffResults = hist.LineDifferences(lineSum, this.spec.IgnoreStart, this.spec.IgnoreEnd);
 
                 // Seeding from element 0 needs at least one difference; an empty array makes this
                 // index throw.
@@ -128,7 +128,7 @@ namespace Firmware2
                 // the offending entries.
                 result1 += String.Format("Diff(max, min) = ({0}, {1})", maxDiff, minDiff);
 
-                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
+                grabImage.ApplyOrientation(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
                 LineToLineResult lresult;
                 if (retVal == false)
                 {
@@ -176,9 +176,9 @@ namespace Firmware2
             /// arg5 goes both to the base outcome and to Detail, and arg3 is the verdict given to
             /// the base; a null arg4 marks a result without a frame.
             /// </summary>
-            public LineToLineResult(Acquisition arg1, LineToLineCheck2 arg2, bool arg3, FrameImage arg4, string arg5, int type) : base(arg2.A(), arg1, arg3, TestKinds.a, false, arg5)
+            public LineToLineResult(Acquisition arg1, LineToLineCheck2 arg2, bool arg3, FrameImage arg4, string arg5, int type) : base(arg2.GetName(), arg1, arg3, TestKinds.Image, false, arg5)
             {
-                this.A(arg1);
+                this.AssignDevice(arg1);
                 this.Spec = arg2.spec;
                 this.SetImage(arg4);
                 this.Detail = arg5;
@@ -197,8 +197,8 @@ namespace Firmware2
                 else
                 {
                     StringBuilder stringBuilder = new StringBuilder();
-                    stringBuilder.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                    stringBuilder.Append(this.c() ? "Pass" : "Fail");
+                    stringBuilder.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                    stringBuilder.Append(this.Passed() ? "Pass" : "Fail");
                     // Inside this branch, any positive level includes the detail and a negative
                     // level leaves it out.
                     if (arg1 >= 1)
@@ -210,7 +210,7 @@ namespace Firmware2
                     if (this.GetImage() != null && this.IsUsable())
                     {
                         stringBuilder.AppendLine("## image");
-                        stringBuilder.Append(this.GetImage().i());
+                        stringBuilder.Append(this.GetImage().ToText());
                     }
                     stringBuilder.AppendLine();
                     return stringBuilder.ToString();

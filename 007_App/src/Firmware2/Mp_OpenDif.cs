@@ -175,7 +175,7 @@ namespace Firmware2
             /// </summary>
             protected void A(FrameImage _image) { image = _image; }
 
-            public CdOpenTestResult(PenDevice container, CdOpenTest _cdt, bool _result, Sensor[] _channel, ushort[] _average, FrameImage _image) : base(_cdt.A(), container, _result, TestKinds.a, false, "")
+            public CdOpenTestResult(PenDevice container, CdOpenTest _cdt, bool _result, Sensor[] _channel, ushort[] _average, FrameImage _image) : base(_cdt.A(), container, _result, TestKinds.Image, false, "")
             {
                 openCheck = new CdOpenTestCheck(_cdt.openCheck);
                 this.channel = _channel;

@@ -171,7 +171,7 @@ namespace Firmware2
             /// </summary>
             protected void A(FrameImage _image) { image = _image; }
 
-            public CsOpenTestResult(PenDevice container, CsOpenTest _cst, bool _result, Sensor[] _channel, ushort[] _average, FrameImage _image) : base(_cst.A(), container, _result, TestKinds.a, false, "")
+            public CsOpenTestResult(PenDevice container, CsOpenTest _cst, bool _result, Sensor[] _channel, ushort[] _average, FrameImage _image) : base(_cst.A(), container, _result, TestKinds.Image, false, "")
             {
                 openCheck = _cst.openCheck;
                 this.channel = _channel;

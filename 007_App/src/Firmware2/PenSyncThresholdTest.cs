@@ -172,7 +172,7 @@ internal class PenSyncThresholdTest : global::ConfigFiles.SyncTestBase {
             if (path.EndsWith(".csvs", global::System.StringComparison.OrdinalIgnoreCase)) {
                 using (global::System.Security.Cryptography.TripleDESCryptoServiceProvider tripleDes =
                     new global::System.Security.Cryptography.TripleDESCryptoServiceProvider {
-                        Key = global::C.CipherSettings.csl, IV = global::C.CipherSettings.csm
+                        Key = global::C.CipherSettings.Key, IV = global::C.CipherSettings.IV
                     }) {
                     try {
                         using (global::System.IO.FileStream hashStream =

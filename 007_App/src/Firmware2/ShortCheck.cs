@@ -52,9 +52,9 @@ namespace Firmware2 {
             // Channels are untested by default, so a refused command gives a result in which every
             // channel reads Not Test Channel and every reading is zero.
             for (int i = 0; i < maxCD; i++)
-                bTestCD[i].A = false;
+                bTestCD[i].Tested = false;
             for (int i = 0; i < maxCS; i++)
-                bTestCS[i].A = false;
+                bTestCS[i].Tested = false;
 
             // Uses the B form of the command, not the A form used by the other short checks.
             if (_c.TestCommands().RunChargeTimeShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCdThreshold(), nFreq_CD_CS.GetCsThreshold()))
@@ -72,16 +72,16 @@ namespace Firmware2 {
 
                 for (int i = startCD; i <= endCD; i++)
                 {
-                    bTestCD[i].A = true;
+                    bTestCD[i].Tested = true;
                     // A CD channel passes when its reading is at least B(); with B() = 250, a
                     // reading of 250 passes and 249 fails.
-                    bTestCD[i].a = dataCD[i] >= nFreq_CD_CS.GetCdThreshold();
+                    bTestCD[i].Passed = dataCD[i] >= nFreq_CD_CS.GetCdThreshold();
                 }
                 for (int i = startCS; i <= endCS; i++)
                 {
-                    bTestCS[i].A = true;
+                    bTestCS[i].Tested = true;
                     // CS channels use b() as their threshold.
-                    bTestCS[i].a = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
+                    bTestCS[i].Passed = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
                 }
 
                 // The overall pass is the read's flag.
@@ -111,7 +111,7 @@ namespace Firmware2 {
             /// retString defaults to empty, so successful runs store an empty message.
             /// </summary>
             public ShortResult(Acquisition _c, RecordLayout _p, ShortCheck ff, bool _b, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS,string retString="")
-                : base(ff.A(), _c, _b, TestKinds.A, false, "")
+                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
             {
                 range = _p;
                 limits = ff.nFreq_CD_CS;
@@ -120,35 +120,35 @@ namespace Firmware2 {
                 cdResistances = dataCD;
                 this.csResistances = dataCS;
                 // Hands the message to the base result.
-                A(retString);
+                SetMessage(retString);
             }
 
             public override string ToReport(int _v)
             {
                 System.Text.StringBuilder _c = new System.Text.StringBuilder();
 
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                _c.AppendLine(this.c() ? "Pass" : "Fail");
+                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
                 _c.AppendLine("## Status");
                 _c.AppendLine("## Cd Short");
-                // The CD row covers Marker to Offset, and the CS row below covers D().CsStart()
-                // to D().CsEnd().
+                // The CD row covers Marker to Offset, and the CS row below covers
+                // GetDevice().CsStart() to GetDevice().CsEnd().
                 for (int i = range.Marker; i <= range.Offset; i++)
                 {
-                    if (cdChannels[i].A == true && cdChannels[i].a == true)
+                    if (cdChannels[i].Tested == true && cdChannels[i].Passed == true)
                         _c.Append("Pass, ");
-                    else if (cdChannels[i].A == true && cdChannels[i].a == false)
+                    else if (cdChannels[i].Tested == true && cdChannels[i].Passed == false)
                         _c.Append("Fail, ");
                     else
                         _c.Append("Not Test Channel, ");
                 }
                 _c.AppendLine("");
                 _c.AppendLine("## Cs Short");
-                for (int i = this.D().CsStart(); i <= this.D().CsEnd(); i++)
+                for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
-                    if (csChannels[i].A == true && csChannels[i].a == true)
+                    if (csChannels[i].Tested == true && csChannels[i].Passed == true)
                         _c.Append("Pass, ");
-                    else if (csChannels[i].A == true && csChannels[i].a == false)
+                    else if (csChannels[i].Tested == true && csChannels[i].Passed == false)
                         _c.Append("Fail, ");
                     else
                         _c.Append("Not Test Channel, ");

@@ -254,7 +254,7 @@ namespace Framing
             /// the result is built.
             /// </summary>
             public SyncTestResult(PenDevice _container, SyncTestRunner _runner, bool _result, List<ScanFrame> _dt, string _s)
-                : base(_runner.A(), _container, _result, TestKinds.a, false, "")
+                : base(_runner.A(), _container, _result, TestKinds.Image, false, "")
             {
                 paramu = new PenSyncThresholdTest(_runner.param);
                 dt = _dt;

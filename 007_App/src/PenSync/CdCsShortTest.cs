@@ -101,7 +101,7 @@ namespace PenSync
             public Sensor[] csChannelResults;
 
             public CdCsShortResult(ScanDevice device, RecordLayout layout, CdCsShortTest test, bool passed, Sensor[] cdChannelResults, Sensor[] csChannelResults, ushort[] cdResistances, ushort[] csResistances)
-                : base(test.A(), device, passed, TestKinds.A, false, "")
+                : base(test.A(), device, passed, TestKinds.General, false, "")
             {
                 channelRange = layout;
                 settings = test.settings;

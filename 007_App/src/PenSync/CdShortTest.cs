@@ -82,7 +82,7 @@ namespace PenSync
             public Sensor[] channelResults;
 
             public CdShortResult(ScanDevice device, RecordLayout layout, CdShortTest test, bool passed, Sensor[] channelResults, ushort[] resistances)
-                : base(test.A(), device, passed, TestKinds.A, false, "")
+                : base(test.A(), device, passed, TestKinds.General, false, "")
             {
                 channelRange = layout;
                 settings = test.settings;

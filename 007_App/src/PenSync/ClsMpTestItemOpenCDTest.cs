@@ -176,7 +176,7 @@ namespace PenSync
             }
 
             public CdOpenResult(ScanDevice device, CdOpenTest test, bool passed, Sensor[] channelResults, ushort[] averages, FrameImage image)
-                : base(test.A(), device, passed, TestKinds.a, false, "")
+                : base(test.A(), device, passed, TestKinds.Image, false, "")
             {
                 thresholds = new Calibration.SinglePoint.CdOpenTest(test.settings);
                 this.channelResults = channelResults;

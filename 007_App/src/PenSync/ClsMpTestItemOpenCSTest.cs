@@ -177,7 +177,7 @@ namespace PenSync
             }
 
             public CsOpenResult(ScanDevice device, CsOpenTest test, bool passed, Sensor[] channelResults, ushort[] averages, FrameImage image)
-                : base(test.A(), device, passed, TestKinds.a, false, "")
+                : base(test.A(), device, passed, TestKinds.Image, false, "")
             {
                 thresholds = test.settings;
                 this.channelResults = channelResults;

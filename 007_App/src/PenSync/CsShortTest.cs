@@ -80,7 +80,7 @@ namespace PenSync
             public Sensor[] channelResults;
 
             public CsShortResult(ScanDevice device, RecordLayout layout, CsShortTest test, bool passed, Sensor[] channelResults, ushort[] resistances)
-                : base(test.A(), device, passed, TestKinds.A, false, "")
+                : base(test.A(), device, passed, TestKinds.General, false, "")
             {
                 channelRange = layout;
                 settings = test.settings;

@@ -71,7 +71,7 @@ namespace PenSync
             private DeltaResult _result;
 
             public DeltaImageResult(ScanDevice device, DeltaImageTest test, bool passed, DeltaResult result)
-                : base(test.A(), device, passed, TestKinds.A, false, "")
+                : base(test.A(), device, passed, TestKinds.General, false, "")
             {
                 _result = result;
             }

@@ -74,8 +74,8 @@ namespace PenSync {
             } else if (filter.EndsWith(".csvs", StringComparison.OrdinalIgnoreCase)) {
                 //decryption key and iv
                 TripleDESCryptoServiceProvider tdes = new TripleDESCryptoServiceProvider();
-                tdes.Key = CipherSettings.csl;
-                tdes.IV = CipherSettings.csm;
+                tdes.Key = CipherSettings.Key;
+                tdes.IV = CipherSettings.IV;
                 try {
                     using (var stream = File.OpenRead(filter)) {
                         if (stream != null) {
@@ -132,21 +132,21 @@ namespace PenSync {
                     while (!sr.EndOfStream) {
                         string line = sr.ReadLine();
                         if (line.StartsWith("BC/CD/Max")) {
-                            this.BcCdMax = RowParser.A(sr.ReadLine());
+                            this.BcCdMax = RowParser.ParseHexRow(sr.ReadLine());
                         } else if (line.StartsWith("PT/CD/Max")) {
-                            this.PtCdMax = RowParser.A(sr.ReadLine());
+                            this.PtCdMax = RowParser.ParseHexRow(sr.ReadLine());
                         } else if (line.StartsWith("BC/CS/Max")) {
-                            this.BcCsMax = RowParser.A(sr.ReadLine());
+                            this.BcCsMax = RowParser.ParseHexRow(sr.ReadLine());
                         } else if (line.StartsWith("PT/CS/Max")) {
-                            this.PtCsMax = RowParser.A(sr.ReadLine());
+                            this.PtCsMax = RowParser.ParseHexRow(sr.ReadLine());
                         } else if (line.StartsWith("BC/CD/Min")) {
-                            this.BcCdMin = RowParser.A(sr.ReadLine());
+                            this.BcCdMin = RowParser.ParseHexRow(sr.ReadLine());
                         } else if (line.StartsWith("PT/CD/Min")) {
-                            this.PtCdMin = RowParser.A(sr.ReadLine());
+                            this.PtCdMin = RowParser.ParseHexRow(sr.ReadLine());
                         } else if (line.StartsWith("BC/CS/Min")) {
-                            this.BcCsMin = RowParser.A(sr.ReadLine());
+                            this.BcCsMin = RowParser.ParseHexRow(sr.ReadLine());
                         } else if (line.StartsWith("PT/CS/Min")) {
-                            this.PtCsMin = RowParser.A(sr.ReadLine());
+                            this.PtCsMin = RowParser.ParseHexRow(sr.ReadLine());
                         }
                     }
                     return true;

@@ -141,7 +141,7 @@ namespace PenSync
             public string Message = "";
 
             public EdgeToEdgeResult(ConfigFiles.ScanDevice device, EdgeToEdgeCheck check, bool passed, C.FrameImage frame, string message, int mode)
-                : base(check.A(), device, passed, global::C.TestKinds.a, false, message)
+                : base(check.A(), device, passed, global::C.TestKinds.Image, false, message)
             {
                 this.A((App.Merging.DeviceLink)device);
                 this.Settings = check.settings;

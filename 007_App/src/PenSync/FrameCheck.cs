@@ -117,7 +117,7 @@ namespace PenSync
             /// <param name="frame">驗證圖片</param>
             /// <param name="message">異常訊息</param>
             public FrameResult(ConfigFiles.ScanDevice device, FrameCheck check, bool passed, C.FrameImage frame, string message)
-                : base(check.A(), device, passed, global::C.TestKinds.a, false, message)
+                : base(check.A(), device, passed, global::C.TestKinds.Image, false, message)
             {
                 // Links the result to the device and copies the check's settings before storing
                 // the frame, which is null when capture failed.

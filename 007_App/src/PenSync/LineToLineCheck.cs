@@ -153,7 +153,7 @@ namespace PenSync
             public string Summary = "";
 
             public LineToLineResult(ConfigFiles.ScanDevice device, LineToLineCheck check, bool passed, C.FrameImage frame, string message, int mode)
-                : base(check.A(), device, passed, global::C.TestKinds.a, false, message)
+                : base(check.A(), device, passed, global::C.TestKinds.Image, false, message)
             {
                 this.A((App.Merging.DeviceLink)device);
                 this.Settings = check.settings;

@@ -258,7 +258,7 @@ namespace PenSync
             }
 
             public SyncResult(ScanDevice mpCore, MapView test, bool passed, List<ScanBlock> blocks, string message)
-                : base(test.A(), mpCore, passed, TestKinds.a, false, "")
+                : base(test.A(), mpCore, passed, TestKinds.Image, false, "")
             {
                 this.info = new ThresholdMapLoader(test.info);
                 this.blocks = blocks;

@@ -293,7 +293,7 @@ namespace PenSync
 
             public string Details = "";   
 
-            public SinglePointResult(ConfigFiles.ScanDevice device, SinglePointCheck check, C.FrameImage frame, bool passed) : base(check.A(), device, passed, global::C.TestKinds.A, false, "")
+            public SinglePointResult(ConfigFiles.ScanDevice device, SinglePointCheck check, C.FrameImage frame, bool passed) : base(check.A(), device, passed, global::C.TestKinds.General, false, "")
             {
                 this.A((App.Merging.DeviceLink)device);
                 base.A(passed);

@@ -212,7 +212,7 @@ namespace PenSync
 
             public string Report = "";
 
-            public SmallAreaResult(ConfigFiles.ScanDevice device, SmallAreaCheck check, C.FrameImage frame, bool passed) : base(check.A(), device, passed, global::C.TestKinds.A, false, "")
+            public SmallAreaResult(ConfigFiles.ScanDevice device, SmallAreaCheck check, C.FrameImage frame, bool passed) : base(check.A(), device, passed, global::C.TestKinds.General, false, "")
             {
                 this.A((App.Merging.DeviceLink)device);
                 base.A(passed);

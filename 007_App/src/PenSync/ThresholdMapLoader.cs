@@ -356,7 +356,7 @@ namespace PenSync
 			target.Clear();
 			for (int row = 0; row < CdRowCount; row++)
 			{
-				target.Add(RowParser.A(mapReader.ReadLine()));
+				target.Add(RowParser.ParseHexRow(mapReader.ReadLine()));
 			}
 		}
 		private void ReadCsBlock(List<ushort[]> target)
@@ -364,7 +364,7 @@ namespace PenSync
 			target.Clear();
 			for (int row = 0; row < CsRowCount; row++)
 			{
-				target.Add(RowParser.A(mapReader.ReadLine()));
+				target.Add(RowParser.ParseHexRow(mapReader.ReadLine()));
 			}
 		}
 		public override IMapView CreateView()

@@ -83,19 +83,19 @@ namespace App.Monitor
 					if (item == null)
 						continue;
 					IMapView.TestOutcome outcome = item.Execute(device, this.Wire);
-					bool ok = outcome != null && outcome.c();
-					string message = outcome == null ? "No result" : outcome.e();
-					record(item.A(), ok, message, ok || outcome == null ? message : outcome.GetFailureDetails());
+					bool ok = outcome != null && outcome.Passed();
+					string message = outcome == null ? "No result" : outcome.Message();
+					record(item.GetName(), ok, message, ok || outcome == null ? message : outcome.GetFailureDetails());
 					if (outcome != null)
 						log.AppendLine(outcome.ToReport(1));
 					if (ok)
 						continue;
 					passed = false;
-					if (item.A().ToLower().Contains("short"))
+					if (item.GetName().ToLower().Contains("short"))
 						pnl.ResultOfShort = ResultOfPNL.Short.Short;
-					else if (item.A().Contains("open"))
+					else if (item.GetName().Contains("open"))
 						pnl.ResultOfOpen = ResultOfPNL.Open.ManyOpen;
-					else if (item.A().StartsWith("Line to Line"))
+					else if (item.GetName().StartsWith("Line to Line"))
 						pnl.ResultOfL2LCheck = ResultOfPNL.L2LCheck.DIFFAbnormal;
 					else
 						pnl.ResultOfCheckFailure = ResultOfPNL.CheckFailure.Abnormal;

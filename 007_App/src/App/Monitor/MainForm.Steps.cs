@@ -221,14 +221,14 @@ namespace App.Monitor
 		/// <summary>The image in grey levels, black at its minimum and white at its maximum.</summary>
 		private static Bitmap ToBitmap(FrameImage image)
 		{
-			FrameImage.FrameStatistics range = image.j();
-			float span = Math.Max(range.A() - range.a(), 1);
+			FrameImage.FrameStatistics range = image.GetStatistics();
+			float span = Math.Max(range.Max() - range.Min(), 1);
 			Bitmap bitmap = new Bitmap(image.Width(), image.Height());
 			for (int y = 0; y < image.Height(); y++)
 			{
 				for (int x = 0; x < image.Width(); x++)
 				{
-					int level = (int)((image.GetValue(x, y) - range.a()) * 255 / span);
+					int level = (int)((image.GetValue(x, y) - range.Min()) * 255 / span);
 					bitmap.SetPixel(x, y, Color.FromArgb(level, level, level));
 				}
 			}

@@ -4,7 +4,7 @@ using ConfigFiles;
 namespace App.ParameterLinks
 {
     /// <summary>
-    /// One test of the sequence: A() is its name; the test runs on a device through Execute (or
+    /// One test of the sequence: GetName() is its name; the test runs on a device through Execute (or
     /// Evaluate, the name some tests give it) and returns its outcome.
     /// </summary>
     internal abstract class IMapView : C.ReportEntry
@@ -16,7 +16,7 @@ namespace App.ParameterLinks
             this.name = name;
         }
 
-        public string A()
+        public string GetName()
         {
             return name;
         }
@@ -43,14 +43,14 @@ namespace App.ParameterLinks
             {
             }
 
-            public new bool c() { return passed; }
-            public void A(bool passed) { this.passed = passed; }
-            public void A(string message) { this.message = message; }
-            public void A(DeviceLink device) { this.SetDevice(device); }
-            public string e() { return message; }
+            public bool Passed() { return passed; }
+            public void SetVerdict(bool passed) { this.passed = passed; }
+            public void SetMessage(string message) { this.message = message; }
+            public void AssignDevice(DeviceLink device) { this.SetDevice(device); }
+            public string Message() { return message; }
 
             public virtual string ToReport(int level) { return this.Format(level); }
-            public virtual string Format(int level) { return "# " + ((C.ReportEntry.TestResult)this).c() + "\r\n" + (passed ? "Pass" : "Fail") + "\r\n"; }
+            public virtual string Format(int level) { return "# " + ((C.ReportEntry.TestResult)this).TestName() + "\r\n" + (passed ? "Pass" : "Fail") + "\r\n"; }
             public virtual string GetFailureDetails() { return this.Describe(); }
             public virtual string Describe() { return this.GetLog(); }
             public virtual string GetLog() { return message; }

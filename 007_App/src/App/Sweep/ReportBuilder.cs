@@ -29,7 +29,7 @@ namespace App.Sweep
 
             // The image is used only by the size check; the formatter call receives the device,
             // name, index and count.
-            s = global::C.FrameFormatter.A((App.Merging.DeviceLink)_device, name, index, count, true);
+            s = global::C.FrameFormatter.FormatHeader((App.Merging.DeviceLink)_device, name, index, count, true);
 
             return s;
         }
@@ -39,7 +39,7 @@ namespace App.Sweep
             string ret = "";
             // Passes check as validate, so the size check runs only when asked.
             ret += FormatImage(name, image, index, 1, check);
-            ret += global::C.FrameFormatter.A((App.Merging.DeviceLink)_device, image, "@@ Raw Image 1");
+            ret += global::C.FrameFormatter.FormatImage((App.Merging.DeviceLink)_device, image, "@@ Raw Image 1");
             if (!string.IsNullOrEmpty(path))
             {
                 // A non-empty path writes the whole text to that file, replacing any existing one,

@@ -253,7 +253,7 @@ namespace App.Test
                         retries = 0;
                         // Cancellation is checked only after a frame has been written, so the file
                         // holds whole frames. e.Result stays unset on cancel.
-                        streamWriter.Write(FrameFormatter.A(device, frame, $"@@ Raw Image {i + 1}"));
+                        streamWriter.Write(FrameFormatter.FormatImage(device, frame, $"@@ Raw Image {i + 1}"));
                         if (worker.CancellationPending)
                         {
                             e.Cancel = true;
@@ -323,7 +323,7 @@ namespace App.Test
                         }
                     }
                     while (!triggered);
-                    streamWriter.Write(FrameFormatter.A(device, triggerFrame, $"@@ {target} Image 1"));
+                    streamWriter.Write(FrameFormatter.FormatImage(device, triggerFrame, $"@@ {target} Image 1"));
                     if (worker.WorkerReportsProgress)
                     {
                         // frameCount must be positive on this path because it divides 100. With 4
@@ -365,7 +365,7 @@ namespace App.Test
                         throw new Exception("Unable to get frame image #0004");
                     }
                     retries = 0;
-                    streamWriter.Write(FrameFormatter.A(device, frame, $"@@ {target} Image {i + 1}"));
+                    streamWriter.Write(FrameFormatter.FormatImage(device, frame, $"@@ {target} Image {i + 1}"));
                     if (worker.CancellationPending)
                     {
                         e.Cancel = true;

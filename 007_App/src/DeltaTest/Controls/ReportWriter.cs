@@ -42,12 +42,12 @@ namespace DeltaTest.Controls
                 }
                 else
                 {
-                    text += FrameFormatter.A(this.device, arg1, arg3, arg4, true);
+                    text += FrameFormatter.FormatHeader(this.device, arg1, arg3, arg4, true);
                 }
             }
             else
             {
-                text += FrameFormatter.A(this.device, arg1, arg3, arg4, true);
+                text += FrameFormatter.FormatHeader(this.device, arg1, arg3, arg4, true);
             }
             return text;
         }
@@ -58,7 +58,7 @@ namespace DeltaTest.Controls
 
             // The size check runs when arg4 is set.
             text += this.BuildImageReport(arg1, arg2, arg3, 1, arg4);
-            text += FrameFormatter.A(this.device, arg2, "@@ Raw Image 1");
+            text += FrameFormatter.FormatImage(this.device, arg2, "@@ Raw Image 1");
 
             if (!string.IsNullOrEmpty(filePath))
             {

@@ -86,7 +86,7 @@ namespace Inspection.Core
         /// Writes Enable, NumAcquireImage and NumFrames, the same names ReadXmlNode reads, so a
         /// saved element loads back unchanged.
         /// </summary>
-        public override void ReadXmlElement(XmlElement parent)
+        public override void WriteXmlElement(XmlElement parent)
         {
             XmlDocument xmlDocument = parent.OwnerDocument;
             XmlElement child;

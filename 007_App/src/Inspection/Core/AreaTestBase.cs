@@ -61,7 +61,7 @@ namespace Inspection.Core
         {
         }
 
-        public override void ReadXmlElement(XmlElement element)
+        public override void WriteXmlElement(XmlElement element)
         {
         }
     }

@@ -126,7 +126,7 @@ namespace Inspection.Core
         {
         }
 
-        public override void ReadElement(XmlElement arg1)
+        public override void WriteElement(XmlElement arg1)
         {
         }
     }

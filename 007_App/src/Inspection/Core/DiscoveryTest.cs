@@ -148,8 +148,8 @@ namespace Inspection.Core
                 {
                     TripleDESCryptoServiceProvider triple_DESCryptoServiceProvider = new TripleDESCryptoServiceProvider
                     {
-                        Key = global::C.CipherSettings.csl,
-                        IV = global::C.CipherSettings.csm
+                        Key = global::C.CipherSettings.Key,
+                        IV = global::C.CipherSettings.IV
                     };
                     try
                     {
@@ -213,35 +213,35 @@ namespace Inspection.Core
                         string text2 = streamReader.ReadLine();
                         if (text2.StartsWith("BC/CD/Max"))
                         {
-                            this.BcCdMax = RowParser.A(streamReader.ReadLine());//Max 定義
+                            this.BcCdMax = RowParser.ParseHexRow(streamReader.ReadLine());//Max 定義
                         }
                         else if (text2.StartsWith("PT/CD/Max"))
                         {
-                            this.PtCdMax = RowParser.A(streamReader.ReadLine());
+                            this.PtCdMax = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
                         else if (text2.StartsWith("BC/CS/Max"))
                         {
-                            this.BcCsMax = RowParser.A(streamReader.ReadLine());
+                            this.BcCsMax = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
                         else if (text2.StartsWith("PT/CS/Max"))
                         {
-                            this.PtCsMax = RowParser.A(streamReader.ReadLine());
+                            this.PtCsMax = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
                         else if (text2.StartsWith("BC/CD/Min"))
                         {
-                            this.BcCdMin = RowParser.A(streamReader.ReadLine());
+                            this.BcCdMin = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
                         else if (text2.StartsWith("PT/CD/Min"))
                         {
-                            this.PtCdMin = RowParser.A(streamReader.ReadLine());//Min 定義
+                            this.PtCdMin = RowParser.ParseHexRow(streamReader.ReadLine());//Min 定義
                         }
                         else if (text2.StartsWith("BC/CS/Min"))
                         {
-                            this.BcCsMin = RowParser.A(streamReader.ReadLine());
+                            this.BcCsMin = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
                         else if (text2.StartsWith("PT/CS/Min"))
                         {
-                            this.PtCsMin = RowParser.A(streamReader.ReadLine());
+                            this.PtCsMin = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
                     }
                     return true;
@@ -259,7 +259,7 @@ namespace Inspection.Core
         {
         }
 
-        public override void ReadXmlElement(XmlElement element)
+        public override void WriteXmlElement(XmlElement element)
         {
         }
 

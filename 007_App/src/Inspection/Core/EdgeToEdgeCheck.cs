@@ -1,7 +1,7 @@
 /*
  * Compares the two ends of a per-line profile from one captured frame and fails when they differ
  * by more than spec.Diff. A frame is grabbed only when the device call keyed by spec.NumFrames returns
- * true. The profile comes from hist.A() of an ImageProfile, and only type 0 is accepted. spec.Method
+ * true. The profile comes from hist.ColumnMeans() of an ImageProfile, and only type 0 is accepted. spec.Method
  * chooses between comparing one entry at each end and comparing four-entry averages. Any bad index
  * lands in the catch as a parameter error. The nested result keeps the spec, the frame and the
  * type code, and shows the detail in reports only on failure.
@@ -53,7 +53,7 @@ namespace Inspection.Core
                 string result1 = "";
                 if (_type == 0)
                 {
-                    lineSum = hist.A();
+                    lineSum = hist.ColumnMeans();
                     result1 = "";
                 }
                 else
@@ -118,7 +118,7 @@ namespace Inspection.Core
                     retVal = false;
                 }
 
-                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
+                grabImage.ApplyOrientation(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
                 return new EdgeToEdgeResult(targetItem, this, retVal, grabImage, result, _type);
             }
 
@@ -145,9 +145,9 @@ namespace Inspection.Core
             public string Detail = "";
 
             public EdgeToEdgeResult(Acquisition arg1, EdgeToEdgeCheck arg2, bool arg3, FrameImage arg4, string arg5, int type)
-                : base(arg2.A(), arg1, arg3, TestKinds.a, false, arg5)
+                : base(arg2.GetName(), arg1, arg3, TestKinds.Image, false, arg5)
             {
-                this.A(arg1);
+                this.AssignDevice(arg1);
                 this.EdgeSpec = arg2.spec;
                 this.SetImage(arg4);
                 this.Detail = arg5;
@@ -157,12 +157,12 @@ namespace Inspection.Core
             public override string Format(int arg1)
             {
                 StringBuilder stringBuilder = new StringBuilder();
-                stringBuilder.AppendLine("# " + ((ReportEntry.TestResult)this).c());
-                stringBuilder.Append(this.c() ? "Pass" : "Fail");
+                stringBuilder.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                stringBuilder.Append(this.Passed() ? "Pass" : "Fail");
                 // Detail is printed only for failing results at level 1 or above, so the averages
                 // in a passing text never reach this report. Heading and verdict are printed at
                 // every level.
-                if (arg1 >= 1 && !this.c())
+                if (arg1 >= 1 && !this.Passed())
                 {
                     stringBuilder.Append(": ");
                     stringBuilder.Append(this.Detail);
@@ -171,7 +171,7 @@ namespace Inspection.Core
                 if (this.GetImage() != null && this.IsUsable())
                 {
                     stringBuilder.AppendLine("## image");
-                    stringBuilder.Append(this.GetImage().i());
+                    stringBuilder.Append(this.GetImage().ToText());
                 }
                 stringBuilder.AppendLine();
                 return stringBuilder.ToString();

@@ -150,7 +150,7 @@ namespace Inspection.Core
         /// Appends one element named by GetName that holds Enable, NumFrames, Diff, Method,
         /// IgnoreStart, IgnoreEnd and DumpImage, in that order.
         /// </summary>
-        public override void ReadXmlElement(XmlElement parent)
+        public override void WriteXmlElement(XmlElement parent)
         {
             XmlDocument xmlDocument = parent.OwnerDocument;
             XmlElement child;

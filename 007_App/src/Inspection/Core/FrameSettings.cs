@@ -169,7 +169,7 @@ namespace Inspection.Core
         /// DumpImage, in that order, under a new element named by GetName. The element is appended
         /// after anything already in parent.
         /// </summary>
-        public override void ReadXmlElement(XmlElement parent)
+        public override void WriteXmlElement(XmlElement parent)
         {
             XmlDocument xmlDocument = parent.OwnerDocument;
             XmlElement child;

@@ -224,7 +224,7 @@ namespace Inspection.Core
         /// fills it with NumFrames, Enable, Min, Max and DumpImage in that order. Nothing already
         /// under parent is removed, so two calls add two elements.
         /// </summary>
-        public override void ReadXmlElement(XmlElement parent)
+        public override void WriteXmlElement(XmlElement parent)
         {
             XmlDocument xmlDocument = parent.OwnerDocument;
             XmlElement child;

@@ -7,7 +7,7 @@ namespace Inspection.Core
     /// <summary>Reads one row of a threshold map: hexadecimal values separated by commas.</summary>
     internal static class RowParser
     {
-        internal static ushort[] A(string line)
+        internal static ushort[] ParseHexRow(string line)
         {
             List<ushort> values = new List<ushort>();
             foreach (string cell in line.Split(new[] { ',', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))

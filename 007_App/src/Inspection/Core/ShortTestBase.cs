@@ -101,7 +101,7 @@ namespace Inspection.Core
         /// Writes CdThreshold, CsThreshold, Channel and Enable, the names ReadXmlNode looks for, so
         /// a saved element loads back to the same values.
         /// </summary>
-        public override void ReadXmlElement(XmlElement parent)
+        public override void WriteXmlElement(XmlElement parent)
         {
             XmlDocument xmlDocument = parent.OwnerDocument;
             XmlElement child;

@@ -1,6 +1,6 @@
 /*
- * Runs a single-point check on one captured frame. Two maps are built from the frame with o.A and
- * o.a, and each is tested against limit pairs from the specification. Evaluate creates the result
+ * Runs a single-point check on one captured frame. Two maps are built from the frame with
+ * DifferenceMaps.HorizontalDifference and DifferenceMaps.VerticalDifference, and each is tested against limit pairs from the specification. Evaluate creates the result
  * first, because CheckEdges and CheckVerticalEdges read res.spec and write verdicts and log text
  * straight into that shared field; they depend on Evaluate having set it. Each map is split into
  * an interior, a top row, a bottom row and left and right columns, each with its own upper and
@@ -50,7 +50,7 @@ namespace Inspection.Core
             {
                 grabImage = targetItem.FrameCapture().ReadImage(targetItem.CsStart(), targetItem.CsEnd(), targetItem.CdStart(), targetItem.CdEnd());
 
-                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
+                grabImage.ApplyOrientation(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
 
                 // Both checks always run, even if the first fails, so the log lists every failing
                 // region from both maps.
@@ -100,11 +100,11 @@ namespace Inspection.Core
             bool flag2 = true;
             string error = "";
             // In the rectangles below, lHImg.Width() serves as the width and lHImg.Height() as the height.
-            FrameImage lHImg = o.A(img);
+            FrameImage lHImg = DifferenceMaps.HorizontalDifference(img);
 
             // The interior starts at (1,1) and is two smaller in each direction. On a 10x8 map it
             // covers columns 1..8 and rows 1..6, leaving the outer ring to the tests below.
-            if (!o.A(lHImg, res.spec.UpperLimit1, res.spec.LowerLimit1, new Rectangle(1, 1, lHImg.Width() - 2, lHImg.Height() - 2), ref error))
+            if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit1, res.spec.LowerLimit1, new Rectangle(1, 1, lHImg.Width() - 2, lHImg.Height() - 2), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -113,14 +113,14 @@ namespace Inspection.Core
 
             // The top row (y = 0) and bottom row (y = Height() - 1) leave out the two corner columns,
             // which only the side tests can reach.
-            if (!o.A(lHImg, res.spec.UpperLimit2, res.spec.LowerLimit2, new Rectangle(1, 0, lHImg.Width() - 2, 1), ref error))
+            if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit2, res.spec.LowerLimit2, new Rectangle(1, 0, lHImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "HorTop " + error;
             }
 
-            if (!o.A(lHImg, res.spec.UpperLimit3, res.spec.LowerLimit3, new Rectangle(1, lHImg.Height() - 1, lHImg.Width() - 2, 1), ref error))
+            if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit3, res.spec.LowerLimit3, new Rectangle(1, lHImg.Height() - 1, lHImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -132,14 +132,14 @@ namespace Inspection.Core
             // so the corners fall under the left and right limits.
             if (flag)
             {
-                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 1, 1, lHImg.Height() - 2), ref error))
+                if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 1, 1, lHImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
-                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 1, 1, lHImg.Height() - 2), ref error))
+                if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 1, 1, lHImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -148,14 +148,14 @@ namespace Inspection.Core
             }
             else
             {
-                if (!o.A(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 0, 1, lHImg.Height()), ref error))
+                if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 0, 1, lHImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
-                if (!o.A(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 0, 1, lHImg.Height()), ref error))
+                if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 0, 1, lHImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -169,23 +169,23 @@ namespace Inspection.Core
         {
             bool flag2 = true;
             string error = "";
-            FrameImage lVImg = o.a(img);
+            FrameImage lVImg = DifferenceMaps.VerticalDifference(img);
 
-            if (!o.A(lVImg, res.spec.UpperLimit6, res.spec.LowerLimit6, new Rectangle(1, 1, lVImg.Width() - 2, lVImg.Height() - 2), ref error))
+            if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit6, res.spec.LowerLimit6, new Rectangle(1, 1, lVImg.Width() - 2, lVImg.Height() - 2), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "VerIn " + error;
             }
 
-            if (!o.A(lVImg, res.spec.UpperLimit7, res.spec.LowerLimit7, new Rectangle(1, 0, lVImg.Width() - 2, 1), ref error))
+            if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit7, res.spec.LowerLimit7, new Rectangle(1, 0, lVImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
                 this.res.log = this.res.log + "VerTop " + error;
             }
 
-            if (!o.A(lVImg, res.spec.UpperLimit8, res.spec.LowerLimit8, new Rectangle(1, lVImg.Height() - 1, lVImg.Width() - 2, 1), ref error))
+            if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit8, res.spec.LowerLimit8, new Rectangle(1, lVImg.Height() - 1, lVImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
                 flag2 = false;
@@ -194,14 +194,14 @@ namespace Inspection.Core
 
             if (flag)
             {
-                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 1, 1, lVImg.Height() - 2), ref error))
+                if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 1, 1, lVImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
-                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 1, 1, lVImg.Height() - 2), ref error))
+                if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 1, 1, lVImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -210,14 +210,14 @@ namespace Inspection.Core
             }
             else
             {
-                if (!o.A(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 0, 1, lVImg.Height()), ref error))
+                if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 0, 1, lVImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
-                if (!o.A(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 0, 1, lVImg.Height()), ref error))
+                if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 0, 1, lVImg.Height()), ref error))
                 {
                     res.SetPassed(false);
                     flag2 = false;
@@ -231,15 +231,15 @@ namespace Inspection.Core
         {
             if (type == "Hor")
             {
-                return o.A(img);
+                return DifferenceMaps.HorizontalDifference(img);
             }
             if (type == "Ver")
             {
-                return o.a(img);
+                return DifferenceMaps.VerticalDifference(img);
             }
             if (type == "HV")
             {
-                return o.B(o.A(img));
+                return DifferenceMaps.NeighbourDifference(DifferenceMaps.HorizontalDifference(img));
             }
             return null;
         }
@@ -262,15 +262,15 @@ namespace Inspection.Core
             /// </summary>
             public void SetPassed(bool flag)
             {
-                base.A(flag);
+                base.SetVerdict(flag);
             }
             public string horizontalDetail = "";
             public string log = "";
             public SinglePointResult(Acquisition item, SinglePointRunner runner, FrameImage img, bool flag)
-                : base(runner.A(), item, flag, TestKinds.A, false, "")
+                : base(runner.GetName(), item, flag, TestKinds.General, false, "")
             {
-                this.A(item);
-                base.A(flag);
+                this.AssignDevice(item);
+                base.SetVerdict(flag);
                 this.spec = runner.specVal;
                 this.Image = img;
             }

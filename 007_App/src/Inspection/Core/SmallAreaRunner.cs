@@ -1,5 +1,6 @@
 /*
- * Checks small-area uniformity on one captured frame. It builds the map o.B(o.A(frame)). Around
+ * Checks small-area uniformity on one captured frame. It builds the map
+ * DifferenceMaps.NeighbourDifference(DifferenceMaps.HorizontalDifference(frame)). Around
  * every value above MinArea, it sums the above-MinArea values in a square window and fails when a
  * sum exceeds MaxArea. Evaluate creates the result before acquisition, because CheckUniformity
  * appends its failure text to that shared res field. The window's half-width comes from
@@ -60,7 +61,7 @@ namespace Inspection.Core
             // Guarded because grabImage stays null when the device call above returned false.
             if (grabImage != null)
             {
-                grabImage.A(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
+                grabImage.ApplyOrientation(targetItem.MirrorX(), targetItem.MirrorY(), targetItem.SwapXY());
             }
 
             res.Image = grabImage;
@@ -77,15 +78,15 @@ namespace Inspection.Core
         {
             if (type == "Hor")
             {
-                return o.A(img);
+                return DifferenceMaps.HorizontalDifference(img);
             }
             if (type == "Ver")
             {
-                return o.a(img);
+                return DifferenceMaps.VerticalDifference(img);
             }
             if (type == "HV")
             {
-                return o.B(o.A(img));
+                return DifferenceMaps.NeighbourDifference(DifferenceMaps.HorizontalDifference(img));
             }
             return null;
         }
@@ -95,7 +96,7 @@ namespace Inspection.Core
         {
             bool flag = true;
             FrameImage diff = null;
-            diff = o.B(o.A(img));
+            diff = DifferenceMaps.NeighbourDifference(DifferenceMaps.HorizontalDifference(img));
            
             string error = "";
             // A tolerance t gives a square with 2t+1 values per side centred on the point; t = 2
@@ -179,15 +180,15 @@ namespace Inspection.Core
             /// </summary>
             public void SetPassed(bool flag)
             {
-                base.A(flag);
+                base.SetVerdict(flag);
             }
             public string detail = "";
             public string log = "";
             public SmallAreaUniformityResult(Acquisition item, SmallAreaRunner runner, FrameImage img, bool flag)
-                : base(runner.A(), item, flag, TestKinds.A, false, "")
+                : base(runner.GetName(), item, flag, TestKinds.General, false, "")
             {
-                this.A(item);
-                base.A(flag);
+                this.AssignDevice(item);
+                base.SetVerdict(flag);
                 this.spec = runner.specVal;
                 this.Image = img;
             }

@@ -146,7 +146,7 @@ namespace Inspection.Core
         /// Appends one element named by GetName with Enable, NumFrames, Diff, CheckNeighbor,
         /// IgnoreStart, IgnoreEnd and DumpImage, in that order.
         /// </summary>
-        public override void ReadXmlElement(XmlElement parent)
+        public override void WriteXmlElement(XmlElement parent)
         {
             XmlDocument xmlDocument = parent.OwnerDocument;
             XmlElement child;

@@ -83,14 +83,14 @@ namespace Inspection.Core
 
 		private List<ushort[]> hfbcRCsMinRows = new List<ushort[]>();
 
-		private string sourceName;
+		private string fileHash;
 
 		private MemoryStream mapStream;
 
 		private StreamReader mapReader;
 
 		
-		public new List<ushort[]> GetOptions()
+		public List<ushort[]> BcTCdMaxRows()
 		{
 			return bcTCdMaxRows;
 		}
@@ -474,15 +474,15 @@ namespace Inspection.Core
 		}
 
 		
-		public string SourceName()
+		public string FileHash()
 		{
-			return sourceName;
+			return fileHash;
 		}
 
 		
-		private void SetSourceName(string name)
+		private void SetFileHash(string name)
 		{
-			sourceName = name;
+			fileHash = name;
 		}
 
 		
@@ -526,7 +526,7 @@ namespace Inspection.Core
 			ptRCsMinRows = new List<ushort[]>(other.ptRCsMinRows);
 			prRCsMinRows = new List<ushort[]>(other.prRCsMinRows);
 			hfbcRCsMinRows = new List<ushort[]>(other.hfbcRCsMinRows);
-			sourceName = other.sourceName;
+			fileHash = other.fileHash;
 		}
 
 		public bool LoadFile(string path, bool allowPlain = false)
@@ -538,9 +538,9 @@ namespace Inspection.Core
 				{
 					using (System.IO.StreamReader streamReader = new System.IO.StreamReader(stream))
 					{
-						string s = streamReader.ReadToEnd();
-						byte[] bytes = System.Text.Encoding.ASCII.GetBytes(s);
-						mapStream = new MemoryStream(bytes);
+						string plainText = streamReader.ReadToEnd();
+						byte[] plainBytes = System.Text.Encoding.ASCII.GetBytes(plainText);
+						mapStream = new MemoryStream(plainBytes);
 					}
 					if (!ParseMap())
 					{
@@ -555,8 +555,8 @@ namespace Inspection.Core
 					return true;
 				}
 				TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
-				tripleDESCryptoServiceProvider.Key = CipherSettings.csl;
-				tripleDESCryptoServiceProvider.IV = CipherSettings.csm;
+				tripleDESCryptoServiceProvider.Key = CipherSettings.Key;
+				tripleDESCryptoServiceProvider.IV = CipherSettings.IV;
 				try
 				{
 					using (FileStream fileStream = File.OpenRead(path))
@@ -564,28 +564,28 @@ namespace Inspection.Core
 						if (fileStream != null)
 						{
 							fileStream.Seek(0L, SeekOrigin.Begin);
-							byte[] array = MD5.Create().ComputeHash(fileStream);
+							byte[] hash = MD5.Create().ComputeHash(fileStream);
 							fileStream.Seek(0L, SeekOrigin.Begin);
-							StringBuilder stringBuilder = new StringBuilder();
-							byte[] array2 = array;
-							foreach (byte b in array2)
+							StringBuilder hashText = new StringBuilder();
+							byte[] hashBytes = hash;
+							foreach (byte b in hashBytes)
 							{
-								stringBuilder.Append(b.ToString("x2"));
+								hashText.Append(b.ToString("x2"));
 							}
-							sourceName = stringBuilder.ToString();
+							fileHash = hashText.ToString();
 						}
 					}
-					using (FileStream stream2 = File.OpenRead(path))
+					using (FileStream encryptedStream = File.OpenRead(path))
 					{
 						using (TripleDES tripleDES = TripleDES.Create())
 						{
-							using (CryptoStream stream3 = new CryptoStream(stream2, tripleDES.CreateDecryptor(tripleDESCryptoServiceProvider.Key, tripleDESCryptoServiceProvider.IV), CryptoStreamMode.Read))
+							using (CryptoStream cryptoStream = new CryptoStream(encryptedStream, tripleDES.CreateDecryptor(tripleDESCryptoServiceProvider.Key, tripleDESCryptoServiceProvider.IV), CryptoStreamMode.Read))
 							{
-								using (System.IO.StreamReader streamReader2 = new System.IO.StreamReader(stream3))
+								using (System.IO.StreamReader decryptedReader = new System.IO.StreamReader(cryptoStream))
 								{
-									string s2 = streamReader2.ReadToEnd();
-									byte[] bytes2 = Encoding.ASCII.GetBytes(s2);
-									mapStream = new MemoryStream(bytes2);
+									string decryptedText = decryptedReader.ReadToEnd();
+									byte[] decryptedBytes = Encoding.ASCII.GetBytes(decryptedText);
+									mapStream = new MemoryStream(decryptedBytes);
 									if (!ParseMap())
 									{
 										return false;
@@ -607,7 +607,7 @@ namespace Inspection.Core
 		
 		private bool ParseMap()
 		{
-			Dictionary<string, System.Action> dictionary = new Dictionary<string, Action>
+			Dictionary<string, System.Action> sectionReaders = new Dictionary<string, Action>
 			{
 				{
 					"BC/T/CD/Max,",
@@ -750,12 +750,12 @@ namespace Inspection.Core
 			}
 			while (!mapReader.EndOfStream)
 			{
-				string text = mapReader.ReadLine();
-				if (text == "")
+				string sectionName = mapReader.ReadLine();
+				if (sectionName == "")
 				{
 					break;
 				}
-				dictionary[text]();
+				sectionReaders[sectionName]();
 			}
 			mapReader.Dispose();
 			return true;
@@ -766,7 +766,7 @@ namespace Inspection.Core
 			rows.Clear();
 			for (int i = 0; i < 4; i++)
 			{
-				rows.Add(RowParser.A(mapReader.ReadLine()));
+				rows.Add(RowParser.ParseHexRow(mapReader.ReadLine()));
 			}
 		}
 
@@ -775,27 +775,27 @@ namespace Inspection.Core
 			rows.Clear();
 			for (int i = 0; i < 6; i++)
 			{
-				rows.Add(RowParser.A(mapReader.ReadLine()));
+				rows.Add(RowParser.ParseHexRow(mapReader.ReadLine()));
 			}
 		}
 
-		public override IMapView A()
+		public override IMapView CreateTest()
 		{
-			return new U(this);
+			return new PenSyncRunner(this);
 		}
 
-		public override void A(XmlNode node)
+		public override void ReadXml(XmlNode node)
 		{
 		}
 
-		public override void A(XmlElement element)
+		public override void WriteXml(XmlElement element)
 		{
 		}
 
 		
 		private void ReadBcTCdMax()
 		{
-			ReadCdRows(GetOptions());
+			ReadCdRows(BcTCdMaxRows());
 		}
 
 		

@@ -242,7 +242,7 @@ namespace Inspection.Core
         {
         }
 
-        public override void ReadXmlElement(XmlElement element)
+        public override void WriteXmlElement(XmlElement element)
         {
         }
     }

@@ -13,14 +13,14 @@ using Inspection.Core;
 
 namespace Firmware2
 {
-    class U : IMapView
+    class PenSyncRunner : IMapView
     {
         private static readonly string[] Groups = { "BC/T/CD", "BC/R/CD", "PT/T/CD", "PT/R/CD", "PR/T/CD", "PR/R/CD", "HFBC/T/CD", "HFBC/R/CD",
             "BC/T/CS", "BC/R/CS", "PT/T/CS", "PT/R/CS", "PR/T/CS", "PR/R/CS", "HFBC/T/CS", "HFBC/R/CS" };
 
         private readonly ThresholdMapLoader info;
 
-        public U(ThresholdMapLoader info)
+        public PenSyncRunner(ThresholdMapLoader info)
             : base("Sync Test")
         {
             this.info = info;
@@ -35,9 +35,9 @@ namespace Firmware2
                 return new DiscoveryRunner.DiscoveryResult(device, this, false, "Set device to Measurement mode fail");
 
             List<ushort[][]> blocks = new List<ushort[][]>();
-            for (int mode = 0; mode < 6; mode++)
+            for (int scan = 0; scan < 6; scan++)
             {
-                ushort[][] block = device.TestCommands().RunPenScan(0x40, 14 * mode, 14 * mode, 14);
+                ushort[][] block = device.TestCommands().RunPenScan(0x40, 14 * scan, 14 * scan, 14);
                 if (block == null)
                     return new DiscoveryRunner.DiscoveryResult(device, this, false, "Scan result is Null");
                 blocks.Add(block);
@@ -45,7 +45,7 @@ namespace Firmware2
 
             List<ushort[]>[] min = { info.BcTCdMinRows(), info.BcRCdMinRows(), info.PtTCdMinRows(), info.PtRCdMinRows(), info.PrTCdMinRows(), info.PrRCdMinRows(), info.HfbcTCdMinRows(), info.HfbcRCdMinRows(),
                 info.BcTCsMinRows(), info.BcRCsMinRows(), info.PtTCsMinRows(), info.PtRCsMinRows(), info.PrTCsMinRows(), info.PrRCsMinRows(), info.HfbcTCsMinRows(), info.HfbcRCsMinRows() };
-            List<ushort[]>[] max = { info.GetOptions(), info.BcRCdMaxRows(), info.PtTCdMaxRows(), info.PtRCdMaxRows(), info.PrTCdMaxRows(), info.PrRCdMaxRows(), info.HfbcTCdMaxRows(), info.HfbcRCdMaxRows(),
+            List<ushort[]>[] max = { info.BcTCdMaxRows(), info.BcRCdMaxRows(), info.PtTCdMaxRows(), info.PtRCdMaxRows(), info.PrTCdMaxRows(), info.PrRCdMaxRows(), info.HfbcTCdMaxRows(), info.HfbcRCdMaxRows(),
                 info.BcTCsMaxRows(), info.BcRCsMaxRows(), info.PtTCsMaxRows(), info.PtRCsMaxRows(), info.PrTCsMaxRows(), info.PrRCsMaxRows(), info.HfbcTCsMaxRows(), info.HfbcRCsMaxRows() };
 
             // The maps must hold one row per scan a group reads (4 CD, 6 CS).
