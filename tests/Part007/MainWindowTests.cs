@@ -14,9 +14,9 @@ namespace Tests.Part007
         static readonly Assembly App = Assembly.Load("SelsaTiaGui");
         static readonly Type FormType = App.GetType("App.Monitor.MainForm");
         static readonly Type ProgramType = App.GetType("SelsaTiaGui.Program");
-        /// <summary>Where the program keeps its station INI (Program.gdh).</summary>
+        /// <summary>Where the program keeps its station INI (Program.StationIniPath).</summary>
         internal static void UseStationIni(string path) =>
-            ProgramType.GetField("gdh", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, path);
+            ProgramType.GetField("StationIniPath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, path);
 
         internal static T Get<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);

@@ -7,7 +7,7 @@ namespace C
     internal abstract class ReportEntry
     {
         /// <summary>
-        /// A test's result as the report reads it: c() the test's name, D() the device it ran on,
+        /// A test's result as the report reads it: TestName() the test's name, GetDevice() the device it ran on,
         /// the verdict, the kind of test and a message.
         /// </summary>
         internal abstract class TestResult : ReportEntry

@@ -282,9 +282,9 @@ namespace Channels
             try
             {
                 // The locked IDs go into two copies of zalnoza_cfg.ini: one beside the path held
-                // in Program.gdh, one beside the folder of configBasePath. Both names come from
+                // in Program.StationIniPath, one beside the folder of configBasePath. Both names come from
                 // GetDirectoryName, so each is a sibling file, not the file at that path.
-                string appIniPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Program.gdh), "zalnoza_cfg.ini");
+                string appIniPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Program.StationIniPath), "zalnoza_cfg.ini");
                 string cfgIniPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(this.configBasePath), "zalnoza_cfg.ini");
                 // When locking is on, the entered VID and PID are written to the first file
                 // always, but to the second only when P() returns true. When locking is off, both

@@ -130,7 +130,7 @@ namespace Firmware2
                 }
                 _c.AppendLine("");
                 _c.AppendLine("## Cs Short");
-                // The CS status row uses the range from D() rather than the stored layout.
+                // The CS status row uses the range from GetDevice() rather than the stored layout.
                 for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
                     if (csChannels[i].Tested == true && csChannels[i].Passed == true)

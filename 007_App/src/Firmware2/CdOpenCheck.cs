@@ -26,7 +26,7 @@ namespace Firmware2
     class CdOpenCheck : IMapView
     {
         /// <summary>
-        /// Source of the band limits, the edge width e() and the image flag fhh() used by Execute;
+        /// Source of the band limits, the edge width GetCount() and the image flag GetDumpImage() used by Execute;
         /// CdOpenResult also reads it when reporting.
         /// </summary>
         CdOpenLimits nCD_Open = null;
@@ -55,7 +55,7 @@ namespace Firmware2
             ushort[] data = new ushort[nEndCD - nStartCD + 1];
             // If the command is refused or no data comes back, control falls through to the final
             // return, which reports a fail with no image.
-            if (_c.TestCommands().RunCdOpenTest(nCD_Open.GetOptions(), nCD_Open.GetMin(), nCD_Open.GetMax()))
+            if (_c.TestCommands().RunCdOpenTest(nCD_Open.GetNumFrames(), nCD_Open.GetMin(), nCD_Open.GetMax()))
             {
                 bool pass;
                 // The reply is a 4-byte header followed by one UInt16 per channel, so 4 + 2 *
@@ -77,9 +77,9 @@ namespace Firmware2
                     // index start of nData.
                     Array.Copy(nData, nStartCD, data, 0, (nEndCD - nStartCD + 1));
 
-                    // Chooses which edge band applies at which end. With e() = 2, start 0 and end
-                    // 9, channels 0 and 1 use the D/d pair, channels 8 and 9 (i > 7) use C/c, and
-                    // channels 2 to 7 use the middle B/b pair. A channel passes when lower <=
+                    // Chooses which edge band applies at which end. With GetCount() = 2, start 0 and
+                    // end 9, channels 0 and 1 use the Min3/Max3 pair, channels 8 and 9 (i > 7) use
+                    // Min2/Max2, and channels 2 to 7 use the middle Min/Max pair. A channel passes when lower <=
                     // value <= upper.
                     if (_c.SwapXY())
                     {
@@ -106,8 +106,8 @@ namespace Firmware2
                     }
                     else
                     {
-                        // Same bands with the ends swapped: the low-index edge uses C/c and the
-                        // high-index edge uses D/d.
+                        // Same bands with the ends swapped: the low-index edge uses Min2/Max2 and
+                        // the high-index edge uses Min3/Max3.
                         for (int i = nStartCD; i <= nEndCD; i++)
                         {
                             if (i < (nStartCD + nCD_Open.GetCount()))
@@ -152,7 +152,7 @@ namespace Firmware2
 
         /// <summary>
         /// Holds the channel verdicts, readings, limits and optional image; through IImageResult it
-        /// exposes the image and the channel returned by limits.GetOptions().
+        /// exposes the image and the channel returned by limits.GetNumFrames().
         /// </summary>
         public class CdOpenResult : IMapView.TestOutcome, IImageResult
         {
@@ -167,7 +167,7 @@ namespace Firmware2
             }
             public int Channel()
             {
-                return limits.GetOptions();
+                return limits.GetNumFrames();
             }
             public FrameImage Image()
             {
@@ -237,7 +237,7 @@ namespace Firmware2
                     {
                         if (resistances[i - g] > limits.GetMax())
                         {
-                            // With b() = 500 and a reading of 620 on channel 3, this writes CD[3]
+                            // With GetMax() = 500 and a reading of 620 on channel 3, this writes CD[3]
                             // = 620 (>500).
                             _c.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i - g], limits.GetMax());
                             _c.AppendLine();

@@ -53,7 +53,7 @@ namespace Firmware2
 
             // A false reply skips the read and goes to the failing return at the end, with no
             // image.
-            if (_c.TestCommands().RunCsOpenTest(nCS_Open.GetOptions(), nCS_Open.GetMin(), nCS_Open.GetMax()))
+            if (_c.TestCommands().RunCsOpenTest(nCS_Open.GetNumFrames(), nCS_Open.GetMin(), nCS_Open.GetMax()))
             {
                 bool pass;
                 // Requests 4 header bytes plus two bytes per CS channel; for 20 channels that is
@@ -75,10 +75,10 @@ namespace Firmware2
 
 
 
-                    // The edge width is e() at each side. With CsStart() = 0, CsEnd() = 15 and e() = 3,
+                    // The edge width is GetCount() at each side. With CsStart() = 0, CsEnd() = 15 and GetCount() = 3,
                     // channels 0 to 2 fall in the first band, channels 13 to 15 in the second (i >
-                    // 12), and channels 3 to 12 in the middle band B/b. When MirrorY() is true the first
-                    // band is D/d and the second is C/c.
+                    // 12), and channels 3 to 12 in the middle band Min/Max. When MirrorY() is true the
+                    // first band is Min3/Max3 and the second is Min2/Max2.
                     if (_c.MirrorY())
                     {
                         for (int i = nStartCS; i <= nEndCS; i++)
@@ -102,8 +102,8 @@ namespace Firmware2
                     }
                     else
                     {
-                        // With MirrorY() false the ends swap: the low edge uses C/c and the high edge
-                        // uses D/d, while the middle stays on B/b.
+                        // With MirrorY() false the ends swap: the low edge uses Min2/Max2 and the high
+                        // edge uses Min3/Max3, while the middle stays on Min/Max.
                         for (int i = nStartCS; i <= nEndCS; i++)
                         {
                             if (i < (nStartCS + nCS_Open.GetCount()))
@@ -158,7 +158,7 @@ namespace Firmware2
             }
             public int Channel()
             {
-                return limits.GetOptions();
+                return limits.GetNumFrames();
             }
             public FrameImage Image()
             {
@@ -218,7 +218,7 @@ namespace Firmware2
                 System.Text.StringBuilder _c = new System.Text.StringBuilder();
                 
                 // Only channels marked as failed are listed, and only against the middle bounds
-                // B() and b(), with one line for each bound exceeded.
+                // GetMin() and GetMax(), with one line for each bound exceeded.
                 int g = this.GetDevice().CsStart();
                 int o = this.GetDevice().CsEnd();
                 for (int i = g; i <= o; i++)
@@ -233,7 +233,7 @@ namespace Firmware2
 
                         if (resistances[i - g] < limits.GetMin())
                         {
-                            // For example, B() = 100 and a reading of 40 on channel 5 give CS[5] =
+                            // For example, GetMin() = 100 and a reading of 40 on channel 5 give CS[5] =
                             // 40 (<100).
                             _c.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i - g], limits.GetMin());
                             _c.AppendLine();

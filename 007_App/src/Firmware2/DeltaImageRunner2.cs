@@ -1,9 +1,9 @@
 /*
  * Runs the delta image check. It clamps the mode to 0–3, switches the device to a packet kind
  * derived from the mode, and sends a PacketShort filled from the limits. It then reads back a
- * DeltaData block and compares its fields with the same limits. The device is prepared with _c.a
- * before the exchange, and _c.A(100, 5) is called after it. DeltaResult keeps the raw DeltaData
- * for the report.
+ * DeltaData block and compares its fields with the same limits. The device is put in measurement
+ * mode (_c.SwitchMode) before the exchange, and _c.RestorePreviousMode(100, 5) is called after it.
+ * DeltaResult keeps the raw DeltaData for the report.
  */
 using System.Diagnostics;
 using System.Runtime.InteropServices;

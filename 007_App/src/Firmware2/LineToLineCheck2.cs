@@ -40,9 +40,9 @@ namespace Firmware2
             this._type = type;
         }
 
-        public override IMapView.TestOutcome Evaluate(DeviceLink arg1, IControlHost arg2)
+        public override IMapView.TestOutcome Evaluate(DeviceLink link, IControlHost host)
         {
-            Acquisition targetItem = (arg1 as Acquisition);
+            Acquisition targetItem = (link as Acquisition);
             FrameImage grabImage = null;
 
             // If this call returns false, no frame is grabbed and the method falls through to the
@@ -152,7 +152,7 @@ namespace Firmware2
         public class LineToLineResult : IMapView.TestOutcome, IImageResult
         {
             /// <summary>
-            /// Taken from the check's spec in the constructor; IsUsable reads its fid flag to
+            /// Taken from the check's spec in the constructor; IsUsable reads its DumpImage flag to
             /// decide whether the frame is printed.
             /// </summary>
             public SpecificationSet Spec;
@@ -173,23 +173,23 @@ namespace Firmware2
             public string Summary = "";
 
             /// <summary>
-            /// arg5 goes both to the base outcome and to Detail, and arg3 is the verdict given to
-            /// the base; a null arg4 marks a result without a frame.
+            /// message goes both to the base outcome and to Detail, and passed is the verdict given to
+            /// the base; a null image marks a result without a frame.
             /// </summary>
-            public LineToLineResult(Acquisition arg1, LineToLineCheck2 arg2, bool arg3, FrameImage arg4, string arg5, int type) : base(arg2.GetName(), arg1, arg3, TestKinds.Image, false, arg5)
+            public LineToLineResult(Acquisition device, LineToLineCheck2 check, bool passed, FrameImage image, string message, int type) : base(check.GetName(), device, passed, TestKinds.Image, false, message)
             {
-                this.AssignDevice(arg1);
-                this.Spec = arg2.spec;
-                this.SetImage(arg4);
-                this.Detail = arg5;
+                this.AssignDevice(device);
+                this.Spec = check.spec;
+                this.SetImage(image);
+                this.Detail = message;
                 this.ResultCode = type;
             }
             //================================================================================
-            public override string Format(int arg1)
+            public override string Format(int type)
             {
                 // Level 0 returns only Summary. Higher levels give a heading, Pass or Fail, the
                 // detail, and the frame when one exists and IsUsable is true.
-                if (arg1 == 0)
+                if (type == 0)
                 {
                     return this.Summary;
                 }
@@ -201,7 +201,7 @@ namespace Firmware2
                     stringBuilder.Append(this.Passed() ? "Pass" : "Fail");
                     // Inside this branch, any positive level includes the detail and a negative
                     // level leaves it out.
-                    if (arg1 >= 1)
+                    if (type >= 1)
                     {
                         stringBuilder.Append(": ");
                         stringBuilder.Append(this.Detail);

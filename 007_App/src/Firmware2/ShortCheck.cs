@@ -73,14 +73,14 @@ namespace Firmware2 {
                 for (int i = startCD; i <= endCD; i++)
                 {
                     bTestCD[i].Tested = true;
-                    // A CD channel passes when its reading is at least B(); with B() = 250, a
+                    // A CD channel passes when its reading is at least GetCdThreshold(); with 250, a
                     // reading of 250 passes and 249 fails.
                     bTestCD[i].Passed = dataCD[i] >= nFreq_CD_CS.GetCdThreshold();
                 }
                 for (int i = startCS; i <= endCS; i++)
                 {
                     bTestCS[i].Tested = true;
-                    // CS channels use b() as their threshold.
+                    // CS channels use GetCsThreshold() as their threshold.
                     bTestCS[i].Passed = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
                 }
 

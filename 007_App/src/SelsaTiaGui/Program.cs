@@ -17,7 +17,7 @@ namespace SelsaTiaGui
         internal static int OpenDelay;
 
         /// <summary>The station INI beside the program.</summary>
-        internal static string gdh = Path.ChangeExtension(Application.ExecutablePath, ".ini");
+        internal static string StationIniPath = Path.ChangeExtension(Application.ExecutablePath, ".ini");
 
         [STAThread]
         private static void Main()

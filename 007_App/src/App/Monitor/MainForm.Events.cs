@@ -1,6 +1,6 @@
 /*
  * The window's constructor, its setting strips and the handlers its designer wires. The station
- * options live in a DeltaTest.Controls.TestConfig (the station INI, SelsaTiaGui.Program.gdh):
+ * options live in a DeltaTest.Controls.TestConfig (the station INI, SelsaTiaGui.Program.StationIniPath):
  * LoadSettings copies the file into the controls and SaveSettings copies the controls back, so
  * options without a control on this window keep the values the file holds.
  */
@@ -128,7 +128,7 @@ namespace App.Monitor
 		{
 			if (Program.MainForm == null)
 				Program.MainForm = this;
-			this.LoadSettings(Program.gdh);
+			this.LoadSettings(Program.StationIniPath);
 			if (this.ErrorCount == 0)
 				this.SetStatus("Ready", Color.Cyan, false);
 			this.StartDeviceMonitor();
@@ -312,12 +312,12 @@ namespace App.Monitor
 
 		private void OnSaveIniClick(object sender, EventArgs e)
 		{
-			this.SaveSettings(Program.gdh);
+			this.SaveSettings(Program.StationIniPath);
 		}
 
 		private void OnLoadIniClick(object sender, EventArgs e)
 		{
-			this.LoadSettings(Program.gdh);
+			this.LoadSettings(Program.StationIniPath);
 		}
 		#endregion
 

@@ -86,7 +86,7 @@ namespace App.Monitor
 					// stays the station's own.
 					this.SerialNumber = this.Client.tbId1.Text;
 					this.LoadSettings(Path.Combine(Path.GetTempPath(), "MP_Tool_FTP.inis"));
-					this.LoadTestConfig(Path.ChangeExtension(SelsaTiaGui.Program.gdh, ".xml"));
+					this.LoadTestConfig(Path.ChangeExtension(SelsaTiaGui.Program.StationIniPath, ".xml"));
 					break;
 				case SYVOTIX_Trans.cmdTp.Reset:
 					this.OnResetDeviceClick(this, EventArgs.Empty);
@@ -114,7 +114,7 @@ namespace App.Monitor
 		/// <summary>The client's connection and FTP settings go to the station INI.</summary>
 		private void SaveTcpSettings()
 		{
-			DeltaTest.Controls.TestConfig s = this.Station ?? new DeltaTest.Controls.TestConfig(SelsaTiaGui.Program.gdh, Application.StartupPath);
+			DeltaTest.Controls.TestConfig s = this.Station ?? new DeltaTest.Controls.TestConfig(SelsaTiaGui.Program.StationIniPath, Application.StartupPath);
 			s.TcpEnable = this.DebugOption.Checked;
 			s.ServerIp = this.Client.tbIp.Text;
 			s.ServerPort = this.Client.txtBoxPort.Text;

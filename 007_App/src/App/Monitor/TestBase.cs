@@ -17,7 +17,7 @@ namespace App.Monitor
 		protected void SetOptions(BusStatus value) { options = value; }
 
 		//================================================================================
-		public TestBase(string name, bool arg2, bool arg3, BusStatus value) : base(name, arg2, arg3) { SetOptions(value); }
+		public TestBase(string name, bool isTest, bool enabled, BusStatus value) : base(name, isTest, enabled) { SetOptions(value); }
 		/// <summary>
 		/// The base copy runs first, then the status is read from the source through its public
 		/// getter.

@@ -32,8 +32,8 @@ namespace App.ParameterLinks
         }
 
         /// <summary>
-        /// The outcome of one run: c() the verdict (A(bool) changes it), e() the message (A(string)
-        /// sets it); the report text at a level of detail (ToReport / Format) and the failure
+        /// The outcome of one run: Passed() the verdict (SetVerdict changes it), Message() the message
+        /// (SetMessage sets it); the report text at a level of detail (ToReport / Format) and the failure
         /// details (GetFailureDetails / Describe / GetLog, by the name each test gives them).
         /// </summary>
         internal abstract class TestOutcome : C.ReportEntry.TestResult

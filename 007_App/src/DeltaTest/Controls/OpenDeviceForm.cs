@@ -129,16 +129,16 @@ namespace DeltaTest.Controls
 			{
 				if (w2.IsController())
 				{
-					bool flag = false;
-					foreach (uint num2 in list)
+					bool alreadyListed = false;
+					foreach (uint port in list)
 					{
-						if (w2.UsbPort() == num2)
+						if (w2.UsbPort() == port)
 						{
-							flag = true;
+							alreadyListed = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!alreadyListed)
 					{
 						ListViewItem listViewItem2 = this.listViewOpenDevice.Items.Add(w2.ProductName());
 						listViewItem2.SubItems.Add(w2.Manufacturer());
@@ -151,22 +151,22 @@ namespace DeltaTest.Controls
 							// labelled as the target.
 							if (SelsaTiaGui.Program.LockedUsbLocation != null || this.lockEnabled)
 							{
-								string text = "";
+								string lockInfo = "";
 								if (this.lockEnabled)
 								{
 									if (this.lockVid != "0x" + w2.VendorId().ToString("X4"))
 									{
-										text = text + "lock by USB VID: " + this.lockVid;
+										lockInfo = lockInfo + "lock by USB VID: " + this.lockVid;
 									}
 									if (this.lockPid != "0x" + w2.ProductId().ToString("X4"))
 									{
-										if (text == "")
+										if (lockInfo == "")
 										{
-											text = text + "lock by USB PID: " + this.lockPid;
+											lockInfo = lockInfo + "lock by USB PID: " + this.lockPid;
 										}
 										else
 										{
-											text = text + ", lock by USB PID: " + this.lockPid;
+											lockInfo = lockInfo + ", lock by USB PID: " + this.lockPid;
 										}
 									}
 								}
@@ -174,22 +174,22 @@ namespace DeltaTest.Controls
 								// Location Info column.
 								if (SelsaTiaGui.Program.LockedUsbLocation != null && SelsaTiaGui.Program.LockedUsbLocation != w2.Location())
 								{
-									if (text == "")
+									if (lockInfo == "")
 									{
-										text = text + "lock by USB Location Info:" + SelsaTiaGui.Program.LockedUsbLocation;
+										lockInfo = lockInfo + "lock by USB Location Info:" + SelsaTiaGui.Program.LockedUsbLocation;
 									}
 									else
 									{
-										text = text + ", lock by USB Location Info:" + SelsaTiaGui.Program.LockedUsbLocation;
+										lockInfo = lockInfo + ", lock by USB Location Info:" + SelsaTiaGui.Program.LockedUsbLocation;
 									}
 								}
-								if (text == "")
+								if (lockInfo == "")
 								{
 									listViewItem2.SubItems.Add("target ZALNOZA device");
 								}
 								else
 								{
-									listViewItem2.SubItems.Add("other ZALNOZA device " + text);
+									listViewItem2.SubItems.Add("other ZALNOZA device " + lockInfo);
 								}
 							}
 							else
@@ -245,12 +245,12 @@ namespace DeltaTest.Controls
 			if (this.listViewOpenDevice.SelectedIndices.Count != 0)
 			{
 				this.buttonOpen.Enabled = true;
-				int num = this.listViewOpenDevice.SelectedIndices[0];
+				int index = this.listViewOpenDevice.SelectedIndices[0];
 				// Guards against a selected row with no matching devices entry; SelectedDevice is
 				// left null in that case.
-				if (num < this.devices.Count)
+				if (index < this.devices.Count)
 				{
-					this.SelectedDevice = this.devices[num];
+					this.SelectedDevice = this.devices[index];
 					return;
 				}
 				this.SelectedDevice = null;
@@ -296,14 +296,14 @@ namespace DeltaTest.Controls
 		private void CopySelectedRows(ListView listView)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			foreach (object obj in listView.SelectedItems)
+			foreach (object selectedItem in listView.SelectedItems)
 			{
-				ListViewItem listViewItem = obj as ListViewItem;
+				ListViewItem listViewItem = selectedItem as ListViewItem;
 				if (listViewItem != null)
 				{
-					foreach (object obj2 in listViewItem.SubItems)
+					foreach (object subItem in listViewItem.SubItems)
 					{
-						ListViewItem.ListViewSubItem listViewSubItem = (ListViewItem.ListViewSubItem)obj2;
+						ListViewItem.ListViewSubItem listViewSubItem = (ListViewItem.ListViewSubItem)subItem;
 						stringBuilder.Append(listViewSubItem.Text + "\t");
 					}
 				}

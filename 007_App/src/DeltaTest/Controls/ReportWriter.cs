@@ -28,37 +28,37 @@ namespace DeltaTest.Controls
             this.device = l;
         }
         //================================================================================
-        public string BuildImageReport(string arg1, FrameImage arg2, int arg3, int arg4 = 1, bool arg5 = false)
+        public string BuildImageReport(string name, FrameImage image, int index, int frames = 1, bool checkSize = false)
         {
             string text = "";
-            // With arg5 set, the frame must measure CsEnd() - CsStart() + 1 by CdEnd() - CdStart() + 1; for
+            // With checkSize set, the frame must measure CsEnd() - CsStart() + 1 by CdEnd() - CdStart() + 1; for
             // example, CsStart() = 0 and CsEnd() = 15 require Width() to be 16. On a mismatch, a warning replaces the
             // formatted section.
-            if (arg5)
+            if (checkSize)
             {
-                if (arg2.Width() != this.device.CsEnd() - this.device.CsStart() + 1 || arg2.Height() != this.device.CdEnd() - this.device.CdStart() + 1)
+                if (image.Width() != this.device.CsEnd() - this.device.CsStart() + 1 || image.Height() != this.device.CdEnd() - this.device.CdStart() + 1)
                 {
                     text += "Setting of device's dimension isn't matched with input image !\r\n\r\n";
                 }
                 else
                 {
-                    text += FrameFormatter.FormatHeader(this.device, arg1, arg3, arg4, true);
+                    text += FrameFormatter.FormatHeader(this.device, name, index, frames, true);
                 }
             }
             else
             {
-                text += FrameFormatter.FormatHeader(this.device, arg1, arg3, arg4, true);
+                text += FrameFormatter.FormatHeader(this.device, name, index, frames, true);
             }
             return text;
         }
         //================================================================================
-        public string SaveReport(string arg1, string filePath, FrameImage arg2, int arg3, bool arg4 = false)
+        public string SaveReport(string name, string filePath, FrameImage image, int index, bool checkSize = false)
         {
             string text = "";
 
-            // The size check runs when arg4 is set.
-            text += this.BuildImageReport(arg1, arg2, arg3, 1, arg4);
-            text += FrameFormatter.FormatImage(this.device, arg2, "@@ Raw Image 1");
+            // The size check runs when checkSize is set.
+            text += this.BuildImageReport(name, image, index, 1, checkSize);
+            text += FrameFormatter.FormatImage(this.device, image, "@@ Raw Image 1");
 
             if (!string.IsNullOrEmpty(filePath))
             {

@@ -93,8 +93,8 @@ namespace Inspection.Core
         /**
             *@brief:=====> Initial already setting on test item update to class
             */
-        public DiscoveryTest(string name = "DiscoveryTest", bool flag = false)
-            : base(name, true, flag, BusStatus.bad)
+        public DiscoveryTest(string name = "DiscoveryTest", bool enabled = false)
+            : base(name, true, enabled, BusStatus.bad)
         {
             /**
             * There are 8 patterns
@@ -198,48 +198,48 @@ namespace Inspection.Core
 
         private bool ParseThresholds(Stream stream)
         {
-            string text;
+            string header;
             bool result;
             using (StreamReader streamReader = new StreamReader(stream))
             {
-                text = streamReader.ReadLine();
-                if (text.StartsWith("# Pen Discovery Test Threshold Map"))
+                header = streamReader.ReadLine();
+                if (header.StartsWith("# Pen Discovery Test Threshold Map"))
                 {
-                    if (!text.Contains("CI40") && text.Contains("version"))
+                    if (!header.Contains("CI40") && header.Contains("version"))
                         return false;
 
                     while (!streamReader.EndOfStream)
                     {
-                        string text2 = streamReader.ReadLine();
-                        if (text2.StartsWith("BC/CD/Max"))
+                        string line = streamReader.ReadLine();
+                        if (line.StartsWith("BC/CD/Max"))
                         {
                             this.BcCdMax = RowParser.ParseHexRow(streamReader.ReadLine());//Max 定義
                         }
-                        else if (text2.StartsWith("PT/CD/Max"))
+                        else if (line.StartsWith("PT/CD/Max"))
                         {
                             this.PtCdMax = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
-                        else if (text2.StartsWith("BC/CS/Max"))
+                        else if (line.StartsWith("BC/CS/Max"))
                         {
                             this.BcCsMax = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
-                        else if (text2.StartsWith("PT/CS/Max"))
+                        else if (line.StartsWith("PT/CS/Max"))
                         {
                             this.PtCsMax = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
-                        else if (text2.StartsWith("BC/CD/Min"))
+                        else if (line.StartsWith("BC/CD/Min"))
                         {
                             this.BcCdMin = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
-                        else if (text2.StartsWith("PT/CD/Min"))
+                        else if (line.StartsWith("PT/CD/Min"))
                         {
                             this.PtCdMin = RowParser.ParseHexRow(streamReader.ReadLine());//Min 定義
                         }
-                        else if (text2.StartsWith("BC/CS/Min"))
+                        else if (line.StartsWith("BC/CS/Min"))
                         {
                             this.BcCsMin = RowParser.ParseHexRow(streamReader.ReadLine());
                         }
-                        else if (text2.StartsWith("PT/CS/Min"))
+                        else if (line.StartsWith("PT/CS/Min"))
                         {
                             this.PtCsMin = RowParser.ParseHexRow(streamReader.ReadLine());
                         }

@@ -36,9 +36,9 @@ namespace Inspection.Core
             this._type = type;
         }
 
-        public override IMapView.TestOutcome Evaluate(DeviceLink arg1, IControlHost arg2)
+        public override IMapView.TestOutcome Evaluate(DeviceLink link, IControlHost host)
         {
-            Acquisition targetItem = (arg1 as Acquisition);
+            Acquisition targetItem = (link as Acquisition);
             FrameImage grabImage = null;
 
             if (targetItem.TestCommands().RunImageTest((byte)spec.NumFrames))
@@ -129,7 +129,7 @@ namespace Inspection.Core
         public class EdgeToEdgeResult : IMapView.TestOutcome, IImageResult
         {
             /// <summary>
-            /// Taken from the check's spec; IsUsable reads its fhw flag to decide whether the frame
+            /// Taken from the check's spec; IsUsable reads its DumpImage flag to decide whether the frame
             /// is printed.
             /// </summary>
             public E2EDataCheckCsConfig EdgeSpec;
@@ -144,17 +144,17 @@ namespace Inspection.Core
             public bool IsUsable() { return EdgeSpec.DumpImage; }
             public string Detail = "";
 
-            public EdgeToEdgeResult(Acquisition arg1, EdgeToEdgeCheck arg2, bool arg3, FrameImage arg4, string arg5, int type)
-                : base(arg2.GetName(), arg1, arg3, TestKinds.Image, false, arg5)
+            public EdgeToEdgeResult(Acquisition device, EdgeToEdgeCheck check, bool passed, FrameImage image, string message, int type)
+                : base(check.GetName(), device, passed, TestKinds.Image, false, message)
             {
-                this.AssignDevice(arg1);
-                this.EdgeSpec = arg2.spec;
-                this.SetImage(arg4);
-                this.Detail = arg5;
+                this.AssignDevice(device);
+                this.EdgeSpec = check.spec;
+                this.SetImage(image);
+                this.Detail = message;
                 this.ResultCode = type;
             }
             //================================================================================
-            public override string Format(int arg1)
+            public override string Format(int type)
             {
                 StringBuilder stringBuilder = new StringBuilder();
                 stringBuilder.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
@@ -162,7 +162,7 @@ namespace Inspection.Core
                 // Detail is printed only for failing results at level 1 or above, so the averages
                 // in a passing text never reach this report. Heading and verdict are printed at
                 // every level.
-                if (arg1 >= 1 && !this.Passed())
+                if (type >= 1 && !this.Passed())
                 {
                     stringBuilder.Append(": ");
                     stringBuilder.Append(this.Detail);

@@ -16,7 +16,7 @@ namespace Inspection.Core
     abstract class OpenLimitsBase : TestBase
     {
         /// <summary>
-        /// Frame count, default 16; GetOptions and SetNumFrames read and set it, and it is written
+        /// Frame count, default 16; GetNumFrames and SetNumFrames read and set it, and it is written
         /// to XML as NumFrames.
         /// </summary>
         byte numFrames = 16;
@@ -36,10 +36,7 @@ namespace Inspection.Core
         /// </summary>
         ushort count = 1;
 
-        /// <summary>
-        /// Returns numFrames, not a general options value.
-        /// </summary>
-        public byte GetOptions()
+        public byte GetNumFrames()
         {
             return this.numFrames;
         }
@@ -140,7 +137,7 @@ namespace Inspection.Core
         public OpenLimitsBase(OpenLimitsBase source)
             : base(source)
         {
-            this.SetNumFrames(source.GetOptions());
+            this.SetNumFrames(source.GetNumFrames());
             this.SetMin(source.GetMin());
             this.SetMax(source.GetMax());
             this.SetMin2(source.GetMin2());
@@ -231,7 +228,7 @@ namespace Inspection.Core
             XmlElement xmlElement = xmlDocument.CreateElement(this.GetName());
             parent.AppendChild(xmlElement);
             child = xmlDocument.CreateElement("NumFrames");
-            child.InnerText = this.GetOptions().ToString();
+            child.InnerText = this.GetNumFrames().ToString();
             xmlElement.AppendChild(child);
             child = xmlDocument.CreateElement("Enable");
             child.InnerText = ((this.IsEnabled() == true) ? "true" : "false");

@@ -36,11 +36,11 @@ namespace Inspection.Core
             this.specVal = spec;
         }
 
-        public override IMapView.TestOutcome Evaluate(DeviceLink arg1, IControlHost arg2)
+        public override IMapView.TestOutcome Evaluate(DeviceLink link, IControlHost host)
         {
-            Acquisition targetItem = (arg1 as Acquisition);
+            Acquisition targetItem = (link as Acquisition);
             FrameImage grabImage = null;
-            bool flag = true;
+            bool passed = true;
 
             // Built before the device call so a result exists even when no frame is grabbed; it
             // starts failed with a null image.
@@ -57,16 +57,16 @@ namespace Inspection.Core
                 if (!this.CheckEdges(grabImage,specVal.IsInverted))
                 {
                     res.SetPassed(false);
-                    flag = false;
+                    passed = false;
                 }
 
                 if (!this.CheckVerticalEdges(grabImage, specVal.IsInverted))
                 {
                     res.SetPassed(false);
-                    flag = false;
+                    passed = false;
                 }
 
-                if (flag)
+                if (passed)
                 {
                     res.SetPassed(true);
                 }
@@ -77,7 +77,7 @@ namespace Inspection.Core
             }
             else
             {
-                flag = false;
+                passed = false;
             }
 
             // The maps are rebuilt from the frame for the report rather than kept from the checks.
@@ -88,16 +88,16 @@ namespace Inspection.Core
                 res.VerticalDiff = this.GetProjection("Ver", grabImage);
             }
 
-            // flag is the single verdict: it overrides every SetPassed call made inside the
+            // passed is the single verdict: it overrides every SetPassed call made inside the
             // checks.
-            res.SetPassed(flag);
+            res.SetPassed(passed);
             return res;
         }
 
         //================================================================================
-        public bool CheckEdges(FrameImage img, bool flag)
+        public bool CheckEdges(FrameImage img, bool isInverted)
         {
-            bool flag2 = true;
+            bool passed = true;
             string error = "";
             // In the rectangles below, lHImg.Width() serves as the width and lHImg.Height() as the height.
             FrameImage lHImg = DifferenceMaps.HorizontalDifference(img);
@@ -107,7 +107,7 @@ namespace Inspection.Core
             if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit1, res.spec.LowerLimit1, new Rectangle(1, 1, lHImg.Width() - 2, lHImg.Height() - 2), ref error))
             {
                 res.SetPassed(false);
-                flag2 = false;
+                passed = false;
                 this.res.log = this.res.log + "HorIn " + error;
             }
 
@@ -116,33 +116,33 @@ namespace Inspection.Core
             if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit2, res.spec.LowerLimit2, new Rectangle(1, 0, lHImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
-                flag2 = false;
+                passed = false;
                 this.res.log = this.res.log + "HorTop " + error;
             }
 
             if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit3, res.spec.LowerLimit3, new Rectangle(1, lHImg.Height() - 1, lHImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
-                flag2 = false;
+                passed = false;
                 this.res.log = this.res.log + "HorBtm " + error;
             }
 
-            // flag is the IsInverted value. When true, the side columns start at y = 1 with height
+            // When isInverted is true, the side columns start at y = 1 with height
             // Height() - 2, so no region tests the four corners. When false, they span the full height,
             // so the corners fall under the left and right limits.
-            if (flag)
+            if (isInverted)
             {
                 if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 1, 1, lHImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
                 if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 1, 1, lHImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "HorRt " + error;
                 }
             }
@@ -151,60 +151,60 @@ namespace Inspection.Core
                 if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit4, res.spec.LowerLimit4, new Rectangle(0, 0, 1, lHImg.Height()), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "HorLf " + error;
                 }
 
                 if (!DifferenceMaps.AreaInRange(lHImg, res.spec.UpperLimit5, res.spec.LowerLimit5, new Rectangle(lHImg.Width() - 1, 0, 1, lHImg.Height()), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "HorRt " + error;
                 }
             }
-            return flag2;
+            return passed;
         }
         //================================================================================
-        public bool CheckVerticalEdges(FrameImage img, bool flag)
+        public bool CheckVerticalEdges(FrameImage img, bool isInverted)
         {
-            bool flag2 = true;
+            bool passed = true;
             string error = "";
             FrameImage lVImg = DifferenceMaps.VerticalDifference(img);
 
             if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit6, res.spec.LowerLimit6, new Rectangle(1, 1, lVImg.Width() - 2, lVImg.Height() - 2), ref error))
             {
                 res.SetPassed(false);
-                flag2 = false;
+                passed = false;
                 this.res.log = this.res.log + "VerIn " + error;
             }
 
             if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit7, res.spec.LowerLimit7, new Rectangle(1, 0, lVImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
-                flag2 = false;
+                passed = false;
                 this.res.log = this.res.log + "VerTop " + error;
             }
 
             if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit8, res.spec.LowerLimit8, new Rectangle(1, lVImg.Height() - 1, lVImg.Width() - 2, 1), ref error))
             {
                 res.SetPassed(false);
-                flag2 = false;
+                passed = false;
                 this.res.log = this.res.log + "VerBtm " + error;
             }
 
-            if (flag)
+            if (isInverted)
             {
                 if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 1, 1, lVImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
                 if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 1, 1, lVImg.Height() - 2), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "VerRt " + error;
                 }
             }
@@ -213,18 +213,18 @@ namespace Inspection.Core
                 if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit9, res.spec.LowerLimit9, new Rectangle(0, 0, 1, lVImg.Height()), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "VerLf " + error;
                 }
 
                 if (!DifferenceMaps.AreaInRange(lVImg, res.spec.UpperLimit10, res.spec.LowerLimit10, new Rectangle(lVImg.Width() - 1, 0, 1, lVImg.Height()), ref error))
                 {
                     res.SetPassed(false);
-                    flag2 = false;
+                    passed = false;
                     this.res.log = this.res.log + "VerRt " + error;
                 }
             }
-            return flag2;
+            return passed;
         }
         //================================================================================
         public FrameImage GetProjection(string type, FrameImage img)
@@ -260,17 +260,17 @@ namespace Inspection.Core
             /// <summary>
             /// Each call replaces the earlier verdict, so the last call decides.
             /// </summary>
-            public void SetPassed(bool flag)
+            public void SetPassed(bool passed)
             {
-                base.SetVerdict(flag);
+                base.SetVerdict(passed);
             }
             public string horizontalDetail = "";
             public string log = "";
-            public SinglePointResult(Acquisition item, SinglePointRunner runner, FrameImage img, bool flag)
-                : base(runner.GetName(), item, flag, TestKinds.General, false, "")
+            public SinglePointResult(Acquisition item, SinglePointRunner runner, FrameImage img, bool passed)
+                : base(runner.GetName(), item, passed, TestKinds.General, false, "")
             {
                 this.AssignDevice(item);
-                base.SetVerdict(flag);
+                base.SetVerdict(passed);
                 this.spec = runner.specVal;
                 this.Image = img;
             }

@@ -34,9 +34,9 @@ namespace Inspection.Core
             this.specVal = spec;
         }
 
-        public override IMapView.TestOutcome Evaluate(DeviceLink arg1, IControlHost arg2)
+        public override IMapView.TestOutcome Evaluate(DeviceLink link, IControlHost host)
         {
-            Acquisition targetItem = (arg1 as Acquisition);
+            Acquisition targetItem = (link as Acquisition);
             FrameImage grabImage = null;
             
             bool flag = true;
