@@ -89,9 +89,9 @@ namespace Firmware2 {
             }
             else
             {
-                // A false answer from b(0xA5) selects the not-supported message, and a true answer
+                // A false answer from HasTest selects the not-supported message, and a true answer
                 // selects the general failure message; both results carry pass = false.
-                if (!_c.TestCommands().HasTest(0xA5))
+                if (!_c.TestCommands().HasTest(TestCommands.ChargeTimeShortTest))
                     return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Not Support Charge Time Short Test");
                 else
                     return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Fail to do Short Test");
