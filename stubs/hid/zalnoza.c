@@ -1,5 +1,5 @@
 /* Stand-in for a ZALNOZA touch controller behind its USB-HID to I2C bridge (007_App's device
- * layer, src/Device/Link), as seen through hid.dll feature reports: report 0x06 / 0x07 carry a
+ * layer, src/K/DeviceHandle.cs), as seen through hid.dll feature reports: report 0x06 / 0x07 carry a
  * command and its arguments, reading them back gives the answer; 0xF2 is the bridge's own info.
  * Bridge commands: B0 select I2C target, B1 power-on reset by GPIO. Controller commands: C0 / C3 /
  * C6 memory, C7 buffered answer, C9 status, CA mode, CB report kind, D0-D5 flash, D8 reset,
