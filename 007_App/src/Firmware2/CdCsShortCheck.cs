@@ -25,7 +25,7 @@ namespace Firmware2
         /// arguments of the command.
         /// </summary>
         CdCsShortTestConfig nFreq_CD_CS;
-        RecordLayout _d;
+        RecordLayout layout;
         public CdCsShortCheck(CdCsShortTestConfig nFreq_CD_CS)
             : base("CD CS short test")
         {
@@ -33,16 +33,16 @@ namespace Firmware2
         }
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
-            Acquisition _c = test as Acquisition;
+            Acquisition device = test as Acquisition;
 
-            _d = _c.Layout();
+            layout = device.Layout();
 
-            int startCS = _d.SecondIndex;
-            int endCS = _d.SecondCount;
-            int startCD = _d.Marker;
-            int endCD = _d.Offset;
-            int maxCD = _d.FirstIndex;
-            int maxCS = _d.FirstCount;
+            int startCS = layout.SecondIndex;
+            int endCS = layout.SecondCount;
+            int startCD = layout.Marker;
+            int endCD = layout.Offset;
+            int maxCD = layout.FirstIndex;
+            int maxCS = layout.FirstCount;
             int maxALL = maxCD + maxCS;
 
             ushort[] dataCD = new ushort[maxCD];
@@ -58,14 +58,14 @@ namespace Firmware2
             for (int i = 0; i < maxCS; i++)
                 bTestCS[i].Tested = false;
 
-            if (_c.TestCommands().RunShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCsThreshold()))
+            if (device.TestCommands().RunShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCsThreshold()))
             {
                 bool pass;
                 // With maxCD = 4 and maxCS = 3, 4 + 14 = 18 bytes are read; the CD values come
                 // from bytes 4 to 11 and the CS values from bytes 12 to 17.
-                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = device.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
-                    return new CdCsShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS);
+                    return new CdCsShortResult(device, layout, this, false, bTestCD, bTestCS, dataCD, dataCS);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 Buffer.BlockCopy(data2, 0, dataCD, 0, dataCD.Length * sizeof(UInt16));
                 // The CS part starts right after the CD part, at byte offset maxCD * 2 in data2.
@@ -85,7 +85,7 @@ namespace Firmware2
                 }
 
                 // pass is the read's flag, not a roll-up of the channel verdicts.
-                return new CdCsShortResult(_c, _d, this, pass, bTestCD, bTestCS, dataCD, dataCS);
+                return new CdCsShortResult(device, layout, this, pass, bTestCD, bTestCS, dataCD, dataCS);
             }
 
             return null;
@@ -99,64 +99,64 @@ namespace Firmware2
             public Sensor[] cdChannels;
             public Sensor[] csChannels;
 
-            public CdCsShortResult(Acquisition _c, RecordLayout _p, CdCsShortCheck ff, bool _b, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS)
-                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
+            public CdCsShortResult(Acquisition device, RecordLayout layout, CdCsShortCheck check, bool passed, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS)
+                : base(check.GetName(), device, passed, TestKinds.General, false, "")
             {
-                range = _p;
-                limits = ff.nFreq_CD_CS;
+                range = layout;
+                limits = check.nFreq_CD_CS;
                 cdChannels = bTestCD;
                 csChannels = bTestCS;
                 cdResistances = dataCD;
                 this.csResistances = dataCS;
             }
 
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                System.Text.StringBuilder report = new System.Text.StringBuilder();
 
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
-                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
-                _c.AppendLine("## Status");
-                _c.AppendLine("## Cd Short");
+                report.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                report.AppendLine(this.Passed() ? "Pass" : "Fail");
+                report.AppendLine("## Status");
+                report.AppendLine("## Cd Short");
                 // The CD status row follows Marker to Offset from the stored layout.
                 for (int i = range.Marker; i <= range.Offset; i++)
                 {
                     if (cdChannels[i].Tested == true && cdChannels[i].Passed == true)
-                        _c.Append("Pass, ");
+                        report.Append("Pass, ");
                     else if (cdChannels[i].Tested == true && cdChannels[i].Passed == false)
-                        _c.Append("Fail, ");
+                        report.Append("Fail, ");
                     else
-                        _c.Append("Not Test Channel, ");
+                        report.Append("Not Test Channel, ");
                 }
-                _c.AppendLine("");
-                _c.AppendLine("## Cs Short");
+                report.AppendLine("");
+                report.AppendLine("## Cs Short");
                 // The CS status row uses the range from GetDevice() rather than the stored layout.
                 for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
                     if (csChannels[i].Tested == true && csChannels[i].Passed == true)
-                        _c.Append("Pass, ");
+                        report.Append("Pass, ");
                     else if (csChannels[i].Tested == true && csChannels[i].Passed == false)
-                        _c.Append("Fail, ");
+                        report.Append("Fail, ");
                     else
-                        _c.Append("Not Test Channel, ");
+                        report.Append("Not Test Channel, ");
                 }
-                _c.AppendLine("");
+                report.AppendLine("");
 
-                _c.AppendLine("## Cd Resistance");
+                report.AppendLine("## Cd Resistance");
                 // Readings are copied out per range so that only the tested channels are printed,
                 // separated by commas.
                 ushort[] dataCD = new ushort[range.Offset + 1 - range.Marker];
                 Array.Copy(cdResistances, range.Marker, dataCD, 0, dataCD.Length);
-                _c.AppendLine(string.Join(",", dataCD));
-                _c.AppendLine("## Cs Resistance");
+                report.AppendLine(string.Join(",", dataCD));
+                report.AppendLine("## Cs Resistance");
                 ushort[] dataCS = new ushort[range.SecondCount + 1 - range.SecondIndex];
                 Array.Copy(csResistances, range.SecondIndex, dataCS, 0, dataCS.Length);
-                _c.AppendLine(string.Join(",", dataCS));
+                report.AppendLine(string.Join(",", dataCS));
 
-                _c.AppendLine("");
+                report.AppendLine("");
 
 
-                return _c.ToString();
+                return report.ToString();
             }
 
             public override string GetFailureDetails()

@@ -2,7 +2,7 @@
  * Runs the open-circuit check on the CD lines. It sends a command built from the CdOpenLimits
  * values and reads back one 16-bit value per CD channel. Each channel from CdStart() to CdEnd() passes when
  * its value lies inside the band chosen by its position: the near-edge channels at each end have
- * their own limit pairs, and _c.SwapXY() decides which end gets which pair. When the limits enable it,
+ * their own limit pairs, and device.SwapXY() decides which end gets which pair. When the limits enable it,
  * a frame image is also captured. CdOpenResult keeps the verdicts, readings, limits and image, and
  * turns them back into report and failure text.
  */
@@ -37,11 +37,11 @@ namespace Firmware2
         }
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
-            Acquisition _c = test as Acquisition;
+            Acquisition device = test as Acquisition;
 
-            int nStartCD = _c.CdStart();
-            int nEndCD = _c.CdEnd();
-            int nCDMax = _c.CdCount();
+            int nStartCD = device.CdStart();
+            int nEndCD = device.CdEnd();
+            int nCDMax = device.CdCount();
 
             // Sized to the full channel count so array indices equal channel numbers; only
             // channels from start to end are marked as tested.
@@ -55,12 +55,12 @@ namespace Firmware2
             ushort[] data = new ushort[nEndCD - nStartCD + 1];
             // If the command is refused or no data comes back, control falls through to the final
             // return, which reports a fail with no image.
-            if (_c.TestCommands().RunCdOpenTest(nCD_Open.GetNumFrames(), nCD_Open.GetMin(), nCD_Open.GetMax()))
+            if (device.TestCommands().RunCdOpenTest(nCD_Open.GetNumFrames(), nCD_Open.GetMin(), nCD_Open.GetMax()))
             {
                 bool pass;
                 // The reply is a 4-byte header followed by one UInt16 per channel, so 4 + 2 *
                 // nCDMax bytes are requested.
-                byte[] bData = _c.TestCommands().ReadAnswer(out pass, 4 + nCDMax * sizeof(UInt16));
+                byte[] bData = device.TestCommands().ReadAnswer(out pass, 4 + nCDMax * sizeof(UInt16));
                 if (bData != null)
                 {
                     // The flag filled in by the read is overwritten here, so from now on pass
@@ -81,7 +81,7 @@ namespace Firmware2
                     // end 9, channels 0 and 1 use the Min3/Max3 pair, channels 8 and 9 (i > 7) use
                     // Min2/Max2, and channels 2 to 7 use the middle Min/Max pair. A channel passes when lower <=
                     // value <= upper.
-                    if (_c.SwapXY())
+                    if (device.SwapXY())
                     {
                         for (int i = nStartCD; i <= nEndCD; i++)
                         {
@@ -134,19 +134,19 @@ namespace Firmware2
                     // check.
                     if (nCD_Open.GetDumpImage())
                     {
-                        FrameCapture b = _c.FrameCapture();
+                        FrameCapture b = device.FrameCapture();
                         if (b != null)
-                            image = b.ReadImage(_c.CsStart(), _c.CsEnd(), _c.CdStart(), _c.CdEnd());
+                            image = b.ReadImage(device.CsStart(), device.CsEnd(), device.CdStart(), device.CdEnd());
 
                         if (image != null)
-                            image.ApplyOrientation(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
+                            image.ApplyOrientation(device.MirrorX(), device.MirrorY(), device.SwapXY());
                     }
 
-                    return new CdOpenResult(_c, this, pass, bTest, data, image);
+                    return new CdOpenResult(device, this, pass, bTest, data, image);
                 }
 
             }
-            return new CdOpenResult(_c, this, false, bTest, data, null);
+            return new CdOpenResult(device, this, false, bTest, data, null);
 
         }
 
@@ -179,53 +179,53 @@ namespace Firmware2
             }
 
 
-            public CdOpenResult(Acquisition _c, CdOpenCheck ff, bool _b, Sensor[] _p, ushort[] data, FrameImage image)
-                : base(ff.GetName(), _c, _b, TestKinds.Image, false, "")
+            public CdOpenResult(Acquisition device, CdOpenCheck check, bool passed, Sensor[] channels, ushort[] data, FrameImage image)
+                : base(check.GetName(), device, passed, TestKinds.Image, false, "")
             {
                 // Built from the check's limits so the report can show the thresholds that were
                 // used.
-                limits = new CdOpenLimits(ff.nCD_Open);
-                channels = _p;
+                limits = new CdOpenLimits(check.nCD_Open);
+                this.channels = channels;
                 resistances = data;
                 SetImage(image);
             }
             /// <summary>
-            /// _v sets the detail level: 0 gives the title and verdict, 1 adds the readings across
+            /// level sets the detail level: 0 gives the title and verdict, 1 adds the readings across
             /// the device's CD range, and 2 also adds the image text when an image exists.
             /// </summary>
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
-                _c.AppendLine(base.Passed() ? "Pass" : "Fail");
+                System.Text.StringBuilder report = new System.Text.StringBuilder();
+                report.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                report.AppendLine(base.Passed() ? "Pass" : "Fail");
 
 
-                if (_v >= 1)
+                if (level >= 1)
                 {
-                    _c.AppendLine("## average");
+                    report.AppendLine("## average");
 
                     // resistances[0] holds the first channel of the CD range returned by GetDevice().
                     for (int i = this.GetDevice().CdStart(); i <= this.GetDevice().CdEnd(); i++)
                     {
-                        _c.Append(resistances[i - this.GetDevice().CdStart()].ToString() + ", ");
+                        report.Append(resistances[i - this.GetDevice().CdStart()].ToString() + ", ");
                     }
-                    _c.AppendLine("");
+                    report.AppendLine("");
 
                 }
 
-                if (_v >= 2 && Image() != null)
+                if (level >= 2 && Image() != null)
                 {
-                    _c.AppendLine("## image");
-                    _c.Append(Image().ToText());
+                    report.AppendLine("## image");
+                    report.Append(Image().ToText());
                 }
 
-                _c.AppendLine("");
+                report.AppendLine("");
 
-                return _c.ToString();
+                return report.ToString();
             }
             public override string GetFailureDetails()
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                System.Text.StringBuilder details = new System.Text.StringBuilder();
 
                 // Lists only the failed channels and compares them with the middle-band limits B
                 // and b; a failed channel adds one line for each bound it breaks.
@@ -239,19 +239,19 @@ namespace Firmware2
                         {
                             // With GetMax() = 500 and a reading of 620 on channel 3, this writes CD[3]
                             // = 620 (>500).
-                            _c.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i - g], limits.GetMax());
-                            _c.AppendLine();
+                            details.AppendFormat("CD[{0}] = {1} (>{2})", i, resistances[i - g], limits.GetMax());
+                            details.AppendLine();
                         }
                         if (resistances[i - g] < limits.GetMin())
                         {
-                            _c.AppendFormat("CD[{0}] = {1} (<{2})", i, resistances[i - g], limits.GetMin());
-                            _c.AppendLine();
+                            details.AppendFormat("CD[{0}] = {1} (<{2})", i, resistances[i - g], limits.GetMin());
+                            details.AppendLine();
                         }
                     }
 
                 }
                 
-                return _c.ToString();
+                return details.ToString();
             }
         }
     }

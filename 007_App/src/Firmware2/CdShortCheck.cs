@@ -22,7 +22,7 @@ namespace Firmware2
     class CdShortCheck : IMapView
     {
         CdShortSettings nCD_Freq_band;
-        RecordLayout _d;
+        RecordLayout layout;
         public CdShortCheck(CdShortSettings nFreq_CD_Band)
             : base("CD short test")
         {
@@ -30,19 +30,19 @@ namespace Firmware2
         }
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
-            Acquisition _c = test as Acquisition;
+            Acquisition device = test as Acquisition;
 
             // The layout is stored in a field and handed to the result so that the report uses the
             // same channel ranges.
-            _d = _c.Layout();
+            layout = device.Layout();
 
 
-            int startCD = _d.Marker;
-            int endCD = _d.Offset;
-            int maxCD = _d.FirstIndex;
+            int startCD = layout.Marker;
+            int endCD = layout.Offset;
+            int maxCD = layout.FirstIndex;
             // The reply carries FirstIndex CD values followed by FirstCount CS values; for
             // example, 3 and 2 mean 5 values after the header.
-            int maxALL = _d.FirstIndex + _d.FirstCount;
+            int maxALL = layout.FirstIndex + layout.FirstCount;
 
             UInt16[] data = new UInt16[maxCD];
             UInt16[] data2 = new UInt16[maxALL];
@@ -53,14 +53,14 @@ namespace Firmware2
             for (int i = 0; i < maxCD; i++)
                 bTest[i].Tested = false;
 
-            if (_c.TestCommands().RunShortTest(((CdCsShortTestConfig)nCD_Freq_band).GetOptions(), 0)) 
+            if (device.TestCommands().RunShortTest(((CdCsShortTestConfig)nCD_Freq_band).GetOptions(), 0)) 
             {
                 bool pass;
                 // Skips the 4-byte header and copies all maxALL values; the CD values are the
                 // first maxCD of them.
-                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = device.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
-                    return new CdShortResult(_c, _d, this, false, bTest, data);
+                    return new CdShortResult(device, layout, this, false, bTest, data);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 Buffer.BlockCopy(data2, 0, data, 0, data.Length * sizeof(UInt16));
                 for (int i = startCD; i <= endCD; i++)
@@ -70,7 +70,7 @@ namespace Firmware2
                     bTest[i].Passed = data[i] >= ((CdCsShortTestConfig)nCD_Freq_band).GetOptions();
                 }
 
-                return new CdShortResult(_c, _d, this, pass, bTest, data);
+                return new CdShortResult(device, layout, this, pass, bTest, data);
             }
 
             return null;
@@ -82,45 +82,45 @@ namespace Firmware2
             public ushort[] resistances;
             public Sensor[] channels;
 
-            public CdShortResult(Acquisition _c, RecordLayout _p, CdShortCheck ff, bool _b, Sensor[] bTest, ushort[] data)
-                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
+            public CdShortResult(Acquisition device, RecordLayout layout, CdShortCheck check, bool passed, Sensor[] bTest, ushort[] data)
+                : base(check.GetName(), device, passed, TestKinds.General, false, "")
             {
-                range = _p;
-                limits = ff.nCD_Freq_band;
+                range = layout;
+                limits = check.nCD_Freq_band;
                 channels = bTest;
                 resistances = data;
             }
 
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
-                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
-                _c.AppendLine("## Status");
-                _c.AppendLine("## Cd Short");
+                System.Text.StringBuilder report = new System.Text.StringBuilder();
+                report.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                report.AppendLine(this.Passed() ? "Pass" : "Fail");
+                report.AppendLine("## Status");
+                report.AppendLine("## Cd Short");
                 // Writes one status word per channel from Marker to Offset, in channel order.
                 for (int i = range.Marker; i <= range.Offset; i++)
                 {
                     if (channels[i].Tested == true && channels[i].Passed == true)
-                        _c.Append("Pass, ");
+                        report.Append("Pass, ");
                     else if (channels[i].Tested == true && channels[i].Passed == false)
-                        _c.Append("Fail, ");
+                        report.Append("Fail, ");
                     else
-                        _c.Append("Not Test Channel, ");
+                        report.Append("Not Test Channel, ");
                 }
-                _c.AppendLine("");
+                report.AppendLine("");
 
-                _c.AppendLine("## Cd Resistance");
+                report.AppendLine("## Cd Resistance");
                 // The range is inclusive: Marker 2 and Offset 5 give 4 readings, copied starting
                 // at index 2.
                 ushort[] dataCD = new ushort[range.Offset + 1 - range.Marker];
                 Array.Copy(resistances, range.Marker, dataCD, 0, dataCD.Length);
-                _c.AppendLine(string.Join(",", dataCD));
+                report.AppendLine(string.Join(",", dataCD));
 
-                _c.AppendLine("");
+                report.AppendLine("");
 
 
-                return _c.ToString();
+                return report.ToString();
             }
 
             public override string GetFailureDetails()

@@ -2,7 +2,7 @@
  * Runs the open-circuit check on the CS lines. It sends the command with the CsOpenLimits values,
  * reads one 16-bit value per CS channel, and judges every channel from CsStart() to CsEnd() against a lower
  * and an upper bound picked by the channel's position. The orientation of the two edge bands
- * follows _c.MirrorY(). An optional frame image is captured when the limits enable it. CsOpenResult
+ * follows device.MirrorY(). An optional frame image is captured when the limits enable it. CsOpenResult
  * stores the verdicts, readings, limits and image for the report and the failure text.
  */
 using System;
@@ -36,10 +36,10 @@ namespace Firmware2
         }
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
-            Acquisition _c = test as Acquisition;
-            int nStartCS = _c.CsStart();
-            int nEndCS = _c.CsEnd();
-            int nCSMax = _c.CsCount();
+            Acquisition device = test as Acquisition;
+            int nStartCS = device.CsStart();
+            int nEndCS = device.CsEnd();
+            int nCSMax = device.CsCount();
 
             // Indexed by absolute channel number, so it spans all CsCount() channels even though only
             // CsStart() to CsEnd() are tested.
@@ -53,12 +53,12 @@ namespace Firmware2
 
             // A false reply skips the read and goes to the failing return at the end, with no
             // image.
-            if (_c.TestCommands().RunCsOpenTest(nCS_Open.GetNumFrames(), nCS_Open.GetMin(), nCS_Open.GetMax()))
+            if (device.TestCommands().RunCsOpenTest(nCS_Open.GetNumFrames(), nCS_Open.GetMin(), nCS_Open.GetMax()))
             {
                 bool pass;
                 // Requests 4 header bytes plus two bytes per CS channel; for 20 channels that is
                 // 44 bytes.
-                byte[] bData = _c.TestCommands().ReadAnswer(out pass, 4 + nCSMax * sizeof(UInt16));
+                byte[] bData = device.TestCommands().ReadAnswer(out pass, 4 + nCSMax * sizeof(UInt16));
                 if (bData != null)
                 {
                     // Resets the flag set by the read, so only the limit checks below can fail the
@@ -79,7 +79,7 @@ namespace Firmware2
                     // channels 0 to 2 fall in the first band, channels 13 to 15 in the second (i >
                     // 12), and channels 3 to 12 in the middle band Min/Max. When MirrorY() is true the
                     // first band is Min3/Max3 and the second is Min2/Max2.
-                    if (_c.MirrorY())
+                    if (device.MirrorY())
                     {
                         for (int i = nStartCS; i <= nEndCS; i++)
                         {
@@ -129,19 +129,19 @@ namespace Firmware2
                     // Image capture is optional, and a missing image never changes pass.
                     if (nCS_Open.GetDumpImage())
                     {
-                        FrameCapture b = _c.FrameCapture();
+                        FrameCapture b = device.FrameCapture();
                         if (b != null)
-                            image = b.ReadImage(_c.CsStart(), _c.CsEnd(), _c.CdStart(), _c.CdEnd());
+                            image = b.ReadImage(device.CsStart(), device.CsEnd(), device.CdStart(), device.CdEnd());
 
                         if (image != null)
-                            image.ApplyOrientation(_c.MirrorX(), _c.MirrorY(), _c.SwapXY());
+                            image.ApplyOrientation(device.MirrorX(), device.MirrorY(), device.SwapXY());
                     }
 
-                    return new CsOpenResult(_c, this, pass, bTest, data, image);
+                    return new CsOpenResult(device, this, pass, bTest, data, image);
                 }
 
             }
-            return new CsOpenResult(_c, this, false, bTest, data, null);
+            return new CsOpenResult(device, this, false, bTest, data, null);
 
         }
 
@@ -170,13 +170,13 @@ namespace Firmware2
             }
 
 
-            public CsOpenResult(Acquisition _c, CsOpenCheck ff, bool _b, Sensor[] _p, ushort[] data, FrameImage image)
-                : base(ff.GetName(), _c, _b, TestKinds.Image, false, "")
+            public CsOpenResult(Acquisition device, CsOpenCheck check, bool passed, Sensor[] channels, ushort[] data, FrameImage image)
+                : base(check.GetName(), device, passed, TestKinds.Image, false, "")
             {
                 // Keeps the limits from the check so the report and the failure text can show the
                 // thresholds.
-                limits = ff.nCS_Open;
-                channels = _p;
+                limits = check.nCS_Open;
+                this.channels = channels;
                 resistances = data;
                 SetImage(image);
             }
@@ -184,38 +184,38 @@ namespace Firmware2
             /// Detail level 1 adds one reading per channel across the device's CS range; level 2
             /// also adds the image text when an image is present.
             /// </summary>
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
-                _c.AppendLine(base.Passed() ? "Pass" : "Fail");
+                System.Text.StringBuilder report = new System.Text.StringBuilder();
+                report.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                report.AppendLine(base.Passed() ? "Pass" : "Fail");
 
 
-                if (_v >= 1)
+                if (level >= 1)
                 {
-                    _c.AppendLine("## average");
+                    report.AppendLine("## average");
 
                     for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                     {
-                        _c.Append(resistances[i - this.GetDevice().CsStart()].ToString() + ", ");
+                        report.Append(resistances[i - this.GetDevice().CsStart()].ToString() + ", ");
                     }
-                    _c.AppendLine("");
+                    report.AppendLine("");
 
                 }
 
-                if (_v >= 2 && Image() != null)
+                if (level >= 2 && Image() != null)
                 {
-                    _c.AppendLine("## image");
-                    _c.Append(Image().ToText());
+                    report.AppendLine("## image");
+                    report.Append(Image().ToText());
                 }
 
-                _c.AppendLine("");
+                report.AppendLine("");
 
-                return _c.ToString();
+                return report.ToString();
             }
             public override string GetFailureDetails()
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                System.Text.StringBuilder details = new System.Text.StringBuilder();
                 
                 // Only channels marked as failed are listed, and only against the middle bounds
                 // GetMin() and GetMax(), with one line for each bound exceeded.
@@ -227,23 +227,23 @@ namespace Firmware2
                     {
                         if (resistances[i - g] > limits.GetMax())
                         {
-                            _c.AppendFormat("CS[{0}] = {1} (>{2})", i, resistances[i - g], limits.GetMax());
-                            _c.AppendLine();
+                            details.AppendFormat("CS[{0}] = {1} (>{2})", i, resistances[i - g], limits.GetMax());
+                            details.AppendLine();
                         }
 
                         if (resistances[i - g] < limits.GetMin())
                         {
                             // For example, GetMin() = 100 and a reading of 40 on channel 5 give CS[5] =
                             // 40 (<100).
-                            _c.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i - g], limits.GetMin());
-                            _c.AppendLine();
+                            details.AppendFormat("CS[{0}] = {1} (<{2})", i, resistances[i - g], limits.GetMin());
+                            details.AppendLine();
                         }
                     }
 
                 }
 
                
-                return _c.ToString();
+                return details.ToString();
             }
         }
     }

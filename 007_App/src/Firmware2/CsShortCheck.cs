@@ -19,7 +19,7 @@ namespace Firmware2
     class CsShortCheck : IMapView
     {
         CsShortSettings nCD_Freq_CS;
-        RecordLayout _d;
+        RecordLayout layout;
         public CsShortCheck(CsShortSettings nFreq_CD_CS)
             : base("CS short test")
         {
@@ -27,15 +27,15 @@ namespace Firmware2
         }
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
-            Acquisition _c = test as Acquisition;
+            Acquisition device = test as Acquisition;
 
-            _d = _c.Layout();
+            layout = device.Layout();
 
-            int startCS = _d.SecondIndex;
+            int startCS = layout.SecondIndex;
             // SecondCount is used as the inclusive last CS channel.
-            int endCS = _d.SecondCount;
-            int maxCD = _d.FirstIndex;
-            int maxCS = _d.FirstCount;
+            int endCS = layout.SecondCount;
+            int maxCD = layout.FirstIndex;
+            int maxCS = layout.FirstCount;
             int maxALL = maxCD + maxCS;
 
             ushort[] dataCS = new ushort[maxCS];
@@ -46,12 +46,12 @@ namespace Firmware2
                 bTest[i].Tested = false;
 
             // Passes 0 as the first argument and the CS threshold as the second.
-            if (_c.TestCommands().RunShortTest(0, nCD_Freq_CS.GetCsThreshold()))
+            if (device.TestCommands().RunShortTest(0, nCD_Freq_CS.GetCsThreshold()))
             {
                 bool pass;
-                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = device.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
-                    return new CsShortResult(_c, _d, this, false, bTest, dataCS);
+                    return new CsShortResult(device, layout, this, false, bTest, dataCS);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 // The CS values start after the maxCD CD values; with maxCD = 3 they begin at byte
                 // 6 of data2.
@@ -65,7 +65,7 @@ namespace Firmware2
                     bTest[i].Passed = dataCS[i] >= nCD_Freq_CS.GetCsThreshold();
                 }
 
-                return new CsShortResult(_c, _d, this, pass, bTest, dataCS);
+                return new CsShortResult(device, layout, this, pass, bTest, dataCS);
             }
 
             return null;
@@ -77,44 +77,44 @@ namespace Firmware2
             public ushort[] resistances;
             public Sensor[] channels;
 
-            public CsShortResult(Acquisition _c, RecordLayout _p, CsShortCheck ff, bool _b, Sensor[] bTest, ushort[] data)
-                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
+            public CsShortResult(Acquisition device, RecordLayout layout, CsShortCheck check, bool passed, Sensor[] bTest, ushort[] data)
+                : base(check.GetName(), device, passed, TestKinds.General, false, "")
             {
-                range = _p;
-                settings = ff.nCD_Freq_CS;
+                range = layout;
+                settings = check.nCD_Freq_CS;
                 channels = bTest;
                 resistances = data;
             }
 
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
-                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
-                _c.AppendLine("## Status");
-                _c.AppendLine("## Cs Short");
+                System.Text.StringBuilder report = new System.Text.StringBuilder();
+                report.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                report.AppendLine(this.Passed() ? "Pass" : "Fail");
+                report.AppendLine("## Status");
+                report.AppendLine("## Cs Short");
                 // The status row covers GetDevice().CsStart() to GetDevice().CsEnd(), while the readings below use
                 // SecondIndex to SecondCount from the stored layout.
                 for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
                     if (channels[i].Tested == true && channels[i].Passed == true)
-                        _c.Append("Pass, ");
+                        report.Append("Pass, ");
                     else if (channels[i].Tested == true && channels[i].Passed == false)
-                        _c.Append("Fail, ");
+                        report.Append("Fail, ");
                     else
-                        _c.Append("Not Test Channel, ");
+                        report.Append("Not Test Channel, ");
                 }
-                _c.AppendLine("");
+                report.AppendLine("");
 
-                _c.AppendLine("## Cs Resistance");
+                report.AppendLine("## Cs Resistance");
                 // SecondCount 7 and SecondIndex 4 give 4 readings.
                 ushort[] dataCS = new ushort[range.SecondCount + 1 - range.SecondIndex];
                 Array.Copy(resistances, range.SecondIndex, dataCS, 0, dataCS.Length);
-                _c.AppendLine(string.Join(",", dataCS));
+                report.AppendLine(string.Join(",", dataCS));
 
-                _c.AppendLine("");
+                report.AppendLine("");
 
-                return _c.ToString();
+                return report.ToString();
             }
 
             public override string GetFailureDetails()

@@ -2,7 +2,7 @@
  * Runs the delta image check. It clamps the mode to 0–3, switches the device to a packet kind
  * derived from the mode, and sends a PacketShort filled from the limits. It then reads back a
  * DeltaData block and compares its fields with the same limits. The device is put in measurement
- * mode (_c.SwitchMode) before the exchange, and _c.RestorePreviousMode(100, 5) is called after it.
+ * mode (device.SwitchMode) before the exchange, and device.RestorePreviousMode(100, 5) is called after it.
  * DeltaResult keeps the raw DeltaData for the report.
  */
 using System.Diagnostics;
@@ -40,14 +40,14 @@ namespace Firmware2
         }
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
-            Acquisition _c = test as Acquisition;
+            Acquisition device = test as Acquisition;
             Stopwatch t = new Stopwatch();
 			t.Restart();
 
-            _c.SwitchMode(_c.PenModes().MeasurementMode(),100,5);
+            device.SwitchMode(device.PenModes().MeasurementMode(),100,5);
 
             // The packet kind is 0x10 plus the mode, so mode 2 gives 0x12.
-            _c.SetReportKind((PacketKind)(0x10 + nMode));
+            device.SetReportKind((PacketKind)(0x10 + nMode));
 
             PacketShort p = new PacketShort();
             // The packet fields carry the same thresholds that Execute compares against below.
@@ -61,12 +61,12 @@ namespace Firmware2
             p.Target5 = nThreshold.GetLowerRange();
             p.Target6 = nThreshold.GetFourthStep();
             p.Target7 = nThreshold.GetFifthStep();
-            _c.TestCommands().RunDeltaTest(p);
+            device.TestCommands().RunDeltaTest(p);
             bool pass;
             DeltaData result;
             // Skips the 4-byte header and fills DeltaData from the bytes after it; the reply size
             // is 4 plus the struct's marshalled size.
-            StructMarshaller.A<DeltaData>(_c.TestCommands().ReadAnswer(out pass, 4 + Marshal.SizeOf(typeof(DeltaData))), 4, out result);
+            StructMarshaller.A<DeltaData>(device.TestCommands().ReadAnswer(out pass, 4 + Marshal.SizeOf(typeof(DeltaData))), 4, out result);
             // pass starts as the read flag and is cleared by any failed comparison below.
 			// Each pair fails when an upper bound is exceeded or a lower bound is undercut; for
 			// example, eqg above GetUpperThreshold() fails.
@@ -86,9 +86,9 @@ namespace Firmware2
                 pass = false;
 
 			t.Stop ();
-            DeltaResult _d = new DeltaResult (_c, this, pass, result);
-            _c.RestorePreviousMode (100, 5);
-            return _d;
+            DeltaResult outcome = new DeltaResult (device, this, pass, result);
+            device.RestorePreviousMode (100, 5);
+            return outcome;
 
         }
 
@@ -97,17 +97,17 @@ namespace Firmware2
             private DeltaData nData;
             public DeltaImageCheck2 limits;
 
-            public DeltaResult(Acquisition _c, DeltaImageRunner2 _f, bool b, DeltaData _d)
-                : base(_f.GetName(), _c, b, TestKinds.General, false, "")
+            public DeltaResult(Acquisition device, DeltaImageRunner2 check, bool passed, DeltaData delta)
+                : base(check.GetName(), device, passed, TestKinds.General, false, "")
             {
-                nData = _d;
-                limits = _f.nThreshold;
+                nData = delta;
+                limits = check.nThreshold;
             }
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
                 // Level 2 returns DeltaData's own text; any other level returns the one-line
                 // summary.
-                if (_v == 2)
+                if (level == 2)
                     return nData.ToString();
                 else
                 {

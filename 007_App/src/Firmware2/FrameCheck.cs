@@ -30,12 +30,12 @@ namespace Firmware2 {
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
 
-            Acquisition _c = test as Acquisition;
+            Acquisition device = test as Acquisition;
             try
             {
-                RecordLayout _d = _c.Layout();
+                RecordLayout layout = device.Layout();
                 // fhm selects the channel; FrameResult.Channel() returns the same value.
-                FrameImage image = _c.CaptureImage(nFrame.NumFrames, _d);
+                FrameImage image = device.CaptureImage(nFrame.NumFrames, layout);
                 FrameImage.FrameStatistics dd = image.GetStatistics();
                 bool bRetValue = true;
                 string sMsg = String.Empty;
@@ -77,12 +77,12 @@ namespace Firmware2 {
                 }
 
 
-                return new FrameResult(_c, this, bRetValue, image, sMsg);
+                return new FrameResult(device, this, bRetValue, image, sMsg);
             }
             catch
             {
                 // Any exception during capture or analysis gives a fail with no image.
-                return new FrameResult(_c, this, false, null, "Image Acquired FAIL");
+                return new FrameResult(device, this, false, null, "Image Acquired FAIL");
             }
         }
 
@@ -108,15 +108,15 @@ namespace Firmware2 {
                 image=lf;
             }
 
-            public FrameResult(Acquisition _c, FrameCheck _f, bool _b, FrameImage image, string sMsg)
-                : base(_f.GetName(), _c, _b, TestKinds.Image, false, sMsg)
+            public FrameResult(Acquisition device, FrameCheck check, bool passed, FrameImage image, string sMsg)
+                : base(check.GetName(), device, passed, TestKinds.Image, false, sMsg)
             {
-                AssignDevice(_c);
-                settings = _f.nFrame;
+                AssignDevice(device);
+                settings = check.nFrame;
                 SetImage(image);
             }
 
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 sb.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());

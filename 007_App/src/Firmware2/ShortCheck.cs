@@ -2,7 +2,7 @@
  * Runs the short test that takes both thresholds from ShortLimits. It reads a combined CD and CS
  * reply, splits it, and judges each tested channel with a lower bound only. Unlike the other short
  * checks it never returns null: when the command is refused it builds a failed result whose
- * message is chosen by a second device query. ShortResult stores the message through A(retString)
+ * message is chosen by a second device query. ShortResult stores the message through SetMessage(retString)
  * and prints the CD and CS status rows followed by the readings of both ranges.
  */
 using System;
@@ -23,7 +23,7 @@ namespace Firmware2 {
         /// the CS threshold.
         /// </summary>
         ShortLimits nFreq_CD_CS;
-        RecordLayout _d;
+        RecordLayout layout;
         public ShortCheck(ShortLimits nFreq_CD_CS)
             : base("Short test")
         {
@@ -31,16 +31,16 @@ namespace Firmware2 {
         }
         public override IMapView.TestOutcome Execute(DeviceLink test, IControlHost lastResult)
         {
-            Acquisition _c = test as Acquisition;
+            Acquisition device = test as Acquisition;
 
-            _d = _c.Layout();
+            layout = device.Layout();
 
-            int startCS = _d.SecondIndex;
-            int endCS = _d.SecondCount;
-            int startCD = _d.Marker;
-            int endCD = _d.Offset;
-            int maxCD = _d.FirstIndex;
-            int maxCS = _d.FirstCount;
+            int startCS = layout.SecondIndex;
+            int endCS = layout.SecondCount;
+            int startCD = layout.Marker;
+            int endCD = layout.Offset;
+            int maxCD = layout.FirstIndex;
+            int maxCS = layout.FirstCount;
             int maxALL = maxCD + maxCS;
 
             ushort[] dataCD = new ushort[maxCD];
@@ -57,14 +57,14 @@ namespace Firmware2 {
                 bTestCS[i].Tested = false;
 
             // Uses the B form of the command, not the A form used by the other short checks.
-            if (_c.TestCommands().RunChargeTimeShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCdThreshold(), nFreq_CD_CS.GetCsThreshold()))
+            if (device.TestCommands().RunChargeTimeShortTest(nFreq_CD_CS.GetOptions(), nFreq_CD_CS.GetCdThreshold(), nFreq_CD_CS.GetCsThreshold()))
             {
                 bool pass;
                 // Skips the 4-byte header; data2 then holds maxCD CD values followed by maxCS CS
                 // values.
-                var raw = _c.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
+                var raw = device.TestCommands().ReadAnswer(out pass, 4 + maxALL * sizeof(UInt16));
                 if (raw == null)
-                    return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS);
+                    return new ShortResult(device, layout, this, false, bTestCD, bTestCS, dataCD, dataCS);
                 Buffer.BlockCopy(raw, 4, data2, 0, data2.Length * sizeof(UInt16));
                 Buffer.BlockCopy(data2, 0, dataCD, 0, dataCD.Length * sizeof(UInt16));
                 // The CS part begins at byte maxCD * 2; with maxCD = 10 that is byte 20.
@@ -85,16 +85,16 @@ namespace Firmware2 {
                 }
 
                 // The overall pass is the read's flag.
-                return new ShortResult(_c, _d, this, pass, bTestCD, bTestCS, dataCD, dataCS);
+                return new ShortResult(device, layout, this, pass, bTestCD, bTestCS, dataCD, dataCS);
             }
             else
             {
                 // A false answer from HasTest selects the not-supported message, and a true answer
                 // selects the general failure message; both results carry pass = false.
-                if (!_c.TestCommands().HasTest(TestCommands.ChargeTimeShortTest))
-                    return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Not Support Charge Time Short Test");
+                if (!device.TestCommands().HasTest(TestCommands.ChargeTimeShortTest))
+                    return new ShortResult(device, layout, this, false, bTestCD, bTestCS, dataCD, dataCS, "Not Support Charge Time Short Test");
                 else
-                    return new ShortResult(_c, _d, this, false, bTestCD, bTestCS, dataCD, dataCS, "Fail to do Short Test");
+                    return new ShortResult(device, layout, this, false, bTestCD, bTestCS, dataCD, dataCS, "Fail to do Short Test");
             }
         }
 
@@ -110,11 +110,11 @@ namespace Firmware2 {
             /// <summary>
             /// retString defaults to empty, so successful runs store an empty message.
             /// </summary>
-            public ShortResult(Acquisition _c, RecordLayout _p, ShortCheck ff, bool _b, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS,string retString="")
-                : base(ff.GetName(), _c, _b, TestKinds.General, false, "")
+            public ShortResult(Acquisition device, RecordLayout layout, ShortCheck check, bool passed, Sensor[] bTestCD, Sensor[] bTestCS, ushort[] dataCD, ushort[] dataCS,string retString="")
+                : base(check.GetName(), device, passed, TestKinds.General, false, "")
             {
-                range = _p;
-                limits = ff.nFreq_CD_CS;
+                range = layout;
+                limits = check.nFreq_CD_CS;
                 cdChannels = bTestCD;
                 csChannels = bTestCS;
                 cdResistances = dataCD;
@@ -123,52 +123,52 @@ namespace Firmware2 {
                 SetMessage(retString);
             }
 
-            public override string ToReport(int _v)
+            public override string ToReport(int level)
             {
-                System.Text.StringBuilder _c = new System.Text.StringBuilder();
+                System.Text.StringBuilder report = new System.Text.StringBuilder();
 
-                _c.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
-                _c.AppendLine(this.Passed() ? "Pass" : "Fail");
-                _c.AppendLine("## Status");
-                _c.AppendLine("## Cd Short");
+                report.AppendLine("# " + ((ReportEntry.TestResult)this).TestName());
+                report.AppendLine(this.Passed() ? "Pass" : "Fail");
+                report.AppendLine("## Status");
+                report.AppendLine("## Cd Short");
                 // The CD row covers Marker to Offset, and the CS row below covers
                 // GetDevice().CsStart() to GetDevice().CsEnd().
                 for (int i = range.Marker; i <= range.Offset; i++)
                 {
                     if (cdChannels[i].Tested == true && cdChannels[i].Passed == true)
-                        _c.Append("Pass, ");
+                        report.Append("Pass, ");
                     else if (cdChannels[i].Tested == true && cdChannels[i].Passed == false)
-                        _c.Append("Fail, ");
+                        report.Append("Fail, ");
                     else
-                        _c.Append("Not Test Channel, ");
+                        report.Append("Not Test Channel, ");
                 }
-                _c.AppendLine("");
-                _c.AppendLine("## Cs Short");
+                report.AppendLine("");
+                report.AppendLine("## Cs Short");
                 for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
                     if (csChannels[i].Tested == true && csChannels[i].Passed == true)
-                        _c.Append("Pass, ");
+                        report.Append("Pass, ");
                     else if (csChannels[i].Tested == true && csChannels[i].Passed == false)
-                        _c.Append("Fail, ");
+                        report.Append("Fail, ");
                     else
-                        _c.Append("Not Test Channel, ");
+                        report.Append("Not Test Channel, ");
                 }
-                _c.AppendLine("");
+                report.AppendLine("");
 
-                _c.AppendLine("## Cd Resistance");
+                report.AppendLine("## Cd Resistance");
                 // Offset 9 and Marker 0 give 10 CD readings.
                 ushort[] dataCD = new ushort[range.Offset + 1 - range.Marker];
                 Array.Copy(cdResistances, range.Marker, dataCD, 0, dataCD.Length);
-                _c.AppendLine(string.Join(",", dataCD));
-                _c.AppendLine("## Cs Resistance");
+                report.AppendLine(string.Join(",", dataCD));
+                report.AppendLine("## Cs Resistance");
                 ushort[] dataCS = new ushort[range.SecondCount + 1 - range.SecondIndex];
                 Array.Copy(csResistances, range.SecondIndex, dataCS, 0, dataCS.Length);
-                _c.AppendLine(string.Join(",", dataCS));
+                report.AppendLine(string.Join(",", dataCS));
 
-                _c.AppendLine("");
+                report.AppendLine("");
 
 
-                return _c.ToString();
+                return report.ToString();
             }
 
             public override string GetFailureDetails()
