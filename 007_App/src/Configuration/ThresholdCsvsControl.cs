@@ -99,26 +99,26 @@ namespace Configuration
         #region Method
 
         private bool BrowseFile(PathTextBox textBox, string extension) {
-            bool flag;
+            bool chosen;
             using (OpenFileDialog openFileDialog = new OpenFileDialog()) {
-                string str;
+                string startPath;
                 try {
                     // Empty or unresolvable text falls back to the application folder.
-                    str = Path.GetFullPath(path: textBox.Text);
+                    startPath = Path.GetFullPath(path: textBox.Text);
                 }
                 catch {
-                    str = Application.StartupPath;
+                    startPath = Application.StartupPath;
                 }
                 openFileDialog.Title = "Load File";
                 openFileDialog.RestoreDirectory = true;
                 openFileDialog.Filter = extension.ToUpper() + " Files (*." + extension + ")|*." + extension + "|All Files (*.*)|*.*";
                 // A file path isn't a directory, so open in its parent folder.
-                openFileDialog.InitialDirectory = !Directory.Exists(path: str) ? Path.GetDirectoryName(path: str) : str;
-                flag = openFileDialog.ShowDialog() == DialogResult.OK;
-                if (flag)
+                openFileDialog.InitialDirectory = !Directory.Exists(path: startPath) ? Path.GetDirectoryName(path: startPath) : startPath;
+                chosen = openFileDialog.ShowDialog() == DialogResult.OK;
+                if (chosen)
                     textBox.Text = openFileDialog.FileName.Replace(oldValue: Application.StartupPath.TrimEnd('\\') + "\\", newValue: "");
             }
-            return flag;
+            return chosen;
         }
 
         private void TextBoxCsvsFile_TextChanged(object sender, EventArgs e) {

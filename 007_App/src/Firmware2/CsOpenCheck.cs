@@ -129,9 +129,9 @@ namespace Firmware2
                     // Image capture is optional, and a missing image never changes pass.
                     if (nCS_Open.GetDumpImage())
                     {
-                        FrameCapture b = device.FrameCapture();
-                        if (b != null)
-                            image = b.ReadImage(device.CsStart(), device.CsEnd(), device.CdStart(), device.CdEnd());
+                        FrameCapture capture = device.FrameCapture();
+                        if (capture != null)
+                            image = capture.ReadImage(device.CsStart(), device.CsEnd(), device.CdStart(), device.CdEnd());
 
                         if (image != null)
                             image.ApplyOrientation(device.MirrorX(), device.MirrorY(), device.SwapXY());

@@ -36,7 +36,7 @@ namespace Firmware2 {
                 RecordLayout layout = device.Layout();
                 // fhm selects the channel; FrameResult.Channel() returns the same value.
                 FrameImage image = device.CaptureImage(nFrame.NumFrames, layout);
-                FrameImage.FrameStatistics dd = image.GetStatistics();
+                FrameImage.FrameStatistics statistics = image.GetStatistics();
                 bool bRetValue = true;
                 string sMsg = String.Empty;
                 // Range test: pass needs Min() above nFrame.Min and Max() below nFrame.Max, both strictly, so a value
@@ -44,15 +44,15 @@ namespace Firmware2 {
                 if (nFrame.RangeCheck)
                 {
                     // The separator is added only when the uniformity text will follow.
-                    sMsg = sMsg + string.Format("Value: {0} ~ {1}", dd.Min(), dd.Max()) + (nFrame.UniformityCheck ? ", " : "" );
+                    sMsg = sMsg + string.Format("Value: {0} ~ {1}", statistics.Min(), statistics.Max()) + (nFrame.UniformityCheck ? ", " : "" );
                     // This assignment sets the starting verdict, and the uniformity test below can
                     // only lower it.
-                    bRetValue = dd.Max() < nFrame.Max && dd.Min() > nFrame.Min;
+                    bRetValue = statistics.Max() < nFrame.Max && statistics.Min() > nFrame.Min;
                 }
                 if (nFrame.UniformityCheck)
                 {
                     // Guards the division below; a zero Max() fails the check with its own message.
-                    if (dd.Max() == 0)
+                    if (statistics.Max() == 0)
                     {
                         sMsg += "Uniformity Max Value Error";
                         bRetValue = false;
@@ -61,7 +61,7 @@ namespace Firmware2 {
                     {
                         // Ratio of Min() to Max() in percent: 180 and 200 give 90.0%, which fails when
                         // nFrame.UniformityCriteria is above 90.
-                        float fUniformity = (100.0f * dd.Min() / dd.Max());
+                        float fUniformity = (100.0f * statistics.Min() / statistics.Max());
                         sMsg = sMsg + "Uniformity: " + fUniformity.ToString("F1") + "%";
                         if (fUniformity < nFrame.UniformityCriteria)
                             bRetValue = false;

@@ -39,7 +39,7 @@ namespace Inspection.Core
             Acquisition targetItem = (link as Acquisition);
             FrameImage grabImage = null;
             
-            bool flag = true;
+            bool passed = true;
 
             res = new SmallAreaUniformityResult(targetItem, this, grabImage, false);
 
@@ -50,12 +50,12 @@ namespace Inspection.Core
                 if (!this.CheckUniformity(grabImage))
                 {
                     res.SetPassed(false);
-                    flag = false;
+                    passed = false;
                 }
             }
             else
             {
-                flag = false;
+                passed = false;
             }
 
             // Guarded because grabImage stays null when the device call above returned false.
@@ -69,7 +69,7 @@ namespace Inspection.Core
             // tested.
             res.Projection = GetProjection("HV",grabImage);
 
-            res.SetPassed(flag);
+            res.SetPassed(passed);
             return res;
         }
 
@@ -94,7 +94,7 @@ namespace Inspection.Core
         //================================================================================
         public bool CheckUniformity(FrameImage img)
         {
-            bool flag = true;
+            bool passed = true;
             FrameImage diff = null;
             diff = DifferenceMaps.NeighbourDifference(DifferenceMaps.HorizontalDifference(img));
            
@@ -151,7 +151,7 @@ namespace Inspection.Core
                         // same cluster several times.
                         if (sum > specVal.MaxArea)
                         {
-                            flag = false;
+                            passed = false;
                             error = error + log + string.Format("sum= {0}; ", sum);
                         }
                     }
@@ -161,11 +161,11 @@ namespace Inspection.Core
 
             // The collected text reaches res.detail only on failure; Format(0) and GetLog read it
             // from there.
-            if (!flag && error.Length > 0)
+            if (!passed && error.Length > 0)
             {
                 res.detail = this.res.detail + " DIffHV: " + error;
             }
-            return flag;
+            return passed;
         }
 
         //================================================================================
@@ -176,11 +176,11 @@ namespace Inspection.Core
 
             public FrameImage Projection;
             /// <summary>
-            /// Each call replaces the verdict, so Evaluate's final call with flag decides it.
+            /// Each call replaces the verdict, so Evaluate's final call with passed decides it.
             /// </summary>
-            public void SetPassed(bool flag)
+            public void SetPassed(bool passed)
             {
-                base.SetVerdict(flag);
+                base.SetVerdict(passed);
             }
             public string detail = "";
             public string log = "";
