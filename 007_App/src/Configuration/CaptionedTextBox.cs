@@ -6,7 +6,7 @@ namespace Configuration
     /// <summary>
     /// Test-item header of a setting strip: a check box carrying the item's caption. The strips
     /// call it under three sets of names (Checked/ItemText/ReadOnly/State, SetChecked/SetCaption,
-    /// setChecked/setLabelText, a/A/b). Checking it turns it green, which the strips hear as
+    /// setChecked/setLabelText). Checking it turns it green, which the strips hear as
     /// BackColorChanged and re-check their settings.
     /// </summary>
     public class CaptionedTextBox : UserControl
@@ -30,18 +30,13 @@ namespace Configuration
 
         public bool GetChecked() { return Checked; }
         public bool getChecked() { return Checked; }
-        public bool IsChecked() { return Checked; }
         public void SetChecked(bool value) { Checked = value; }
         public void setChecked(bool value) { Checked = value; }
-        public void ApplyChecked(bool value) { Checked = value; }
         public void SetCaption(string text) { ItemText = text; }
         public void setLabelText(string text) { ItemText = text; }
-        public void ApplyItemText(string text) { ItemText = text; }
         public void SetReadOnly(bool value) { ReadOnly = value; }
         public void setReadOnly(bool value) { ReadOnly = value; }
-        public void ApplyReadOnly(bool value) { ReadOnly = value; }
         public void SetLogMode(LogMode mode) { State = mode; }
         public void setLogMode(LogMode mode) { State = mode; }
-        public void ApplyLogMode(LogMode mode) { State = mode; }
     }
 }

@@ -144,15 +144,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstInnerHMin
             // 
-            this.ntbDataDiffTstInnerHMin.MaxValue = 0L;
-            this.ntbDataDiffTstInnerHMin.MinValue = 0L;
+            this.ntbDataDiffTstInnerHMin.Maximum = 0L;
+            this.ntbDataDiffTstInnerHMin.Minimum = 0L;
             this.ntbDataDiffTstInnerHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstInnerHMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstInnerHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerHMin.UseFormat("X4");
-            this.ntbDataDiffTstInnerHMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstInnerHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstInnerHMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstInnerHMin.SetFormat("X4");
+            this.ntbDataDiffTstInnerHMin.SetRangeCheck(true);
+            this.ntbDataDiffTstInnerHMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstInnerHMin.SetAutoFormat(true);
             this.ntbDataDiffTstInnerHMin.Location = new System.Drawing.Point(32, 14);
             this.ntbDataDiffTstInnerHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerHMin.Name = "ntbDataDiffTstInnerHMin";
@@ -167,15 +167,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstInnerHMax
             // 
-            this.ntbDataDiffTstInnerHMax.MaxValue = 0L;
-            this.ntbDataDiffTstInnerHMax.MinValue = 0L;
+            this.ntbDataDiffTstInnerHMax.Maximum = 0L;
+            this.ntbDataDiffTstInnerHMax.Minimum = 0L;
             this.ntbDataDiffTstInnerHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstInnerHMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstInnerHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerHMax.UseFormat("X4");
-            this.ntbDataDiffTstInnerHMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstInnerHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstInnerHMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstInnerHMax.SetFormat("X4");
+            this.ntbDataDiffTstInnerHMax.SetRangeCheck(true);
+            this.ntbDataDiffTstInnerHMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstInnerHMax.SetAutoFormat(true);
             this.ntbDataDiffTstInnerHMax.Location = new System.Drawing.Point(76, 14);
             this.ntbDataDiffTstInnerHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerHMax.Name = "ntbDataDiffTstInnerHMax";
@@ -201,15 +201,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstTopHMin
             // 
-            this.ntbDataDiffTstTopHMin.MaxValue = 0L;
-            this.ntbDataDiffTstTopHMin.MinValue = 0L;
+            this.ntbDataDiffTstTopHMin.Maximum = 0L;
+            this.ntbDataDiffTstTopHMin.Minimum = 0L;
             this.ntbDataDiffTstTopHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstTopHMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstTopHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopHMin.UseFormat("X4");
-            this.ntbDataDiffTstTopHMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstTopHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstTopHMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstTopHMin.SetFormat("X4");
+            this.ntbDataDiffTstTopHMin.SetRangeCheck(true);
+            this.ntbDataDiffTstTopHMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstTopHMin.SetAutoFormat(true);
             this.ntbDataDiffTstTopHMin.Location = new System.Drawing.Point(156, 14);
             this.ntbDataDiffTstTopHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopHMin.Name = "ntbDataDiffTstTopHMin";
@@ -224,15 +224,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstTopHMax
             // 
-            this.ntbDataDiffTstTopHMax.MaxValue = 0L;
-            this.ntbDataDiffTstTopHMax.MinValue = 0L;
+            this.ntbDataDiffTstTopHMax.Maximum = 0L;
+            this.ntbDataDiffTstTopHMax.Minimum = 0L;
             this.ntbDataDiffTstTopHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstTopHMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstTopHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopHMax.UseFormat("X4");
-            this.ntbDataDiffTstTopHMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstTopHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstTopHMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstTopHMax.SetFormat("X4");
+            this.ntbDataDiffTstTopHMax.SetRangeCheck(true);
+            this.ntbDataDiffTstTopHMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstTopHMax.SetAutoFormat(true);
             this.ntbDataDiffTstTopHMax.Location = new System.Drawing.Point(200, 14);
             this.ntbDataDiffTstTopHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopHMax.Name = "ntbDataDiffTstTopHMax";
@@ -258,15 +258,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstBottomHMin
             // 
-            this.ntbDataDiffTstBottomHMin.MaxValue = 0L;
-            this.ntbDataDiffTstBottomHMin.MinValue = 0L;
+            this.ntbDataDiffTstBottomHMin.Maximum = 0L;
+            this.ntbDataDiffTstBottomHMin.Minimum = 0L;
             this.ntbDataDiffTstBottomHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstBottomHMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstBottomHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomHMin.UseFormat("X4");
-            this.ntbDataDiffTstBottomHMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstBottomHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstBottomHMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstBottomHMin.SetFormat("X4");
+            this.ntbDataDiffTstBottomHMin.SetRangeCheck(true);
+            this.ntbDataDiffTstBottomHMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstBottomHMin.SetAutoFormat(true);
             this.ntbDataDiffTstBottomHMin.Location = new System.Drawing.Point(281, 14);
             this.ntbDataDiffTstBottomHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomHMin.Name = "ntbDataDiffTstBottomHMin";
@@ -281,15 +281,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstBottomHMax
             // 
-            this.ntbDataDiffTstBottomHMax.MaxValue = 0L;
-            this.ntbDataDiffTstBottomHMax.MinValue = 0L;
+            this.ntbDataDiffTstBottomHMax.Maximum = 0L;
+            this.ntbDataDiffTstBottomHMax.Minimum = 0L;
             this.ntbDataDiffTstBottomHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstBottomHMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstBottomHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomHMax.UseFormat("X4");
-            this.ntbDataDiffTstBottomHMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstBottomHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstBottomHMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstBottomHMax.SetFormat("X4");
+            this.ntbDataDiffTstBottomHMax.SetRangeCheck(true);
+            this.ntbDataDiffTstBottomHMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstBottomHMax.SetAutoFormat(true);
             this.ntbDataDiffTstBottomHMax.Location = new System.Drawing.Point(325, 14);
             this.ntbDataDiffTstBottomHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomHMax.Name = "ntbDataDiffTstBottomHMax";
@@ -315,15 +315,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstLeftHMin
             // 
-            this.ntbDataDiffTstLeftHMin.MaxValue = 0L;
-            this.ntbDataDiffTstLeftHMin.MinValue = 0L;
+            this.ntbDataDiffTstLeftHMin.Maximum = 0L;
+            this.ntbDataDiffTstLeftHMin.Minimum = 0L;
             this.ntbDataDiffTstLeftHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstLeftHMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstLeftHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftHMin.UseFormat("X4");
-            this.ntbDataDiffTstLeftHMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstLeftHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstLeftHMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstLeftHMin.SetFormat("X4");
+            this.ntbDataDiffTstLeftHMin.SetRangeCheck(true);
+            this.ntbDataDiffTstLeftHMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstLeftHMin.SetAutoFormat(true);
             this.ntbDataDiffTstLeftHMin.Location = new System.Drawing.Point(397, 14);
             this.ntbDataDiffTstLeftHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftHMin.Name = "ntbDataDiffTstLeftHMin";
@@ -338,15 +338,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstLeftHMax
             // 
-            this.ntbDataDiffTstLeftHMax.MaxValue = 0L;
-            this.ntbDataDiffTstLeftHMax.MinValue = 0L;
+            this.ntbDataDiffTstLeftHMax.Maximum = 0L;
+            this.ntbDataDiffTstLeftHMax.Minimum = 0L;
             this.ntbDataDiffTstLeftHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstLeftHMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstLeftHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftHMax.UseFormat("X4");
-            this.ntbDataDiffTstLeftHMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstLeftHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstLeftHMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstLeftHMax.SetFormat("X4");
+            this.ntbDataDiffTstLeftHMax.SetRangeCheck(true);
+            this.ntbDataDiffTstLeftHMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstLeftHMax.SetAutoFormat(true);
             this.ntbDataDiffTstLeftHMax.Location = new System.Drawing.Point(441, 14);
             this.ntbDataDiffTstLeftHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftHMax.Name = "ntbDataDiffTstLeftHMax";
@@ -372,15 +372,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstRightHMin
             // 
-            this.ntbDataDiffTstRightHMin.MaxValue = 0L;
-            this.ntbDataDiffTstRightHMin.MinValue = 0L;
+            this.ntbDataDiffTstRightHMin.Maximum = 0L;
+            this.ntbDataDiffTstRightHMin.Minimum = 0L;
             this.ntbDataDiffTstRightHMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightHMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstRightHMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstRightHMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightHMin.UseFormat("X4");
-            this.ntbDataDiffTstRightHMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstRightHMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstRightHMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstRightHMin.SetFormat("X4");
+            this.ntbDataDiffTstRightHMin.SetRangeCheck(true);
+            this.ntbDataDiffTstRightHMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstRightHMin.SetAutoFormat(true);
             this.ntbDataDiffTstRightHMin.Location = new System.Drawing.Point(513, 14);
             this.ntbDataDiffTstRightHMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightHMin.Name = "ntbDataDiffTstRightHMin";
@@ -395,15 +395,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstRightHMax
             // 
-            this.ntbDataDiffTstRightHMax.MaxValue = 0L;
-            this.ntbDataDiffTstRightHMax.MinValue = 0L;
+            this.ntbDataDiffTstRightHMax.Maximum = 0L;
+            this.ntbDataDiffTstRightHMax.Minimum = 0L;
             this.ntbDataDiffTstRightHMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightHMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstRightHMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstRightHMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightHMax.UseFormat("X4");
-            this.ntbDataDiffTstRightHMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstRightHMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstRightHMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstRightHMax.SetFormat("X4");
+            this.ntbDataDiffTstRightHMax.SetRangeCheck(true);
+            this.ntbDataDiffTstRightHMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstRightHMax.SetAutoFormat(true);
             this.ntbDataDiffTstRightHMax.Location = new System.Drawing.Point(557, 14);
             this.ntbDataDiffTstRightHMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightHMax.Name = "ntbDataDiffTstRightHMax";
@@ -429,15 +429,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstInnerVMin
             // 
-            this.ntbDataDiffTstInnerVMin.MaxValue = 0L;
-            this.ntbDataDiffTstInnerVMin.MinValue = 0L;
+            this.ntbDataDiffTstInnerVMin.Maximum = 0L;
+            this.ntbDataDiffTstInnerVMin.Minimum = 0L;
             this.ntbDataDiffTstInnerVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstInnerVMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstInnerVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerVMin.UseFormat("X4");
-            this.ntbDataDiffTstInnerVMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstInnerVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstInnerVMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstInnerVMin.SetFormat("X4");
+            this.ntbDataDiffTstInnerVMin.SetRangeCheck(true);
+            this.ntbDataDiffTstInnerVMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstInnerVMin.SetAutoFormat(true);
             this.ntbDataDiffTstInnerVMin.Location = new System.Drawing.Point(32, 56);
             this.ntbDataDiffTstInnerVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerVMin.Name = "ntbDataDiffTstInnerVMin";
@@ -452,15 +452,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstInnerVMax
             // 
-            this.ntbDataDiffTstInnerVMax.MaxValue = 0L;
-            this.ntbDataDiffTstInnerVMax.MinValue = 0L;
+            this.ntbDataDiffTstInnerVMax.Maximum = 0L;
+            this.ntbDataDiffTstInnerVMax.Minimum = 0L;
             this.ntbDataDiffTstInnerVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstInnerVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstInnerVMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstInnerVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstInnerVMax.UseFormat("X4");
-            this.ntbDataDiffTstInnerVMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstInnerVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstInnerVMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstInnerVMax.SetFormat("X4");
+            this.ntbDataDiffTstInnerVMax.SetRangeCheck(true);
+            this.ntbDataDiffTstInnerVMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstInnerVMax.SetAutoFormat(true);
             this.ntbDataDiffTstInnerVMax.Location = new System.Drawing.Point(76, 56);
             this.ntbDataDiffTstInnerVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstInnerVMax.Name = "ntbDataDiffTstInnerVMax";
@@ -486,15 +486,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstTopVMin
             // 
-            this.ntbDataDiffTstTopVMin.MaxValue = 0L;
-            this.ntbDataDiffTstTopVMin.MinValue = 0L;
+            this.ntbDataDiffTstTopVMin.Maximum = 0L;
+            this.ntbDataDiffTstTopVMin.Minimum = 0L;
             this.ntbDataDiffTstTopVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstTopVMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstTopVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopVMin.UseFormat("X4");
-            this.ntbDataDiffTstTopVMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstTopVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstTopVMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstTopVMin.SetFormat("X4");
+            this.ntbDataDiffTstTopVMin.SetRangeCheck(true);
+            this.ntbDataDiffTstTopVMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstTopVMin.SetAutoFormat(true);
             this.ntbDataDiffTstTopVMin.Location = new System.Drawing.Point(156, 56);
             this.ntbDataDiffTstTopVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopVMin.Name = "ntbDataDiffTstTopVMin";
@@ -509,15 +509,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstTopVMax
             // 
-            this.ntbDataDiffTstTopVMax.MaxValue = 0L;
-            this.ntbDataDiffTstTopVMax.MinValue = 0L;
+            this.ntbDataDiffTstTopVMax.Maximum = 0L;
+            this.ntbDataDiffTstTopVMax.Minimum = 0L;
             this.ntbDataDiffTstTopVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstTopVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstTopVMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstTopVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstTopVMax.UseFormat("X4");
-            this.ntbDataDiffTstTopVMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstTopVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstTopVMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstTopVMax.SetFormat("X4");
+            this.ntbDataDiffTstTopVMax.SetRangeCheck(true);
+            this.ntbDataDiffTstTopVMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstTopVMax.SetAutoFormat(true);
             this.ntbDataDiffTstTopVMax.Location = new System.Drawing.Point(200, 56);
             this.ntbDataDiffTstTopVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstTopVMax.Name = "ntbDataDiffTstTopVMax";
@@ -543,15 +543,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstBottomVMin
             // 
-            this.ntbDataDiffTstBottomVMin.MaxValue = 0L;
-            this.ntbDataDiffTstBottomVMin.MinValue = 0L;
+            this.ntbDataDiffTstBottomVMin.Maximum = 0L;
+            this.ntbDataDiffTstBottomVMin.Minimum = 0L;
             this.ntbDataDiffTstBottomVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstBottomVMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstBottomVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomVMin.UseFormat("X4");
-            this.ntbDataDiffTstBottomVMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstBottomVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstBottomVMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstBottomVMin.SetFormat("X4");
+            this.ntbDataDiffTstBottomVMin.SetRangeCheck(true);
+            this.ntbDataDiffTstBottomVMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstBottomVMin.SetAutoFormat(true);
             this.ntbDataDiffTstBottomVMin.Location = new System.Drawing.Point(281, 56);
             this.ntbDataDiffTstBottomVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomVMin.Name = "ntbDataDiffTstBottomVMin";
@@ -566,15 +566,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstBottomVMax
             // 
-            this.ntbDataDiffTstBottomVMax.MaxValue = 0L;
-            this.ntbDataDiffTstBottomVMax.MinValue = 0L;
+            this.ntbDataDiffTstBottomVMax.Maximum = 0L;
+            this.ntbDataDiffTstBottomVMax.Minimum = 0L;
             this.ntbDataDiffTstBottomVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstBottomVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstBottomVMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstBottomVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstBottomVMax.UseFormat("X4");
-            this.ntbDataDiffTstBottomVMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstBottomVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstBottomVMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstBottomVMax.SetFormat("X4");
+            this.ntbDataDiffTstBottomVMax.SetRangeCheck(true);
+            this.ntbDataDiffTstBottomVMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstBottomVMax.SetAutoFormat(true);
             this.ntbDataDiffTstBottomVMax.Location = new System.Drawing.Point(325, 56);
             this.ntbDataDiffTstBottomVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstBottomVMax.Name = "ntbDataDiffTstBottomVMax";
@@ -600,15 +600,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstLeftVMin
             // 
-            this.ntbDataDiffTstLeftVMin.MaxValue = 0L;
-            this.ntbDataDiffTstLeftVMin.MinValue = 0L;
+            this.ntbDataDiffTstLeftVMin.Maximum = 0L;
+            this.ntbDataDiffTstLeftVMin.Minimum = 0L;
             this.ntbDataDiffTstLeftVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstLeftVMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstLeftVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftVMin.UseFormat("X4");
-            this.ntbDataDiffTstLeftVMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstLeftVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstLeftVMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstLeftVMin.SetFormat("X4");
+            this.ntbDataDiffTstLeftVMin.SetRangeCheck(true);
+            this.ntbDataDiffTstLeftVMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstLeftVMin.SetAutoFormat(true);
             this.ntbDataDiffTstLeftVMin.Location = new System.Drawing.Point(397, 56);
             this.ntbDataDiffTstLeftVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftVMin.Name = "ntbDataDiffTstLeftVMin";
@@ -623,15 +623,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstLeftVMax
             // 
-            this.ntbDataDiffTstLeftVMax.MaxValue = 0L;
-            this.ntbDataDiffTstLeftVMax.MinValue = 0L;
+            this.ntbDataDiffTstLeftVMax.Maximum = 0L;
+            this.ntbDataDiffTstLeftVMax.Minimum = 0L;
             this.ntbDataDiffTstLeftVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstLeftVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstLeftVMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstLeftVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstLeftVMax.UseFormat("X4");
-            this.ntbDataDiffTstLeftVMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstLeftVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstLeftVMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstLeftVMax.SetFormat("X4");
+            this.ntbDataDiffTstLeftVMax.SetRangeCheck(true);
+            this.ntbDataDiffTstLeftVMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstLeftVMax.SetAutoFormat(true);
             this.ntbDataDiffTstLeftVMax.Location = new System.Drawing.Point(441, 56);
             this.ntbDataDiffTstLeftVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstLeftVMax.Name = "ntbDataDiffTstLeftVMax";
@@ -657,15 +657,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstRightVMin
             // 
-            this.ntbDataDiffTstRightVMin.MaxValue = 0L;
-            this.ntbDataDiffTstRightVMin.MinValue = 0L;
+            this.ntbDataDiffTstRightVMin.Maximum = 0L;
+            this.ntbDataDiffTstRightVMin.Minimum = 0L;
             this.ntbDataDiffTstRightVMin.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightVMin.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstRightVMin.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstRightVMin.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightVMin.UseFormat("X4");
-            this.ntbDataDiffTstRightVMin.EnableRangeCheck(true);
-            this.ntbDataDiffTstRightVMin.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstRightVMin.EnableAutoFormat(true);
+            this.ntbDataDiffTstRightVMin.SetFormat("X4");
+            this.ntbDataDiffTstRightVMin.SetRangeCheck(true);
+            this.ntbDataDiffTstRightVMin.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstRightVMin.SetAutoFormat(true);
             this.ntbDataDiffTstRightVMin.Location = new System.Drawing.Point(513, 56);
             this.ntbDataDiffTstRightVMin.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightVMin.Name = "ntbDataDiffTstRightVMin";
@@ -680,15 +680,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstRightVMax
             // 
-            this.ntbDataDiffTstRightVMax.MaxValue = 0L;
-            this.ntbDataDiffTstRightVMax.MinValue = 0L;
+            this.ntbDataDiffTstRightVMax.Maximum = 0L;
+            this.ntbDataDiffTstRightVMax.Minimum = 0L;
             this.ntbDataDiffTstRightVMax.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstRightVMax.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstRightVMax.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstRightVMax.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstRightVMax.UseFormat("X4");
-            this.ntbDataDiffTstRightVMax.EnableRangeCheck(true);
-            this.ntbDataDiffTstRightVMax.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstRightVMax.EnableAutoFormat(true);
+            this.ntbDataDiffTstRightVMax.SetFormat("X4");
+            this.ntbDataDiffTstRightVMax.SetRangeCheck(true);
+            this.ntbDataDiffTstRightVMax.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstRightVMax.SetAutoFormat(true);
             this.ntbDataDiffTstRightVMax.Location = new System.Drawing.Point(557, 56);
             this.ntbDataDiffTstRightVMax.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstRightVMax.Name = "ntbDataDiffTstRightVMax";
@@ -783,15 +783,15 @@ namespace Configuration {
             // 
             // ntbDataDiffTstEdgeNum
             // 
-            this.ntbDataDiffTstEdgeNum.MaxValue = 64L;
-            this.ntbDataDiffTstEdgeNum.MinValue = 1L;
+            this.ntbDataDiffTstEdgeNum.Maximum = 64L;
+            this.ntbDataDiffTstEdgeNum.Minimum = 1L;
             this.ntbDataDiffTstEdgeNum.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbDataDiffTstEdgeNum.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbDataDiffTstEdgeNum.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbDataDiffTstEdgeNum.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbDataDiffTstEdgeNum.UseFormat("X4");
-            this.ntbDataDiffTstEdgeNum.EnableRangeCheck(true);
-            this.ntbDataDiffTstEdgeNum.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbDataDiffTstEdgeNum.EnableAutoFormat(true);
+            this.ntbDataDiffTstEdgeNum.SetFormat("X4");
+            this.ntbDataDiffTstEdgeNum.SetRangeCheck(true);
+            this.ntbDataDiffTstEdgeNum.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbDataDiffTstEdgeNum.SetAutoFormat(true);
             this.ntbDataDiffTstEdgeNum.Location = new System.Drawing.Point(168, 11);
             this.ntbDataDiffTstEdgeNum.Margin = new System.Windows.Forms.Padding(2);
             this.ntbDataDiffTstEdgeNum.Name = "ntbDataDiffTstEdgeNum";
@@ -805,15 +805,15 @@ namespace Configuration {
             // 
             // ntbSampleNum
             // 
-            this.ntbSampleNum.MaxValue = 64L;
-            this.ntbSampleNum.MinValue = 1L;
+            this.ntbSampleNum.Maximum = 64L;
+            this.ntbSampleNum.Minimum = 1L;
             this.ntbSampleNum.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSampleNum.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbSampleNum.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbSampleNum.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSampleNum.UseFormat("X4");
-            this.ntbSampleNum.EnableRangeCheck(true);
-            this.ntbSampleNum.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbSampleNum.EnableAutoFormat(true);
+            this.ntbSampleNum.SetFormat("X4");
+            this.ntbSampleNum.SetRangeCheck(true);
+            this.ntbSampleNum.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbSampleNum.SetAutoFormat(true);
             this.ntbSampleNum.Location = new System.Drawing.Point(68, 11);
             this.ntbSampleNum.Margin = new System.Windows.Forms.Padding(2);
             this.ntbSampleNum.Name = "ntbSampleNum";
@@ -850,16 +850,16 @@ namespace Configuration {
             // 
             this.uctisSinglePointTst.BackColor = System.Drawing.SystemColors.Control;
             this.uctisSinglePointTst.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.uctisSinglePointTst.ApplyChecked(false);
+            this.uctisSinglePointTst.SetChecked(false);
             this.uctisSinglePointTst.Dock = System.Windows.Forms.DockStyle.Fill;
             this.uctisSinglePointTst.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.uctisSinglePointTst.ApplyItemText("Single Point Test");
+            this.uctisSinglePointTst.SetCaption("Single Point Test");
             this.uctisSinglePointTst.Location = new System.Drawing.Point(0, 0);
             this.uctisSinglePointTst.Margin = new System.Windows.Forms.Padding(0);
             this.uctisSinglePointTst.Name = "uctisSinglePointTst";
-            this.uctisSinglePointTst.ApplyReadOnly(false);
+            this.uctisSinglePointTst.SetReadOnly(false);
             this.uctisSinglePointTst.Size = new System.Drawing.Size(120, 127);
-            this.uctisSinglePointTst.ApplyLogMode(LogMode.A);
+            this.uctisSinglePointTst.SetLogMode(LogMode.A);
             this.uctisSinglePointTst.TabIndex = 61;
             // 
             // UserControlSinglePointTestV2

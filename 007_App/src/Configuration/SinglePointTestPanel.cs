@@ -17,102 +17,102 @@ namespace Configuration {
         /// so values outside the int range wrap instead of throwing.
         /// </summary>
         public int InnerHMax {
-            get { return (int)ntbDataDiffTstInnerHMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstInnerHMax.GetValue(); }
             set { ntbDataDiffTstInnerHMax.ShowValue(value); }
         }
 
         public int InnerHMin {
-            get { return (int)ntbDataDiffTstInnerHMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstInnerHMin.GetValue(); }
             set { ntbDataDiffTstInnerHMin.ShowValue(value); }
         }
 
         public int TopHMax {
-            get { return (int)ntbDataDiffTstTopHMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstTopHMax.GetValue(); }
             set { ntbDataDiffTstTopHMax.ShowValue(value); }
         }
 
         public int TopHMin {
-            get { return (int)ntbDataDiffTstTopHMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstTopHMin.GetValue(); }
             set { ntbDataDiffTstTopHMin.ShowValue(value); }
         }
 
         public int BottomHMax {
-            get { return (int)ntbDataDiffTstBottomHMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstBottomHMax.GetValue(); }
             set { ntbDataDiffTstBottomHMax.ShowValue(value); }
         }
 
         public int BottomHMin {
-            get { return (int)ntbDataDiffTstBottomHMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstBottomHMin.GetValue(); }
             set { ntbDataDiffTstBottomHMin.ShowValue(value); }
         }
 
         public int LeftHMax {
-            get { return (int)ntbDataDiffTstLeftHMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstLeftHMax.GetValue(); }
             set { ntbDataDiffTstLeftHMax.ShowValue(value); }
         }
 
         public int LeftHMin {
-            get { return (int)ntbDataDiffTstLeftHMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstLeftHMin.GetValue(); }
             set { ntbDataDiffTstLeftHMin.ShowValue(value); }
         }
 
         public int RightHMax {
-            get { return (int)ntbDataDiffTstRightHMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstRightHMax.GetValue(); }
             set { ntbDataDiffTstRightHMax.ShowValue(value); }
         }
 
         public int RightHMin {
-            get { return (int)ntbDataDiffTstRightHMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstRightHMin.GetValue(); }
             set { ntbDataDiffTstRightHMin.ShowValue(value); }
         }
 
         public int InnerVMax {
-            get { return (int)ntbDataDiffTstInnerVMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstInnerVMax.GetValue(); }
             set { ntbDataDiffTstInnerVMax.ShowValue(value); }
         }
 
         public int InnerVMin {
-            get { return (int)ntbDataDiffTstInnerVMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstInnerVMin.GetValue(); }
             set { ntbDataDiffTstInnerVMin.ShowValue(value); }
         }
 
         public int TopVMax {
-            get { return (int)ntbDataDiffTstTopVMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstTopVMax.GetValue(); }
             set { ntbDataDiffTstTopVMax.ShowValue(value); }
         }
 
         public int TopVMin {
-            get { return (int)ntbDataDiffTstTopVMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstTopVMin.GetValue(); }
             set { ntbDataDiffTstTopVMin.ShowValue(value); }
         }
 
         public int BottomVMax {
-            get { return (int)ntbDataDiffTstBottomVMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstBottomVMax.GetValue(); }
             set { ntbDataDiffTstBottomVMax.ShowValue(value); }
         }
 
         public int BottomVMin {
-            get { return (int)ntbDataDiffTstBottomVMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstBottomVMin.GetValue(); }
             set { ntbDataDiffTstBottomVMin.ShowValue(value); }
         }
 
         public int LeftVMax {
-            get { return (int)ntbDataDiffTstLeftVMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstLeftVMax.GetValue(); }
             set { ntbDataDiffTstLeftVMax.ShowValue(value); }
         }
 
         public int LeftVMin {
-            get { return (int)ntbDataDiffTstLeftVMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstLeftVMin.GetValue(); }
             set { ntbDataDiffTstLeftVMin.ShowValue(value); }
         }
 
         public int RightVMax {
-            get { return (int)ntbDataDiffTstRightVMax.ReadValue(); }
+            get { return (int)ntbDataDiffTstRightVMax.GetValue(); }
             set { ntbDataDiffTstRightVMax.ShowValue(value); }
         }
 
         public int RightVMin {
-            get { return (int)ntbDataDiffTstRightVMin.ReadValue(); }
+            get { return (int)ntbDataDiffTstRightVMin.GetValue(); }
             set { ntbDataDiffTstRightVMin.ShowValue(value); }
         }
 
@@ -120,12 +120,12 @@ namespace Configuration {
         /// Unlike the Min/Max boxes, this box has no TextChanged validation attached.
         /// </summary>
         public int SampleNum {
-            get { return (int)ntbSampleNum.ReadValue(); }
+            get { return (int)ntbSampleNum.GetValue(); }
             set { ntbSampleNum.ShowValue(value); }
         }
 
         public int EdgeNum {
-            get { return (int)ntbDataDiffTstEdgeNum.ReadValue(); }
+            get { return (int)ntbDataDiffTstEdgeNum.GetValue(); }
             set { ntbDataDiffTstEdgeNum.ShowValue(value); }
         }
 
@@ -228,10 +228,10 @@ namespace Configuration {
 
         public Boolean SinglePointEnabled {
             get {
-                return uctisSinglePointTst.IsChecked();
+                return uctisSinglePointTst.GetChecked();
             }
             set {
-                uctisSinglePointTst.ApplyChecked(value);
+                uctisSinglePointTst.SetChecked(value);
             }
         }
 

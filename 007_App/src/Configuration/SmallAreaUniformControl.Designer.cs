@@ -22,22 +22,22 @@ namespace Configuration {
         private CaptionedTextBox uctisSmallAreaUniformChk;
 
         public int SampleNum {
-            get => (int)this.ntbSampleNum.ReadValue();
+            get => (int)this.ntbSampleNum.GetValue();
             set => this.ntbSampleNum.ShowValue((long)value);
         }
 
         public int Th1 {
-            get => (int)this.ntbSPTestTH1.ReadValue();
+            get => (int)this.ntbSPTestTH1.GetValue();
             set => this.ntbSPTestTH1.ShowValue((long)value);
         }
 
         public int Th2 {
-            get => (int)this.ntbSPTestTH2.ReadValue();
+            get => (int)this.ntbSPTestTH2.GetValue();
             set => this.ntbSPTestTH2.ShowValue((long)value);
         }
 
         public int Expan {
-            get => (int)this.ntbSPTestExpan.ReadValue();
+            get => (int)this.ntbSPTestExpan.GetValue();
             set => this.ntbSPTestExpan.ShowValue((long)value);
         }
 
@@ -47,9 +47,9 @@ namespace Configuration {
         }
 
         public bool SmallAreaChecked {
-            get => this.uctisSmallAreaUniformChk.IsChecked();
+            get => this.uctisSmallAreaUniformChk.GetChecked();
             set {
-                this.uctisSmallAreaUniformChk.ApplyChecked(value);
+                this.uctisSmallAreaUniformChk.SetChecked(value);
             }
         }
 
@@ -188,15 +188,15 @@ namespace Configuration {
             // 
             // ntbSampleNum
             // 
-            this.ntbSampleNum.MaxValue = 64;
-            this.ntbSampleNum.MinValue = 1;
+            this.ntbSampleNum.Maximum = 64;
+            this.ntbSampleNum.Minimum = 1;
             this.ntbSampleNum.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSampleNum.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbSampleNum.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbSampleNum.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSampleNum.UseFormat("X4");
-            this.ntbSampleNum.EnableRangeCheck(true);
-            this.ntbSampleNum.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbSampleNum.EnableAutoFormat(true);
+            this.ntbSampleNum.SetFormat("X4");
+            this.ntbSampleNum.SetRangeCheck(true);
+            this.ntbSampleNum.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbSampleNum.SetAutoFormat(true);
             this.ntbSampleNum.Location = new System.Drawing.Point(375, 14);
             this.ntbSampleNum.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSampleNum.Name = "ntbSampleNum";
@@ -210,15 +210,15 @@ namespace Configuration {
             // 
             // ntbSPTestExpan
             // 
-            this.ntbSPTestExpan.MaxValue = 0;
-            this.ntbSPTestExpan.MinValue = 0;
+            this.ntbSPTestExpan.Maximum = 0;
+            this.ntbSPTestExpan.Minimum = 0;
             this.ntbSPTestExpan.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSPTestExpan.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbSPTestExpan.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbSPTestExpan.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSPTestExpan.UseFormat("X4");
-            this.ntbSPTestExpan.EnableRangeCheck(true);
-            this.ntbSPTestExpan.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbSPTestExpan.EnableAutoFormat(true);
+            this.ntbSPTestExpan.SetFormat("X4");
+            this.ntbSPTestExpan.SetRangeCheck(true);
+            this.ntbSPTestExpan.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbSPTestExpan.SetAutoFormat(true);
             this.ntbSPTestExpan.Location = new System.Drawing.Point(265, 14);
             this.ntbSPTestExpan.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSPTestExpan.Name = "ntbSPTestExpan";
@@ -232,15 +232,15 @@ namespace Configuration {
             // 
             // ntbSPTestTH1
             // 
-            this.ntbSPTestTH1.MaxValue = 4096;
-            this.ntbSPTestTH1.MinValue = 0;
+            this.ntbSPTestTH1.Maximum = 4096;
+            this.ntbSPTestTH1.Minimum = 0;
             this.ntbSPTestTH1.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSPTestTH1.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbSPTestTH1.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbSPTestTH1.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSPTestTH1.UseFormat("X4");
-            this.ntbSPTestTH1.EnableRangeCheck(true);
-            this.ntbSPTestTH1.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbSPTestTH1.EnableAutoFormat(true);
+            this.ntbSPTestTH1.SetFormat("X4");
+            this.ntbSPTestTH1.SetRangeCheck(true);
+            this.ntbSPTestTH1.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbSPTestTH1.SetAutoFormat(true);
             this.ntbSPTestTH1.Location = new System.Drawing.Point(70, 14);
             this.ntbSPTestTH1.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSPTestTH1.Name = "ntbSPTestTH1";
@@ -254,15 +254,15 @@ namespace Configuration {
             // 
             // ntbSPTestTH2
             // 
-            this.ntbSPTestTH2.MaxValue = 4096;
-            this.ntbSPTestTH2.MinValue = 0;
+            this.ntbSPTestTH2.Maximum = 4096;
+            this.ntbSPTestTH2.Minimum = 0;
             this.ntbSPTestTH2.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.ntbSPTestTH2.SetInputStyle(Firmware.Indicator.NumberMode.Decimal);
+            this.ntbSPTestTH2.SetInputStyle(Firmware.Indicator.NumberStyle.Decimal);
             this.ntbSPTestTH2.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.ntbSPTestTH2.UseFormat("X4");
-            this.ntbSPTestTH2.EnableRangeCheck(true);
-            this.ntbSPTestTH2.SetDisplayStyle(Firmware.Indicator.NumberMode.Hexadecimal);
-            this.ntbSPTestTH2.EnableAutoFormat(true);
+            this.ntbSPTestTH2.SetFormat("X4");
+            this.ntbSPTestTH2.SetRangeCheck(true);
+            this.ntbSPTestTH2.SetDisplayStyle(Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.ntbSPTestTH2.SetAutoFormat(true);
             this.ntbSPTestTH2.Location = new System.Drawing.Point(182, 14);
             this.ntbSPTestTH2.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.ntbSPTestTH2.Name = "ntbSPTestTH2";
@@ -295,16 +295,16 @@ namespace Configuration {
             // 
             this.uctisSmallAreaUniformChk.BackColor = System.Drawing.SystemColors.Control;
             this.uctisSmallAreaUniformChk.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.uctisSmallAreaUniformChk.ApplyChecked(false);
+            this.uctisSmallAreaUniformChk.SetChecked(false);
             this.uctisSmallAreaUniformChk.Dock = System.Windows.Forms.DockStyle.Fill;
             this.uctisSmallAreaUniformChk.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.uctisSmallAreaUniformChk.ApplyItemText("Small Area Uniformity Check");
+            this.uctisSmallAreaUniformChk.SetCaption("Small Area Uniformity Check");
             this.uctisSmallAreaUniformChk.Location = new System.Drawing.Point(0, 0);
             this.uctisSmallAreaUniformChk.Margin = new System.Windows.Forms.Padding(0);
             this.uctisSmallAreaUniformChk.Name = "uctisSmallAreaUniformChk";
-            this.uctisSmallAreaUniformChk.ApplyReadOnly(false);
+            this.uctisSmallAreaUniformChk.SetReadOnly(false);
             this.uctisSmallAreaUniformChk.Size = new System.Drawing.Size(120, 49);
-            this.uctisSmallAreaUniformChk.ApplyLogMode(LogMode.A);
+            this.uctisSmallAreaUniformChk.SetLogMode(LogMode.A);
             this.uctisSmallAreaUniformChk.TabIndex = 59;
             // 
             // ErrorProvider

@@ -33,11 +33,11 @@ namespace Configuration
                 // Any value other than "Sync", including null, shows the Discovery caption.
                 if (_testMode == "Sync")
                 {
-                    this.uctisTst.ApplyItemText("Sync Test");
+                    this.uctisTst.SetCaption("Sync Test");
                 }
                 else
                 {
-                    this.uctisTst.ApplyItemText("Discovery Test");
+                    this.uctisTst.SetCaption("Discovery Test");
                 }
                 this.Invalidate();
             }
@@ -144,9 +144,9 @@ namespace Configuration
         }
 
         public bool TestItemChecked {
-            get => this.uctisTst.IsChecked();
+            get => this.uctisTst.GetChecked();
             set {
-                this.uctisTst.ApplyChecked(value);
+                this.uctisTst.SetChecked(value);
             }
         }
 
@@ -317,16 +317,16 @@ namespace Configuration
 
             this.uctisTst.BackColor = SystemColors.Control;
             this.uctisTst.BorderStyle = BorderStyle.FixedSingle;
-            this.uctisTst.ApplyChecked(false);
+            this.uctisTst.SetChecked(false);
             this.uctisTst.Dock = DockStyle.Fill;
             this.uctisTst.Font = new Font("Tahoma", 8.25F);
-            this.uctisTst.ApplyItemText("Test Item");
+            this.uctisTst.SetCaption("Test Item");
             this.uctisTst.Location = new System.Drawing.Point(0, 0);
             this.uctisTst.Margin = new Padding(0);
             this.uctisTst.Name = "uctisTst";
-            this.uctisTst.ApplyReadOnly(false);
+            this.uctisTst.SetReadOnly(false);
             this.uctisTst.Size = new System.Drawing.Size(120, 34);
-            this.uctisTst.ApplyLogMode(LogMode.A);
+            this.uctisTst.SetLogMode(LogMode.A);
             this.uctisTst.TabIndex = 0;
             this.uctisTst.BackColorChanged += new EventHandler(this.uctisTst_BackColorChanged);
 

@@ -4,17 +4,15 @@ using System.Windows.Forms;
 namespace Firmware
 {
     /// <summary>
-    /// Label panel: ShowText shows a text in TextFont and TextColor; with FillEnabled set the panel
+    /// Label panel: ShowText shows a text in Font and ForeColor; with FillEnabled set the panel
     /// is filled with FillColor, and with BorderWidth above zero it gets a border of BorderColor.
     /// </summary>
     public class ChannelView : Label
     {
         public Color FillColor { get; set; }
-        public Color TextColor { get => ForeColor; set => ForeColor = value; }
         public Color BorderColor { get; set; }
         public bool FillEnabled { get; set; }
         public bool e { get; set; }
-        public Font TextFont { get => Font; set => Font = value; }
         public int BorderWidth { get; set; }
 
         public void ShowText(string text)

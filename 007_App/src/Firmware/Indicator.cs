@@ -10,12 +10,12 @@ namespace Firmware
     /// decimal) and shown in that style with the format; with the range check on, text that does
     /// not parse or falls outside Minimum..Maximum turns the box pink and keeps the last value
     /// (a box given no range, Maximum 0 and Minimum 0 as the limit boxes' designers set, takes any number).
-    /// The designers call it under two sets of names (ReadValue/ShowValue/MaxValue/MinValue... and SetInputStyle/SetValue...).
+    /// The designers call it under two sets of names (SetInputStyle/SetValue/GetValue/Maximum... and
+    /// setDisplayFormat/setNumeric/getNumeric/C_MAX_VALUE...).
     /// </summary>
     public class Indicator : TextBox
     {
         public enum NumberStyle { Decimal, Hexadecimal, Auto }
-        public enum NumberMode { Decimal = NumberStyle.Decimal, Hexadecimal = NumberStyle.Hexadecimal, Auto = NumberStyle.Auto }
         public enum NumberFormat { Decimal = NumberStyle.Decimal, Hex = NumberStyle.Hexadecimal }
 
         private NumberStyle inputStyle = NumberStyle.Decimal;
@@ -27,29 +27,21 @@ namespace Firmware
 
         public long Maximum { get; set; } = long.MaxValue;
         public long Minimum { get; set; } = long.MinValue;
-        public long MaxValue { get => Maximum; set => Maximum = value; }
-        public long MinValue { get => Minimum; set => Minimum = value; }
         public long C_MAX_VALUE { get => Maximum; set => Maximum = value; }
         public long C_MIN_VALUE { get => Minimum; set => Minimum = value; }
 
         public void SetInputStyle(NumberStyle style) { inputStyle = style; }
-        public void SetInputStyle(NumberMode style) { inputStyle = (NumberStyle)style; }
         public void SetDisplayStyle(NumberStyle style) { displayStyle = style; }
-        public void SetDisplayStyle(NumberMode style) { displayStyle = (NumberStyle)style; }
         public void setDisplayFormat(NumberFormat style) { inputStyle = (NumberStyle)style; }
         public void setDefaultFormat(NumberFormat style) { displayStyle = (NumberStyle)style; }
         public void SetFormat(string f) { format = f; }
         public void setFormatString(string f) { format = f; }
         public void setLimitEnabled(bool on) { rangeCheck = on; }
         public void setAutoFormatEnabled(bool on) { autoFormat = on; }
-        public void UseFormat(string f) { format = f; }
         public void SetRangeCheck(bool on) { rangeCheck = on; }
-        public void EnableRangeCheck(bool on) { rangeCheck = on; }
         public void SetAutoFormat(bool on) { autoFormat = on; }
-        public void EnableAutoFormat(bool on) { autoFormat = on; }
 
         public long GetValue() { return value; }
-        public long ReadValue() { return value; }
         public long getNumeric() { return value; }
         public void SetValue(long v) { ShowValue(v); }
         public void setNumeric(long v) { ShowValue(v); }

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace Firmware
 {
-    /// <summary>Button framed by a rounded border of colour F (corner radius H) over a tint e.</summary>
+    /// <summary>Button framed by a rounded border of BorderColor (corner radius CornerRadius) over a TintColor tint.</summary>
     public class IniButton : Button
     {
         public Color TintColor { get; set; }

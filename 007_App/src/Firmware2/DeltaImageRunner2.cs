@@ -2,7 +2,7 @@
  * Runs the delta image check. It clamps the mode to 0–3, switches the device to a packet kind
  * derived from the mode, and sends a PacketShort filled from the limits. It then reads back a
  * DeltaData block and compares its fields with the same limits. The device is put in measurement
- * mode (device.SwitchMode) before the exchange, and device.RestorePreviousMode(100, 5) is called after it.
+ * mode (device.EnterMode) before the exchange, and device.RestorePreviousMode(100, 5) is called after it.
  * DeltaResult keeps the raw DeltaData for the report.
  */
 using System.Diagnostics;
@@ -44,7 +44,7 @@ namespace Firmware2
             Stopwatch t = new Stopwatch();
 			t.Restart();
 
-            device.SwitchMode(device.PenModes().MeasurementMode(),100,5);
+            device.EnterMode(device.Modes().MeasurementMode(),100,5);
 
             // The packet kind is 0x10 plus the mode, so mode 2 gives 0x12.
             device.SetReportKind((PacketKind)(0x10 + nMode));

@@ -71,8 +71,8 @@ namespace App.Monitor
 			this.ChannelOne.Name = "lpSetting";
 			this.ChannelOne.Dock = DockStyle.Left;
 			this.ChannelOne.AutoSize = true;
-			this.ChannelOne.TextFont = new Font("Tahoma", 10f, FontStyle.Bold | FontStyle.Underline);
-			this.ChannelOne.TextColor = Color.FromArgb(64, 64, 64);
+			this.ChannelOne.Font = new Font("Tahoma", 10f, FontStyle.Bold | FontStyle.Underline);
+			this.ChannelOne.ForeColor = Color.FromArgb(64, 64, 64);
 			this.ChannelOne.ShowText("SETTING");
 			this.ChannelOne.Cursor = Cursors.Hand;
 			this.ChannelOne.Click += new EventHandler(this.OnSettingLabelClick);
@@ -112,7 +112,7 @@ namespace App.Monitor
 			this.StatusText = text;
 			this.ChannelTen.FillColor = color;
 			this.ChannelTen.FillEnabled = error;
-			this.ChannelTen.TextColor = error ? Color.White : color;
+			this.ChannelTen.ForeColor = error ? Color.White : color;
 			this.ChannelTen.ShowText(text);
 			if (!error && this.ErrorCount == 0)
 				this.RunButton.Enabled = true;

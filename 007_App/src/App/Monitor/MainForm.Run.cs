@@ -74,7 +74,7 @@ namespace App.Monitor
 			try
 			{
 				passed = this.RunStationSteps(true, report);
-				device.EnterMode(device.PenModes().MeasurementMode(), 100, 5);
+				device.EnterMode(device.Modes().MeasurementMode(), 100, 5);
 				foreach (ReportEntry entry in this.CalibrationState.BuildReport())
 				{
 					if (!passed && this.EnableOption.Checked)

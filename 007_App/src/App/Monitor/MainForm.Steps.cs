@@ -172,7 +172,7 @@ namespace App.Monitor
 		/// <summary>One raw frame of the device, taken in its measurement mode; null when it fails.</summary>
 		private static FrameImage CaptureRaw(Acquisition device)
 		{
-			FrameImage image = device.EnterMode(device.PenModes().MeasurementMode(), 100, 5) ? device.CaptureImage(1, device.Layout()) : null;
+			FrameImage image = device.EnterMode(device.Modes().MeasurementMode(), 100, 5) ? device.CaptureImage(1, device.Layout()) : null;
 			device.RestorePreviousMode(100, 5);
 			return image;
 		}

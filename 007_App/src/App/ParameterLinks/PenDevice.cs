@@ -113,19 +113,6 @@ namespace App.ParameterLinks
 			return this.capture;
 		}
 
-		public DeviceModes PenModes()
-		{
-			return this.Modes();
-		}
-
-		/// <summary>
-		/// Mode switch at the pen level: the same switch as the link's.
-		/// </summary>
-		public bool SwitchMode(DeviceState mode, int timeout, int interval)
-		{
-			return base.EnterMode(mode, timeout, interval);
-		}
-
 		/// <summary>
 		/// Selects which data the controller's reports carry.
 		/// </summary>

@@ -53,97 +53,97 @@ namespace DeltaTest.Controls
 
         public int Frames
         {
-            get { return (int)this.framesBox.ReadValue(); }
+            get { return (int)this.framesBox.GetValue(); }
             set { this.framesBox.ShowValue(value); }
         }
 
         public int DeltaLfMax
         {
-            get { return (int)this.deltaLfMaxBox.ReadValue(); }
+            get { return (int)this.deltaLfMaxBox.GetValue(); }
             set { this.deltaLfMaxBox.ShowValue(value); }
         }
 
         public int DeltaLfMin
         {
-            get { return (int)this.deltaLfMinBox.ReadValue(); }
+            get { return (int)this.deltaLfMinBox.GetValue(); }
             set { this.deltaLfMinBox.ShowValue(value); }
         }
 
         public int DeltaInMax
         {
-            get { return (int)this.deltaInMaxBox.ReadValue(); }
+            get { return (int)this.deltaInMaxBox.GetValue(); }
             set { this.deltaInMaxBox.ShowValue(value); }
         }
 
         public int DeltaInMin
         {
-            get { return (int)this.deltaInMinBox.ReadValue(); }
+            get { return (int)this.deltaInMinBox.GetValue(); }
             set { this.deltaInMinBox.ShowValue(value); }
         }
 
         public int DeltaRtMax
         {
-            get { return (int)this.deltaRtMaxBox.ReadValue(); }
+            get { return (int)this.deltaRtMaxBox.GetValue(); }
             set { this.deltaRtMaxBox.ShowValue(value); }
         }
 
         public int DeltaRtMin
         {
-            get { return (int)this.deltaRtMinBox.ReadValue(); }
+            get { return (int)this.deltaRtMinBox.GetValue(); }
             set { this.deltaRtMinBox.ShowValue(value); }
         }
 
         public int Th1LeftEdge
         {
-            get { return (int)this.th1LeftEdgeBox.ReadValue(); }
+            get { return (int)this.th1LeftEdgeBox.GetValue(); }
             set { this.th1LeftEdgeBox.ShowValue(value); }
         }
 
         public int Th1Inner
         {
-            get { return (int)this.th1InnerBox.ReadValue(); }
+            get { return (int)this.th1InnerBox.GetValue(); }
             set { this.th1InnerBox.ShowValue(value); }
         }
 
         public int Th1RightEdge
         {
-            get { return (int)this.th1RightEdgeBox.ReadValue(); }
+            get { return (int)this.th1RightEdgeBox.GetValue(); }
             set { this.th1RightEdgeBox.ShowValue(value); }
         }
 
         public int Th2LeftEdge
         {
-            get { return (int)this.th2LeftEdgeBox.ReadValue(); }
+            get { return (int)this.th2LeftEdgeBox.GetValue(); }
             set { this.th2LeftEdgeBox.ShowValue(value); }
         }
 
         public int Th2Inner
         {
-            get { return (int)this.th2InnerBox.ReadValue(); }
+            get { return (int)this.th2InnerBox.GetValue(); }
             set { this.th2InnerBox.ShowValue(value); }
         }
 
         public int Th2RightEdge
         {
-            get { return (int)this.th2RightEdgeBox.ReadValue(); }
+            get { return (int)this.th2RightEdgeBox.GetValue(); }
             set { this.th2RightEdgeBox.ShowValue(value); }
         }
 
         public int LeftEdgeMinCount
         {
-            get { return (int)this.leftEdgeMinCountBox.ReadValue(); }
+            get { return (int)this.leftEdgeMinCountBox.GetValue(); }
             set { this.leftEdgeMinCountBox.ShowValue(value); }
         }
 
         public int InnerMinCount
         {
-            get { return (int)this.innerMinCountBox.ReadValue(); }
+            get { return (int)this.innerMinCountBox.GetValue(); }
             set { this.innerMinCountBox.ShowValue(value); }
         }
 
         public int RightEdgeMinCount
         {
-            get { return (int)this.rightEdgeMinCountBox.ReadValue(); }
+            get { return (int)this.rightEdgeMinCountBox.GetValue(); }
             set { this.rightEdgeMinCountBox.ShowValue(value); }
         }
 
@@ -219,8 +219,8 @@ namespace DeltaTest.Controls
 
         public bool DeltaTestChecked
         {
-            get { return this.deltaTestCheck.IsChecked(); }
-            set { this.deltaTestCheck.ApplyChecked(value); }
+            get { return this.deltaTestCheck.GetChecked(); }
+            set { this.deltaTestCheck.SetChecked(value); }
         }
 
         public global::Configuration.CaptionedTextBox DeltaTestItem
@@ -331,15 +331,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseFrames
             // 
-            this.framesBox.MaxValue = 4096;
-            this.framesBox.MinValue = 1;
+            this.framesBox.Maximum = 4096;
+            this.framesBox.Minimum = 1;
             this.framesBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.framesBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.framesBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.framesBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.framesBox.UseFormat("X4");
-            this.framesBox.EnableRangeCheck(true);
-            this.framesBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.framesBox.EnableAutoFormat(true);
+            this.framesBox.SetFormat("X4");
+            this.framesBox.SetRangeCheck(true);
+            this.framesBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.framesBox.SetAutoFormat(true);
             this.framesBox.Location = new System.Drawing.Point(71, 9);
             this.framesBox.Margin = new System.Windows.Forms.Padding(2);
             this.framesBox.Name = "ntbNseFrames";
@@ -364,15 +364,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeTh1
             // 
-            this.th1LeftEdgeBox.MaxValue = 4095;
-            this.th1LeftEdgeBox.MinValue = 1;
+            this.th1LeftEdgeBox.Maximum = 4095;
+            this.th1LeftEdgeBox.Minimum = 1;
             this.th1LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th1LeftEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.th1LeftEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.th1LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th1LeftEdgeBox.UseFormat("X4");
-            this.th1LeftEdgeBox.EnableRangeCheck(true);
-            this.th1LeftEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.th1LeftEdgeBox.EnableAutoFormat(true);
+            this.th1LeftEdgeBox.SetFormat("X4");
+            this.th1LeftEdgeBox.SetRangeCheck(true);
+            this.th1LeftEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.th1LeftEdgeBox.SetAutoFormat(true);
             this.th1LeftEdgeBox.Location = new System.Drawing.Point(71, 50);
             this.th1LeftEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th1LeftEdgeBox.Name = "ntbNseLEdgeTh1";
@@ -386,15 +386,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseInnerTh1
             // 
-            this.th1InnerBox.MaxValue = 4095;
-            this.th1InnerBox.MinValue = 1;
+            this.th1InnerBox.Maximum = 4095;
+            this.th1InnerBox.Minimum = 1;
             this.th1InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th1InnerBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.th1InnerBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.th1InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th1InnerBox.UseFormat("X4");
-            this.th1InnerBox.EnableRangeCheck(true);
-            this.th1InnerBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.th1InnerBox.EnableAutoFormat(true);
+            this.th1InnerBox.SetFormat("X4");
+            this.th1InnerBox.SetRangeCheck(true);
+            this.th1InnerBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.th1InnerBox.SetAutoFormat(true);
             this.th1InnerBox.Location = new System.Drawing.Point(108, 50);
             this.th1InnerBox.Margin = new System.Windows.Forms.Padding(2);
             this.th1InnerBox.Name = "ntbNseInnerTh1";
@@ -408,15 +408,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseREdgeTh1
             // 
-            this.th1RightEdgeBox.MaxValue = 4095;
-            this.th1RightEdgeBox.MinValue = 1;
+            this.th1RightEdgeBox.Maximum = 4095;
+            this.th1RightEdgeBox.Minimum = 1;
             this.th1RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th1RightEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.th1RightEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.th1RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th1RightEdgeBox.UseFormat("X4");
-            this.th1RightEdgeBox.EnableRangeCheck(true);
-            this.th1RightEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.th1RightEdgeBox.EnableAutoFormat(true);
+            this.th1RightEdgeBox.SetFormat("X4");
+            this.th1RightEdgeBox.SetRangeCheck(true);
+            this.th1RightEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.th1RightEdgeBox.SetAutoFormat(true);
             this.th1RightEdgeBox.Location = new System.Drawing.Point(152, 50);
             this.th1RightEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th1RightEdgeBox.Name = "ntbNseREdgeTh1";
@@ -441,15 +441,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeTh2
             // 
-            this.th2LeftEdgeBox.MaxValue = 4095;
-            this.th2LeftEdgeBox.MinValue = 1;
+            this.th2LeftEdgeBox.Maximum = 4095;
+            this.th2LeftEdgeBox.Minimum = 1;
             this.th2LeftEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th2LeftEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.th2LeftEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.th2LeftEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th2LeftEdgeBox.UseFormat("X4");
-            this.th2LeftEdgeBox.EnableRangeCheck(true);
-            this.th2LeftEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.th2LeftEdgeBox.EnableAutoFormat(true);
+            this.th2LeftEdgeBox.SetFormat("X4");
+            this.th2LeftEdgeBox.SetRangeCheck(true);
+            this.th2LeftEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.th2LeftEdgeBox.SetAutoFormat(true);
             this.th2LeftEdgeBox.Location = new System.Drawing.Point(258, 50);
             this.th2LeftEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th2LeftEdgeBox.Name = "ntbNseLEdgeTh2";
@@ -463,15 +463,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseInnerTh2
             // 
-            this.th2InnerBox.MaxValue = 4095;
-            this.th2InnerBox.MinValue = 1;
+            this.th2InnerBox.Maximum = 4095;
+            this.th2InnerBox.Minimum = 1;
             this.th2InnerBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th2InnerBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.th2InnerBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.th2InnerBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th2InnerBox.UseFormat("X4");
-            this.th2InnerBox.EnableRangeCheck(true);
-            this.th2InnerBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.th2InnerBox.EnableAutoFormat(true);
+            this.th2InnerBox.SetFormat("X4");
+            this.th2InnerBox.SetRangeCheck(true);
+            this.th2InnerBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.th2InnerBox.SetAutoFormat(true);
             this.th2InnerBox.Location = new System.Drawing.Point(301, 50);
             this.th2InnerBox.Margin = new System.Windows.Forms.Padding(2);
             this.th2InnerBox.Name = "ntbNseInnerTh2";
@@ -485,15 +485,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseREdgeTh2
             // 
-            this.th2RightEdgeBox.MaxValue = 4095;
-            this.th2RightEdgeBox.MinValue = 1;
+            this.th2RightEdgeBox.Maximum = 4095;
+            this.th2RightEdgeBox.Minimum = 1;
             this.th2RightEdgeBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.th2RightEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.th2RightEdgeBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.th2RightEdgeBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.th2RightEdgeBox.UseFormat("X4");
-            this.th2RightEdgeBox.EnableRangeCheck(true);
-            this.th2RightEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.th2RightEdgeBox.EnableAutoFormat(true);
+            this.th2RightEdgeBox.SetFormat("X4");
+            this.th2RightEdgeBox.SetRangeCheck(true);
+            this.th2RightEdgeBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.th2RightEdgeBox.SetAutoFormat(true);
             this.th2RightEdgeBox.Location = new System.Drawing.Point(338, 50);
             this.th2RightEdgeBox.Margin = new System.Windows.Forms.Padding(2);
             this.th2RightEdgeBox.Name = "ntbNseREdgeTh2";
@@ -518,15 +518,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseLEdgeMinCount
             // 
-            this.leftEdgeMinCountBox.MaxValue = 4095;
-            this.leftEdgeMinCountBox.MinValue = 1;
+            this.leftEdgeMinCountBox.Maximum = 4095;
+            this.leftEdgeMinCountBox.Minimum = 1;
             this.leftEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.leftEdgeMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.leftEdgeMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.leftEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.leftEdgeMinCountBox.UseFormat("X4");
-            this.leftEdgeMinCountBox.EnableRangeCheck(true);
-            this.leftEdgeMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.leftEdgeMinCountBox.EnableAutoFormat(true);
+            this.leftEdgeMinCountBox.SetFormat("X4");
+            this.leftEdgeMinCountBox.SetRangeCheck(true);
+            this.leftEdgeMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.leftEdgeMinCountBox.SetAutoFormat(true);
             this.leftEdgeMinCountBox.Location = new System.Drawing.Point(459, 50);
             this.leftEdgeMinCountBox.Margin = new System.Windows.Forms.Padding(2);
             this.leftEdgeMinCountBox.Name = "ntbNseLEdgeMinCount";
@@ -540,15 +540,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseInnerMinCount
             // 
-            this.innerMinCountBox.MaxValue = 4095;
-            this.innerMinCountBox.MinValue = 1;
+            this.innerMinCountBox.Maximum = 4095;
+            this.innerMinCountBox.Minimum = 1;
             this.innerMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.innerMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.innerMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.innerMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.innerMinCountBox.UseFormat("X4");
-            this.innerMinCountBox.EnableRangeCheck(true);
-            this.innerMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.innerMinCountBox.EnableAutoFormat(true);
+            this.innerMinCountBox.SetFormat("X4");
+            this.innerMinCountBox.SetRangeCheck(true);
+            this.innerMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.innerMinCountBox.SetAutoFormat(true);
             this.innerMinCountBox.Location = new System.Drawing.Point(496, 50);
             this.innerMinCountBox.Margin = new System.Windows.Forms.Padding(2);
             this.innerMinCountBox.Name = "ntbNseInnerMinCount";
@@ -562,15 +562,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseREdgeMinCount
             // 
-            this.rightEdgeMinCountBox.MaxValue = 4095;
-            this.rightEdgeMinCountBox.MinValue = 1;
+            this.rightEdgeMinCountBox.Maximum = 4095;
+            this.rightEdgeMinCountBox.Minimum = 1;
             this.rightEdgeMinCountBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.rightEdgeMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.rightEdgeMinCountBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.rightEdgeMinCountBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.rightEdgeMinCountBox.UseFormat("X4");
-            this.rightEdgeMinCountBox.EnableRangeCheck(true);
-            this.rightEdgeMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.rightEdgeMinCountBox.EnableAutoFormat(true);
+            this.rightEdgeMinCountBox.SetFormat("X4");
+            this.rightEdgeMinCountBox.SetRangeCheck(true);
+            this.rightEdgeMinCountBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.rightEdgeMinCountBox.SetAutoFormat(true);
             this.rightEdgeMinCountBox.Location = new System.Drawing.Point(533, 50);
             this.rightEdgeMinCountBox.Margin = new System.Windows.Forms.Padding(2);
             this.rightEdgeMinCountBox.Name = "ntbNseREdgeMinCount";
@@ -595,15 +595,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaLfMin
             // 
-            this.deltaLfMinBox.MaxValue = 2047;
-            this.deltaLfMinBox.MinValue = -2047;
+            this.deltaLfMinBox.Maximum = 2047;
+            this.deltaLfMinBox.Minimum = -2047;
             this.deltaLfMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaLfMinBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.deltaLfMinBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.deltaLfMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaLfMinBox.UseFormat("X4");
-            this.deltaLfMinBox.EnableRangeCheck(true);
-            this.deltaLfMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.deltaLfMinBox.EnableAutoFormat(true);
+            this.deltaLfMinBox.SetFormat("X4");
+            this.deltaLfMinBox.SetRangeCheck(true);
+            this.deltaLfMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.deltaLfMinBox.SetAutoFormat(true);
             this.deltaLfMinBox.Location = new System.Drawing.Point(152, 9);
             this.deltaLfMinBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaLfMinBox.Name = "ntbNseDeltaLfMin";
@@ -617,15 +617,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaLfMax
             // 
-            this.deltaLfMaxBox.MaxValue = 4095;
-            this.deltaLfMaxBox.MinValue = 1;
+            this.deltaLfMaxBox.Maximum = 4095;
+            this.deltaLfMaxBox.Minimum = 1;
             this.deltaLfMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaLfMaxBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.deltaLfMaxBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.deltaLfMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaLfMaxBox.UseFormat("X4");
-            this.deltaLfMaxBox.EnableRangeCheck(true);
-            this.deltaLfMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.deltaLfMaxBox.EnableAutoFormat(true);
+            this.deltaLfMaxBox.SetFormat("X4");
+            this.deltaLfMaxBox.SetRangeCheck(true);
+            this.deltaLfMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.deltaLfMaxBox.SetAutoFormat(true);
             this.deltaLfMaxBox.Location = new System.Drawing.Point(189, 9);
             this.deltaLfMaxBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaLfMaxBox.Name = "ntbNseDeltaLfMax";
@@ -650,15 +650,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaInMin
             // 
-            this.deltaInMinBox.MaxValue = 2047;
-            this.deltaInMinBox.MinValue = -2047;
+            this.deltaInMinBox.Maximum = 2047;
+            this.deltaInMinBox.Minimum = -2047;
             this.deltaInMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaInMinBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.deltaInMinBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.deltaInMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaInMinBox.UseFormat("X4");
-            this.deltaInMinBox.EnableRangeCheck(true);
-            this.deltaInMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.deltaInMinBox.EnableAutoFormat(true);
+            this.deltaInMinBox.SetFormat("X4");
+            this.deltaInMinBox.SetRangeCheck(true);
+            this.deltaInMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.deltaInMinBox.SetAutoFormat(true);
             this.deltaInMinBox.Location = new System.Drawing.Point(301, 9);
             this.deltaInMinBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaInMinBox.Name = "ntbNseDeltaInMin";
@@ -672,15 +672,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaInMax
             // 
-            this.deltaInMaxBox.MaxValue = 4095;
-            this.deltaInMaxBox.MinValue = 1;
+            this.deltaInMaxBox.Maximum = 4095;
+            this.deltaInMaxBox.Minimum = 1;
             this.deltaInMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaInMaxBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.deltaInMaxBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.deltaInMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaInMaxBox.UseFormat("X4");
-            this.deltaInMaxBox.EnableRangeCheck(true);
-            this.deltaInMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.deltaInMaxBox.EnableAutoFormat(true);
+            this.deltaInMaxBox.SetFormat("X4");
+            this.deltaInMaxBox.SetRangeCheck(true);
+            this.deltaInMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.deltaInMaxBox.SetAutoFormat(true);
             this.deltaInMaxBox.Location = new System.Drawing.Point(338, 9);
             this.deltaInMaxBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaInMaxBox.Name = "ntbNseDeltaInMax";
@@ -705,15 +705,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaRtMin
             // 
-            this.deltaRtMinBox.MaxValue = 2047;
-            this.deltaRtMinBox.MinValue = -2047;
+            this.deltaRtMinBox.Maximum = 2047;
+            this.deltaRtMinBox.Minimum = -2047;
             this.deltaRtMinBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaRtMinBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.deltaRtMinBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.deltaRtMinBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaRtMinBox.UseFormat("X4");
-            this.deltaRtMinBox.EnableRangeCheck(true);
-            this.deltaRtMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.deltaRtMinBox.EnableAutoFormat(true);
+            this.deltaRtMinBox.SetFormat("X4");
+            this.deltaRtMinBox.SetRangeCheck(true);
+            this.deltaRtMinBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.deltaRtMinBox.SetAutoFormat(true);
             this.deltaRtMinBox.Location = new System.Drawing.Point(459, 9);
             this.deltaRtMinBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaRtMinBox.Name = "ntbNseDeltaRtMin";
@@ -727,15 +727,15 @@ namespace DeltaTest.Controls
             // 
             // ntbNseDeltaRtMax
             // 
-            this.deltaRtMaxBox.MaxValue = 4095;
-            this.deltaRtMaxBox.MinValue = 1;
+            this.deltaRtMaxBox.Maximum = 4095;
+            this.deltaRtMaxBox.Minimum = 1;
             this.deltaRtMaxBox.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.deltaRtMaxBox.SetInputStyle(global::Firmware.Indicator.NumberMode.Decimal);
+            this.deltaRtMaxBox.SetInputStyle(global::Firmware.Indicator.NumberStyle.Decimal);
             this.deltaRtMaxBox.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaRtMaxBox.UseFormat("X4");
-            this.deltaRtMaxBox.EnableRangeCheck(true);
-            this.deltaRtMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberMode.Hexadecimal);
-            this.deltaRtMaxBox.EnableAutoFormat(true);
+            this.deltaRtMaxBox.SetFormat("X4");
+            this.deltaRtMaxBox.SetRangeCheck(true);
+            this.deltaRtMaxBox.SetDisplayStyle(global::Firmware.Indicator.NumberStyle.Hexadecimal);
+            this.deltaRtMaxBox.SetAutoFormat(true);
             this.deltaRtMaxBox.Location = new System.Drawing.Point(496, 9);
             this.deltaRtMaxBox.Margin = new System.Windows.Forms.Padding(2);
             this.deltaRtMaxBox.Name = "ntbNseDeltaRtMax";
@@ -772,16 +772,16 @@ namespace DeltaTest.Controls
             // 
             this.deltaTestCheck.BackColor = System.Drawing.SystemColors.Control;
             this.deltaTestCheck.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.deltaTestCheck.ApplyChecked(false);
+            this.deltaTestCheck.SetChecked(false);
             this.deltaTestCheck.Dock = System.Windows.Forms.DockStyle.Fill;
             this.deltaTestCheck.Font = new System.Drawing.Font("Tahoma", 8.25F);
-            this.deltaTestCheck.ApplyItemText("Delta Test");
+            this.deltaTestCheck.SetCaption("Delta Test");
             this.deltaTestCheck.Location = new System.Drawing.Point(0, 0);
             this.deltaTestCheck.Margin = new System.Windows.Forms.Padding(0);
             this.deltaTestCheck.Name = "uctisImgNoiseChk";
-            this.deltaTestCheck.ApplyReadOnly(false);
+            this.deltaTestCheck.SetReadOnly(false);
             this.deltaTestCheck.Size = new System.Drawing.Size(120, 81);
-            this.deltaTestCheck.ApplyLogMode(global::Configuration.LogMode.A);
+            this.deltaTestCheck.SetLogMode(global::Configuration.LogMode.A);
             this.deltaTestCheck.TabIndex = 0;
             // 
             // UserControlDeltaTest

@@ -58,12 +58,12 @@ namespace DeltaTest.Controls
         /// </summary>
         public bool GetShowImage()
         {
-            return showImageTextBox.IsChecked();
+            return showImageTextBox.GetChecked();
         }
 
         public void SetShowImage(bool value)
         {
-            showImageTextBox.ApplyChecked(value);
+            showImageTextBox.SetChecked(value);
         }
 
         /// <summary>
@@ -155,16 +155,16 @@ namespace DeltaTest.Controls
 
             this.showImageTextBox.BackColor = SystemColors.Control;
             this.showImageTextBox.BorderStyle = BorderStyle.FixedSingle;
-            this.showImageTextBox.ApplyChecked(false);
+            this.showImageTextBox.SetChecked(false);
             this.showImageTextBox.Dock = DockStyle.Fill;
             this.showImageTextBox.Font = new Font("Tahoma", 8.25f);
-            this.showImageTextBox.ApplyItemText("Show Image");
+            this.showImageTextBox.SetCaption("Show Image");
             this.showImageTextBox.Location = new Point(0, 0);
             this.showImageTextBox.Margin = new Padding(0);
             this.showImageTextBox.Name = "uctisShowImg";
-            this.showImageTextBox.ApplyReadOnly(false);
+            this.showImageTextBox.SetReadOnly(false);
             this.showImageTextBox.Size = new Size(120, 35);
-            this.showImageTextBox.ApplyLogMode(global::Configuration.LogMode.A);
+            this.showImageTextBox.SetLogMode(global::Configuration.LogMode.A);
             this.showImageTextBox.TabIndex = 3;
 
             this.mainLayoutPanel.AutoSize = true;
