@@ -41,7 +41,7 @@ namespace C
     {
     }
 
-    /// <summary>What a test looks at: a = image tests, A = channel tests.</summary>
+    /// <summary>What a test looks at: Image for image tests, General for channel and other tests.</summary>
     internal enum TestKinds
     {
         General,

@@ -177,8 +177,8 @@ namespace App.Merging
 		}
 
 		/// <summary>
-		/// Switches the controller to mode (see Switch); the mode it left is what A(timeout,
-		/// interval) goes back to.
+		/// Switches the controller to mode (see Switch); the mode it left is what RestorePreviousMode
+		/// goes back to.
 		/// </summary>
 		public bool EnterMode(DeviceState mode, int timeout, int interval)
 		{
