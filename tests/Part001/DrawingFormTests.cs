@@ -24,7 +24,7 @@ namespace Tests.Part001
             return this;
         }
 
-        private static string F(double v) => v.ToString("0.####", CultureInfo.InvariantCulture);
+        private static string Number(double v) => v.ToString("0.####", CultureInfo.InvariantCulture);
 
         /// <summary>
         /// Fingers 1..n each slide from its start to its end point with the tip on, then lift.
@@ -38,8 +38,8 @@ namespace Tests.Part001
                 for (int f = 0; f < from.Length; f++)
                 {
                     sb.Append(f + 1).Append(i <= steps ? " 1 " : " 0 ")
-                      .Append(F(from[f][0] + (to[f][0] - from[f][0]) * k)).Append(' ')
-                      .Append(F(from[f][1] + (to[f][1] - from[f][1]) * k)).Append(' ');
+                      .Append(Number(from[f][0] + (to[f][0] - from[f][0]) * k)).Append(' ')
+                      .Append(Number(from[f][1] + (to[f][1] - from[f][1]) * k)).Append(' ');
                 }
                 Frame("touch", sb.ToString());
             }
@@ -60,7 +60,7 @@ namespace Tests.Part001
             for (int i = 0; i <= steps; i++)
             {
                 double k = i / (double)steps;
-                Frame("pen", "1 1 " + F(x0 + (x1 - x0) * k) + " " + F(y0 + (y1 - y0) * k) + " 0.5");
+                Frame("pen", "1 1 " + Number(x0 + (x1 - x0) * k) + " " + Number(y0 + (y1 - y0) * k) + " 0.5");
             }
             return this;
         }
@@ -113,7 +113,7 @@ namespace Tests.Part001
 
         // The panel is given the form's size in pixels, so the widths the forms take in panel
         // units are pixels too; the track turns pixels into panel coordinates.
-        private static double[] P(Form f, double x, double y) => new[] { x / f.Width, y / f.Height };
+        private static double[] Fraction(Form f, double x, double y) => new[] { x / f.Width, y / f.Height };
 
         /// <summary>
         /// Traces the top, right, bottom and left bar of a frame whose outer edge is inset by
@@ -130,8 +130,8 @@ namespace Tests.Part001
             var t = new Track();
             foreach (var s in strokes)
             {
-                var a = P(f, s[0], s[1]);
-                var b = P(f, s[2], s[3]);
+                var a = Fraction(f, s[0], s[1]);
+                var b = Fraction(f, s[2], s[3]);
                 t = pen ? t.Pen(a[0], a[1], b[0], b[1]) : t.Stroke(a[0], a[1], b[0], b[1]);
             }
             return t;
@@ -167,7 +167,7 @@ namespace Tests.Part001
         public void FillBars_LeavingABarOpenFailsWhenTimeIsUp()
         {
             var form = FillBars(Event_Type.ET_TOUCH, 2);
-            var a = P(form, 2, Bar / 2);
+            var a = Fraction(form, 2, Bar / 2);
             Assert.Equal("FAIL (Time is up.)", Show(form, new Track().Stroke(a[0], a[1], 0.5, a[1]), () => form.RetMsg));
         }
 
@@ -201,7 +201,7 @@ namespace Tests.Part001
         public void FillDir_LiftingShortOfTheEndCountsFailsUpToTheLimit()
         {
             var form = FillDir();
-            var a = P(form, 2, Bar / 2);
+            var a = Fraction(form, 2, Bar / 2);
             var track = new Track().Stroke(a[0], a[1], 0.5, a[1]).Stroke(a[0], a[1], 0.5, a[1]);
             Assert.Equal("FAIL (FAIL Counts exceed.)", Show(form, track, () => form.RetMsg));
         }
@@ -225,7 +225,7 @@ namespace Tests.Part001
         public void Pencil_RunningOutOfTimeOnABarCountsAFail()
         {
             var form = Pencil(1, 1);
-            var a = P(form, 12, 10 + Bar / 2);
+            var a = Fraction(form, 12, 10 + Bar / 2);
             Assert.Equal("FAIL (FAIL Counts exceed.)", Show(form, new Track().Stroke(a[0], a[1], 0.5, a[1]), () => form.RetMsg));
         }
 
@@ -238,12 +238,12 @@ namespace Tests.Part001
     
         // Two parallel bars per stage, inset by a 10 px frame, 40 px wide, 40 px apart:
         // top, right, bottom, then left pair.
-        private const int Fr = 10, Pw = 40, Gap = 40;
+        private const int FrameWidth = 10, PathWidth = 40, FingerGap = 40;
 
         private static Track TwoBarStages(Form f, int stages = 4)
         {
-            double lo = Fr + 2, hiX = f.Width - Fr - 3, hiY = f.Height - Fr - 3;
-            double a = Fr + Pw / 2.0, b = Fr + Pw + Gap + Pw / 2.0;
+            double lo = FrameWidth + 2, hiX = f.Width - FrameWidth - 3, hiY = f.Height - FrameWidth - 3;
+            double a = FrameWidth + PathWidth / 2.0, b = FrameWidth + PathWidth + FingerGap + PathWidth / 2.0;
             double[][] pairs =
             {
                 new[] { lo, a, hiX, a, lo, b, hiX, b },
@@ -255,14 +255,14 @@ namespace Tests.Part001
             for (int i = 0; i < stages; i++)
             {
                 var s = pairs[i];
-                t.Touch(new[] { P(f, s[0], s[1]), P(f, s[4], s[5]) }, new[] { P(f, s[2], s[3]), P(f, s[6], s[7]) });
+                t.Touch(new[] { Fraction(f, s[0], s[1]), Fraction(f, s[4], s[5]) }, new[] { Fraction(f, s[2], s[3]), Fraction(f, s[6], s[7]) });
             }
             return t;
         }
 
         private static FormDrawOneStageFillTwoBars TwoBars(int timeLimit)
         {
-            var form = new FormDrawOneStageFillTwoBars { FrameWid = Fr, PathWid = Pw, FingersInt = Gap, TimeLimit = timeLimit, SliceSizeOfBar = 10, PatternType = 0 };
+            var form = new FormDrawOneStageFillTwoBars { FrameWid = FrameWidth, PathWid = PathWidth, FingersInt = FingerGap, TimeLimit = timeLimit, SliceSizeOfBar = 10, PatternType = 0 };
             form.TpWidth = form.Width;
             form.TpHeight = form.Height;
             return form;
@@ -284,7 +284,7 @@ namespace Tests.Part001
 
         private static FormDrawOneStageFillTwoDirs TwoDirs()
         {
-            var form = new FormDrawOneStageFillTwoDirs { FrameWid = Fr, PathWid = Pw, FingersInt = Gap, TimeLimit = 30, FailLimit = 2, SliceSizeOfBar = 10, PatternType = 0 };
+            var form = new FormDrawOneStageFillTwoDirs { FrameWid = FrameWidth, PathWid = PathWidth, FingersInt = FingerGap, TimeLimit = 30, FailLimit = 2, SliceSizeOfBar = 10, PatternType = 0 };
             form.TpWidth = form.Width;
             form.TpHeight = form.Height;
             return form;
@@ -301,7 +301,7 @@ namespace Tests.Part001
         public void TwoDirs_OneFingerLiftsCountFailsUpToTheLimit()
         {
             var form = TwoDirs();
-            var a = P(form, Fr + 2, Fr + Pw / 2.0);
+            var a = Fraction(form, FrameWidth + 2, FrameWidth + PathWidth / 2.0);
             var track = new Track().Stroke(a[0], a[1], 0.9, a[1]).Stroke(a[0], a[1], 0.9, a[1]);
             Assert.Equal("FAIL (FAIL Counts exceed.)", Show(form, track, () => form.RetMsg));
         }
@@ -326,8 +326,8 @@ namespace Tests.Part001
             for (int i = 0; i < 6; i++)
             {
                 double x = left + i * 80 + (i >= 3 ? 60 - 40 : 0) + 20, top = (i == 1 || i == 4) ? y0 : y0 + 40;
-                from[i] = P(f, x, top + 20);
-                to[i] = P(f, x + drift, top + 300 - 20);
+                from[i] = Fraction(f, x, top + 20);
+                to[i] = Fraction(f, x + drift, top + 300 - 20);
             }
             return new Track().Touch(from, to);
         }
