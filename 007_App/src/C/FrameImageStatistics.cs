@@ -153,8 +153,9 @@ namespace C
     }
 
     /// <summary>
-    /// Line profiles of an image: ColumnMeans() the mean of each column (one per CS line), RowMeans() the mean of
-    /// each row (one per CD line), and the differences between neighbouring lines of a profile.
+    /// Line profiles of an image: ColumnMeans() the mean of each column (one per CS line),
+    /// RowMeans() the mean of each row (one per CD line), and the differences between neighbouring
+    /// lines of a profile.
     /// </summary>
     internal class ImageProfile
     {

@@ -7,8 +7,8 @@ namespace C
     internal abstract class ReportEntry
     {
         /// <summary>
-        /// A test's result as the report reads it: TestName() the test's name, GetDevice() the device it ran on,
-        /// the verdict, the kind of test and a message.
+        /// A test's result as the report reads it: TestName() the test's name, GetDevice() the
+        /// device it ran on, the verdict, the kind of test and a message.
         /// </summary>
         internal abstract class TestResult : ReportEntry
         {

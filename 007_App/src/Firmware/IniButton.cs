@@ -3,7 +3,10 @@ using System.Windows.Forms;
 
 namespace Firmware
 {
-    /// <summary>Button framed by a rounded border of BorderColor (corner radius CornerRadius) over a TintColor tint.</summary>
+    /// <summary>
+    /// Button framed by a rounded border of BorderColor (corner radius CornerRadius) over a
+    /// TintColor tint.
+    /// </summary>
     public class IniButton : Button
     {
         public Color TintColor { get; set; }

@@ -26,8 +26,8 @@ namespace Firmware2
     class CdOpenCheck : IMapView
     {
         /// <summary>
-        /// Source of the band limits, the edge width GetCount() and the image flag GetDumpImage() used by Execute;
-        /// CdOpenResult also reads it when reporting.
+        /// Source of the band limits, the edge width GetCount() and the image flag GetDumpImage()
+        /// used by Execute; CdOpenResult also reads it when reporting.
         /// </summary>
         CdOpenLimits nCD_Open = null;
         public CdOpenCheck(CdOpenLimits Frame2_CD_Open)
@@ -77,10 +77,10 @@ namespace Firmware2
                     // index start of nData.
                     Array.Copy(nData, nStartCD, data, 0, (nEndCD - nStartCD + 1));
 
-                    // Chooses which edge band applies at which end. With GetCount() = 2, start 0 and
-                    // end 9, channels 0 and 1 use the Min3/Max3 pair, channels 8 and 9 (i > 7) use
-                    // Min2/Max2, and channels 2 to 7 use the middle Min/Max pair. A channel passes when lower <=
-                    // value <= upper.
+                    // Chooses which edge band applies at which end. With GetCount() = 2, start 0
+                    // and end 9, channels 0 and 1 use the Min3/Max3 pair, channels 8 and 9 (i > 7)
+                    // use Min2/Max2, and channels 2 to 7 use the middle Min/Max pair. A channel
+                    // passes when lower <= value <= upper.
                     if (device.SwapXY())
                     {
                         for (int i = nStartCD; i <= nEndCD; i++)

@@ -75,10 +75,10 @@ namespace Firmware2
 
 
 
-                    // The edge width is GetCount() at each side. With CsStart() = 0, CsEnd() = 15 and GetCount() = 3,
-                    // channels 0 to 2 fall in the first band, channels 13 to 15 in the second (i >
-                    // 12), and channels 3 to 12 in the middle band Min/Max. When MirrorY() is true the
-                    // first band is Min3/Max3 and the second is Min2/Max2.
+                    // The edge width is GetCount() at each side. With CsStart() = 0, CsEnd() = 15
+                    // and GetCount() = 3, channels 0 to 2 fall in the first band, channels 13 to 15
+                    // in the second (i > 12), and channels 3 to 12 in the middle band Min/Max. When
+                    // MirrorY() is true the first band is Min3/Max3 and the second is Min2/Max2.
                     if (device.MirrorY())
                     {
                         for (int i = nStartCS; i <= nEndCS; i++)

@@ -93,8 +93,8 @@ namespace Firmware2
                 report.AppendLine(this.Passed() ? "Pass" : "Fail");
                 report.AppendLine("## Status");
                 report.AppendLine("## Cs Short");
-                // The status row covers GetDevice().CsStart() to GetDevice().CsEnd(), while the readings below use
-                // SecondIndex to SecondCount from the stored layout.
+                // The status row covers GetDevice().CsStart() to GetDevice().CsEnd(), while the
+                // readings below use SecondIndex to SecondCount from the stored layout.
                 for (int i = this.GetDevice().CsStart(); i <= this.GetDevice().CsEnd(); i++)
                 {
                     if (channels[i].Tested == true && channels[i].Passed == true)

@@ -39,8 +39,8 @@ namespace Firmware2 {
                 FrameImage.FrameStatistics statistics = image.GetStatistics();
                 bool bRetValue = true;
                 string sMsg = String.Empty;
-                // Range test: pass needs Min() above nFrame.Min and Max() below nFrame.Max, both strictly, so a value
-                // equal to a limit fails.
+                // Range test: pass needs Min() above nFrame.Min and Max() below nFrame.Max, both
+                // strictly, so a value equal to a limit fails.
                 if (nFrame.RangeCheck)
                 {
                     // The separator is added only when the uniformity text will follow.

@@ -1,11 +1,11 @@
 /*
- * Runs one line check on one captured frame. A frame is grabbed only when targetItem.TestCommands().RunImageTest(...)
- * returns true for the value taken from spec.NumFrames. The frame is wrapped in an ImageProfile, and one
- * per-line profile is chosen from it. hist.A turns that profile into an array of differences, and
- * each difference is tested against spec.Diff, either alone or together with the next one. Failing
- * and passing entries build two separate texts, and only one of them becomes the result's detail.
- * The type given at construction picks the profile; any value other than 0 or 1 gives a failed
- * result with no frame.
+ * Runs one line check on one captured frame. A frame is grabbed only when
+ * targetItem.TestCommands().RunImageTest(...) returns true for the value taken from spec.NumFrames.
+ * The frame is wrapped in an ImageProfile, and one per-line profile is chosen from it.
+ * hist.LineDifferences turns that profile into an array of differences, and each difference is
+ * tested against spec.Diff, either alone or together with the next one. Failing and passing entries
+ * build two separate texts, and only one of them becomes the result's detail. The type given at
+ * construction picks the profile; any value other than 0 or 1 gives a failed result with no frame.
  */
 using System;
 using System.Linq;
@@ -25,9 +25,9 @@ namespace Firmware2
     class LineToLineCheck2 : IMapView
     {
         /// <summary>
-        /// Picks the profile: 0 uses hist.ColumnMeans() and labels entries CS, 1 uses hist.RowMeans() and labels
-        /// them CD. Any other value makes Evaluate fail after the frame is grabbed but before any
-        /// difference is computed.
+        /// Picks the profile: 0 uses hist.ColumnMeans() and labels entries CS, 1 uses
+        /// hist.RowMeans() and labels them CD. Any other value makes Evaluate fail after the frame
+        /// is grabbed but before any difference is computed.
         /// </summary>
         private int _type;
         private LineCheckSpecification spec;

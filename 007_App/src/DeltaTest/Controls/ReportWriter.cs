@@ -31,9 +31,9 @@ namespace DeltaTest.Controls
         public string BuildImageReport(string name, FrameImage image, int index, int frames = 1, bool checkSize = false)
         {
             string text = "";
-            // With checkSize set, the frame must measure CsEnd() - CsStart() + 1 by CdEnd() - CdStart() + 1; for
-            // example, CsStart() = 0 and CsEnd() = 15 require Width() to be 16. On a mismatch, a warning replaces the
-            // formatted section.
+            // With checkSize set, the frame must measure CsEnd() - CsStart() + 1 by CdEnd() -
+            // CdStart() + 1; for example, CsStart() = 0 and CsEnd() = 15 require Width() to be 16.
+            // On a mismatch, a warning replaces the formatted section.
             if (checkSize)
             {
                 if (image.Width() != this.device.CsEnd() - this.device.CsStart() + 1 || image.Height() != this.device.CdEnd() - this.device.CdStart() + 1)

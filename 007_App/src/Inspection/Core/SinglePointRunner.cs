@@ -1,11 +1,12 @@
 /*
  * Runs a single-point check on one captured frame. Two maps are built from the frame with
- * DifferenceMaps.HorizontalDifference and DifferenceMaps.VerticalDifference, and each is tested against limit pairs from the specification. Evaluate creates the result
- * first, because CheckEdges and CheckVerticalEdges read res.spec and write verdicts and log text
- * straight into that shared field; they depend on Evaluate having set it. Each map is split into
- * an interior, a top row, a bottom row and left and right columns, each with its own upper and
- * lower limit. The IsInverted flag decides whether the side columns include the corners. The
- * result carries the frame, both maps and the log, and prints the maps as comma-separated rows.
+ * DifferenceMaps.HorizontalDifference and DifferenceMaps.VerticalDifference, and each is tested
+ * against limit pairs from the specification. Evaluate creates the result first, because CheckEdges
+ * and CheckVerticalEdges read res.spec and write verdicts and log text straight into that shared
+ * field; they depend on Evaluate having set it. Each map is split into an interior, a top row, a
+ * bottom row and left and right columns, each with its own upper and lower limit. The IsInverted
+ * flag decides whether the side columns include the corners. The result carries the frame, both
+ * maps and the log, and prints the maps as comma-separated rows.
  */
 using System;
 using System.Text;
