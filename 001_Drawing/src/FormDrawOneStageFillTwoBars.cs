@@ -368,7 +368,12 @@ namespace Drawing
 
         private void FillBarAdvancedCondtion()
         {
-            // A stage passes only when both of its areas are complete.
+            // A stage passes only when both of its areas are complete. Once the test has passed,
+            // a later lift judges nothing, so it cannot advance the stage and wipe the PASS.
+            if (_testComplete)
+            {
+                return;
+            }
             if (Areas[_stage * 2].AreaComplete() && Areas[_stage * 2 + 1].AreaComplete())
             {
                 // At the last stage the test passes. The method returns before TimeStart restarts,
@@ -378,8 +383,8 @@ namespace Drawing
                     if ((_stage + 1) * 2 >= Areas.Length && _testComplete == false)
                     {
                         Invalidate();
-                        // Setting _stage back to 0 is harmless here, because DrawBkgnd draws
-                        // nothing once _testComplete is set.
+                        // Setting _stage back to 0 is harmless here: DrawBkgnd draws nothing
+                        // once _testComplete is set, and no later lift is judged.
                         _stage = 0;
                         RetMsg = "PASS";
                         _testComplete = true;
@@ -570,9 +575,9 @@ namespace Drawing
             _y2 = _y1 + DwFingersIntH;
             _y3 = _y2 + DwPathHei;
             _y7 = Height - DwFrameHei;
-            _y6 = _y7 - DwPathWid;
+            _y6 = _y7 - DwPathHei;
             _y5 = _y6 - DwFingersIntH;
-            _y4 = _y5 - DwPathWid;
+            _y4 = _y5 - DwPathHei;
 
         }
 

@@ -303,7 +303,9 @@ namespace Drawing
         {
             // A pair is judged only when every finger has lifted. If both areas of the current
             // pair are complete, the test moves to the next pair. Otherwise the attempt is cleared
-            // and counted as one failure.
+            // and counted as one failure. Once the test has passed, a later lift judges nothing,
+            // so it cannot advance the stage and wipe the PASS before the form closes.
+            if (_testComplete) return;
             if (Areas[_stage * 2].AreaComplete() && Areas[_stage * 2 + 1].AreaComplete())
             {
                 // On the last pair the result is set to PASS and the method returns before the
@@ -510,9 +512,9 @@ namespace Drawing
             _y2 = _y1 + DwFingersIntH;
             _y3 = _y2 + DwPathHei;
             _y7 = Height - DwFrameHei;
-            _y6 = _y7 - DwPathWid;
+            _y6 = _y7 - DwPathHei;
             _y5 = _y6 - DwFingersIntH;
-            _y4 = _y5 - DwPathWid;
+            _y4 = _y5 - DwPathHei;
         }
 
         private void SetRectangleAndCrossArea()

@@ -47,6 +47,18 @@ namespace Tests.Part001
             return this;
         }
 
+        /// <summary>
+        /// Fingers 1..n are reported lifted once more, at the time of the last frame.
+        /// </summary>
+        public Track LiftAgain(int fingers)
+        {
+            Time -= 80;
+            var sb = new StringBuilder();
+            for (int f = 1; f <= fingers; f++)
+                sb.Append(f).Append(" 0 0.5 0.5 ");
+            return Frame("touch", sb.ToString());
+        }
+
         public Track Stroke(double x0, double y0, double x1, double y1, int steps = 40)
         {
             return Touch(new[] { new[] { x0, y0 } }, new[] { new[] { x1, y1 } }, steps);
@@ -237,19 +249,20 @@ namespace Tests.Part001
         }
     
         // Two parallel bars per stage, inset by a 10 px frame, 40 px wide, 40 px apart:
-        // top, right, bottom, then left pair.
+        // top, right, bottom, then left pair. On a panel twice as tall in its units (tall 2),
+        // heights in pixels are twice the widths.
         private const int FrameWidth = 10, PathWidth = 40, FingerGap = 40;
 
-        private static Track TwoBarStages(Form f, int stages = 4)
+        private static Track TwoBarStages(Form f, int stages = 4, int tall = 1)
         {
-            double lo = FrameWidth + 2, hiX = f.Width - FrameWidth - 3, hiY = f.Height - FrameWidth - 3;
-            double a = FrameWidth + PathWidth / 2.0, b = FrameWidth + PathWidth + FingerGap + PathWidth / 2.0;
+            double lo = FrameWidth + 2, hiX = f.Width - FrameWidth - 3, loY = FrameWidth * tall + 2, hiY = f.Height - FrameWidth * tall - 3;
+            double a = FrameWidth + PathWidth / 2.0, b = FrameWidth + PathWidth + FingerGap + PathWidth / 2.0, aY = a * tall, bY = b * tall;
             double[][] pairs =
             {
-                new[] { lo, a, hiX, a, lo, b, hiX, b },
-                new[] { f.Width - a, lo, f.Width - a, hiY, f.Width - b, lo, f.Width - b, hiY },
-                new[] { lo, f.Height - a, hiX, f.Height - a, lo, f.Height - b, hiX, f.Height - b },
-                new[] { a, lo, a, hiY, b, lo, b, hiY },
+                new[] { lo, aY, hiX, aY, lo, bY, hiX, bY },
+                new[] { f.Width - a, loY, f.Width - a, hiY, f.Width - b, loY, f.Width - b, hiY },
+                new[] { lo, f.Height - aY, hiX, f.Height - aY, lo, f.Height - bY, hiX, f.Height - bY },
+                new[] { a, loY, a, hiY, b, loY, b, hiY },
             };
             var t = new Track();
             for (int i = 0; i < stages; i++)
@@ -260,19 +273,23 @@ namespace Tests.Part001
             return t;
         }
 
-        private static FormDrawOneStageFillTwoBars TwoBars(int timeLimit)
+        private static FormDrawOneStageFillTwoBars TwoBars(int timeLimit, int tall = 1)
         {
             var form = new FormDrawOneStageFillTwoBars { FrameWid = FrameWidth, PathWid = PathWidth, FingersInt = FingerGap, TimeLimit = timeLimit, SliceSizeOfBar = 10, PatternType = 0 };
             form.TpWidth = form.Width;
-            form.TpHeight = form.Height;
+            form.TpHeight = form.Height / tall;
             return form;
         }
 
-        [Fact]
-        public void TwoBars_TwoFingersTracingEveryPairPass()
+        [Theory]
+        [InlineData(1, false)]
+        [InlineData(2, false)]
+        [InlineData(1, true)]
+        public void TwoBars_TwoFingersTracingEveryPairPass(int tall, bool liftAgain)
         {
-            var form = TwoBars(30);
-            Assert.Equal("PASS", Show(form, TwoBarStages(form), () => form.RetMsg));
+            var form = TwoBars(30, tall);
+            var track = TwoBarStages(form, 4, tall);
+            Assert.Equal("PASS", Show(form, liftAgain ? track.LiftAgain(2) : track, () => form.RetMsg));
         }
 
         [Fact]
@@ -282,19 +299,23 @@ namespace Tests.Part001
             Assert.Equal("FAIL (Time is up)", Show(form, TwoBarStages(form, 1), () => form.RetMsg));
         }
 
-        private static FormDrawOneStageFillTwoDirs TwoDirs()
+        private static FormDrawOneStageFillTwoDirs TwoDirs(int tall = 1)
         {
             var form = new FormDrawOneStageFillTwoDirs { FrameWid = FrameWidth, PathWid = PathWidth, FingersInt = FingerGap, TimeLimit = 30, FailLimit = 2, SliceSizeOfBar = 10, PatternType = 0 };
             form.TpWidth = form.Width;
-            form.TpHeight = form.Height;
+            form.TpHeight = form.Height / tall;
             return form;
         }
 
-        [Fact]
-        public void TwoDirs_TwoFingersTracingEveryPairPass()
+        [Theory]
+        [InlineData(1, false)]
+        [InlineData(2, false)]
+        [InlineData(1, true)]
+        public void TwoDirs_TwoFingersTracingEveryPairPass(int tall, bool liftAgain)
         {
-            var form = TwoDirs();
-            Assert.Equal("PASS", Show(form, TwoBarStages(form), () => form.RetMsg));
+            var form = TwoDirs(tall);
+            var track = TwoBarStages(form, 4, tall);
+            Assert.Equal("PASS", Show(form, liftAgain ? track.LiftAgain(2) : track, () => form.RetMsg));
         }
 
         [Fact]
