@@ -105,12 +105,41 @@ namespace Tests.Part006
             }
         }
 
-        [Fact]
-        public void CellTestRecontactsOnDefectsThenReportsAndRaisesTheAlarm()
+        /// <summary>
+        /// before: 1, the form was connected by the text protocol first; 2, ten clients came and
+        /// went, and the listener was released and started again.
+        /// </summary>
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void CellTestRecontactsOnDefectsThenReportsAndRaisesTheAlarm(int before)
         {
             int port = Station.FreePort();
-            using (var st = new Station(3, c => c.txtBoxListenPort.Text = port.ToString()))
+            var text = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            text.Start();
+            using (var st = new Station(before == 1 ? 0 : 3, c => {
+                c.txtBoxListenPort.Text = port.ToString();
+                c.tbIp.Text = "127.0.0.1"; c.txtBoxPort.Text = ((System.Net.IPEndPoint)text.LocalEndpoint).Port.ToString();
+            }))
             {
+                if (before == 1)
+                {
+                    st.Click("btnConnect");
+                    st.Ui(c => c.cmbTcpProtVer.SelectedIndex = 3);
+                    st.Click("btnListen");
+                }
+                for (int i = 1; before == 2 && i <= 10; i++)
+                {
+                    new System.Net.Sockets.TcpClient("127.0.0.1", port).Close();
+                    Station.Until(() => st.Text("lblStatus").StartsWith("(#" + i + ")"), "client " + i);
+                }
+                if (before == 2)
+                {
+                    st.Click("btnRelease");
+                    st.Click("btnListen");
+                }
+                text.Stop();
                 st.StartLine("celltest.script", port);
                 for (int run = 1; run <= 2; run++)
                 {

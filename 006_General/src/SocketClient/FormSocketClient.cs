@@ -350,9 +350,9 @@ namespace SocketClient {
         
         private void WaitForByte() {
             try {
-                // The callback delegate is built once and kept. Whichever receive handler is
-                // created first is reused by every later BeginReceive.
-                if (m_pfnCallBack == null) m_pfnCallBack = new AsyncCallback(OnByteReceived);
+                // Each wait names its own receive handler, so a switch of protocol is received
+                // by the handler that reads its packet.
+                m_pfnCallBack = new AsyncCallback(OnByteReceived);
                 SocketPacketIxlaTix theSockId = new SocketPacketIxlaTix();
                 theSockId.ThisSocket = m_clientSocket;
                 m_result = m_clientSocket.BeginReceive(theSockId.DataBuffer, 0, theSockId.DataBuffer.Length, SocketFlags.None, m_pfnCallBack, theSockId);
@@ -365,7 +365,7 @@ namespace SocketClient {
                 WaitForByte();
             } else {
                 try {
-                    if (m_pfnCallBack == null) m_pfnCallBack = new AsyncCallback(OnDataReceived);
+                    m_pfnCallBack = new AsyncCallback(OnDataReceived);
                     SocketPacket theSockId = new SocketPacket();
                     theSockId.ThisSocket = m_clientSocket;
                     m_result = m_clientSocket.BeginReceive(theSockId.DataBuffer, 0, theSockId.DataBuffer.Length, SocketFlags.None, m_pfnCallBack, theSockId);
@@ -483,7 +483,7 @@ namespace SocketClient {
                 WaitForByte();
             } else {
                 try {
-                    if (m_pfnCallBack == null) m_pfnCallBack = new AsyncCallback(OnCellTestDataReceived);
+                    m_pfnCallBack = new AsyncCallback(OnCellTestDataReceived);
                     SocketPacketCellTest theSockId = new SocketPacketCellTest();
                     
                     theSockId.ThisSocket = currentClientSkt;
@@ -1060,6 +1060,7 @@ namespace SocketClient {
                     m_wkSocket[i] = null;
                 }
             }
+            m_cltCnt = 0;
         }
         private void ServerAspectUpdStatus(bool connected) {
             Connected = connected;
