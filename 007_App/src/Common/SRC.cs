@@ -275,7 +275,7 @@ namespace Common
         }
         /// <summary>
         /// Sample deviation: divides by Count - 1. For values 2 and 4 the sum is 2 and the divisor
-        /// is 1, giving sqrt(2). With one record the divisor is zero.
+        /// is 1, giving sqrt(2). With one record the divisor stays 1, so the deviation is 0.
         /// </summary>
         private void CalculateStandardDeviation()
         {
@@ -302,7 +302,7 @@ namespace Common
             }
             // This divisor differs from Framework, which divides by N, so the same data gives
             // different limits in the two classes.
-            this.stdev = TipRingData.A(sum / (this.GetRecords().Count - 1));
+            this.stdev = TipRingData.A(sum / Math.Max(this.GetRecords().Count - 1, 1));
         }
 
         /// <summary>

@@ -57,10 +57,9 @@ namespace DiagnosticTests
 		{
 			channelCount = other.channelCount;
 			maskLength = other.maskLength;
-			// The arrays are shared, not copied, so changing a copy's thresholds also changes the
-			// source.
-			channelThresholds = other.channelThresholds;
-			evenChannelMask = other.evenChannelMask;
+			// The arrays are copied, so changing a copy's thresholds leaves the source as it was.
+			channelThresholds = (byte[])other.channelThresholds.Clone();
+			evenChannelMask = (byte[])other.evenChannelMask.Clone();
 			dumpImage = other.dumpImage;
 		}
 

@@ -229,6 +229,39 @@ namespace Inspection
 
         public ThresholdMapLoader(ThresholdMapLoader other) : base(other)
         {
+            bcTCdMax = new List<ushort[]>(other.bcTCdMax);
+            ptTCdMax = new List<ushort[]>(other.ptTCdMax);
+            prTCdMax = new List<ushort[]>(other.prTCdMax);
+            hfbcTCdMax = new List<ushort[]>(other.hfbcTCdMax);
+            bcRCdMax = new List<ushort[]>(other.bcRCdMax);
+            ptRCdMax = new List<ushort[]>(other.ptRCdMax);
+            prRCdMax = new List<ushort[]>(other.prRCdMax);
+            hfbcRCdMax = new List<ushort[]>(other.hfbcRCdMax);
+            bcTCdMin = new List<ushort[]>(other.bcTCdMin);
+            ptTCdMin = new List<ushort[]>(other.ptTCdMin);
+            prTCdMin = new List<ushort[]>(other.prTCdMin);
+            hfbcTCdMin = new List<ushort[]>(other.hfbcTCdMin);
+            bcRCdMin = new List<ushort[]>(other.bcRCdMin);
+            ptRCdMin = new List<ushort[]>(other.ptRCdMin);
+            prRCdMin = new List<ushort[]>(other.prRCdMin);
+            hfbcRCdMin = new List<ushort[]>(other.hfbcRCdMin);
+            bcTCsMax = new List<ushort[]>(other.bcTCsMax);
+            ptTCsMax = new List<ushort[]>(other.ptTCsMax);
+            prTCsMax = new List<ushort[]>(other.prTCsMax);
+            hfbcTCsMax = new List<ushort[]>(other.hfbcTCsMax);
+            bcRCsMax = new List<ushort[]>(other.bcRCsMax);
+            ptRCsMax = new List<ushort[]>(other.ptRCsMax);
+            prRCsMax = new List<ushort[]>(other.prRCsMax);
+            hfbcRCsMax = new List<ushort[]>(other.hfbcRCsMax);
+            bcTCsMin = new List<ushort[]>(other.bcTCsMin);
+            ptTCsMin = new List<ushort[]>(other.ptTCsMin);
+            prTCsMin = new List<ushort[]>(other.prTCsMin);
+            hfbcTCsMin = new List<ushort[]>(other.hfbcTCsMin);
+            bcRCsMin = new List<ushort[]>(other.bcRCsMin);
+            ptRCsMin = new List<ushort[]>(other.ptRCsMin);
+            prRCsMin = new List<ushort[]>(other.prRCsMin);
+            hfbcRCsMin = new List<ushort[]>(other.hfbcRCsMin);
+            fileHash = other.fileHash;
         }
 
         public bool LoadFile(string path, bool allowPlainText = false)

@@ -220,6 +220,39 @@ namespace PenSync
 		}
 		public ThresholdMapLoader(ThresholdMapLoader other) : base(other)
 		{
+			bcTxCdMax = new List<ushort[]>(other.bcTxCdMax);
+			ptTxCdMax = new List<ushort[]>(other.ptTxCdMax);
+			prTxCdMax = new List<ushort[]>(other.prTxCdMax);
+			hfbcTxCdMax = new List<ushort[]>(other.hfbcTxCdMax);
+			bcRxCdMax = new List<ushort[]>(other.bcRxCdMax);
+			ptRxCdMax = new List<ushort[]>(other.ptRxCdMax);
+			prRxCdMax = new List<ushort[]>(other.prRxCdMax);
+			hfbcRxCdMax = new List<ushort[]>(other.hfbcRxCdMax);
+			bcTxCdMin = new List<ushort[]>(other.bcTxCdMin);
+			ptTxCdMin = new List<ushort[]>(other.ptTxCdMin);
+			prTxCdMin = new List<ushort[]>(other.prTxCdMin);
+			hfbcTxCdMin = new List<ushort[]>(other.hfbcTxCdMin);
+			bcRxCdMin = new List<ushort[]>(other.bcRxCdMin);
+			ptRxCdMin = new List<ushort[]>(other.ptRxCdMin);
+			prRxCdMin = new List<ushort[]>(other.prRxCdMin);
+			hfbcRxCdMin = new List<ushort[]>(other.hfbcRxCdMin);
+			bcTxCsMax = new List<ushort[]>(other.bcTxCsMax);
+			ptTxCsMax = new List<ushort[]>(other.ptTxCsMax);
+			prTxCsMax = new List<ushort[]>(other.prTxCsMax);
+			hfbcTxCsMax = new List<ushort[]>(other.hfbcTxCsMax);
+			bcRxCsMax = new List<ushort[]>(other.bcRxCsMax);
+			ptRxCsMax = new List<ushort[]>(other.ptRxCsMax);
+			prRxCsMax = new List<ushort[]>(other.prRxCsMax);
+			hfbcRxCsMax = new List<ushort[]>(other.hfbcRxCsMax);
+			bcTxCsMin = new List<ushort[]>(other.bcTxCsMin);
+			ptTxCsMin = new List<ushort[]>(other.ptTxCsMin);
+			prTxCsMin = new List<ushort[]>(other.prTxCsMin);
+			hfbcTxCsMin = new List<ushort[]>(other.hfbcTxCsMin);
+			bcRxCsMin = new List<ushort[]>(other.bcRxCsMin);
+			ptRxCsMin = new List<ushort[]>(other.ptRxCsMin);
+			prRxCsMin = new List<ushort[]>(other.prRxCsMin);
+			hfbcRxCsMin = new List<ushort[]>(other.hfbcRxCsMin);
+			fileHash = other.fileHash;
 		}
 		public bool LoadMap(string path, bool allowPlainText = false)
 		{

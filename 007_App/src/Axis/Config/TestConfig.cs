@@ -444,11 +444,10 @@ namespace Axis.Config
                         case "SyncTest":
                             SyncTest().A(nMpTestConfig);
                             break;
-                        // Both SinglePointTest and SmallAreaUniformChk elements load into the same
-                        // setting object. If a file holds both, the one later in the document is
-                        // applied last.
+                        // The SinglePointTest element is the one PenScanTest writes; the small
+                        // area settings are read from SmallAreaUniformChk.
                         case "SinglePointTest":
-                            SinglePointTest().A(nMpTestConfig);
+                            PenScanTest().A(nMpTestConfig);
                             break;
                         case "SmallAreaUniformChk":
                             SinglePointTest().A(nMpTestConfig);

@@ -119,8 +119,8 @@ namespace Device.Extended
 			}
 
 			/// <summary>
-			/// Lists every pixel outside the range limits; it assumes an image is present, so it
-			/// throws after a failed capture.
+			/// Lists every pixel outside the range limits; after a failed capture, with no image, the
+			/// list is empty.
 			/// </summary>
 			public override string Summarize()
 			{
