@@ -256,6 +256,9 @@ namespace Drawing
 
         private void FillBarAdvancedCondtion()
         {
+            // Once the test has passed, a later lift judges nothing, so it cannot count a failure
+            // against the PASS before the form closes.
+            if (_testComplete) return;
             if (Areas[_stage].AreaComplete())
             {
                 // Only completing the last band passes. The next tick sees _testComplete and

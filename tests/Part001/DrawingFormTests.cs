@@ -190,11 +190,11 @@ namespace Tests.Part001
             Assert.Equal("FAIL (User Canceled)", Show(form, new Track(), () => form.RetMsg, Escape));
         }
 
-        private static FormDrawFillDir FillDir()
+        private static FormDrawFillDir FillDir(int failLimit = 2)
         {
             var form = new FormDrawFillDir
             {
-                DwPathWid = Bar, DwPathHei = Bar, TimeLimit = 30, FailLimit = 2, SliceSizeOfBar = 10,
+                DwPathWid = Bar, DwPathHei = Bar, TimeLimit = 30, FailLimit = failLimit, SliceSizeOfBar = 10,
                 PatternType = (int)PatternMode.RectDir, EventType = (int)TouchMode.Touch,
             };
             form.TpWidth = form.Width;
@@ -202,11 +202,14 @@ namespace Tests.Part001
             return form;
         }
 
-        [Fact]
-        public void FillDir_TracingEveryBarPasses()
+        [Theory]
+        [InlineData(2, false)]
+        [InlineData(1, true)]
+        public void FillDir_TracingEveryBarPasses(int failLimit, bool liftAgain)
         {
-            var form = FillDir();
-            Assert.Equal("PASS", Show(form, Frame(form, 0, Bar), () => form.RetMsg));
+            var form = FillDir(failLimit);
+            var track = Frame(form, 0, Bar);
+            Assert.Equal("PASS", Show(form, liftAgain ? track.LiftAgain(1) : track, () => form.RetMsg));
         }
 
         [Fact]
