@@ -105,6 +105,24 @@ namespace Tests.Part006
             }
         }
 
+        [Fact]
+        public void IxlatixKeepsTheLastFrameShownWhenTheLineHostCloses()
+        {
+            var line = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            line.Start();
+            using (var st = new Station(2, c => { c.tbIp.Text = "127.0.0.1"; c.txtBoxPort.Text = ((System.Net.IPEndPoint)line.LocalEndpoint).Port.ToString(); }))
+            {
+                st.Click("btnConnect");
+                using (var host = line.AcceptSocket())
+                    host.Send(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0x05 });
+                Station.Until(() => st.Text("rtbRxMsg") != "", "frame shown");
+                string shown = st.Text("rtbRxMsg");
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal(shown, st.Text("rtbRxMsg"));
+            }
+            line.Stop();
+        }
+
         /// <summary>
         /// before: 1, the form was connected by the text protocol first; 2, ten clients came and
         /// went, and the listener was released and started again.

@@ -327,6 +327,8 @@ namespace SocketClient {
                 SocketPacketIxlaTix theSockId = (SocketPacketIxlaTix)asyn.AsyncState;
                 int iRx;
                 iRx = theSockId.ThisSocket.EndReceive(asyn);
+                // A read of 0 bytes means the other end has closed: no packet, and no next wait.
+                if (iRx == 0) return;
 
                 if(cbLog.Checked) {
                     string prefix = string.Format("{0:HH:mm:ss.ff} ", DateTime.Now);
@@ -381,6 +383,8 @@ namespace SocketClient {
                 SocketPacket theSockId = (SocketPacket)asyn.AsyncState;
                 int iRx;
                 iRx = theSockId.ThisSocket.EndReceive(asyn);
+                // A read of 0 bytes means the other end has closed: no byte, and no next wait.
+                if (iRx == 0) return;
 
                 // SocketPacket reads one byte at a time, so each callback decodes a single byte
                 // and appends it to CharLst. A frame is assembled across many callbacks.
@@ -424,7 +428,7 @@ namespace SocketClient {
                     ThdTcpGetAckMsg(rxMsg);
                 }
                 // Re-arms the read after every byte whether or not a frame finished. A failure
-                // anywhere above skips this, and reception stops silently.
+                // anywhere above, or the other end closing, skips this, and reception stops.
                 WaitForData();
             }
             catch { }
@@ -502,6 +506,8 @@ namespace SocketClient {
 
                 int dataLen;
                 dataLen = theSockId.ThisSocket.EndReceive(asyn);
+                // A read of 0 bytes means the other end has closed: no frame, and no next wait.
+                if (dataLen == 0) return;
                 byte[] data = new byte[dataLen];
                 Array.Copy(theSockId.DataBuffer, 0, data, 0, data.Length);
                 int rxLen = data.Length;
