@@ -124,13 +124,14 @@ namespace Tests.Part006
         }
 
         /// <summary>
-        /// before: 1, the form was connected by the text protocol first; 2, ten clients came and
-        /// went, and the listener was released and started again.
+        /// before: 1, the form was connected by the text protocol first; 2, ten clients came, and
+        /// the listener was released and started again; 3, ten clients came and went.
         /// </summary>
         [Theory]
         [InlineData(0)]
         [InlineData(1)]
         [InlineData(2)]
+        [InlineData(3)]
         public void CellTestRecontactsOnDefectsThenReportsAndRaisesTheAlarm(int before)
         {
             int port = Station.FreePort();
@@ -147,16 +148,21 @@ namespace Tests.Part006
                     st.Ui(c => c.cmbTcpProtVer.SelectedIndex = 3);
                     st.Click("btnListen");
                 }
-                for (int i = 1; before == 2 && i <= 10; i++)
+                var clients = new System.Collections.Generic.List<System.Net.Sockets.TcpClient>();
+                for (int i = 1; before >= 2 && i <= 10; i++)
                 {
-                    new System.Net.Sockets.TcpClient("127.0.0.1", port).Close();
-                    Station.Until(() => st.Text("lblStatus").StartsWith("(#" + i + ")"), "client " + i);
+                    clients.Add(new System.Net.Sockets.TcpClient("127.0.0.1", port));
+                    Station.Until(() => st.Text("lblStatus").StartsWith("(#" + (before == 2 ? i : 1) + ")"), "client " + i);
+                    if (before == 3)
+                        clients[i - 1].Close();
+                    System.Threading.Thread.Sleep(before == 3 ? 200 : 0);
                 }
                 if (before == 2)
                 {
                     st.Click("btnRelease");
                     st.Click("btnListen");
                 }
+                clients.ForEach(c => c.Close());
                 text.Stop();
                 st.StartLine("celltest.script", port);
                 for (int run = 1; run <= 2; run++)

@@ -506,8 +506,18 @@ namespace SocketClient {
 
                 int dataLen;
                 dataLen = theSockId.ThisSocket.EndReceive(asyn);
-                // A read of 0 bytes means the other end has closed: no frame, and no next wait.
-                if (dataLen == 0) return;
+                // A read of 0 bytes means the client has closed: no frame, and no next wait. Its
+                // slot is freed for the next client.
+                if (dataLen == 0) {
+                    int slot = Array.IndexOf(m_wkSocket, theSockId.ThisSocket);
+                    if (slot >= 0) {
+                        Array.Copy(m_wkSocket, slot + 1, m_wkSocket, slot, MAX_CLIENTS - slot - 1);
+                        m_wkSocket[MAX_CLIENTS - 1] = null;
+                        m_cltCnt--;
+                    }
+                    theSockId.ThisSocket.Close();
+                    return;
+                }
                 byte[] data = new byte[dataLen];
                 Array.Copy(theSockId.DataBuffer, 0, data, 0, data.Length);
                 int rxLen = data.Length;
