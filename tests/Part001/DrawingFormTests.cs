@@ -16,9 +16,11 @@ namespace Tests.Part001
     {
         private readonly StringBuilder _lines = new StringBuilder();
         public int Time = 300;
+        private int _lastFrame;
 
         private Track Frame(string kind, string values)
         {
+            _lastFrame = Time;
             _lines.Append(Time).Append(' ').Append(kind).Append(' ').AppendLine(values);
             Time += 20;
             return this;
@@ -52,7 +54,7 @@ namespace Tests.Part001
         /// </summary>
         public Track LiftAgain(int fingers)
         {
-            Time -= 80;
+            Time = _lastFrame;
             var sb = new StringBuilder();
             for (int f = 1; f <= fingers; f++)
                 sb.Append(f).Append(" 0 0.5 0.5 ");

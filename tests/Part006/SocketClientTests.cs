@@ -154,8 +154,10 @@ namespace Tests.Part006
                     clients.Add(new System.Net.Sockets.TcpClient("127.0.0.1", port));
                     Station.Until(() => st.Text("lblStatus").StartsWith("(#" + (before == 2 ? i : 1) + ")"), "client " + i);
                     if (before == 3)
+                    {
                         clients[i - 1].Close();
-                    System.Threading.Thread.Sleep(before == 3 ? 200 : 0);
+                        System.Threading.Thread.Sleep(200);
+                    }
                 }
                 if (before == 2)
                 {
