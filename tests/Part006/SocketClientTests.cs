@@ -125,20 +125,22 @@ namespace Tests.Part006
 
         /// <summary>
         /// before: 1, the form was connected by the text protocol first; 2, ten clients came, and
-        /// the listener was released and started again; 3, ten clients came and went.
+        /// the listener was released and started again; 3, ten clients came and went; 4, the
+        /// listen port was mistyped, and the notice was closed and the port mended.
         /// </summary>
         [Theory]
         [InlineData(0)]
         [InlineData(1)]
         [InlineData(2)]
         [InlineData(3)]
+        [InlineData(4)]
         public void CellTestRecontactsOnDefectsThenReportsAndRaisesTheAlarm(int before)
         {
             int port = Station.FreePort();
             var text = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             text.Start();
-            using (var st = new Station(before == 1 ? 0 : 3, c => {
-                c.txtBoxListenPort.Text = port.ToString();
+            using (var st = new Station(before == 1 || before == 4 ? 0 : 3, c => {
+                c.txtBoxListenPort.Text = before == 4 ? "70000" : port.ToString();
                 c.tbIp.Text = "127.0.0.1"; c.txtBoxPort.Text = ((System.Net.IPEndPoint)text.LocalEndpoint).Port.ToString();
             }))
             {
@@ -148,8 +150,16 @@ namespace Tests.Part006
                     st.Ui(c => c.cmbTcpProtVer.SelectedIndex = 3);
                     st.Click("btnListen");
                 }
+                if (before == 4)
+                {
+                    st.Ui(c => c.cmbTcpProtVer.SelectedIndex = 3);
+                    st.CloseNextBox("Notice");
+                    st.Click("btnListen");
+                    st.Ui(c => c.txtBoxListenPort.Text = port.ToString());
+                    st.Click("btnListen");
+                }
                 var clients = new System.Collections.Generic.List<System.Net.Sockets.TcpClient>();
-                for (int i = 1; before >= 2 && i <= 10; i++)
+                for (int i = 1; (before == 2 || before == 3) && i <= 10; i++)
                 {
                     clients.Add(new System.Net.Sockets.TcpClient("127.0.0.1", port));
                     Station.Until(() => st.Text("lblStatus").StartsWith("(#" + (before == 2 ? i : 1) + ")"), "client " + i);

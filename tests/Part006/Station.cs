@@ -96,6 +96,13 @@ namespace Tests.Part006
         public void Click(string button) => Ui(c => ((Button)c.Controls.Find(button, true)[0]).PerformClick());
         public string Text(string control) => Ui(c => c.Controls.Find(control, true)[0].Text);
 
+        /// <summary>Closes, as the user does, the next message box with this caption that the form shows.</summary>
+        public void CloseNextBox(string caption) => System.Threading.Tasks.Task.Run(() => {
+            Form box = null;
+            Until(() => (box = Ui(c => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == caption))) != null, caption);
+            Ui(c => box.Close());
+        });
+
         public static void Until(Func<bool> done, string what, int ms = 30000)
         {
             var sw = Stopwatch.StartNew();

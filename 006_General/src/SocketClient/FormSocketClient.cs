@@ -936,7 +936,7 @@ namespace SocketClient {
 
                 ServerAspectUpdStatus(true);
                 
-            } catch (SocketException se) {
+            } catch (Exception se) when (se is SocketException || se is FormatException || se is OverflowException || se is ArgumentOutOfRangeException) {
                 MessageBox.Show(se.Message, "Notice");
             }
         }
