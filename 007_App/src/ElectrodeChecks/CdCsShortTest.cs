@@ -52,13 +52,14 @@ namespace ElectrodeChecks {
                 for (int i = chdef.Cd_Start_Ch; i <= chdef.Cd_End_Ch; ++i) {
                     isOK_Cd[i].IsTested = true;
                     isOK_Cd[i].IsPass = result_Cd[i] >= para.Settings();
+                    isRead &= isOK_Cd[i].IsPass;
                 }
                 for (int i = chdef.Cs_Start_Ch; i <= chdef.Cs_End_Ch; ++i) {
                     isOK_Cs[i].IsTested = true;
                     isOK_Cs[i].IsPass = result_Cs[i] >= para.CsThreshold;
+                    isRead &= isOK_Cs[i].IsPass;
                 }
-                // Per-channel results are kept apart, and the read status alone sets the pass or
-                // fail flag.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CdCsShortResult(cmptdev, chdef, this, isRead, isOK_Cd, isOK_Cs, result_Cd, result_Cs);
             }
             // A trigger failure returns null.

@@ -50,10 +50,10 @@ namespace ElectrodeChecks {
                     // A reading at or above the threshold passes, so low readings are the
                     // failures.
                     isOK[i].IsPass = result_Cd[i] >= ((CdCsShortTestCase)para).Settings();
+                    isRead &= isOK[i].IsPass;
                 }
 
-                // The read status becomes the overall result. Per-channel failures do not change
-                // it.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CdShortResult(cmptdev, chdef, this, isRead, isOK, result_Cd);
             } else
                 return null;

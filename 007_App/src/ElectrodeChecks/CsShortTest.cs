@@ -44,9 +44,9 @@ namespace ElectrodeChecks {
 
                 for (int i = chdef.Cs_Start_Ch; i <= chdef.Cs_End_Ch; ++i) {
                     isOK[i].IsTested = true;
-                    // The read status decides the overall result; a channel below the threshold
-                    // fails only its own entry.
+                    // A channel below the threshold fails its own entry and the result.
                     isOK[i].IsPass = result_Cs[i] >= para.CsThreshold;
+                    isRead &= isOK[i].IsPass;
                 }
                 return new CsShortResult(cmptdev, chdef, this, isRead, isOK, result_Cs);
             }

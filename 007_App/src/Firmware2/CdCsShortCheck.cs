@@ -1,8 +1,8 @@
 /*
  * Runs one short command that covers both line sets. It sends the CD and CS thresholds, reads a
  * single reply, splits it into CD values followed by CS values, and judges each tested channel
- * against its own threshold, with a lower bound only. The read's flag is stored as the overall
- * verdict, and the channel verdicts are kept for the report. A refused command makes Execute
+ * against its own threshold, with a lower bound only. The overall verdict passes only when
+ * the read's flag and every channel verdict pass. A refused command makes Execute
  * return null. CdCsShortResult prints the CD and CS status rows and the readings of both ranges.
  */
 using System;
@@ -77,14 +77,16 @@ namespace Firmware2
                     // A CD channel passes when dataCD[i] >= GetOptions(); with a threshold of 300,
                     // a reading of 300 passes and 299 fails.
                     bTestCD[i].Passed = dataCD[i] >= nFreq_CD_CS.GetOptions();
+                    pass &= bTestCD[i].Passed;
                 }
                 for (int i = startCS; i <= endCS; i++)
                 {
                     bTestCS[i].Tested = true;
                     bTestCS[i].Passed = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
+                    pass &= bTestCS[i].Passed;
                 }
 
-                // pass is the read's flag, not a roll-up of the channel verdicts.
+                // pass is the read's flag, cleared by any failed channel.
                 return new CdCsShortResult(device, layout, this, pass, bTestCD, bTestCS, dataCD, dataCS);
             }
 

@@ -85,15 +85,16 @@ namespace Firmware2
                 {
                     cdChannels[i].A = true;
                     cdChannels[i].a = (CDRes[i] >= shortCheck.GetStrategy());
+                    _ret &= cdChannels[i].a;
                 }
                 for (int i = CSStart; i <= CSEnd; i++)
                 {
                     csChannels[i].A = true;
                     csChannels[i].a = (CSRes[i] >= shortCheck.GetCsThreshold());
+                    _ret &= csChannels[i].a;
                 }
 
-                // The pass flag comes from the read's _ret; the channel flags are used only in the
-                // text.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CdCsShortTestResult(container, layout, this, _ret, cdChannels, csChannels, CDRes, CSRes);
             }
 

@@ -1,8 +1,8 @@
 /*
  * Runs the CD short-circuit check. It issues the short command, reads one combined buffer of CD
  * and CS values, keeps the CD part, and marks each CD channel from Marker to Offset as pass when
- * its value is at least the threshold. The overall verdict comes from the read's own flag, not
- * from the channel verdicts. If the command fails, Execute returns null. CdShortResult reports
+ * its value is at least the threshold. The overall verdict passes only when the read's flag and
+ * every channel verdict pass. If the command fails, Execute returns null. CdShortResult reports
  * each channel's status and the CD readings.
  */
 using System;
@@ -68,6 +68,7 @@ namespace Firmware2
                     bTest[i].Tested = true;
                     // Only a lower bound applies, so a reading equal to the threshold passes.
                     bTest[i].Passed = data[i] >= ((CdCsShortTestConfig)nCD_Freq_band).GetOptions();
+                    pass &= bTest[i].Passed;
                 }
 
                 return new CdShortResult(device, layout, this, pass, bTest, data);

@@ -76,10 +76,10 @@ namespace Firmware2
                     // The check is one-sided and inclusive: with a threshold of 500, a value of
                     // 500 passes and 499 fails.
                     channels[i].a = (CDRes[i] >= ((CdCsShortCheck)Short_tRes).GetStrategy());
+                    _ret &= channels[i].a;
                 }
 
-                // The test result is the _ret reported by the read; the per-channel flags appear
-                // only in the report.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CdShortTestResult(container, layout, this, _ret, channels, CDRes);
             }
 

@@ -1,9 +1,9 @@
 /*
  * Runs the CS short-circuit check. Once the command is accepted it reads the combined reply, takes
  * the CS values that follow the CD values, and marks each CS channel from SecondIndex to
- * SecondCount as pass when its reading reaches the threshold from GetCsThreshold(). The read's flag becomes the
- * overall verdict, and a refused command returns null. CsShortResult prints the per-channel status
- * and the readings.
+ * SecondCount as pass when its reading reaches the threshold from GetCsThreshold(). The overall
+ * verdict passes only when the read's flag and every channel verdict pass, and a refused command
+ * returns null. CsShortResult prints the per-channel status and the readings.
  */
 using System;
 using System.Text;
@@ -63,6 +63,7 @@ namespace Firmware2
                     // The test is >=, so a reading equal to the threshold passes; there is no
                     // upper limit.
                     bTest[i].Passed = dataCS[i] >= nCD_Freq_CS.GetCsThreshold();
+                    pass &= bTest[i].Passed;
                 }
 
                 return new CsShortResult(device, layout, this, pass, bTest, dataCS);

@@ -73,9 +73,10 @@ namespace Firmware2
                     channels[i].A = true;
                     // Passes when the value is at or above the threshold, with no upper bound.
                     channels[i].a = (CSRes[i] >= Short_tRes.GetCsThreshold());
+                    _ret &= channels[i].a;
                 }
 
-                // The overall flag is the read's _ret; the channel flags feed only the report.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CsShortTestResult(container, layout, this, _ret, channels, CSRes);
             }
 

@@ -76,15 +76,17 @@ namespace Firmware2 {
                     // A CD channel passes when its reading is at least GetCdThreshold(); with 250, a
                     // reading of 250 passes and 249 fails.
                     bTestCD[i].Passed = dataCD[i] >= nFreq_CD_CS.GetCdThreshold();
+                    pass &= bTestCD[i].Passed;
                 }
                 for (int i = startCS; i <= endCS; i++)
                 {
                     bTestCS[i].Tested = true;
                     // CS channels use GetCsThreshold() as their threshold.
                     bTestCS[i].Passed = dataCS[i] >= nFreq_CD_CS.GetCsThreshold();
+                    pass &= bTestCS[i].Passed;
                 }
 
-                // The overall pass is the read's flag.
+                // The overall pass is the read's flag, cleared by any failed channel.
                 return new ShortResult(device, layout, this, pass, bTestCD, bTestCS, dataCD, dataCS);
             }
             else

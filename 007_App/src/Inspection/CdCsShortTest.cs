@@ -73,15 +73,17 @@ namespace Inspection
                     // CD and CS channels use separate thresholds; a value at or above its
                     // threshold passes.
                     cdStates[y].Passed = cdValues[y] >= this.settings.Settings();
+                    passed &= cdStates[y].Passed;
                 }
 
                 for (int y = csStart; y <= csEnd; y++)
                 {
                     csStates[y].Tested = true;
                     csStates[y].Passed = csValues[y] >= this.settings.GetCsThreshold();
+                    passed &= csStates[y].Passed;
                 }
 
-                // The pass flag is the one the device reported, not the per-channel checks.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CdCsShortResult(device, this.layout, this, passed, cdStates, csStates, cdValues, csValues);
             }
 

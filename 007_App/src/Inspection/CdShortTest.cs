@@ -63,10 +63,10 @@ namespace Inspection
                     // A channel passes when its value reaches the threshold; a lower value counts
                     // as a short.
                     states[y].Passed = resistances[y] >= ((Checks3.CdCsShortTest)this.settings).Settings();
+                    passed &= states[y].Passed;
                 }
 
-                // The overall pass flag comes from the read, not from the per-channel checks
-                // above.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CdShortResult(device, this.layout, this, passed, states, resistances);
             }
 

@@ -59,10 +59,10 @@ namespace Inspection
                     states[y].Tested = true;
                     // A value at or above the threshold passes; a lower value marks a short.
                     states[y].Passed = resistances[y] >= this.settings.GetCsThreshold();
+                    passed &= states[y].Passed;
                 }
 
-                // The overall pass flag is the read's flag, not the result of the per-channel
-                // checks.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new CsShortResult(device, this.layout, this, passed, states, resistances);
             }
 

@@ -67,15 +67,17 @@ namespace Inspection
                     cdStates[x].Tested = true;
                     // Each axis has its own threshold; a value at or above it passes.
                     cdStates[x].Passed = cdValues[x] >= this.settings.GetCdThreshold();
+                    passed &= cdStates[x].Passed;
                 }
 
                 for (int x = csStart; x <= csEnd; x++)
                 {
                     csStates[x].Tested = true;
                     csStates[x].Passed = csValues[x] >= this.settings.GetCsThreshold();
+                    passed &= csStates[x].Passed;
                 }
 
-                // The overall pass uses the device's flag, not the per-channel results.
+                // The result passes only when the read succeeded and every tested channel passed.
                 return new ShortResult(device, this.layout, this, passed, cdStates, csStates, cdValues, csValues);
             }
 

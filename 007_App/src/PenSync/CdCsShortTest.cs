@@ -73,12 +73,14 @@ namespace PenSync
                     cdChannels[k].A = true;
                     // Both comparisons are inclusive, so a value equal to its threshold passes.
                     cdChannels[k].a = cdValues[k] >= settings.Info();
+                    passed &= cdChannels[k].a;
                 }
 
                 for (int l = csFirst; l <= csLast; l++)
                 {
                     csChannels[l].A = true;
                     csChannels[l].a = csValues[l] >= settings.GetCsThreshold();
+                    passed &= csChannels[l].a;
                 }
 
                 return new CdCsShortResult(device, layout, this, passed, cdChannels, csChannels, cdValues, csValues);

@@ -66,6 +66,7 @@ namespace PenSync
                     channels[i].A = true;
                     // The comparison is inclusive: a value equal to the threshold passes.
                     channels[i].a = resistances[i] >= ((Calibration.SinglePoint.CdCsShortTest)settings).Info();
+                    passed &= channels[i].a;
                 }
 
                 return new CdShortResult(device, layout, this, passed, channels, resistances);

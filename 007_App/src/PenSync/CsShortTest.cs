@@ -64,6 +64,7 @@ namespace PenSync
                     channels[i].A = true;
                     // The comparison is inclusive: a value equal to GetCsThreshold passes.
                     channels[i].a = resistances[i] >= settings.GetCsThreshold();
+                    passed &= channels[i].a;
                 }
 
                 return new CsShortResult(device, layout, this, passed, channels, resistances);
