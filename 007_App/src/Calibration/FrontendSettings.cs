@@ -55,36 +55,36 @@ namespace Calibration
         /// Burst/Edge/Ft/Gain configurations.
         public readonly static BurstOption[] burstOptions = new[]
         { 
-            new BurstOption(1, 4, SensorFilterType.Standard, false),
-            new BurstOption(1, 2, SensorFilterType.Standard, false),
-            new BurstOption(1, 1, SensorFilterType.Standard, false),
-            new BurstOption(2, 4, SensorFilterType.Standard, true),
-            new BurstOption(2, 2, SensorFilterType.Standard, true),
-            new BurstOption(2, 1, SensorFilterType.Standard, false),
-            new BurstOption(3, 4, SensorFilterType.Standard, true),
-            new BurstOption(3, 2, SensorFilterType.Standard, true),
-            new BurstOption(3, 1, SensorFilterType.Standard, false),
-            new BurstOption(4, 4, SensorFilterType.Standard, true),
-            new BurstOption(4, 4, SensorFilterType.Alternating, true),
-            new BurstOption(4, 2, SensorFilterType.Standard, true),
-            new BurstOption(4, 2, SensorFilterType.Alternating, true),
-            new BurstOption(4, 1, SensorFilterType.Standard, false),
-            new BurstOption(4, 1, SensorFilterType.Alternating, false),
-            new BurstOption(5, 4, SensorFilterType.Standard, false),
-            new BurstOption(5, 2, SensorFilterType.Standard, false),
-            new BurstOption(5, 1, SensorFilterType.Standard, false),
-            new BurstOption(6, 4, SensorFilterType.Standard, false),
-            new BurstOption(6, 2, SensorFilterType.Standard, false),
-            new BurstOption(6, 1, SensorFilterType.Standard, false),
-            new BurstOption(7, 4, SensorFilterType.Standard, false),
-            new BurstOption(7, 2, SensorFilterType.Standard, false),
-            new BurstOption(7, 1, SensorFilterType.Standard, false),
-            new BurstOption(8, 4, SensorFilterType.Standard, false),
-            new BurstOption(8, 4, SensorFilterType.Alternating, false),
-            new BurstOption(8, 2, SensorFilterType.Standard, false),
-            new BurstOption(8, 2, SensorFilterType.Alternating, false),
-            new BurstOption(8, 1, SensorFilterType.Standard, false),
-            new BurstOption(8, 1, SensorFilterType.Alternating, false)
+            new BurstOption(1, 4, SensorFilterType.LowPass, false),
+            new BurstOption(1, 2, SensorFilterType.LowPass, false),
+            new BurstOption(1, 1, SensorFilterType.LowPass, false),
+            new BurstOption(2, 4, SensorFilterType.LowPass, true),
+            new BurstOption(2, 2, SensorFilterType.LowPass, true),
+            new BurstOption(2, 1, SensorFilterType.LowPass, false),
+            new BurstOption(3, 4, SensorFilterType.LowPass, true),
+            new BurstOption(3, 2, SensorFilterType.LowPass, true),
+            new BurstOption(3, 1, SensorFilterType.LowPass, false),
+            new BurstOption(4, 4, SensorFilterType.LowPass, true),
+            new BurstOption(4, 4, SensorFilterType.BandPass, true),
+            new BurstOption(4, 2, SensorFilterType.LowPass, true),
+            new BurstOption(4, 2, SensorFilterType.BandPass, true),
+            new BurstOption(4, 1, SensorFilterType.LowPass, false),
+            new BurstOption(4, 1, SensorFilterType.BandPass, false),
+            new BurstOption(5, 4, SensorFilterType.LowPass, false),
+            new BurstOption(5, 2, SensorFilterType.LowPass, false),
+            new BurstOption(5, 1, SensorFilterType.LowPass, false),
+            new BurstOption(6, 4, SensorFilterType.LowPass, false),
+            new BurstOption(6, 2, SensorFilterType.LowPass, false),
+            new BurstOption(6, 1, SensorFilterType.LowPass, false),
+            new BurstOption(7, 4, SensorFilterType.LowPass, false),
+            new BurstOption(7, 2, SensorFilterType.LowPass, false),
+            new BurstOption(7, 1, SensorFilterType.LowPass, false),
+            new BurstOption(8, 4, SensorFilterType.LowPass, false),
+            new BurstOption(8, 4, SensorFilterType.BandPass, false),
+            new BurstOption(8, 2, SensorFilterType.LowPass, false),
+            new BurstOption(8, 2, SensorFilterType.BandPass, false),
+            new BurstOption(8, 1, SensorFilterType.LowPass, false),
+            new BurstOption(8, 1, SensorFilterType.BandPass, false)
         };
 
         /// Valid ADC clock delays.
@@ -152,7 +152,7 @@ namespace Calibration
                     return option;
             }
 
-            // Combinations absent from the table, such as 5 bursts with Alternating polarity,
+            // Combinations absent from the table, such as 5 bursts with BandPass polarity,
             // return null, so callers must check.
             return null;
         }

@@ -220,40 +220,40 @@ namespace Calibration
 
         /// <summary>
         /// Maps the burst polarity code to a filter type; any code outside the three known values
-        /// gives Unknown.
+        /// gives Undefined.
         /// </summary>
         public SensorFilterType GetFilterType()
         {
             switch (BurstPolarity)
             {
-                case CalibrationCode.Alternating:
-                    return SensorFilterType.Alternating;
-                case CalibrationCode.Inverted:
-                    return SensorFilterType.Inverted;
-                case CalibrationCode.Standard:
-                    return SensorFilterType.Standard;
+                case CalibrationCode.BandPass:
+                    return SensorFilterType.BandPass;
+                case CalibrationCode.HighPass:
+                    return SensorFilterType.HighPass;
+                case CalibrationCode.LowPass:
+                    return SensorFilterType.LowPass;
                 default:
-                    return SensorFilterType.Unknown;
+                    return SensorFilterType.Undefined;
             }
         }
 
         /// <summary>
-        /// Inverse of GetFilterType. Unknown or any other value throws ArgumentOutOfRangeException
-        /// and leaves BurstPolarity unchanged. Inverted can be set here although IsValid rejects
+        /// Inverse of GetFilterType. Undefined or any other value throws ArgumentOutOfRangeException
+        /// and leaves BurstPolarity unchanged. HighPass can be set here although IsValid rejects
         /// it.
         /// </summary>
         public void SetFilterType(SensorFilterType filterType)
         {
             switch (filterType)
             {
-                case SensorFilterType.Standard:
-                    BurstPolarity = CalibrationCode.Standard;
+                case SensorFilterType.LowPass:
+                    BurstPolarity = CalibrationCode.LowPass;
                     break;
-                case SensorFilterType.Alternating:
-                    BurstPolarity = CalibrationCode.Alternating;
+                case SensorFilterType.BandPass:
+                    BurstPolarity = CalibrationCode.BandPass;
                     break;
-                case SensorFilterType.Inverted:
-                    BurstPolarity = CalibrationCode.Inverted;
+                case SensorFilterType.HighPass:
+                    BurstPolarity = CalibrationCode.HighPass;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("Invalid filter type.");
@@ -688,13 +688,13 @@ namespace Calibration
             if (NumEdges != 1 && NumEdges != 2 && NumEdges != 4)
                 return false;
 
-            // Only Standard and Alternating pass; Inverted and Unknown are rejected.
-            if (GetFilterType() != SensorFilterType.Standard && GetFilterType() != SensorFilterType.Alternating)
+            // Only LowPass and BandPass pass; HighPass and Undefined are rejected.
+            if (GetFilterType() != SensorFilterType.LowPass && GetFilterType() != SensorFilterType.BandPass)
                 return false;
 
-            // Alternating needs 4 or 8 bursts, matching the Alternating rows of the burst option
+            // BandPass needs 4 or 8 bursts, matching the BandPass rows of the burst option
             // table.
-            if (GetFilterType() == SensorFilterType.Alternating && (NumBursts != 4 && NumBursts != 8))
+            if (GetFilterType() == SensorFilterType.BandPass && (NumBursts != 4 && NumBursts != 8))
                 return false;
 
             // Timing.

@@ -230,8 +230,9 @@ namespace Calibration
 		}
 
 		/// <summary>
-		/// ScaledRatio is the square root of a over b, and Efficiency is A over ahq times ahr. Both
-		/// are divided in double, so a zero denominator gives Infinity or NaN instead of throwing.
+		/// ScaledRatio is the square root of Value1 over Flag3, and Efficiency is Value0 over Flag0
+		/// times Flag1. Both are divided in double, so a zero denominator gives Infinity or NaN
+		/// instead of throwing.
 		/// </summary>
 		public ScanResult Evaluate(TimingWindow window)
 		{
@@ -239,8 +240,8 @@ namespace Calibration
 			CalibrationWord stats = this.controller.A(16, 16);
 			return new ScanResult
 			{
-				ScaledRatio = Math.Sqrt((double)stats.a / (double)stats.b),
-				Efficiency = (double)stats.A / (double)(stats.ahq * stats.ahr),
+				ScaledRatio = Math.Sqrt((double)stats.Value1 / (double)stats.Flag3),
+				Efficiency = (double)stats.Value0 / (double)(stats.Flag0 * stats.Flag1),
 				Window = window
 			};
 		}

@@ -200,7 +200,7 @@ namespace ChannelProfiles
                         {
                             // Switching to software touch source needs a monitored device, a
                             // controller on the locator and a source switch.
-                            locator.SetTouchSource(TouchSource.Software, new byte[1]);
+                            locator.SetTouchSource(TouchSource.Software, new byte[] { 1 });
                             dev.ApplySource();
                         }
                         e.Result = new DeviceOpenResult(dev, mode, true);

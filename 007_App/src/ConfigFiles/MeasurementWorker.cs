@@ -37,7 +37,7 @@ namespace ConfigFiles
          * @param[in]  worker  BackgroundWorker
          * @param[in]  e  DoWorkEventArgs
          */
-        public override void A(BackgroundWorker worker, DoWorkEventArgs e)
+        public override void DoWork(BackgroundWorker worker, DoWorkEventArgs e)
         {
             try
             {

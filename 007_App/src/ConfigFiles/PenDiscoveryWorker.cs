@@ -32,7 +32,7 @@ namespace ConfigFiles
         /// <summary>
         /// DoWork event for pen discovery scan.
         /// </summary>
-        public override void A(BackgroundWorker worker, DoWorkEventArgs e)
+        public override void DoWork(BackgroundWorker worker, DoWorkEventArgs e)
         {
             try
             {

@@ -67,7 +67,7 @@ namespace ConfigFiles
         /// <summary>
         /// DoWork event for pen scan.
         /// </summary>
-        public override void A(BackgroundWorker worker, DoWorkEventArgs e)
+        public override void DoWork(BackgroundWorker worker, DoWorkEventArgs e)
         {
 
             try

@@ -57,7 +57,7 @@ namespace ConfigFiles
         /// <summary>
         /// DoWork event for pen scan.
         /// </summary>
-        public override void A(BackgroundWorker worker, DoWorkEventArgs e)
+        public override void DoWork(BackgroundWorker worker, DoWorkEventArgs e)
         {
             // The lists are fields, so they are emptied to keep results from an earlier run out of
             // this one.

@@ -21,30 +21,30 @@ namespace Diagnostics
 		/// </summary>
 		public static readonly BurstEdgeSetting[] SingleEdgeSettings = new BurstEdgeSetting[24]
 		{
-			new BurstEdgeSetting(1, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(1, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(1, 1, DiagnosticFilter.a),
-			new BurstEdgeSetting(2, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(2, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(2, 1, DiagnosticFilter.a),
-			new BurstEdgeSetting(3, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(3, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(3, 1, DiagnosticFilter.a),
-			new BurstEdgeSetting(4, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(4, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(4, 1, DiagnosticFilter.a),
-			new BurstEdgeSetting(5, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(5, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(5, 1, DiagnosticFilter.a),
-			new BurstEdgeSetting(6, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(6, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(6, 1, DiagnosticFilter.a),
-			new BurstEdgeSetting(7, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(7, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(7, 1, DiagnosticFilter.a),
-			new BurstEdgeSetting(8, 4, DiagnosticFilter.a),
-			new BurstEdgeSetting(8, 2, DiagnosticFilter.a),
-			new BurstEdgeSetting(8, 1, DiagnosticFilter.a)
+			new BurstEdgeSetting(1, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(1, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(1, 1, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(2, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(2, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(2, 1, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(3, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(3, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(3, 1, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(4, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(4, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(4, 1, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(5, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(5, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(5, 1, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(6, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(6, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(6, 1, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(7, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(7, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(7, 1, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(8, 4, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(8, 2, DiagnosticFilter.LowPass),
+			new BurstEdgeSetting(8, 1, DiagnosticFilter.LowPass)
 		};
 
 		/// <summary>
@@ -52,12 +52,12 @@ namespace Diagnostics
 		/// </summary>
 		public static readonly BurstEdgeSetting[] MultiEdgeSettings = new BurstEdgeSetting[6]
 		{
-			new BurstEdgeSetting(4, 4, DiagnosticFilter.b),
-			new BurstEdgeSetting(4, 2, DiagnosticFilter.b),
-			new BurstEdgeSetting(4, 1, DiagnosticFilter.b),
-			new BurstEdgeSetting(8, 4, DiagnosticFilter.b),
-			new BurstEdgeSetting(8, 2, DiagnosticFilter.b),
-			new BurstEdgeSetting(8, 1, DiagnosticFilter.b)
+			new BurstEdgeSetting(4, 4, DiagnosticFilter.BandPass),
+			new BurstEdgeSetting(4, 2, DiagnosticFilter.BandPass),
+			new BurstEdgeSetting(4, 1, DiagnosticFilter.BandPass),
+			new BurstEdgeSetting(8, 4, DiagnosticFilter.BandPass),
+			new BurstEdgeSetting(8, 2, DiagnosticFilter.BandPass),
+			new BurstEdgeSetting(8, 1, DiagnosticFilter.BandPass)
 		};
 
 		/// <summary>
@@ -168,7 +168,7 @@ namespace Diagnostics
 					return SingleEdgeSettings[i * 3 + j];
 				}
 			}
-			else if (pol == DiagnosticFilter.b && (numbcurst == 4 || numbcurst == 8) && (edge == 1 || edge == 2 || edge == 4))
+			else if (pol == DiagnosticFilter.BandPass && (numbcurst == 4 || numbcurst == 8) && (edge == 1 || edge == 2 || edge == 4))
 			{
 				int i = numbcurst / 4 - 1;
 				int j = 5 - edge >> 1;
@@ -251,8 +251,8 @@ namespace Diagnostics
 		{
 			return new object[2]
 			{
-				new BurstEdgeSetting(4, 4, DiagnosticFilter.a),
-				new BurstEdgeSetting(4, 1, DiagnosticFilter.a)
+				new BurstEdgeSetting(4, 4, DiagnosticFilter.LowPass),
+				new BurstEdgeSetting(4, 1, DiagnosticFilter.LowPass)
 			};
 		}
 
@@ -277,16 +277,16 @@ namespace Diagnostics
 			{
 				return new object[10]
 				{
-					FindBurstSetting(2, 4, DiagnosticFilter.a),
-					FindBurstSetting(2, 2, DiagnosticFilter.a),
-					FindBurstSetting(3, 4, DiagnosticFilter.a),
-					FindBurstSetting(3, 2, DiagnosticFilter.a),
-					FindBurstSetting(4, 4, DiagnosticFilter.a),
-					FindBurstSetting(4, 2, DiagnosticFilter.a),
-					FindBurstSetting(5, 2, DiagnosticFilter.a),
-					FindBurstSetting(6, 2, DiagnosticFilter.a),
-					FindBurstSetting(4, 4, DiagnosticFilter.b),
-					FindBurstSetting(4, 2, DiagnosticFilter.b)
+					FindBurstSetting(2, 4, DiagnosticFilter.LowPass),
+					FindBurstSetting(2, 2, DiagnosticFilter.LowPass),
+					FindBurstSetting(3, 4, DiagnosticFilter.LowPass),
+					FindBurstSetting(3, 2, DiagnosticFilter.LowPass),
+					FindBurstSetting(4, 4, DiagnosticFilter.LowPass),
+					FindBurstSetting(4, 2, DiagnosticFilter.LowPass),
+					FindBurstSetting(5, 2, DiagnosticFilter.LowPass),
+					FindBurstSetting(6, 2, DiagnosticFilter.LowPass),
+					FindBurstSetting(4, 4, DiagnosticFilter.BandPass),
+					FindBurstSetting(4, 2, DiagnosticFilter.BandPass)
 				};
 			}
 			object[] array = Array.ConvertAll<BurstEdgeSetting, object>(SingleEdgeSettings, (BurstEdgeSetting setting) => setting);
@@ -301,14 +301,14 @@ namespace Diagnostics
 		{
 			return new object[8]
 			{
-				FindBurstSetting(2, 4, DiagnosticFilter.a),
-				FindBurstSetting(2, 2, DiagnosticFilter.a),
-				FindBurstSetting(3, 4, DiagnosticFilter.a),
-				FindBurstSetting(3, 2, DiagnosticFilter.a),
-				FindBurstSetting(4, 4, DiagnosticFilter.a),
-				FindBurstSetting(4, 2, DiagnosticFilter.a),
-				FindBurstSetting(5, 2, DiagnosticFilter.a),
-				FindBurstSetting(6, 2, DiagnosticFilter.a)
+				FindBurstSetting(2, 4, DiagnosticFilter.LowPass),
+				FindBurstSetting(2, 2, DiagnosticFilter.LowPass),
+				FindBurstSetting(3, 4, DiagnosticFilter.LowPass),
+				FindBurstSetting(3, 2, DiagnosticFilter.LowPass),
+				FindBurstSetting(4, 4, DiagnosticFilter.LowPass),
+				FindBurstSetting(4, 2, DiagnosticFilter.LowPass),
+				FindBurstSetting(5, 2, DiagnosticFilter.LowPass),
+				FindBurstSetting(6, 2, DiagnosticFilter.LowPass)
 			};
 		}
 

@@ -388,17 +388,17 @@ namespace Diagnostics
 
 		/// <summary>
 		/// For the three filters SetBurstFilter accepts, this is its exact inverse; any other
-		/// polarity value reads back as filter c, which SetBurstFilter rejects.
+		/// polarity value reads back as Undefined, which SetBurstFilter rejects.
 		/// </summary>
 		[SpecialName]
 		public DiagnosticFilter GetBurstFilter()
 		{
 			return BurstPolarity switch
 			{
-				DiagnosticStatus.a => DiagnosticFilter.b, 
-				DiagnosticStatus.B => DiagnosticFilter.B, 
-				DiagnosticStatus.A => DiagnosticFilter.a, 
-				_ => DiagnosticFilter.c, 
+				DiagnosticStatus.BandPass => DiagnosticFilter.BandPass, 
+				DiagnosticStatus.HighPass => DiagnosticFilter.HighPass, 
+				DiagnosticStatus.LowPass => DiagnosticFilter.LowPass, 
+				_ => DiagnosticFilter.Undefined, 
 			};
 		}
 
@@ -407,14 +407,14 @@ namespace Diagnostics
 		{
 			switch (SW)
 			{
-			case DiagnosticFilter.a:
-				BurstPolarity = DiagnosticStatus.A;
+			case DiagnosticFilter.LowPass:
+				BurstPolarity = DiagnosticStatus.LowPass;
 				break;
-			case DiagnosticFilter.b:
-				BurstPolarity = DiagnosticStatus.a;
+			case DiagnosticFilter.BandPass:
+				BurstPolarity = DiagnosticStatus.BandPass;
 				break;
-			case DiagnosticFilter.B:
-				BurstPolarity = DiagnosticStatus.B;
+			case DiagnosticFilter.HighPass:
+				BurstPolarity = DiagnosticStatus.HighPass;
 				break;
 			default:
 				throw new ArgumentOutOfRangeException("Invalid filter type.");
@@ -763,11 +763,11 @@ namespace Diagnostics
 			{
 				return false;
 			}
-			if (GetBurstFilter() != 0 && GetBurstFilter() != DiagnosticFilter.b)
+			if (GetBurstFilter() != 0 && GetBurstFilter() != DiagnosticFilter.BandPass)
 			{
 				return false;
 			}
-			if (GetBurstFilter() == DiagnosticFilter.b && NumBursts != 4 && NumBursts != 8)
+			if (GetBurstFilter() == DiagnosticFilter.BandPass && NumBursts != 4 && NumBursts != 8)
 			{
 				return false;
 			}

@@ -97,7 +97,7 @@ namespace App.FlashImage {
 
         // The header struct's field names do not match their meaning here; this mapping is the
         // layout contract, so keep it in step with the writer.
-        SetImageLength((uint)header.Header.Length);
+        SetImageLength((uint)header.Header.Offset);
         SetImageChecksum(header.LevelC);
         SetBodyOffset(header.Timestamp);
         SetBodyLength(header.Counter);

@@ -73,7 +73,7 @@ namespace Axis.Config
             m_action?.Invoke(msg);
         }
 
-        public override void A(BackgroundWorker n, DoWorkEventArgs p)
+        public override void DoWork(BackgroundWorker n, DoWorkEventArgs p)
         {
             try
             {

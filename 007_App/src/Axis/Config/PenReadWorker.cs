@@ -31,7 +31,7 @@ namespace Axis.Config
             m_actField?.Invoke(msg);
         }
 
-        public override void A(BackgroundWorker n, DoWorkEventArgs p)
+        public override void DoWork(BackgroundWorker n, DoWorkEventArgs p)
         {
             try
             {

@@ -28,7 +28,7 @@ namespace Axis.Config
             m_mp = new d(pen, all, neg);
         }
 
-        public override void A(BackgroundWorker n, DoWorkEventArgs p)
+        public override void DoWork(BackgroundWorker n, DoWorkEventArgs p)
         {
             // Calls ReportProgress without checking WorkerReportsProgress. The BackgroundWorker
             // running this job must therefore have progress reporting enabled, or the call throws

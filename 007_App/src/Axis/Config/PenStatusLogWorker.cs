@@ -35,7 +35,7 @@ namespace Axis.Config
         /// created empty. A null read throws, and the using block still closes the file with the
         /// lines written so far.
         /// </summary>
-        public override void A(BackgroundWorker n, DoWorkEventArgs p)
+        public override void DoWork(BackgroundWorker n, DoWorkEventArgs p)
         {
             using (StreamWriter sw = new StreamWriter(m_path))
             {

@@ -88,7 +88,7 @@ namespace Axis.Config
             m_action?.Invoke(msg);
         }
 
-        public override void A(BackgroundWorker n, DoWorkEventArgs p)
+        public override void DoWork(BackgroundWorker n, DoWorkEventArgs p)
         {
             // Cleared on every run so a reused worker does not add to lists from an earlier run.
             // The result object refers to these same lists.

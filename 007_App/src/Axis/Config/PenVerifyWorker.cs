@@ -29,7 +29,7 @@ namespace Axis.Config
             m_action?.Invoke(msg);
         }
 
-        public override void A(BackgroundWorker n, DoWorkEventArgs p)
+        public override void DoWork(BackgroundWorker n, DoWorkEventArgs p)
         {
             AddressRange rx = new AddressRange(0u, 256u);
 

@@ -30,7 +30,7 @@ namespace Axis.Config
             m_prog = 0;
         }
 
-        public override void A(BackgroundWorker n, DoWorkEventArgs p)
+        public override void DoWork(BackgroundWorker n, DoWorkEventArgs p)
         {
             try
             {

@@ -41,14 +41,14 @@ namespace DeltaTest.Controls {
 		public static EdgeFilterMode FindSetting(int burstCount, int edgeCount, PacketFilter filter) {
 			// #Burst = 1 to 8 for single frequency, 4 or 8 for dual frequency
 			int row, column;
-			if (filter==PacketFilter.a) {
+			if (filter==PacketFilter.LowPass) {
 				if ((burstCount>=1 && burstCount<=8 ) && 
 				(edgeCount==1 || edgeCount==2 || edgeCount==4)) {
 					row = (burstCount-1);
 					column = ((5-edgeCount)>>1);
 					return StandardSettings[row*3+column];
 				}
-			} else if (filter==PacketFilter.b) {
+			} else if (filter==PacketFilter.BandPass) {
 				if ((burstCount==4 || burstCount==8 ) && 
 				(edgeCount==1 || edgeCount==2 || edgeCount==4)) {
 					row = (burstCount/4-1);
@@ -102,18 +102,18 @@ namespace DeltaTest.Controls {
 			// Each burst count from 1 to 8 lists edge counts 4, 2, 1 in that order; FindSetting's
 			// row and column arithmetic depends on this layout.
 			StandardSettings = new EdgeFilterMode[] {
-				new EdgeFilterMode(1,4,PacketFilter.a), new EdgeFilterMode(1,2,PacketFilter.a),new EdgeFilterMode(1,1,PacketFilter.a),
-				new EdgeFilterMode(2,4,PacketFilter.a), new EdgeFilterMode(2,2,PacketFilter.a), new EdgeFilterMode(2,1,PacketFilter.a), 
-				new EdgeFilterMode(3,4,PacketFilter.a), new EdgeFilterMode(3,2,PacketFilter.a), new EdgeFilterMode(3,1,PacketFilter.a),
-				new EdgeFilterMode(4,4,PacketFilter.a), new EdgeFilterMode(4,2,PacketFilter.a), new EdgeFilterMode(4,1,PacketFilter.a),
-				new EdgeFilterMode(5,4,PacketFilter.a), new EdgeFilterMode(5,2,PacketFilter.a), new EdgeFilterMode(5,1,PacketFilter.a),
-				new EdgeFilterMode(6,4,PacketFilter.a), new EdgeFilterMode(6,2,PacketFilter.a), new EdgeFilterMode(6,1,PacketFilter.a),
-				new EdgeFilterMode(7,4,PacketFilter.a), new EdgeFilterMode(7,2,PacketFilter.a), new EdgeFilterMode(7,1,PacketFilter.a),
-				new EdgeFilterMode(8,4,PacketFilter.a), new EdgeFilterMode(8,2,PacketFilter.a), new EdgeFilterMode(8,1,PacketFilter.a)
+				new EdgeFilterMode(1,4,PacketFilter.LowPass), new EdgeFilterMode(1,2,PacketFilter.LowPass),new EdgeFilterMode(1,1,PacketFilter.LowPass),
+				new EdgeFilterMode(2,4,PacketFilter.LowPass), new EdgeFilterMode(2,2,PacketFilter.LowPass), new EdgeFilterMode(2,1,PacketFilter.LowPass), 
+				new EdgeFilterMode(3,4,PacketFilter.LowPass), new EdgeFilterMode(3,2,PacketFilter.LowPass), new EdgeFilterMode(3,1,PacketFilter.LowPass),
+				new EdgeFilterMode(4,4,PacketFilter.LowPass), new EdgeFilterMode(4,2,PacketFilter.LowPass), new EdgeFilterMode(4,1,PacketFilter.LowPass),
+				new EdgeFilterMode(5,4,PacketFilter.LowPass), new EdgeFilterMode(5,2,PacketFilter.LowPass), new EdgeFilterMode(5,1,PacketFilter.LowPass),
+				new EdgeFilterMode(6,4,PacketFilter.LowPass), new EdgeFilterMode(6,2,PacketFilter.LowPass), new EdgeFilterMode(6,1,PacketFilter.LowPass),
+				new EdgeFilterMode(7,4,PacketFilter.LowPass), new EdgeFilterMode(7,2,PacketFilter.LowPass), new EdgeFilterMode(7,1,PacketFilter.LowPass),
+				new EdgeFilterMode(8,4,PacketFilter.LowPass), new EdgeFilterMode(8,2,PacketFilter.LowPass), new EdgeFilterMode(8,1,PacketFilter.LowPass)
 			};
 			AlternateSettings = new EdgeFilterMode[] {
-				new EdgeFilterMode(4,4,PacketFilter.b), new EdgeFilterMode(4,2,PacketFilter.b),new EdgeFilterMode(4,1,PacketFilter.b),
-				new EdgeFilterMode(8,4,PacketFilter.b), new EdgeFilterMode(8,2,PacketFilter.b), new EdgeFilterMode(8,1,PacketFilter.b)
+				new EdgeFilterMode(4,4,PacketFilter.BandPass), new EdgeFilterMode(4,2,PacketFilter.BandPass),new EdgeFilterMode(4,1,PacketFilter.BandPass),
+				new EdgeFilterMode(8,4,PacketFilter.BandPass), new EdgeFilterMode(8,2,PacketFilter.BandPass), new EdgeFilterMode(8,1,PacketFilter.BandPass)
 			};
 			// Even codes come first, then odd ones; each odd code's weight is 1.1 times the weight
 			// of the code one below it.
@@ -220,7 +220,7 @@ namespace DeltaTest.Controls {
 		/// </summary>
 		public static object[] SampleSettings() {
 			return new object[] {
-				new EdgeFilterMode(4,4,PacketFilter.a), new EdgeFilterMode(4,1,PacketFilter.a)
+				new EdgeFilterMode(4,4,PacketFilter.LowPass), new EdgeFilterMode(4,1,PacketFilter.LowPass)
 			};
 		}
 		/// <summary>
@@ -230,9 +230,9 @@ namespace DeltaTest.Controls {
 		public static object[] BuildSettingList(bool recommended = true) {
 			if (recommended)
 				return new object[] {
-				FindSetting(2,4,PacketFilter.a), FindSetting(2,2,PacketFilter.a),FindSetting(3,4,PacketFilter.a),FindSetting(3,2,PacketFilter.a),
-				FindSetting(4,4,PacketFilter.a), FindSetting(4,2,PacketFilter.a),FindSetting(5,2,PacketFilter.a),FindSetting(6,2,PacketFilter.a),
-				FindSetting(4,4,PacketFilter.b), FindSetting(4,2,PacketFilter.b)
+				FindSetting(2,4,PacketFilter.LowPass), FindSetting(2,2,PacketFilter.LowPass),FindSetting(3,4,PacketFilter.LowPass),FindSetting(3,2,PacketFilter.LowPass),
+				FindSetting(4,4,PacketFilter.LowPass), FindSetting(4,2,PacketFilter.LowPass),FindSetting(5,2,PacketFilter.LowPass),FindSetting(6,2,PacketFilter.LowPass),
+				FindSetting(4,4,PacketFilter.BandPass), FindSetting(4,2,PacketFilter.BandPass)
 			};
 			else {
 				object[] standard = Array.ConvertAll<EdgeFilterMode, object>(StandardSettings, v => (object)v);
@@ -245,8 +245,8 @@ namespace DeltaTest.Controls {
 		}
 		public static object[] DefaultSettings() {
 			return new object[] {
-				FindSetting(2,4,PacketFilter.a), FindSetting(2,2,PacketFilter.a),FindSetting(3,4,PacketFilter.a),FindSetting(3,2,PacketFilter.a),
-				FindSetting(4,4,PacketFilter.a), FindSetting(4,2,PacketFilter.a),FindSetting(5,2,PacketFilter.a),FindSetting(6,2,PacketFilter.a),
+				FindSetting(2,4,PacketFilter.LowPass), FindSetting(2,2,PacketFilter.LowPass),FindSetting(3,4,PacketFilter.LowPass),FindSetting(3,2,PacketFilter.LowPass),
+				FindSetting(4,4,PacketFilter.LowPass), FindSetting(4,2,PacketFilter.LowPass),FindSetting(5,2,PacketFilter.LowPass),FindSetting(6,2,PacketFilter.LowPass),
 			};
 		}
 		/// <summary>

@@ -387,9 +387,9 @@ namespace DeltaTest.Controls {
 		/// Sets the members of the class from configuration registers.
 		/// </summary>
 		protected void ApplyRegisterWords(uint config0, uint config1, byte filterMode, uint fir0, uint fir1, uint adcClockControl, uint scanEndWaitValue) {
-			// Any non-zero filterMode selects PacketFilter.b, so 1 and 7 load alike, while
+			// Any non-zero filterMode selects PacketFilter.BandPass, so 1 and 7 load alike, while
 			// PackRegisters writes back only 0 or 1.
-			FilterType = (filterMode == 0 ? PacketFilter.a : PacketFilter.b);
+			FilterType = (filterMode == 0 ? PacketFilter.LowPass : PacketFilter.BandPass);
 			burstFir0 = fir0;
 			burstFir1 = fir1;
 			//
@@ -485,7 +485,7 @@ namespace DeltaTest.Controls {
 			else
 				edgeCode=(uint)2;
 			// FilterMode; 0 for single, 1 for dual
-			filterMode = (byte)((FilterType == PacketFilter.a) ? 0 : 1);
+			filterMode = (byte)((FilterType == PacketFilter.LowPass) ? 0 : 1);
 			fir0 = burstFir0;
 			fir1 = burstFir1;
 			// ADC clock control
@@ -655,7 +655,7 @@ namespace DeltaTest.Controls {
 			// they reflect the last RecomputeDerived.
 			text.AppendFormat("MSTCON Clock = {0}MHz", GetClock()/1E6);
 			text.AppendLine();
-			text.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}", NumBursts, NumEdges, PacketChannel.EnumText.A(FilterType));
+			text.AppendFormat("#Bursts = {0}, #Edges = {1}, {2}", NumBursts, NumEdges, Capture.EnumExtensions.GetDescription(FilterType));
 			text.AppendLine();
 			text.AppendLine("ADC Timing (Cycles):");
 			text.AppendFormat("  Delay = {0}, High = {1}, Low = {2}, Clocks = {3}", GetDelay(), GetHigh(), GetLow(), GetClocks());
@@ -681,11 +681,11 @@ namespace DeltaTest.Controls {
 			if (NumEdges!=1 && NumEdges!=2 && NumEdges!=4)
 				return false;
 			//
-			if (FilterType!=PacketFilter.a && FilterType!=PacketFilter.b)
+			if (FilterType!=PacketFilter.LowPass && FilterType!=PacketFilter.BandPass)
 				return false;
-			// PacketFilter.b is accepted only with 4 or 8 bursts, the same combinations
+			// PacketFilter.BandPass is accepted only with 4 or 8 bursts, the same combinations
 			// AcquisitionConfig.AlternateSettings lists.
-			if (FilterType==PacketFilter.b && 
+			if (FilterType==PacketFilter.BandPass && 
 			(NumBursts!=4 && NumBursts!=8))
 				return false;
 			//

@@ -26,11 +26,11 @@ namespace DeltaTest.Controls {
 			Filter = filter;
 		}
 		/// <summary>
-		/// Formats as burst count, edge count and filter text, so (4, 2, a) starts with
+		/// Formats as burst count, edge count and filter text, so (4, 2, LowPass) starts with
 		/// "4-burst/2-edge/" followed by the filter's text.
 		/// </summary>
 		public override string ToString() {
-			string filterText = PacketChannel.EnumText.A(Filter);
+			string filterText = Capture.EnumExtensions.GetDescription(Filter);
 			return string.Format("{0}-burst/{1}-edge/{2}", BurstCount, EdgeCount, filterText);
 		}
 	}
